@@ -1,0 +1,20 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using PelsaVel.Reports.Elements;
+using PelsaVel.Reports.Reporters;
+using TELNERIO.ModifyPipeNetwork.Helpers;
+using TELNERIO.ModifyPipeNetwork.References;
+using System.Windows;
+
+namespace TELNERIO.ModifyPipeNetwork
+{
+    /// <summary>
+    /// One report column: its 1-based position in the row, the code shown in its header, and the
+    /// running total for the total row.
+    /// </summary>
+    public class ColumnData
+    {
+        public int ColumnNumber { get; set; }
+        public string ColumnName { get; set; }
+        public double TotalSum { get; set; }
+    }
+}

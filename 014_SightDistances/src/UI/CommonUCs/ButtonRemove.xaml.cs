@@ -1,0 +1,44 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using SightDistances.UI.CommonUCs;
+
+namespace SightDistances.UI.CommonUCs;
+
+/// <summary>
+/// Interaktionslogik für ButtonRemove.xaml
+/// </summary>
+public partial class ButtonRemove : INotifyPropertyChanged
+{
+    private object _buttonText;
+
+    public object ButtonText
+    {
+        get => _buttonText;
+        set
+        {
+            _buttonText = value;
+            // The cast throws if the caption is not a string; an empty caption removes the margin,
+            // and a caption gets left spacing only.
+            if (string.IsNullOrEmpty((string)_buttonText))
+                textBlock.Margin = new System.Windows.Thickness(0,0,0,0);
+            else
+                textBlock.Margin = new System.Windows.Thickness(5,0, 0, 0);
+            // Raised so the bound caption in the template updates.
+            NotifyPropertyChanged();
+        }
+    }
+
+    public ButtonRemove()
+    {
+        InitializeComponent();
+        // The control is its own DataContext, so its XAML binds straight to ButtonText.
+        DataContext = this;
+    }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    private void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
+    {
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    }
+}

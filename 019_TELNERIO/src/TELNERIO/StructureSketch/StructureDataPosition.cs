@@ -1,0 +1,17 @@
+using JalveTo.WPF.Utilities;
+
+namespace TELNERIO.StructureSketch
+{
+    /// <summary>
+    /// Where the structure data is placed on a sketch.
+    /// </summary>
+    public enum StructureDataPosition
+    {
+        [DescriptionFromResource(typeof(Properties.Resources), nameof(Properties.Resources.LinksOben))]
+        LinksOben,
+        [DescriptionFromResource(typeof(Properties.Resources), nameof(Properties.Resources.ObenMittig))]
+        ObenMittig,
+        [DescriptionFromResource(typeof(Properties.Resources), nameof(Properties.Resources.RechtsOben))]
+        RechtsOben,
+    }
+}

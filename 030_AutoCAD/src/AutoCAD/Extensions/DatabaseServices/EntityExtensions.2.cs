@@ -1,0 +1,13 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+
+namespace AutoCAD.Extensions.DatabaseServices
+{
+    /// <summary>
+    /// Holder for extension methods on Entity.
+    /// </summary>
+    public static class EntityExtensions
+    {
+    }
+}
