@@ -45,10 +45,10 @@ namespace SurfaceAnalysis
                     // dialog showed, so the hidden picker's value is never used.
                     if (model.IsFromOtherDrawing)
                     {
-                        CivilHelper.SwapColorsExternal(model.SelectedExternalSurface, model.SecondarySurfaceID.ObjectId);  
+                        CivilHelper.SwapColorsExternal(model.SelectedExternalSurface, model.SecondarySurfaceID.OId);  
                     }
                     else
-                        CivilHelper.SwapColors(model.MainSurfaceID.ObjectId, model.SecondarySurfaceID.ObjectId);
+                        CivilHelper.SwapColors(model.MainSurfaceID.OId, model.SecondarySurfaceID.OId);
                 }
             }
 

@@ -13,7 +13,7 @@ using Surface = Autodesk.Civil.DatabaseServices.Surface;
 
 namespace SurfaceAnalysis.Helper
 {
-    public class CivilHelper
+    public partial class CivilHelper
     {
         public static string GetDrawingPath()
         {

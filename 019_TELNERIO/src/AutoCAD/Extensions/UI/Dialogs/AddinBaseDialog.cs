@@ -112,6 +112,16 @@ namespace AutoCAD.Extensions.UI.Dialogs
             DefaultStyleKeyProperty.OverrideMetadata(typeof(AddinBaseDialog), new FrameworkPropertyMetadata(typeof(AddinBaseDialog)));
         }
 
+        /// <summary>
+        /// Shows the dialog modally over AutoCAD; with returnDialogResult the result set by OK or
+        /// Cancel is returned.
+        /// </summary>
+        public bool? ShowModal(bool returnDialogResult = false)
+        {
+            var result = Autodesk.AutoCAD.ApplicationServices.Application.ShowModalWindow(this);
+            return returnDialogResult ? DialogResult : result;
+        }
+
         public virtual void OnOk(object sender, ExecutedRoutedEventArgs e)
         {
             // Setting DialogResult closes the window; this only works when it was shown modally.
