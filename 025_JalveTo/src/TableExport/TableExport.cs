@@ -170,11 +170,7 @@ namespace TableExport
             {
                 // get the ID
 
-                PromptEntityResult res = doc.Editor.GetEntity("Select the Table");
-                if (res.Status != PromptStatus.OK)
-                {
-                    return;
-                }
+                ObjectId tableId = pmptSelctResult.Value[0].ObjectId;
 
                 string fileName = Path.ChangeExtension(db.Filename, "xlsx");
                 using var wb = new XLWorkbook();
@@ -183,11 +179,12 @@ namespace TableExport
                     doc.Editor.WriteMessage($"\nExport Excel file path: {fileName}\n");
                     using (Transaction ta = db.TransactionManager.StartTransaction())
                     {
-                        Table table = ta.GetObject(res.ObjectId, OpenMode.ForRead) as Table;
+                        Table table = ta.GetObject(tableId, OpenMode.ForRead) as Table;
                         this.ExtractMtexts(table);
 
                         // A single table always goes to the sheet "Table-1".
                         this.BuildingTable(table, wb, 1);
+                        wb.SaveAs(fileName);
 
 
                     }

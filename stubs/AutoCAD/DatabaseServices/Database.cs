@@ -78,7 +78,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return nod.Contains(key) ? nod.GetAt(key) : ObjectId.Null;
         }
 
-        private void BuildDefault()
+        internal void BuildDefault()
         {
             var nod = new DBDictionary();
             _header["NamedObjects"] = AddObject(nod, ObjectId.Null);
@@ -214,6 +214,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static bool IsLayerZeroName(string name) => name == "0";
         public static void ValidateSymbolName(string name, bool allowVerticalBar)
         {
+            // Names of special records (*Model_Space, anonymous blocks) start with "*".
+            if (name != null && name.StartsWith("*")) name = name.Substring(1);
             if (string.IsNullOrEmpty(name) || name.IndexOfAny("<>/\\\":;?*=`".ToCharArray()) >= 0 || (!allowVerticalBar && name.Contains("|")))
                 throw new Exception(ErrorStatus.InvalidInput, "eInvalidSymbolTableName");
         }

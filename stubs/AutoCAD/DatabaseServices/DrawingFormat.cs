@@ -55,7 +55,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _loading = db;
             try
             {
-                foreach (JObject json in (JArray)root["Objects"])
+                var objects = (JArray)root["Objects"] ?? new JArray();
+                foreach (JObject json in objects)
                 {
                     var type = FindType((string)json["Type"]);
                     var obj = (DBObject)Create(type);
@@ -63,17 +64,31 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     obj._handle = long.Parse((string)json["Handle"], NumberStyles.HexNumber);
                     db._objects[obj._handle] = obj;
                 }
-                foreach (JObject json in (JArray)root["Objects"])
+                foreach (JObject json in objects)
                 {
                     var obj = db._objects[long.Parse((string)json["Handle"], NumberStyles.HexNumber)];
                     Load(obj, json);
                 }
-                var header = (JObject)root["Header"];
+                var header = (JObject)root["Header"] ?? new JObject();
                 foreach (var p in header.Properties())
                     if (p.Name != "NextHandle" && p.Value.Type != JTokenType.Null)
                         db._header[p.Name] = new ObjectId(db, long.Parse((string)p.Value, NumberStyles.HexNumber));
                 long max = db._objects.Count == 0 ? 0 : db._objects.Keys.Max();
                 db._nextHandle = Math.Max(max + 1, header["NextHandle"] == null ? 0 : long.Parse((string)header["NextHandle"], NumberStyles.HexNumber));
+                if (!db._header.ContainsKey("BlockTable"))
+                {
+                    // A hand-written drawing may list its entities only: the standard tables are added, and entities
+                    // without an owner go to model space.
+                    var given = db._objects.Values.ToList();
+                    db.BuildDefault();
+                    var modelSpace = (BlockTableRecord)db.Find(db.ModelSpaceId.OldId);
+                    foreach (var e in given.OfType<Entity>().Where(e => e._owner.IsNull))
+                    {
+                        e._owner = modelSpace.ObjectId;
+                        modelSpace._entities.Add(e.ObjectId);
+                    }
+                }
+                foreach (var o in db._objects.Values) { o._writeEnabled = false; o._isNew = false; }
             }
             finally { _loading = previous; }
         }
@@ -108,7 +123,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
                 foreach (var type in types)
                 {
-                    if (!typeof(DBObject).IsAssignableFrom(type) || type.IsAbstract) continue;
+                    // Types that need WPF do not load under Mono; they are no drawing objects anyway.
+                    try { if (!typeof(DBObject).IsAssignableFrom(type) || type.IsAbstract) continue; }
+                    catch (TypeLoadException) { continue; }
                     if (map.ContainsKey(type.Name)) clash.Add(type.Name); else map[type.Name] = type;
                 }
             }

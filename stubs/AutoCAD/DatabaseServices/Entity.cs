@@ -95,9 +95,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 var pts = BoundingPoints.ToList();
                 if (pts.Count == 0) throw new Exception(ErrorStatus.InvalidInput, "eInvalidExtents");
-                var e = new Extents3d(pts[0], pts[0]);
-                foreach (var p in pts.Skip(1)) e.AddPoint(p);
-                return e;
+                return new Extents3d(new Point3d(pts.Min(p => p.X), pts.Min(p => p.Y), pts.Min(p => p.Z)), new Point3d(pts.Max(p => p.X), pts.Max(p => p.Y), pts.Max(p => p.Z)));
             }
         }
 

@@ -61,10 +61,11 @@ namespace Autodesk.AutoCAD.Runtime
 
     public class DisposableWrapper : IDisposable
     {
-        public bool IsDisposed { get; private set; }
-        public bool AutoDelete { get; set; } = true;
+        [NonSerialized] private bool _isDisposed;
+        public bool IsDisposed => _isDisposed;
+        public bool AutoDelete { get => true; set { } }
         public IntPtr UnmanagedObject => IntPtr.Zero;
-        public virtual void Dispose() { IsDisposed = true; }
+        public virtual void Dispose() { _isDisposed = true; }
     }
 
     public class RXObject : DisposableWrapper
