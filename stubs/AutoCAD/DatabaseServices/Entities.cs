@@ -269,6 +269,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
+        public void AppendLoop(HatchLoop hatchLoop)
+        {
+            var l = new Loop { Type = (int)hatchLoop.LoopType };
+            foreach (var v in hatchLoop.Polyline) { l.Points.Add(v.Vertex); l.Bulges.Add(v.Bulge); }
+            _loops.Add(l);
+        }
+
         public HatchLoop GetLoopAt(int loopIndex)
         {
             var l = _loops[loopIndex];

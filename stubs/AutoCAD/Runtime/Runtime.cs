@@ -92,7 +92,7 @@ namespace Autodesk.AutoCAD.Runtime
         {
             get
             {
-                if (Type.Namespace != null && Type.Namespace.StartsWith("Autodesk.Civil")) return "AECC_" + Type.Name.ToUpperInvariant();
+                if (Type.Namespace != null && Type.Namespace.StartsWith("Autodesk.Civil")) return "AECC_" + System.Text.RegularExpressions.Regex.Replace(Type.Name, "(?<=[a-z])(?=[A-Z])", "_").ToUpperInvariant();
                 return dxfNames.TryGetValue(Type.Name, out var n) ? n : Type.Name.ToUpperInvariant();
             }
         }

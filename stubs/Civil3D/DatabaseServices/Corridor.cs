@@ -1,0 +1,131 @@
+// Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): corridors (baselines with their regions),
+// assemblies and subassemblies, pipe and pressure networks with their parts, point groups and description keys;
+// all plain data kept in the drawing.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    public class Corridor : Feature
+    {
+        private List<Baseline> _baselines = new List<Baseline>();
+        public IEnumerable<Baseline> Baselines => _baselines;
+    }
+
+    public class Baseline
+    {
+        public string Name { get; set; }
+        public ObjectId AlignmentId { get; set; }
+        public ObjectId ProfileId { get; set; }
+        public List<BaselineRegion> BaselineRegions { get; set; } = new List<BaselineRegion>();
+    }
+
+    public class BaselineRegion
+    {
+        public string Name { get; set; }
+        public double StartStation { get; set; }
+        public double EndStation { get; set; }
+        public ObjectId AssemblyId { get; set; }
+    }
+
+    public class CorridorCollection : IEnumerable<ObjectId>
+    {
+        private readonly Database _db;
+        internal CorridorCollection(Database db) { _db = db; }
+        public int Count => CivilDb.All<Corridor>(_db).Count();
+        public ObjectId this[string name] => CivilDb.All<Corridor>(_db).FirstOrDefault(c => c.Name == name)?.ObjectId ?? ObjectId.Null;
+        public IEnumerator<ObjectId> GetEnumerator() => CivilDb.Ids<Corridor>(_db).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class Assembly : Entity
+    {
+        private Point3d _location;
+        public Point3d Location => _location;
+        public ObjectIdCollection GetSubassemblyIds() => CivilDb.Ids<Subassembly>(Database, s => s.AssemblyId == ObjectId);
+        protected override IEnumerable<Point3d> BoundingPoints => new[] { _location };
+    }
+
+    public class Subassembly : Entity
+    {
+        private ObjectId _assembly;
+        private Point3d _origin;
+        public ObjectId AssemblyId => _assembly;
+        public Point3d Origin => _origin;
+    }
+
+    public class Network : Entity
+    {
+        public ObjectIdCollection GetPipeIds() => CivilDb.Ids<Pipe>(Database, p => p.NetworkId == ObjectId);
+        public ObjectIdCollection GetStructureIds() => CivilDb.Ids<Structure>(Database, p => p.NetworkId == ObjectId);
+        public ObjectIdCollection GetPartIds() => CivilDb.Ids<Part>(Database, p => p.NetworkId == ObjectId);
+    }
+
+    public abstract class Part : Entity
+    {
+        private ObjectId _network;
+        public ObjectId NetworkId => _network;
+    }
+
+    public class Pipe : Part
+    {
+        private Point3d _startPoint, _endPoint;
+        public override Point3d StartPoint { get => _startPoint; set { AssertWriteEnabled(); _startPoint = value; } }
+        public override Point3d EndPoint { get => _endPoint; set { AssertWriteEnabled(); _endPoint = value; } }
+    }
+
+    public class Structure : Part
+    {
+        private Point3d _position;
+        public Point3d Position => _position;
+    }
+
+    public class PressurePipeNetwork : Entity
+    {
+        public ObjectIdCollection GetPipeIds() => CivilDb.Ids<PressurePipe>(Database, p => p.NetworkId == ObjectId);
+    }
+
+    public abstract class PressurePart : Entity
+    {
+        private ObjectId _network;
+        public ObjectId NetworkId => _network;
+    }
+
+    public class PressurePipe : PressurePart { }
+
+    public class PointGroup : DBObject
+    {
+        private string _name = string.Empty;
+        public string Name => _name;
+    }
+
+    public class PointGroupCollection : IEnumerable<ObjectId>
+    {
+        private readonly Database _db;
+        internal PointGroupCollection(Database db) { _db = db; }
+        public IEnumerator<ObjectId> GetEnumerator() => CivilDb.Ids<PointGroup>(_db).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class PointDescriptionKeySet : DBObject
+    {
+        private string _name = string.Empty;
+        public string Name => _name;
+        public ObjectIdCollection GetPointDescriptionKeyIds() => CivilDb.Ids<PointDescriptionKey>(Database, k => k.OwnerId == ObjectId);
+    }
+
+    public class PointDescriptionKey : DBObject
+    {
+        private string _name = string.Empty;
+        public string Name => _name;
+        public string DisplayName => _name;
+    }
+
+    public static class PointDescriptionKeySetCollection
+    {
+        public static ObjectIdCollection GetPointDescriptionKeySets(Database database) => CivilDb.Ids<PointDescriptionKeySet>(database);
+    }
+}

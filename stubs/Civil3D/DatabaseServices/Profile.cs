@@ -1,0 +1,115 @@
+// Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): profiles, profile views with their bands,
+// sample line groups and sample lines. A profile is its PVIs (station, elevation, parabolic curve length).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.Civil
+{
+    public enum BandType
+    {
+        Profile, ProfileVerticalGeometry, AlignmentGeometry, Superelevation, SectionData, SectionSegment,
+        ProfileViewPipeNetwork, SectionView, ProfileViewPressureNetwork, PipeNetwork = ProfileViewPipeNetwork
+    }
+}
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    public class ProfilePVI
+    {
+        public double Station { get; set; }
+        public double Elevation { get; set; }
+        public double VerticalCurveLength { get; set; }
+    }
+
+    public class Profile : Feature
+    {
+        private ObjectId _alignment;
+        private List<ProfilePVI> _pVIs = new List<ProfilePVI>();
+
+        public ObjectId AlignmentId => _alignment;
+        public IList<ProfilePVI> PVIs => _pVIs.OrderBy(p => p.Station).ToList();
+        public double StartingStation => _pVIs.Count == 0 ? 0 : _pVIs.Min(p => p.Station);
+        public double EndingStation => _pVIs.Count == 0 ? 0 : _pVIs.Max(p => p.Station);
+
+        /// <summary>The elevation on the tangents between the PVIs, with a parabola of the PVI's curve length around it.</summary>
+        public double ElevationAt(double station)
+        {
+            var pvis = PVIs;
+            if (pvis.Count == 0 || station < pvis[0].Station - 1e-9 || station > pvis[pvis.Count - 1].Station + 1e-9)
+                throw new ArgumentException("The station is outside the profile.", nameof(station));
+            int i = 0;
+            while (i < pvis.Count - 2 && station > pvis[i + 1].Station) i++;
+            double Grade(int k) => (pvis[k + 1].Elevation - pvis[k].Elevation) / (pvis[k + 1].Station - pvis[k].Station);
+            double tangent = pvis.Count == 1 ? pvis[0].Elevation : pvis[i].Elevation + Grade(i) * (station - pvis[i].Station);
+            // a vertical curve around an inner PVI replaces the tangents within half its length on either side
+            for (int k = 1; k < pvis.Count - 1; k++)
+            {
+                double half = pvis[k].VerticalCurveLength / 2;
+                if (half <= 0 || station < pvis[k].Station - half || station > pvis[k].Station + half) continue;
+                double g1 = Grade(k - 1), g2 = Grade(k), x = station - (pvis[k].Station - half);
+                return pvis[k].Elevation - g1 * half + g1 * x + (g2 - g1) / (4 * half) * x * x;
+            }
+            return tangent;
+        }
+    }
+
+    public class ProfileView : Feature
+    {
+        private ObjectId _alignment;
+        private ProfileViewBandSet _bands = new ProfileViewBandSet();
+        public ObjectId AlignmentId => _alignment;
+        public ProfileViewBandSet Bands => _bands;
+    }
+
+    public enum BandLocationType { Top, Bottom }
+
+    public class ProfileViewBandSet
+    {
+        private List<ProfileViewBandItem> _top = new List<ProfileViewBandItem>();
+        private List<ProfileViewBandItem> _bottom = new List<ProfileViewBandItem>();
+        public ProfileViewBandItemCollection GetTopBandItems() => new ProfileViewBandItemCollection(_top.Select(b => b.Copy()));
+        public ProfileViewBandItemCollection GetBottomBandItems() => new ProfileViewBandItemCollection(_bottom.Select(b => b.Copy()));
+        public void SetTopBandItems(ProfileViewBandItemCollection items) => _top = items.Select(b => b.Copy()).ToList();
+        public void SetBottomBandItems(ProfileViewBandItemCollection items) => _bottom = items.Select(b => b.Copy()).ToList();
+    }
+
+    public class ProfileViewBandItem
+    {
+        public BandType BandType { get; set; }
+        public ObjectId BandStyleId { get; set; }
+        public ObjectId DataSourceId { get; set; }
+        public ObjectId Profile1Id { get; set; }
+        public ObjectId Profile2Id { get; set; }
+        internal ProfileViewBandItem Copy() => (ProfileViewBandItem)MemberwiseClone();
+    }
+
+    public class ProfileViewBandItemCollection : IEnumerable<ProfileViewBandItem>
+    {
+        private readonly List<ProfileViewBandItem> _items;
+        internal ProfileViewBandItemCollection(IEnumerable<ProfileViewBandItem> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public ProfileViewBandItem this[int index] => _items[index];
+        public IEnumerator<ProfileViewBandItem> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class SampleLineGroup : DBObject
+    {
+        private string _name = string.Empty;
+        private ObjectId _parentAlignment;
+        public string Name { get => _name; set { AssertWriteEnabled(); _name = value; } }
+        public ObjectId ParentAlignmentId => _parentAlignment;
+        public ObjectIdCollection GetSampleLineIds() => CivilDb.Ids<SampleLine>(Database, s => s.GroupId == ObjectId);
+    }
+
+    public class SampleLine : Entity
+    {
+        private ObjectId _group;
+        private double _station;
+        public ObjectId GroupId => _group;
+        public double Station => _station;
+    }
+}
