@@ -14,10 +14,17 @@ namespace Autodesk.Civil
     public enum TextJustificationType { Left = 1, Center = 2, Right = 3, MiddleCenter = 5 }
 }
 
+namespace Autodesk.Civil.Land
+{
+    public enum SurfaceType { TinSurface = 0, GridSurface = 1, TinVolumeSurface = 2, GridVolumeSurface = 3 }
+}
+
 namespace Autodesk.Civil.DatabaseServices
 {
     public abstract class Surface : Feature
     {
+        public abstract Autodesk.Civil.Land.SurfaceType SurfaceType { get; }
+
         private List<SurfaceAnalysisElevationData> _elevationAnalysis = new List<SurfaceAnalysisElevationData>();
 
         public SurfaceAnalysis Analysis => new SurfaceAnalysis(this);
@@ -50,6 +57,8 @@ namespace Autodesk.Civil.DatabaseServices
     public class TinSurface : Surface
     {
         private List<Point3d> _points = new List<Point3d>();
+
+        public override Autodesk.Civil.Land.SurfaceType SurfaceType => Autodesk.Civil.Land.SurfaceType.TinSurface;
 
         public static ObjectId Create(Database database, string surfaceName)
             => CivilDb.AppendToModelSpace(database, new TinSurface { Name = surfaceName });

@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions.UI.EditorInput;
-using AutoCAD.Extensions.UI.ErrorHandling;
 using AutoCAD.Extensions.Civil.ApplicationServices.Tag;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.EditorInput;

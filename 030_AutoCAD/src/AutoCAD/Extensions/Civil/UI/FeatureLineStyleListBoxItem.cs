@@ -6,7 +6,7 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
+using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 

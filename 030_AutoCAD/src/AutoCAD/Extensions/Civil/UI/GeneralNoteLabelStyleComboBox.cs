@@ -6,10 +6,9 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
-using ObjectId=AutoCAD.Extensions.DatabaseServices.ObjectId;
+using AutoCAD.Extensions.DatabaseServices;
 
 
 namespace AutoCAD.Extensions.Civil.UI {

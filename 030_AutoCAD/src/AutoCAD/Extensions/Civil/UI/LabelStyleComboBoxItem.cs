@@ -8,7 +8,7 @@ using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.UI.Controls;
-using ObjectId=AutoCAD.Extensions.DatabaseServices.ObjectId;
+using AutoCAD.Extensions.DatabaseServices;
 
 
 namespace AutoCAD.Extensions.Civil.UI {

@@ -1,4 +1,3 @@
-using AutoCAD.Extensions.Civil.UI.Dialogs;
 using System.Windows;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
@@ -6,7 +5,6 @@ using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 

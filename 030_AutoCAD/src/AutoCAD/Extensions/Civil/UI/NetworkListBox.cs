@@ -5,7 +5,6 @@ using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 

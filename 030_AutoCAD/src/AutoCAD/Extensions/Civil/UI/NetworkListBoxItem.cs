@@ -1,4 +1,3 @@
-using AutoCAD.Extensions.Civil.UI.Dialogs;
 using System.Windows;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
@@ -7,7 +6,6 @@ using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 

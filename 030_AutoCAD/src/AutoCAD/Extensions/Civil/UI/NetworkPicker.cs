@@ -1,4 +1,3 @@
-using AutoCAD.Extensions.Civil.UI.Dialogs;
 using System.Windows;
 using System.Windows.Controls;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -8,7 +7,6 @@ using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.Civil.Properties;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 
@@ -33,7 +31,7 @@ namespace AutoCAD.Extensions.Civil.UI {
     /// </summary>
     static NetworkPicker() {
       PickMessageProperty = DependencyProperty.Register("PickMessage", typeof(string), typeof(NetworkPicker),
-        new PropertyMetadata(Resources.PickNetwork));
+        new PropertyMetadata(Properties.Resources.PickNetwork));
       UpdateMetadata(typeof(NetworkPicker));
     }
 

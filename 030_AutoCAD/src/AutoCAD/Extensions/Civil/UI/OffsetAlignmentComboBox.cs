@@ -7,7 +7,6 @@ using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Runtime;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.Civil.Properties;
-using AutoCAD.Extensions.Dialogs;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.UI.Controls;
 
@@ -32,7 +31,7 @@ namespace AutoCAD.Extensions.Civil.UI {
     /// </summary>
     static OffsetAlignmentPicker() {
       PickMessageProperty = DependencyProperty.Register("PickMessage", typeof(string), typeof(OffsetAlignmentPicker),
-        new PropertyMetadata(Resources.PickOffsetAlignment));
+        new PropertyMetadata(Properties.Resources.PickOffsetAlignment));
       UpdateMetadata(typeof(OffsetAlignmentPicker));
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using System.Linq;
 using System.Windows;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -8,7 +7,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.DatabaseServices.Styles;
 using AutoCAD.Extensions;
 using AutoCAD.Extensions.UI.Controls;
-using ObjectId=AutoCAD.Extensions.DatabaseServices.ObjectId;
+using AutoCAD.Extensions.DatabaseServices;
 
 
 namespace AutoCAD.Extensions.Civil.UI {

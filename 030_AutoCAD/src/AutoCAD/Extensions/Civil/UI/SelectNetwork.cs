@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using System.Windows;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
-using AutoCAD.Extensions.Civil.UI.Dialogs;
 using AutoCAD.Extensions.UI.Controls;
 using AutoCAD.Extensions.UI.Dialogs;
 

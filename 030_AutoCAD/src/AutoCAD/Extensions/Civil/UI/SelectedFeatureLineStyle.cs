@@ -1,5 +1,4 @@
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using System.Windows;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;

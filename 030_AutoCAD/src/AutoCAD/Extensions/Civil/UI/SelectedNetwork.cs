@@ -1,13 +1,11 @@
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Dialogs;
 using System.Windows;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions;
-using AutoCAD.Extensions.Civil.UI.Dialogs;
 using AutoCAD.Extensions.UI.Controls;
 
 

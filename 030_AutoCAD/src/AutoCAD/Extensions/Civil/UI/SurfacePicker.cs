@@ -14,7 +14,12 @@ public class SurfacePicker : SurfaceComboBox
 {
   public static readonly DependencyProperty PickMessageProperty =
     DependencyProperty.Register(nameof(PickMessage), typeof(string), typeof(SurfacePicker),
-      new PropertyMetadata(Resources.PickSurface));
+      new PropertyMetadata(Properties.Resources.PickSurface));
+
+  public static readonly DependencyProperty SurfaceIdProperty =
+    DependencyProperty.Register(nameof(SurfaceId), typeof(ObjectId<Surface>), typeof(SurfacePicker),
+      new FrameworkPropertyMetadata(ObjectId<Surface>.Null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+        (d, e) => ((SurfacePicker)d).SelectedItem = e.NewValue));
 
   static SurfacePicker()
   {
@@ -25,6 +30,22 @@ public class SurfacePicker : SurfaceComboBox
   {
     get => (string)GetValue(PickMessageProperty);
     set => SetValue(PickMessageProperty, value);
+  }
+
+  /// <summary>
+  /// The selected surface, kept in step with the selection both ways.
+  /// </summary>
+  public ObjectId<Surface> SurfaceId
+  {
+    get => (ObjectId<Surface>)GetValue(SurfaceIdProperty);
+    set => SetValue(SurfaceIdProperty, value);
+  }
+
+  protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+  {
+    base.OnSelectionChanged(e);
+    if (SelectedItem is ObjectId<Surface> surfaceId)
+      SurfaceId = surfaceId;
   }
 
   public override void OnApplyTemplate()
