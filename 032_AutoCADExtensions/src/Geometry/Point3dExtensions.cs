@@ -68,7 +68,7 @@ namespace AutoCAD.Extensions.Geometry
         /// Arithmetic mean of the points, e.g. (0,0,0) and (2,4,6) give (1,2,3). An empty array
         /// divides by zero, which for doubles yields NaN coordinates, not an exception.
         /// </summary>
-        public static Point3d Centroid (params Point3d[] points)
+        public static Point3d Centroid (this Point3d[] points)
         {
             // Point3d does not support adding two points with +, so the private add sums them
             // coordinate by coordinate.

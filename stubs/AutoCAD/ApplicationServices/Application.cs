@@ -206,5 +206,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static object GetSystemVariable(string name) => Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable(name);
         public static void SetSystemVariable(string name, object value) => Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable(name, value);
         public static void ShowAlertDialog(string message) => Autodesk.AutoCAD.ApplicationServices.Application.ShowAlertDialog(message);
+        public static bool? ShowModalWindow(System.Windows.Window window) => Autodesk.AutoCAD.ApplicationServices.Application.ShowModalWindow(window);
     }
 }

@@ -78,6 +78,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _extensionDictionary = _database.AddObject(dict, ObjectId);
         }
 
+        /// <summary>Takes over the other object's state; owner and extension dictionary stay this object's own.</summary>
+        public void CopyFrom(RXObject source)
+        {
+            AssertWriteEnabled();
+            var owner = _owner;
+            var extensionDictionary = _extensionDictionary;
+            DrawingFormat.Load(this, DrawingFormat.Save(source));
+            _owner = owner;
+            _extensionDictionary = extensionDictionary;
+        }
+
         public void ReleaseExtensionDictionary() { _extensionDictionary = ObjectId.Null; }
 
         public void Erase() => Erase(true);

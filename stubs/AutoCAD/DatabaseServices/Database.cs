@@ -197,6 +197,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void Save() => SaveAs(Filename, DwgVersion.Current);
 
+        public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
+            => Cloning.CloneBlocks(this, identifiers, mapping, cloning);
+
+        /// <summary>Defines (or redefines) the block <paramref name="blockName"/> from the source database's model space.</summary>
+        public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
+        {
+            var mapping = new IdMapping();
+            var copies = new List<DBObject>();
+            var id = Cloning.CloneBlock(this, (BlockTableRecord)dataBase.Find(dataBase.ModelSpaceId.OldId), blockName, mapping, DuplicateRecordCloning.Replace, copies);
+            foreach (var copy in copies) Cloning.Remap(copy, mapping);
+            return id;
+        }
+
+        public void LoadLineTypeFile(string lineTypeName, string fileName) => Cloning.LoadLineType(this, lineTypeName, fileName);
+
         public void Dispose() { IsDisposed = true; }
     }
 

@@ -256,9 +256,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Xrecord : DBObject
+    public class Xrecord : DBObject, IEnumerable<TypedValue>
     {
         private ResultBuffer _data;
+        public IEnumerator<TypedValue> GetEnumerator() => ((IEnumerable<TypedValue>)(_data?.AsArray() ?? new TypedValue[0])).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public ResultBuffer Data { get => _data == null ? null : new ResultBuffer(_data.AsArray()); set => _data = value == null ? null : new ResultBuffer(value.AsArray()); }
         public bool XlateReferences { get; set; } = true;
     }

@@ -1,8 +1,9 @@
-// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.Geometry): Extents3d, written from the project's callers.
+// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices, as in AutoCAD): Extents3d, written from the project's callers.
 // A default Extents3d (both corners at the origin) counts as empty: the first point or extents added replaces it.
 using System;
+using Autodesk.AutoCAD.Geometry;
 
-namespace Autodesk.AutoCAD.Geometry
+namespace Autodesk.AutoCAD.DatabaseServices
 {
     public struct Extents3d
     {

@@ -21,3 +21,29 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public int PitchAndFamily { get; }
     }
 }
+
+namespace Autodesk.AutoCAD.GraphicsInterface
+{
+    public enum TransientDrawingMode { DirectShortTerm = 0, Highlight = 1, DirectTopmost = 2, Main = 3, Contrast = 4 }
+
+    /// <summary>Keeps the transient graphics shown; nothing is drawn here.</summary>
+    public class TransientManager : RXObject
+    {
+        private readonly System.Collections.Generic.List<(Drawable Drawable, TransientDrawingMode Mode, int SubDrawingMode)> _transients = new System.Collections.Generic.List<(Drawable, TransientDrawingMode, int)>();
+
+        public static TransientManager CurrentTransientManager { get; } = new TransientManager();
+
+        public bool AddTransient(Drawable drawable, TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
+        {
+            _transients.Add((drawable, mode, subDrawingMode));
+            return true;
+        }
+
+        public void UpdateTransient(Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) { }
+
+        public bool EraseTransient(Drawable drawable, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers) => _transients.RemoveAll(t => t.Drawable == drawable) > 0;
+
+        public void EraseTransients(TransientDrawingMode mode, int subDrawingMode, Autodesk.AutoCAD.Geometry.IntegerCollection viewportNumbers)
+            => _transients.RemoveAll(t => t.Mode == mode && t.SubDrawingMode == subDrawingMode);
+    }
+}

@@ -10,7 +10,7 @@ namespace AutoCAD.Extensions.ApplicationServices
     /// <summary>
     /// Provides route to Extension Methods for DocumentExtensions
     /// </summary>
-    public static class DocumentExtensions
+    public static partial class DocumentExtensions
     {
     }
 }

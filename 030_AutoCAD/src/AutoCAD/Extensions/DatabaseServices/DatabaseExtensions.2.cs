@@ -6,7 +6,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     /// <summary>
     /// Provides route to Extension Methods for DatabaseExtensions.
     /// </summary>
-    public static class DatabaseExtensions
+    public static partial class DatabaseExtensions
     {
     }
 }

@@ -9,7 +9,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     /// Model-space queries returning object ids; filters run against each entity's layer name or
     /// runtime class.
     /// </summary>
-    public static class DatabaseExtensions
+    public static partial class DatabaseExtensions
     {
         /// <summary>
         /// Filter all entities within the current model space by multiple layer names.

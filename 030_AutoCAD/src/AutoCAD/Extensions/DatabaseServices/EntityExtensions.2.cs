@@ -7,7 +7,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     /// <summary>
     /// Holder for extension methods on Entity.
     /// </summary>
-    public static class EntityExtensions
+    public static partial class EntityExtensions
     {
     }
 }

@@ -12,7 +12,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     /// Helpers that add, delete and inspect entities; most wrap their work in a TransactionHelper
     /// transaction so callers need not open one.
     /// </summary>
-    public static class EntityExtensions
+    public static partial class EntityExtensions
     {
         /// <summary>
         /// Adds to the current space of the working database, so the target depends on which

@@ -21,7 +21,7 @@ namespace AutoCAD.Extensions.DatabaseServices
             // drawing.
             return TransactionHelper.Wrap(id.Database, ta =>
             {
-                using var entity = ta.GetObject(id, OpenMode.ForRead);
+                using var entity = ta.GetObject(id, OpenMode.ForWrite);
 
                 return Get(entity, application, openMode);
             });
@@ -34,9 +34,10 @@ namespace AutoCAD.Extensions.DatabaseServices
                 var extensionDictionaryId = dbObject.ExtensionDictionary;
                 if (extensionDictionaryId.IsNull)
                 {
-                    // The object must be open for write for this to succeed; it is opened ForRead
-                    // above, so callers depend on it being writable.
-                    extensionDictionaryId = dbObject.CreateExtensionDictionary();
+                    // The object must be open for write for this to succeed; Get(ObjectId, …) opens
+                    // it ForWrite, other callers must pass it writable.
+                    dbObject.CreateExtensionDictionary();
+                    extensionDictionaryId = dbObject.ExtensionDictionary;
                 }
 
                 var extensionDictionary = (DBDictionary)extensionDictionaryId.GetObject(OpenMode.ForWrite);

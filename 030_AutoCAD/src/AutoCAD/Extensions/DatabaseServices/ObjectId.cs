@@ -12,7 +12,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     /// This object is used as a reference (identifier) to Objects(DBObjects) in the Database.
     /// Specifying the type of Object the ObjectId represents.
     /// </summary>
-    public struct ObjectId<T> where T : DBObject
+    public struct ObjectId<T> : IObjectId<T>, IComparable<ObjectId<T>> where T : DBObject
     {
             #region ObjectId Properties
 

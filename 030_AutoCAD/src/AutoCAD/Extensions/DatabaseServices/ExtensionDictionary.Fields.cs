@@ -1,0 +1,9 @@
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace AutoCAD.Extensions.DatabaseServices
+{
+    public partial class ExtensionDictionary
+    {
+        private readonly DBDictionary _dbDictionary;
+    }
+}
