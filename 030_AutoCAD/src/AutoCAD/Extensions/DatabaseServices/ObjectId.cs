@@ -170,6 +170,8 @@ namespace AutoCAD.Extensions.DatabaseServices
         /// <param name="ta">Transaction to use.</param>
         /// <param name="openMode"></param>
         /// <returns></returns>
+        public T GetObject( Transaction ta ) => GetObject( ta, OpenMode.ForRead );
+
         public T GetObject( Transaction ta, OpenMode openMode )
         {
             // With no transaction given, falls back to the top-transaction overload and its check.
