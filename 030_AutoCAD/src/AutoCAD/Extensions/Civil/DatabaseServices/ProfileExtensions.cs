@@ -4,6 +4,7 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions.UI.EditorInput;
+using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.Civil.ApplicationServices.Tag;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.EditorInput;
