@@ -96,6 +96,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         private Document _active;
 
         public Document MdiActiveDocument { get => _active; set { _active = value; DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); } }
+        public Document CurrentDocument => _active;
         public int Count => _documents.Count;
         public bool IsApplicationContext => false;
         public bool DocumentActivationEnabled { get; set; } = true;

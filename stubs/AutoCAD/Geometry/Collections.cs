@@ -11,23 +11,18 @@ namespace Autodesk.AutoCAD.Geometry
         private readonly List<Point3d> _items = new List<Point3d>();
 
         public Point3dCollection() { }
-        public Point3dCollection(Point3d[] items) { _items.AddRange(items); }
 
         public int Count => _items.Count;
         public Point3d this[int index] { get => _items[index]; set => _items[index] = value; }
         public int Add(Point3d value) { _items.Add(value); return _items.Count - 1; }
-        public void AddRange(Point3dCollection values) { _items.AddRange(values._items); }
         public void Insert(int index, Point3d value) => _items.Insert(index, value);
         public void Remove(Point3d value) => _items.Remove(value);
         public void RemoveAt(int index) => _items.RemoveAt(index);
         public void Clear() => _items.Clear();
         public bool Contains(Point3d value) => _items.Contains(value);
         public int IndexOf(Point3d value) => _items.IndexOf(value);
-        public void CopyTo(Point3d[] array, int index) => _items.CopyTo(array, index);
-        public Point3d[] ToArray() => _items.ToArray();
         public IEnumerator<Point3d> GetEnumerator() => _items.GetEnumerator();
         public void Dispose() { }
-        public bool IsDisposed => false;
 
         object IList.this[int index] { get => _items[index]; set => _items[index] = (Point3d)value; }
         bool IList.IsReadOnly => false;
@@ -48,23 +43,18 @@ namespace Autodesk.AutoCAD.Geometry
         private readonly List<int> _items = new List<int>();
 
         public IntegerCollection() { }
-        public IntegerCollection(int[] items) { _items.AddRange(items); }
 
         public int Count => _items.Count;
         public int this[int index] { get => _items[index]; set => _items[index] = value; }
         public int Add(int value) { _items.Add(value); return _items.Count - 1; }
-        public void AddRange(IntegerCollection values) { _items.AddRange(values._items); }
         public void Insert(int index, int value) => _items.Insert(index, value);
         public void Remove(int value) => _items.Remove(value);
         public void RemoveAt(int index) => _items.RemoveAt(index);
         public void Clear() => _items.Clear();
         public bool Contains(int value) => _items.Contains(value);
         public int IndexOf(int value) => _items.IndexOf(value);
-        public void CopyTo(int[] array, int index) => _items.CopyTo(array, index);
-        public int[] ToArray() => _items.ToArray();
         public IEnumerator<int> GetEnumerator() => _items.GetEnumerator();
         public void Dispose() { }
-        public bool IsDisposed => false;
 
         object IList.this[int index] { get => _items[index]; set => _items[index] = (int)value; }
         bool IList.IsReadOnly => false;
@@ -84,23 +74,18 @@ namespace Autodesk.AutoCAD.Geometry
         private readonly List<Curve2d> _items = new List<Curve2d>();
 
         public Curve2dCollection() { }
-        public Curve2dCollection(Curve2d[] items) { _items.AddRange(items); }
 
         public int Count => _items.Count;
         public Curve2d this[int index] { get => _items[index]; set => _items[index] = value; }
         public int Add(Curve2d value) { _items.Add(value); return _items.Count - 1; }
-        public void AddRange(Curve2dCollection values) { _items.AddRange(values._items); }
         public void Insert(int index, Curve2d value) => _items.Insert(index, value);
         public void Remove(Curve2d value) => _items.Remove(value);
         public void RemoveAt(int index) => _items.RemoveAt(index);
         public void Clear() => _items.Clear();
         public bool Contains(Curve2d value) => _items.Contains(value);
         public int IndexOf(Curve2d value) => _items.IndexOf(value);
-        public void CopyTo(Curve2d[] array, int index) => _items.CopyTo(array, index);
-        public Curve2d[] ToArray() => _items.ToArray();
         public IEnumerator<Curve2d> GetEnumerator() => _items.GetEnumerator();
         public void Dispose() { }
-        public bool IsDisposed => false;
 
         object IList.this[int index] { get => _items[index]; set => _items[index] = (Curve2d)value; }
         bool IList.IsReadOnly => false;

@@ -10,14 +10,12 @@ namespace Autodesk.AutoCAD.Geometry
 {
     public abstract class Entity2d : IDisposable
     {
-        public bool IsDisposed { get; private set; }
-        public void Dispose() { IsDisposed = true; }
-        public abstract Entity2d TransformBy(Matrix2d transform);
+        public void Dispose() { }
     }
 
     public class PointOnCurve2d
     {
-        public PointOnCurve2d(Curve2d curve, double parameter)
+        internal PointOnCurve2d(Curve2d curve, double parameter)
         {
             Curve = curve;
             Parameter = parameter;
@@ -27,8 +25,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Curve2d Curve { get; }
         public double Parameter { get; }
         public Point2d Point { get; }
-        public Point2d GetPoint() => Point;
-        public double GetParameter() => Parameter;
     }
 
     public abstract class Curve2d : Entity2d
@@ -43,27 +39,15 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double GetParameterOf(Point2d point) => ClosestParameter(point);
         public PointOnCurve2d GetClosestPointTo(Point2d point) => new PointOnCurve2d(this, ClosestParameter(point));
-        public PointOnCurve2d GetClosestPointTo(Point2d point, Tolerance tol) => GetClosestPointTo(point);
         // The foot of the perpendicular from the point (the closest point for lines and arcs).
         public PointOnCurve2d GetNormalPoint(Point2d point) => GetClosestPointTo(point);
         public double GetDistanceTo(Point2d point) => point.DistanceTo(EvaluatePoint(ClosestParameter(point)));
-        public double GetDistanceTo(Point2d point, Tolerance tol) => GetDistanceTo(point);
-        public bool IsOn(Point2d point) => IsOn(point, Tolerance.Global);
-        public bool IsOn(Point2d point, Tolerance tol) => GetDistanceTo(point) <= tol.EqualPoint;
         public abstract double GetLength(double fromParameter, double toParameter);
-        public double GetLength(double fromParameter, double toParameter, double tolerance) => GetLength(fromParameter, toParameter);
-
-        public PointOnCurve2d[] GetSamplePoints(int numSample)
-        {
-            if (numSample < 2) numSample = 2;
-            double a = StartParameter, b = EndParameter;
-            return Enumerable.Range(0, numSample).Select(i => new PointOnCurve2d(this, a + (b - a) * i / (numSample - 1))).ToArray();
-        }
 
         internal abstract bool InRange(double parameter, Tolerance tol);
 
         public Point2d[] IntersectWith(Curve2d other) => IntersectWith(other, Tolerance.Global);
-        public Point2d[] IntersectWith(Curve2d other, Tolerance tol)
+        private Point2d[] IntersectWith(Curve2d other, Tolerance tol)
         {
             switch (this, other)
             {
@@ -142,7 +126,6 @@ namespace Autodesk.AutoCAD.Geometry
         internal override bool InRange(double t, Tolerance tol) => true;
         internal virtual double Clamp(double t) => t;
 
-        public Point2d PointOnLine => _p;
         public Vector2d Direction => _d.GetNormal();
 
         public override Point2d EvaluatePoint(double t) => _p + _d * t;
@@ -150,22 +133,6 @@ namespace Autodesk.AutoCAD.Geometry
         internal override double StartParameter => double.NegativeInfinity;
         internal override double EndParameter => double.PositiveInfinity;
         public override double GetLength(double fromParameter, double toParameter) => Math.Abs(toParameter - fromParameter) * _d.Length;
-
-        public bool IsParallelTo(LinearEntity2d line) => _d.IsParallelTo(line._d);
-        public bool IsParallelTo(LinearEntity2d line, Tolerance tol) => _d.IsParallelTo(line._d, tol);
-        public bool IsPerpendicularTo(LinearEntity2d line) => _d.IsPerpendicularTo(line._d);
-        public bool IsColinearTo(LinearEntity2d line) => IsColinearTo(line, Tolerance.Global);
-        public bool IsColinearTo(LinearEntity2d line, Tolerance tol) =>
-            _d.IsParallelTo(line._d, tol) && new Line2d(_p, _d).GetDistanceTo(line._p) <= tol.EqualPoint;
-        public Line2d GetPerpendicularLine(Point2d point) => new Line2d(point, _d.GetPerpendicularVector());
-
-        public override Entity2d TransformBy(Matrix2d m)
-        {
-            var q = (_p + _d).TransformBy(m);
-            _p = _p.TransformBy(m);
-            _d = q - _p;
-            return this;
-        }
     }
 
     public class Line2d : LinearEntity2d
@@ -173,15 +140,11 @@ namespace Autodesk.AutoCAD.Geometry
         public Line2d() : base(Point2d.Origin, Vector2d.XAxis) { }
         public Line2d(Point2d point, Vector2d vector) : base(point, vector) { }
         public Line2d(Point2d point1, Point2d point2) : base(point1, point2 - point1) { }
-        public void Set(Point2d point1, Point2d point2) { _p = point1; _d = point2 - point1; }
-        public void Set(Point2d point, Vector2d vector) { _p = point; _d = vector; }
     }
 
     public class LineSegment2d : LinearEntity2d
     {
-        public LineSegment2d() : base(Point2d.Origin, Vector2d.XAxis) { }
         public LineSegment2d(Point2d startPoint, Point2d endPoint) : base(startPoint, endPoint - startPoint) { }
-        public LineSegment2d(Point2d point, Vector2d vector) : base(point, vector) { }
 
         internal override bool InRange(double t, Tolerance tol)
         {
@@ -194,10 +157,8 @@ namespace Autodesk.AutoCAD.Geometry
 
         public override Point2d StartPoint => _p;
         public override Point2d EndPoint => _p + _d;
-        public Point2d MidPoint => _p + _d * 0.5;
         public double Length => _d.Length;
         public Line2d GetLine() => new Line2d(_p, _d);
-        public void Set(Point2d startPoint, Point2d endPoint) { _p = startPoint; _d = endPoint - startPoint; }
     }
 
     public class CircularArc2d : Curve2d
@@ -208,8 +169,6 @@ namespace Autodesk.AutoCAD.Geometry
         private double _startAngle;
         private double _endAngle;
         private bool _clockwise;
-
-        public CircularArc2d() : this(Point2d.Origin, 1.0) { }
 
         // A full counterclockwise circle starting on the X axis.
         public CircularArc2d(Point2d center, double radius) : this(center, radius, 0, 2 * Math.PI, Vector2d.XAxis, false) { }
@@ -224,35 +183,12 @@ namespace Autodesk.AutoCAD.Geometry
             _clockwise = isClockWise;
         }
 
-        // The arc from startPoint through point to endPoint; it starts at angle 0.
-        public CircularArc2d(Point2d startPoint, Point2d point, Point2d endPoint)
-        {
-            var a = point - startPoint;
-            var b = endPoint - startPoint;
-            double cross = a.X * b.Y - a.Y * b.X;
-            if (Math.Abs(cross) <= Tolerance.Global.EqualVector * a.Length * b.Length)
-                throw new ArgumentException("CircularArc2d: the three points are collinear.");
-            double ux = (b.Y * a.LengthSqrd - a.Y * b.LengthSqrd) / (2 * cross);
-            double uy = (a.X * b.LengthSqrd - b.X * a.LengthSqrd) / (2 * cross);
-            _center = startPoint + new Vector2d(ux, uy);
-            _radius = Math.Sqrt(ux * ux + uy * uy);
-            _ref = (startPoint - _center).GetNormal();
-            _clockwise = cross < 0;
-            _startAngle = 0;
-            _endAngle = SweepTo(endPoint - _center);
-        }
-
         public Point2d Center => _center;
         public double Radius => _radius;
         public Vector2d ReferenceVector => _ref;
         public double StartAngle => _startAngle;
         public double EndAngle => _endAngle;
         public bool IsClockWise => _clockwise;
-        public bool IsClosed() => _endAngle - _startAngle >= 2 * Math.PI - 1e-12;
-
-        public void SetCenter(Point2d center) => _center = center;
-        public void SetRadius(double radius) => _radius = radius;
-        public void SetAngles(double startAngle, double endAngle) { _startAngle = startAngle; _endAngle = endAngle; }
 
         internal override double StartParameter => _startAngle;
         internal override double EndParameter => _endAngle;
@@ -298,18 +234,6 @@ namespace Autodesk.AutoCAD.Geometry
             var radial = onCircle - _center;
             var dir = _clockwise ? new Vector2d(radial.Y, -radial.X) : new Vector2d(-radial.Y, radial.X);
             return new Line2d(onCircle, dir.GetNormal());
-        }
-
-        public override Entity2d TransformBy(Matrix2d m)
-        {
-            var c = _center.TransformBy(m);
-            var r = _ref.TransformBy(m);
-            var y = (_clockwise ? _ref.RotateBy(-Math.PI / 2) : _ref.RotateBy(Math.PI / 2)).TransformBy(m);
-            _radius *= r.Length;
-            _center = c;
-            _ref = r.GetNormal();
-            _clockwise = r.X * y.Y - r.Y * y.X < 0;
-            return this;
         }
     }
 }

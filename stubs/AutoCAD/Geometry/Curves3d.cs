@@ -1,5 +1,5 @@
 // Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.Geometry): Entity3d, PlanarEntity, Plane, Curve3d, PointOnCurve3d,
-// LinearEntity3d, Line3d, LineSegment3d, CircularArc3d, written from the project's callers.
+// LinearEntity3d, LineSegment3d, CircularArc3d, written from the project's callers.
 // Parameters: lines run p(t) = start + t·(end - start); arcs take the angle from the reference vector about the normal.
 using System;
 using System.Collections.Generic;
@@ -9,11 +9,9 @@ namespace Autodesk.AutoCAD.Geometry
 {
     public abstract class Entity3d : IDisposable
     {
-        public bool IsDisposed { get; private set; }
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
         public virtual bool IsOn(Point3d point) => IsOn(point, Tolerance.Global);
         public virtual bool IsOn(Point3d point, Tolerance tol) => false;
-        public abstract Entity3d TransformBy(Matrix3d transform);
     }
 
     public abstract class PlanarEntity : Entity3d
@@ -34,31 +32,10 @@ namespace Autodesk.AutoCAD.Geometry
             _vAxis = n.CrossProduct(_uAxis).GetNormal();
         }
 
-        public double SignedDistanceTo(Point3d point) => (point - _origin).DotProduct(Normal);
-        public double DistanceTo(Point3d point) => Math.Abs(SignedDistanceTo(point));
+        internal double SignedDistanceTo(Point3d point) => (point - _origin).DotProduct(Normal);
+        internal double DistanceTo(Point3d point) => Math.Abs(SignedDistanceTo(point));
         internal Point3d ClosestPointTo(Point3d point) => point - Normal * SignedDistanceTo(point);
         public override bool IsOn(Point3d point, Tolerance tol) => DistanceTo(point) <= tol.EqualPoint;
-        public bool IsParallelTo(LinearEntity3d line) => line.Direction.IsPerpendicularTo(Normal);
-        public bool IsPerpendicularTo(LinearEntity3d line) => line.Direction.IsParallelTo(Normal);
-
-        public Point3d[] IntersectWith(LinearEntity3d line) => IntersectWith(line, Tolerance.Global);
-        public Point3d[] IntersectWith(LinearEntity3d line, Tolerance tol)
-        {
-            var n = Normal;
-            var d = line.Vector;
-            double den = d.DotProduct(n);
-            if (Math.Abs(den) <= tol.EqualVector * d.Length) return new Point3d[0];
-            double t = (_origin - line.Origin).DotProduct(n) / den;
-            return line.InRange(t, tol) ? new[] { line.EvaluatePoint(t) } : new Point3d[0];
-        }
-
-        public override Entity3d TransformBy(Matrix3d m)
-        {
-            _origin = m * _origin;
-            _uAxis = (m * _uAxis).GetNormal();
-            _vAxis = (m * _vAxis).GetNormal();
-            return this;
-        }
     }
 
     public class Plane : PlanarEntity
@@ -75,20 +52,11 @@ namespace Autodesk.AutoCAD.Geometry
             _uAxis = u.GetNormal();
             _vAxis = n.CrossProduct(_uAxis).GetNormal();
         }
-        public Plane(Point3d origin, Vector3d uAxis, Vector3d vAxis)
-        {
-            var n = uAxis.CrossProduct(vAxis).GetNormal();
-            _origin = origin;
-            _uAxis = uAxis.GetNormal();
-            _vAxis = n.CrossProduct(_uAxis).GetNormal();
-        }
-
-        public void Set(Point3d origin, Vector3d normal) => SetAxes(origin, normal);
     }
 
     public class PointOnCurve3d
     {
-        public PointOnCurve3d(Curve3d curve, double parameter)
+        internal PointOnCurve3d(Curve3d curve, double parameter)
         {
             Curve = curve;
             Parameter = parameter;
@@ -98,8 +66,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Curve3d Curve { get; }
         public double Parameter { get; }
         public Point3d Point { get; }
-        public Point3d GetPoint() => Point;
-        public double GetParameter() => Parameter;
     }
 
     public abstract class Curve3d : Entity3d
@@ -115,12 +81,9 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double GetParameterOf(Point3d point) => ClosestParameter(point);
         public PointOnCurve3d GetClosestPointTo(Point3d point) => new PointOnCurve3d(this, ClosestParameter(point));
-        public PointOnCurve3d GetClosestPointTo(Point3d point, Tolerance tol) => GetClosestPointTo(point);
         public double GetDistanceTo(Point3d point) => point.DistanceTo(EvaluatePoint(ClosestParameter(point)));
-        public double GetDistanceTo(Point3d point, Tolerance tol) => GetDistanceTo(point);
         public override bool IsOn(Point3d point, Tolerance tol) => GetDistanceTo(point) <= tol.EqualPoint;
         public abstract double GetLength(double fromParameter, double toParameter);
-        public double GetLength(double fromParameter, double toParameter, double tolerance) => GetLength(fromParameter, toParameter);
 
         public PointOnCurve3d[] GetSamplePoints(int numSample)
         {
@@ -140,12 +103,8 @@ namespace Autodesk.AutoCAD.Geometry
 
         protected LinearEntity3d(Point3d point, Vector3d vector) { _p = point; _d = vector; }
 
-        internal Point3d Origin => _p;
-        internal Vector3d Vector => _d;
-        internal virtual bool InRange(double t, Tolerance tol) => true;
         internal virtual double Clamp(double t) => t;
 
-        public Point3d PointOnLine => _p;
         public Vector3d Direction => _d.GetNormal();
 
         public override Point3d EvaluatePoint(double t) => _p + _d * t;
@@ -153,71 +112,19 @@ namespace Autodesk.AutoCAD.Geometry
         internal override double StartParameter => double.NegativeInfinity;
         internal override double EndParameter => double.PositiveInfinity;
         public override double GetLength(double fromParameter, double toParameter) => Math.Abs(toParameter - fromParameter) * _d.Length;
-
-        public bool IsParallelTo(LinearEntity3d line) => _d.IsParallelTo(line._d);
-        public bool IsParallelTo(LinearEntity3d line, Tolerance tol) => _d.IsParallelTo(line._d, tol);
-        public bool IsPerpendicularTo(LinearEntity3d line) => _d.IsPerpendicularTo(line._d);
-        public bool IsColinearTo(LinearEntity3d line) => IsColinearTo(line, Tolerance.Global);
-        public bool IsColinearTo(LinearEntity3d line, Tolerance tol) =>
-            _d.IsParallelTo(line._d, tol) && new Line3d(_p, _d).GetDistanceTo(line._p) <= tol.EqualPoint;
-
-        public Point3d[] IntersectWith(LinearEntity3d line) => IntersectWith(line, Tolerance.Global);
-        public Point3d[] IntersectWith(LinearEntity3d line, Tolerance tol)
-        {
-            // Closest points of the two carrying lines; they meet when those coincide.
-            var w = _p - line._p;
-            double a = _d.DotProduct(_d), b = _d.DotProduct(line._d), c = line._d.DotProduct(line._d);
-            double d = _d.DotProduct(w), e = line._d.DotProduct(w);
-            double den = a * c - b * b;
-            if (Math.Abs(den) <= tol.EqualVector * a * c) return new Point3d[0];
-            double s = (b * e - c * d) / den, t = (a * e - b * d) / den;
-            var p = EvaluatePoint(s);
-            if (p.DistanceTo(line.EvaluatePoint(t)) > tol.EqualPoint) return new Point3d[0];
-            return InRange(s, tol) && line.InRange(t, tol) ? new[] { p } : new Point3d[0];
-        }
-
-        public Point3d[] IntersectWith(CircularArc3d arc) => arc.IntersectWith(this);
-        public Point3d[] IntersectWith(CircularArc3d arc, Tolerance tol) => arc.IntersectWith(this, tol);
-
-        public override Entity3d TransformBy(Matrix3d m)
-        {
-            var q = m * (_p + _d);
-            _p = m * _p;
-            _d = q - _p;
-            return this;
-        }
-    }
-
-    public class Line3d : LinearEntity3d
-    {
-        public Line3d() : base(Point3d.Origin, Vector3d.XAxis) { }
-        public Line3d(Point3d point, Vector3d vector) : base(point, vector) { }
-        public Line3d(Point3d point1, Point3d point2) : base(point1, point2 - point1) { }
-        public void Set(Point3d point1, Point3d point2) { _p = point1; _d = point2 - point1; }
-        public void Set(Point3d point, Vector3d vector) { _p = point; _d = vector; }
     }
 
     public class LineSegment3d : LinearEntity3d
     {
-        public LineSegment3d() : base(Point3d.Origin, Vector3d.XAxis) { }
         public LineSegment3d(Point3d startPoint, Point3d endPoint) : base(startPoint, endPoint - startPoint) { }
-        public LineSegment3d(Point3d point, Vector3d vector) : base(point, vector) { }
 
-        internal override bool InRange(double t, Tolerance tol)
-        {
-            double e = tol.EqualPoint / Math.Max(_d.Length, 1e-300);
-            return t >= -e && t <= 1 + e;
-        }
         internal override double Clamp(double t) => Math.Max(0, Math.Min(1, t));
         internal override double StartParameter => 0;
         internal override double EndParameter => 1;
 
         public override Point3d StartPoint => _p;
         public override Point3d EndPoint => _p + _d;
-        public Point3d MidPoint => _p + _d * 0.5;
         public double Length => _d.Length;
-        public Line3d GetLine() => new Line3d(_p, _d);
-        public void Set(Point3d startPoint, Point3d endPoint) { _p = startPoint; _d = endPoint - startPoint; }
 
         public override Entity3d GetOrthoProjectEntity(Plane projectionPlane) =>
             new LineSegment3d(projectionPlane.ClosestPointTo(StartPoint), projectionPlane.ClosestPointTo(EndPoint));
@@ -272,11 +179,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Radius => _radius;
         public double StartAngle => _startAngle;
         public double EndAngle => _endAngle;
-        public bool IsClosed() => _endAngle - _startAngle >= 2 * Math.PI - 1e-12;
-
-        public void SetCenter(Point3d center) => _center = center;
-        public void SetRadius(double radius) => _radius = radius;
-        public void SetAngles(double startAngle, double endAngle) { _startAngle = startAngle; _endAngle = endAngle; }
 
         internal override double StartParameter => _startAngle;
         internal override double EndParameter => _endAngle;
@@ -368,45 +270,6 @@ namespace Autodesk.AutoCAD.Geometry
             if (h <= tol.EqualPoint) res.Add(foot);
             else { res.Add(foot + l * h); res.Add(foot - l * h); }
             return res;
-        }
-
-        public Point3d[] IntersectWith(LinearEntity3d line) => IntersectWith(line, Tolerance.Global);
-        public Point3d[] IntersectWith(LinearEntity3d line, Tolerance tol)
-        {
-            var pts = new List<Point3d>();
-            var d = line.Vector;
-            var w = line.Origin - _center;
-            if (Math.Abs(d.DotProduct(_normal)) <= tol.EqualVector * d.Length)
-            {
-                if (Math.Abs(w.DotProduct(_normal)) > tol.EqualPoint) return new Point3d[0];
-                // In the circle's plane: |w + t·d|² = r².
-                double a = d.LengthSqrd, b = 2 * w.DotProduct(d), c = w.LengthSqrd - _radius * _radius;
-                double disc = b * b - 4 * a * c;
-                double t0 = -b / (2 * a);
-                if (Math.Abs(line.EvaluatePoint(t0).DistanceTo(_center) - _radius) <= tol.EqualPoint && disc <= 0) pts.Add(line.EvaluatePoint(t0));
-                else if (disc > 0)
-                {
-                    double sq = Math.Sqrt(disc);
-                    foreach (var t in new[] { (-b - sq) / (2 * a), (-b + sq) / (2 * a) })
-                        if (line.InRange(t, tol)) pts.Add(line.EvaluatePoint(t));
-                    return Filter(pts, tol).ToArray();
-                }
-                return Filter(pts.Where(p => line.InRange(line.ClosestParameter(p), tol)), tol).ToArray();
-            }
-            var hit = new Plane(_center, _normal).IntersectWith(line, tol);
-            return Filter(hit.Where(p => Math.Abs(p.DistanceTo(_center) - _radius) <= tol.EqualPoint), tol).ToArray();
-        }
-
-        public override Entity3d TransformBy(Matrix3d m)
-        {
-            var c = m * _center;
-            var r = m * _ref;
-            var y = m * _normal.CrossProduct(_ref);
-            _radius *= r.Length;
-            _center = c;
-            _ref = r.GetNormal();
-            _normal = r.CrossProduct(y).GetNormal();
-            return this;
         }
 
         // Onto a parallel plane the arc stays an arc; onto a perpendicular plane it flattens to a segment.

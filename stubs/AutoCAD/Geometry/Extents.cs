@@ -16,8 +16,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         private bool IsDefault => _min == Point3d.Origin && _max == Point3d.Origin;
 
-        public void Set(Point3d min, Point3d max) { _min = min; _max = max; }
-
         public void AddPoint(Point3d p)
         {
             if (IsDefault) { _min = p; _max = p; return; }
@@ -31,12 +29,6 @@ namespace Autodesk.AutoCAD.Geometry
             if (IsDefault) { _min = e._min; _max = e._max; return; }
             AddPoint(e._min);
             AddPoint(e._max);
-        }
-
-        public void ExpandBy(Vector3d v)
-        {
-            AddPoint(_min + v);
-            AddPoint(_max + v);
         }
 
         // The box around the eight transformed corners.

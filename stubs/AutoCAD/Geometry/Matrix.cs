@@ -18,7 +18,6 @@ namespace Autodesk.AutoCAD.Geometry
         }
 
         public double this[int row, int col] => _m == null ? (row == col ? 1.0 : 0.0) : _m[row, col];
-        public double ElementAt(int row, int col) => this[row, col];
 
         private static double[,] Id()
         {
@@ -73,17 +72,6 @@ namespace Autodesk.AutoCAD.Geometry
             return new Matrix3d(m);
         }
 
-        // Reflection through a point.
-        public static Matrix3d Mirroring(Point3d point)
-        {
-            var m = Id();
-            for (int i = 0; i < 3; i++) { m[i, i] = -1; m[i, 3] = 2 * point[i]; }
-            return new Matrix3d(m);
-        }
-
-        // Reflection in a line (a half turn about it).
-        public static Matrix3d Mirroring(Line3d line) => Rotation(Math.PI, line.Direction, line.PointOnLine);
-
         public static Matrix3d AlignCoordinateSystem(Point3d fromOrigin, Vector3d fromXAxis, Vector3d fromYAxis, Vector3d fromZAxis,
             Point3d toOrigin, Vector3d toXAxis, Vector3d toYAxis, Vector3d toZAxis)
             => FromAxes(toOrigin, toXAxis, toYAxis, toZAxis) * FromAxes(fromOrigin, fromXAxis, fromYAxis, fromZAxis).Inverse();
@@ -116,40 +104,11 @@ namespace Autodesk.AutoCAD.Geometry
             new CoordinateSystem3d(new Point3d(this[0, 3], this[1, 3], this[2, 3]),
                 new Vector3d(this[0, 0], this[1, 0], this[2, 0]), new Vector3d(this[0, 1], this[1, 1], this[2, 1]));
 
-        public Vector3d Translation => new Vector3d(this[0, 3], this[1, 3], this[2, 3]);
-
-        public double Determinant => Det(Copy(), 4);
-
-        private double[,] Copy()
-        {
-            var m = new double[4, 4];
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = this[i, j];
-            return m;
-        }
-
-        private static double Det(double[,] a, int n)
-        {
-            double det = 1;
-            for (int c = 0; c < n; c++)
-            {
-                int p = c;
-                for (int r = c + 1; r < n; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-                if (a[p, c] == 0) return 0;
-                if (p != c) { for (int k = 0; k < n; k++) { var t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t; } det = -det; }
-                det *= a[c, c];
-                for (int r = c + 1; r < n; r++)
-                {
-                    double f = a[r, c] / a[c, c];
-                    for (int k = c; k < n; k++) a[r, k] -= f * a[c, k];
-                }
-            }
-            return det;
-        }
-
         // Gauss-Jordan elimination with partial pivoting.
         public Matrix3d Inverse()
         {
-            var a = Copy();
+            var a = new double[4, 4];
+            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
             var inv = Id();
             for (int c = 0; c < 4; c++)
             {
@@ -173,16 +132,6 @@ namespace Autodesk.AutoCAD.Geometry
             }
             return new Matrix3d(inv);
         }
-
-        public Matrix3d Transpose()
-        {
-            var m = new double[4, 4];
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = this[j, i];
-            return new Matrix3d(m);
-        }
-
-        public Matrix3d PostMultiplyBy(Matrix3d right) => this * right;
-        public Matrix3d PreMultiplyBy(Matrix3d left) => left * this;
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {
@@ -211,13 +160,6 @@ namespace Autodesk.AutoCAD.Geometry
             this[0, 0] * v.X + this[0, 1] * v.Y + this[0, 2] * v.Z,
             this[1, 0] * v.X + this[1, 1] * v.Y + this[1, 2] * v.Z,
             this[2, 0] * v.X + this[2, 1] * v.Y + this[2, 2] * v.Z);
-
-        public bool IsEqualTo(Matrix3d m) => IsEqualTo(m, Tolerance.Global);
-        public bool IsEqualTo(Matrix3d m, Tolerance tol)
-        {
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) if (Math.Abs(this[i, j] - m[i, j]) > tol.EqualVector) return false;
-            return true;
-        }
 
         public double[] ToArray()
         {
@@ -264,38 +206,11 @@ namespace Autodesk.AutoCAD.Geometry
 
         private static double[,] Id() => new double[3, 3] { { 1, 0, 0 }, { 0, 1, 0 }, { 0, 0, 1 } };
 
-        public static Matrix2d Identity => new Matrix2d(Id());
-
-        public static Matrix2d Displacement(Vector2d v)
-        {
-            var m = Id();
-            m[0, 2] = v.X; m[1, 2] = v.Y;
-            return new Matrix2d(m);
-        }
-
-        public static Matrix2d Rotation(double angle, Point2d center)
-        {
-            double c = Math.Cos(angle), s = Math.Sin(angle);
-            var m = Id();
-            m[0, 0] = c; m[0, 1] = -s; m[1, 0] = s; m[1, 1] = c;
-            m[0, 2] = center.X - (c * center.X - s * center.Y);
-            m[1, 2] = center.Y - (s * center.X + c * center.Y);
-            return new Matrix2d(m);
-        }
-
-        public static Matrix2d Scaling(double factor, Point2d center)
-        {
-            var m = Id();
-            m[0, 0] = factor; m[1, 1] = factor;
-            m[0, 2] = (1 - factor) * center.X; m[1, 2] = (1 - factor) * center.Y;
-            return new Matrix2d(m);
-        }
-
         // Reflection in a line.
         public static Matrix2d Mirroring(Line2d line)
         {
             var d = line.Direction.GetNormal();
-            var p = line.PointOnLine;
+            var p = line.Origin;
             double a = d.X * d.X - d.Y * d.Y, b = 2 * d.X * d.Y;
             var m = Id();
             m[0, 0] = a; m[0, 1] = b; m[1, 0] = b; m[1, 1] = -a;
@@ -304,31 +219,9 @@ namespace Autodesk.AutoCAD.Geometry
             return new Matrix2d(m);
         }
 
-        // Reflection through a point.
-        public static Matrix2d Mirroring(Point2d point)
-        {
-            var m = Id();
-            m[0, 0] = -1; m[1, 1] = -1; m[0, 2] = 2 * point.X; m[1, 2] = 2 * point.Y;
-            return new Matrix2d(m);
-        }
-
-        public static Matrix2d operator *(Matrix2d a, Matrix2d b)
-        {
-            var m = new double[3, 3];
-            for (int i = 0; i < 3; i++)
-                for (int j = 0; j < 3; j++)
-                    m[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j];
-            return new Matrix2d(m);
-        }
-
         internal Point2d Apply(Point2d p) => new Point2d(
             this[0, 0] * p.X + this[0, 1] * p.Y + this[0, 2],
             this[1, 0] * p.X + this[1, 1] * p.Y + this[1, 2]);
-
-        internal Vector2d Apply(Vector2d v) => new Vector2d(
-            this[0, 0] * v.X + this[0, 1] * v.Y,
-            this[1, 0] * v.X + this[1, 1] * v.Y);
-
     }
 
     public struct CoordinateSystem3d

@@ -30,6 +30,7 @@ namespace Autodesk.AutoCAD.Geometry
         public Point2d MultiplyBy(double f) => new Point2d(_x * f, _y * f);
         public Point2d DivideBy(double f) => new Point2d(_x / f, _y / f);
         public double DistanceTo(Point2d p) => Math.Sqrt((p._x - _x) * (p._x - _x) + (p._y - _y) * (p._y - _y));
+        public double GetDistanceTo(Point2d p) => DistanceTo(p);
         public Vector2d GetVectorTo(Point2d p) => new Vector2d(p._x - _x, p._y - _y);
         public Vector2d GetAsVector() => new Vector2d(_x, _y);
         public Point2d TransformBy(Matrix2d m) => m.Apply(this);
@@ -38,9 +39,6 @@ namespace Autodesk.AutoCAD.Geometry
             double c = Math.Cos(angle), s = Math.Sin(angle), dx = _x - center._x, dy = _y - center._y;
             return new Point2d(center._x + c * dx - s * dy, center._y + s * dx + c * dy);
         }
-        public Point2d ScaleBy(double f, Point2d center) => new Point2d(center._x + (_x - center._x) * f, center._y + (_y - center._y) * f);
-        public Point2d Mirror(Line2d line) => TransformBy(Matrix2d.Mirroring(line));
-        public Point3d Convert3d(PlanarEntity plane) => new Point3d(plane, this);
         public bool IsEqualTo(Point2d p) => IsEqualTo(p, Tolerance.Global);
         public bool IsEqualTo(Point2d p, Tolerance tol) => DistanceTo(p) <= tol.EqualPoint;
         public double[] ToArray() => new[] { _x, _y };
@@ -50,8 +48,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a._x - b._x, a._y - b._y);
         public static Point2d operator *(double f, Point2d p) => p.MultiplyBy(f);
         public static Point2d operator *(Point2d p, double f) => p.MultiplyBy(f);
-        public static Point2d operator /(Point2d p, double f) => p.DivideBy(f);
-        public static Point2d operator *(Matrix2d m, Point2d p) => m.Apply(p);
         public static bool operator ==(Point2d a, Point2d b) => a._x == b._x && a._y == b._y;
         public static bool operator !=(Point2d a, Point2d b) => !(a == b);
         public override bool Equals(object obj) => obj is Point2d p && this == p;
@@ -81,6 +77,7 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y => _y;
         public double Z => _z;
         public double this[int i] => i switch { 0 => _x, 1 => _y, 2 => _z, _ => throw new ArgumentOutOfRangeException(nameof(i)) };
+        public double Coordinate(int i) => this[i];
 
         public Point3d Add(Vector3d v) => new Point3d(_x + v.X, _y + v.Y, _z + v.Z);
         public Point3d Subtract(Vector3d v) => new Point3d(_x - v.X, _y - v.Y, _z - v.Z);
@@ -91,16 +88,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d GetAsVector() => new Vector3d(_x, _y, _z);
         public Point3d TransformBy(Matrix3d m) => m * this;
         public Point3d RotateBy(double angle, Vector3d axis, Point3d center) => Matrix3d.Rotation(angle, axis, center) * this;
-        public Point3d ScaleBy(double f, Point3d center) => center + (this - center) * f;
-        public Point3d Mirror(Plane plane) => Matrix3d.Mirroring(plane) * this;
-        public Point3d OrthoProject(Plane plane) => plane.ClosestPointTo(this);
-        public Point3d Project(Plane plane, Vector3d direction)
-        {
-            double d = direction.DotProduct(plane.Normal);
-            if (Math.Abs(d) <= Tolerance.Global.EqualVector) return this;
-            double t = (plane.PointOnPlane - this).DotProduct(plane.Normal) / d;
-            return this + direction * t;
-        }
         public Point2d Convert2d(PlanarEntity plane)
         {
             var cs = plane.GetCoordinateSystem();
@@ -116,7 +103,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a._x - b._x, a._y - b._y, a._z - b._z);
         public static Point3d operator *(double f, Point3d p) => p.MultiplyBy(f);
         public static Point3d operator *(Point3d p, double f) => p.MultiplyBy(f);
-        public static Point3d operator /(Point3d p, double f) => p.DivideBy(f);
         public static Point3d operator *(Matrix3d m, Point3d p) => m.Apply(p);
         public static bool operator ==(Point3d a, Point3d b) => a._x == b._x && a._y == b._y && a._z == b._z;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
@@ -139,9 +125,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double X => _x;
         public double Y => _y;
         public double Z => _z;
-        public double this[int i] => i switch { 0 => _x, 1 => _y, 2 => _z, _ => throw new ArgumentOutOfRangeException(nameof(i)) };
-        public bool IsProportional() => IsProportional(Tolerance.Global);
-        public bool IsProportional(Tolerance tol) => Math.Abs(_x - _y) <= tol.EqualPoint && Math.Abs(_x - _z) <= tol.EqualPoint;
         public double[] ToArray() => new[] { _x, _y, _z };
         public static bool operator ==(Scale3d a, Scale3d b) => a._x == b._x && a._y == b._y && a._z == b._z;
         public static bool operator !=(Scale3d a, Scale3d b) => !(a == b);

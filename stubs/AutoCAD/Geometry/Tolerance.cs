@@ -15,7 +15,7 @@ namespace Autodesk.AutoCAD.Geometry
         public double EqualVector => _equalVector;
         public double EqualPoint => _equalPoint;
 
-        public static Tolerance Global { get; set; } = new Tolerance(1e-12, 1e-10);
+        public static Tolerance Global { get; } = new Tolerance(1e-12, 1e-10);
 
         public override string ToString() =>
             "(" + _equalVector.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," +

@@ -15,7 +15,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Vector2d YAxis => new Vector2d(0, 1);
         public double X => _x;
         public double Y => _y;
-        public double this[int i] => i switch { 0 => _x, 1 => _y, _ => throw new ArgumentOutOfRangeException(nameof(i)) };
 
         public double Length => Math.Sqrt(_x * _x + _y * _y);
         public double LengthSqrd => _x * _x + _y * _y;
@@ -49,32 +48,8 @@ namespace Autodesk.AutoCAD.Geometry
             double c = Math.Cos(angle), s = Math.Sin(angle);
             return new Vector2d(c * _x - s * _y, s * _x + c * _y);
         }
-        public Vector2d TransformBy(Matrix2d m) => m * this;
-        public Vector3d Convert3d(PlanarEntity plane)
-        {
-            var cs = plane.GetCoordinateSystem();
-            return cs.Xaxis * _x + cs.Yaxis * _y;
-        }
         public bool IsZeroLength() => IsZeroLength(Tolerance.Global);
         public bool IsZeroLength(Tolerance tol) => Length <= tol.EqualVector;
-        public bool IsUnitLength() => IsUnitLength(Tolerance.Global);
-        public bool IsUnitLength(Tolerance tol) => Math.Abs(Length - 1.0) <= tol.EqualVector;
-        public bool IsParallelTo(Vector2d v) => IsParallelTo(v, Tolerance.Global);
-        public bool IsParallelTo(Vector2d v, Tolerance tol)
-        {
-            double la = Length, lb = v.Length;
-            if (la <= tol.EqualVector || lb <= tol.EqualVector) return false;
-            return Math.Abs((_x * v._y - _y * v._x) / (la * lb)) <= tol.EqualVector;
-        }
-        public bool IsCodirectionalTo(Vector2d v) => IsCodirectionalTo(v, Tolerance.Global);
-        public bool IsCodirectionalTo(Vector2d v, Tolerance tol) => IsParallelTo(v, tol) && DotProduct(v) > 0;
-        public bool IsPerpendicularTo(Vector2d v) => IsPerpendicularTo(v, Tolerance.Global);
-        public bool IsPerpendicularTo(Vector2d v, Tolerance tol)
-        {
-            double la = Length, lb = v.Length;
-            if (la <= tol.EqualVector || lb <= tol.EqualVector) return false;
-            return Math.Abs(DotProduct(v) / (la * lb)) <= tol.EqualVector;
-        }
         public bool IsEqualTo(Vector2d v) => IsEqualTo(v, Tolerance.Global);
         public bool IsEqualTo(Vector2d v, Tolerance tol) => Subtract(v).Length <= tol.EqualVector;
         public double[] ToArray() => new[] { _x, _y };
@@ -85,7 +60,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Vector2d operator *(double f, Vector2d v) => v.MultiplyBy(f);
         public static Vector2d operator *(Vector2d v, double f) => v.MultiplyBy(f);
         public static Vector2d operator /(Vector2d v, double f) => v.DivideBy(f);
-        public static Vector2d operator *(Matrix2d m, Vector2d v) => m.Apply(v);
         public static bool operator ==(Vector2d a, Vector2d b) => a._x == b._x && a._y == b._y;
         public static bool operator !=(Vector2d a, Vector2d b) => !(a == b);
         public override bool Equals(object obj) => obj is Vector2d v && this == v;
@@ -103,7 +77,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         public Vector3d(double x, double y, double z) { _x = x; _y = y; _z = z; }
         public Vector3d(double[] xyz) { _x = xyz[0]; _y = xyz[1]; _z = xyz.Length > 2 ? xyz[2] : 0.0; }
-        public Vector3d(PlanarEntity plane, Vector2d v) { this = v.Convert3d(plane); }
 
         public static Vector3d XAxis => new Vector3d(1, 0, 0);
         public static Vector3d YAxis => new Vector3d(0, 1, 0);
@@ -154,20 +127,10 @@ namespace Autodesk.AutoCAD.Geometry
         }
         public Vector3d RotateBy(double angle, Vector3d axis) => Matrix3d.Rotation(angle, axis, Point3d.Origin) * this;
         public Vector3d TransformBy(Matrix3d m) => m * this;
-        public Vector3d Mirror(Vector3d normalToPlane)
-        {
-            var n = normalToPlane.GetNormal();
-            return Subtract(n * (2 * DotProduct(n)));
-        }
         public Vector3d OrthoProject(Vector3d planeNormal)
         {
             var n = planeNormal.GetNormal();
             return Subtract(n * DotProduct(n));
-        }
-        public Vector3d ProjectTo(Vector3d planeNormal, Vector3d projectDirection)
-        {
-            double d = projectDirection.DotProduct(planeNormal);
-            return Subtract(projectDirection * (DotProduct(planeNormal) / d));
         }
         public Vector2d Convert2d(PlanarEntity plane)
         {
@@ -176,8 +139,6 @@ namespace Autodesk.AutoCAD.Geometry
         }
         public bool IsZeroLength() => IsZeroLength(Tolerance.Global);
         public bool IsZeroLength(Tolerance tol) => Length <= tol.EqualVector;
-        public bool IsUnitLength() => IsUnitLength(Tolerance.Global);
-        public bool IsUnitLength(Tolerance tol) => Math.Abs(Length - 1.0) <= tol.EqualVector;
         public bool IsParallelTo(Vector3d v) => IsParallelTo(v, Tolerance.Global);
         public bool IsParallelTo(Vector3d v, Tolerance tol)
         {
@@ -185,8 +146,6 @@ namespace Autodesk.AutoCAD.Geometry
             if (la <= tol.EqualVector || lb <= tol.EqualVector) return false;
             return CrossProduct(v).Length / (la * lb) <= tol.EqualVector;
         }
-        public bool IsCodirectionalTo(Vector3d v) => IsCodirectionalTo(v, Tolerance.Global);
-        public bool IsCodirectionalTo(Vector3d v, Tolerance tol) => IsParallelTo(v, tol) && DotProduct(v) > 0;
         public bool IsPerpendicularTo(Vector3d v) => IsPerpendicularTo(v, Tolerance.Global);
         public bool IsPerpendicularTo(Vector3d v, Tolerance tol)
         {
