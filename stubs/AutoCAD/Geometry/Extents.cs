@@ -1,8 +1,9 @@
-// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.Geometry): Extents3d, written from the project's callers.
+// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices, as in AutoCAD): Extents3d, written from the project's callers.
 // A default Extents3d (both corners at the origin) counts as empty: the first point or extents added replaces it.
 using System;
+using Autodesk.AutoCAD.Geometry;
 
-namespace Autodesk.AutoCAD.Geometry
+namespace Autodesk.AutoCAD.DatabaseServices
 {
     public struct Extents3d
     {
@@ -15,8 +16,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Point3d MaxPoint => _max;
 
         private bool IsDefault => _min == Point3d.Origin && _max == Point3d.Origin;
-
-        public void Set(Point3d min, Point3d max) { _min = min; _max = max; }
 
         public void AddPoint(Point3d p)
         {
@@ -31,12 +30,6 @@ namespace Autodesk.AutoCAD.Geometry
             if (IsDefault) { _min = e._min; _max = e._max; return; }
             AddPoint(e._min);
             AddPoint(e._max);
-        }
-
-        public void ExpandBy(Vector3d v)
-        {
-            AddPoint(_min + v);
-            AddPoint(_max + v);
         }
 
         // The box around the eight transformed corners.
