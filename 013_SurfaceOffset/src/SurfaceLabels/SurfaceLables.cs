@@ -245,7 +245,7 @@ namespace SurfaceLabels
             Point3d TR3V1 = triangle.Edge3.Vertex1.Location;
             Point3d TR3V2 = triangle.Edge3.Vertex2.Location;
 
-            if (!_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeGreaterThan)
+            if (!_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID,
                 new Autodesk.AutoCAD.Geometry.Point2d(TR1V1.X, TR1V1.Y),
@@ -263,7 +263,7 @@ namespace SurfaceLabels
                _Settings.SlopeStyleID);
             }
 
-            else if (_Settings.IsSlopeGreaterThan && _Settings.IsSlopeGreaterThan)
+            else if (_Settings.IsSlopeGreaterThan && _Settings.IsSlopeLessThan)
             {
                 double EdgeLength;
                 EdgeLength = GetSlope(TR1V1, TR1V2);
@@ -291,7 +291,7 @@ namespace SurfaceLabels
                    _Settings.SlopeStyleID);
                 }
             }
-            else if (_Settings.IsElevationGreaterThan && !_Settings.IsElevationLessThan)
+            else if (_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeLessThan)
             {
                 double EdgeLength;
                 EdgeLength = GetSlope(TR1V1, TR1V2);
@@ -319,7 +319,7 @@ namespace SurfaceLabels
                    _Settings.SlopeStyleID);
                 }
             }
-            else if (!_Settings.IsElevationGreaterThan && _Settings.IsElevationLessThan)
+            else if (!_Settings.IsSlopeGreaterThan && _Settings.IsSlopeLessThan)
             {
                 double EdgeLength;
                 EdgeLength = GetSlope(TR1V1, TR1V2);

@@ -72,6 +72,7 @@ namespace SurfaceOffset.Helpers
             PromptDoubleOptions pdo = new PromptDoubleOptions("\nEnter the offset value");
 
             pdo.DefaultValue = Properties.Settings.Default.OffsetValue;
+            pdo.UseDefaultValue = true;
             pdo.AllowZero = false;
             pdo.AllowNegative = false;
             // Pressing Enter accepts the default that was supplied, and that default becomes the
