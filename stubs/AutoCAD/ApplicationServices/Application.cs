@@ -95,7 +95,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         private readonly List<Document> _documents = new List<Document>();
         private Document _active;
 
-        public Document MdiActiveDocument { get => _active; set { _active = value; DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); } }
+        public Document MdiActiveDocument { get => _active; set { if (_active != null && _active != value) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(_active)); _active = value; DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); } }
         public int Count => _documents.Count;
         public bool IsApplicationContext => false;
         public bool DocumentActivationEnabled { get; set; } = true;
@@ -104,6 +104,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public event DocumentCollectionEventHandler DocumentActivated;
         public event DocumentCollectionEventHandler DocumentToBeDestroyed;
         public event DocumentCollectionEventHandler DocumentBecameCurrent;
+        public event DocumentCollectionEventHandler DocumentToBeDeactivated;
 
         /// <summary>Opens a drawing file (the stand-in's text format) as a new document and makes it active.</summary>
         public Document Open(string fileName) => Open(fileName, false);

@@ -81,7 +81,7 @@ namespace Autodesk.AutoCAD.Runtime
         {
             ["Polyline"] = "LWPOLYLINE", ["BlockReference"] = "INSERT", ["DBText"] = "TEXT", ["DBPoint"] = "POINT",
             ["Polyline3d"] = "POLYLINE", ["Polyline2d"] = "POLYLINE", ["Table"] = "ACAD_TABLE", ["Xrecord"] = "XRECORD",
-            ["DBDictionary"] = "DICTIONARY", ["AttributeReference"] = "ATTRIB", ["AttributeDefinition"] = "ATTDEF",
+            ["DBDictionary"] = "DICTIONARY", ["AttributeReference"] = "ATTRIB", ["AttributeDefinition"] = "ATTDEF", ["TinSurface"] = "AECC_TIN_SURFACE",
         };
 
         private RXClass(Type type) { Type = type; }
@@ -92,8 +92,8 @@ namespace Autodesk.AutoCAD.Runtime
         {
             get
             {
-                if (Type.Namespace != null && Type.Namespace.StartsWith("Autodesk.Civil")) return "AECC_" + Type.Name.ToUpperInvariant();
-                return dxfNames.TryGetValue(Type.Name, out var n) ? n : Type.Name.ToUpperInvariant();
+                if (dxfNames.TryGetValue(Type.Name, out var n)) return n;
+                return (Type.Namespace != null && Type.Namespace.StartsWith("Autodesk.Civil") ? "AECC_" : "") + Type.Name.ToUpperInvariant();
             }
         }
         public string AppName => "ObjectDBX Classes";
