@@ -61,11 +61,10 @@ namespace Autodesk.AutoCAD.Runtime
 
     public class DisposableWrapper : IDisposable
     {
-        [NonSerialized] private bool _isDisposed;
-        public bool IsDisposed => _isDisposed;
-        public bool AutoDelete { get => true; set { } }
+        public bool IsDisposed { get; private set; }
+        public bool AutoDelete { get; set; } = true;
         public IntPtr UnmanagedObject => IntPtr.Zero;
-        public virtual void Dispose() { _isDisposed = true; }
+        public virtual void Dispose() { IsDisposed = true; }
     }
 
     public class RXObject : DisposableWrapper
@@ -82,7 +81,7 @@ namespace Autodesk.AutoCAD.Runtime
         {
             ["Polyline"] = "LWPOLYLINE", ["BlockReference"] = "INSERT", ["DBText"] = "TEXT", ["DBPoint"] = "POINT",
             ["Polyline3d"] = "POLYLINE", ["Polyline2d"] = "POLYLINE", ["Table"] = "ACAD_TABLE", ["Xrecord"] = "XRECORD",
-            ["DBDictionary"] = "DICTIONARY", ["AttributeReference"] = "ATTRIB", ["AttributeDefinition"] = "ATTDEF", ["TinSurface"] = "AECC_TIN_SURFACE",
+            ["DBDictionary"] = "DICTIONARY", ["AttributeReference"] = "ATTRIB", ["AttributeDefinition"] = "ATTDEF",
         };
 
         private RXClass(Type type) { Type = type; }
@@ -93,8 +92,8 @@ namespace Autodesk.AutoCAD.Runtime
         {
             get
             {
-                if (dxfNames.TryGetValue(Type.Name, out var n)) return n;
-                return (Type.Namespace != null && Type.Namespace.StartsWith("Autodesk.Civil") ? "AECC_" : "") + Type.Name.ToUpperInvariant();
+                if (Type.Namespace != null && Type.Namespace.StartsWith("Autodesk.Civil")) return "AECC_" + System.Text.RegularExpressions.Regex.Replace(Type.Name, "(?<=[a-z])(?=[A-Z])", "_").ToUpperInvariant();
+                return dxfNames.TryGetValue(Type.Name, out var n) ? n : Type.Name.ToUpperInvariant();
             }
         }
         public string AppName => "ObjectDBX Classes";
