@@ -37,8 +37,8 @@ namespace SurfaceLabels
                 IsAddElevationLabels = true,
                 IsAddTriangleNumbers = true,
                 IsAddSlopeLabels = true,
-                ElevationStyleID = GetStyle(styles.SpotElevationLabelStyles, LabelSettings.Default.ElevationStyleName),
-                CentriodStyleID = GetStyle(styles.SpotElevationLabelStyles, LabelSettings.Default.CentriodStyleName),
+                ElevationStyleID = GetStyle(styles.ElevationLabelStyles, LabelSettings.Default.ElevationStyleName),
+                CentriodStyleID = GetStyle(styles.ElevationLabelStyles, LabelSettings.Default.CentriodStyleName),
                 SlopeStyleID = GetStyle(styles.SlopeLabelStyles, LabelSettings.Default.SlopeStyleName),
             };
             settings.IsElevationGreaterThan = GetBound(doc.Editor, "\nLowest elevation to label", out double value);

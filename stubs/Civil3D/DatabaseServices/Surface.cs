@@ -60,6 +60,9 @@ namespace Autodesk.Civil.DatabaseServices
             foreach (Point3d p in locations) _points.Add(p);
         }
 
+        /// <summary>Present from Civil 3D 2020.1 on; 013 only looks it up (its version check), so solids are not made here.</summary>
+        public ObjectIdCollection CreateSolidsAtDepth(double depth, string layerName, Color color) => throw new NotSupportedException("Solids from a surface are not made by the stand-in.");
+
         public TinSurfaceVertexCollection Vertices => new TinSurfaceVertexCollection(_points.Select(p => new TinSurfaceVertex(p)));
 
         public TinSurfaceTriangleCollection Triangles
