@@ -21,6 +21,8 @@ namespace Host
 
         static PluginHost()
         {
+            // The host plays Civil 3D: its object model is loaded before a drawing opens.
+            Assembly.Load("AeccDbMgd");
             // A plug-in's references (the shared libraries, NuGet packages) are found beside it; an assembly that is
             // already loaded is used again, so every plug-in sees the same stand-in types.
             AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>

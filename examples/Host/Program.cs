@@ -30,12 +30,6 @@ namespace Host
             int exitCode = 0;
             try
             {
-                // Civil 3D has its object model loaded before a drawing opens: the stand-in beside a plug-in is loaded first.
-                foreach (var plugin in plugins)
-                {
-                    var civil = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(plugin)), "AeccDbMgd.dll");
-                    if (File.Exists(civil)) System.Reflection.Assembly.LoadFrom(civil);
-                }
                 var doc = host.Open(args[0]);
                 foreach (var plugin in plugins) host.Load(plugin);
                 Application.RaiseIdle();

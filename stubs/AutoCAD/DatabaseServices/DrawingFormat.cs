@@ -111,6 +111,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>Short names of the drawing's object classes; a name two classes share is written in full.</summary>
+        static DrawingFormat()
+        {
+            AppDomain.CurrentDomain.AssemblyLoad += (sender, e) => typesByName = null;
+        }
+
         private static Dictionary<string, Type> TypesByName()
         {
             if (typesByName != null) return typesByName;
