@@ -31,6 +31,8 @@ namespace AutoCAD.Extensions.DatabaseServices
 
         public static void Wrap(Action<Transaction> action) => Wrap(ActiveDatabase, action);
 
+        public static void Wrap(Action<Transaction> action, bool mustBeInTransaction) => Wrap(ta => { action(ta); return true; }, mustBeInTransaction);
+
         /// <summary>
         /// With <paramref name="mustBeInTransaction"/> false a body that only reads runs, when no transaction
         /// is open, in an open-close transaction of its own.

@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace AutoCAD.Extensions.Civil.UI;
 
-public class SelectPointDescriptionKey
+public class SelectPointDescriptionKey : ISelectDBObject<PointDescriptionKey>
 {
   public DependencyObject GetContainerForComboBoxItemOverride()
   {

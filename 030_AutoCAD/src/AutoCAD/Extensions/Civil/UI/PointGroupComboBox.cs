@@ -9,7 +9,7 @@ using System.Windows;
 
 namespace AutoCAD.Extensions.Civil.UI;
 
-public class SelectPointGroup
+public class SelectPointGroup : ISelectDBObject<PointGroup>
 {
   public DependencyObject GetContainerForComboBoxItemOverride()
   {

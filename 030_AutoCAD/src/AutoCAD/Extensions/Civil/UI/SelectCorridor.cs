@@ -11,7 +11,7 @@ namespace AutoCAD.Extensions.Civil.UI {
 	/// <summary>
 	/// <see cref="ISelectDBObject{T}"/> implementation for selecting a corridor from the active drawing database
 	/// </summary>
-	public class SelectCorridor {
+	public partial class SelectCorridor {
 
 		/// <inheritdoc/>
 		public DependencyObject GetContainerForComboBoxItemOverride() => new CorridorComboBoxItem(ObjectId<Corridor>.Null);

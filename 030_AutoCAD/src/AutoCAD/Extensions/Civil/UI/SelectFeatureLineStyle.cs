@@ -11,7 +11,7 @@ namespace AutoCAD.Extensions.Civil.UI {
 	/// <summary>
 	/// <see cref="ISelectDBObject{T}"/> implementation for selecting a feature line style from the active drawing database
 	/// </summary>
-	public class SelectFeatureLineStyle {
+	public class SelectFeatureLineStyle : ISelectDBObject<FeatureLineStyle> {
 
 		/// <inheritdoc/>
 		public DependencyObject GetContainerForComboBoxItemOverride() => new FeatureLineStyleComboBoxItem(ObjectId<FeatureLineStyle>.Null);
