@@ -78,7 +78,7 @@ namespace Autodesk.Windows
         public string Title { get; set; }
         public string Content { get; set; }
         public string Command { get; set; }
-        public string HelpSource { get; set; }
+        public System.Uri HelpSource { get; set; }
         public string HelpTopic { get; set; }
         public object ExpandedContent { get; set; }
     }

@@ -7,7 +7,7 @@ namespace AutoCAD.Extensions.UI.Controls
     /// <summary>
     /// Supplies text styles for combo boxes; it has no list-box container method.
     /// </summary>
-    public class SelectTextStyle
+    public partial class SelectTextStyle
     {
         public System.Windows.DependencyObject GetContainerForComboBoxItemOverride()
         {

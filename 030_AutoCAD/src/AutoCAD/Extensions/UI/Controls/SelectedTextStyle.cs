@@ -1,5 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 
+using AutoCAD.Extensions.DatabaseServices;
 using static AutoCAD.Extensions.DatabaseServices.TransactionHelper;
 
 namespace AutoCAD.Extensions.UI.Controls {

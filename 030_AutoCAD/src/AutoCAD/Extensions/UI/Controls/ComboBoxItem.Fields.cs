@@ -1,0 +1,13 @@
+using System.Windows;
+
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace AutoCAD.Extensions.UI.Controls
+{
+    public abstract partial class ComboBoxItem<T> : ISelectDBObjectItem<T>
+    {
+        public static readonly DependencyProperty ObjectIdProperty;
+
+        protected readonly ISelectedDbObject<T> selectedDBObject;
+    }
+}
