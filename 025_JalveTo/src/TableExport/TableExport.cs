@@ -269,14 +269,14 @@ namespace TableExport
                                     double centerX = (hatch.GeometricExtents.MaxPoint.X + hatch.GeometricExtents.MinPoint.X) / 2;
                                     double centerY = (hatch.GeometricExtents.MaxPoint.Y + hatch.GeometricExtents.MinPoint.Y) / 2;
                                     double tolerance = (hatch.GeometricExtents.MaxPoint.Y - hatch.GeometricExtents.MinPoint.Y) / 2;
-                                    foreach (var item in tableItems)
+                                    foreach (var textItem in tableItems)
                                     {
 
-                                        if (System.Math.Abs(item.Key.Y - centerY) < tolerance)
+                                        if (System.Math.Abs(textItem.Key.Y - centerY) < tolerance)
                                         {
                                             try
                                             {
-                                                Point3d newpnt = new Point3d(centerX, item.Key.Y, 0);
+                                                Point3d newpnt = new Point3d(centerX, textItem.Key.Y, 0);
                                                 // Add throws if that point already exists; the
                                                 // exception is swallowed and the next text in range
                                                 // is tried.

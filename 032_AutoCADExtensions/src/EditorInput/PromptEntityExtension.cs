@@ -11,7 +11,7 @@ namespace AutoCAD.Extensions.EditorInput
 	using DatabaseServices;
 	using UI;
 
-	public static partial class PromptEntityExtension
+	public static class PromptEntityExtension
 	{
 		/// <summary>
 		/// Prompts for an entity of the allowed types. Pressing Enter with no pick opens a list

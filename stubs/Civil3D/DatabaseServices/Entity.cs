@@ -19,6 +19,9 @@ namespace Autodesk.Civil
     {
         public PointNotOnEntityException(string message) : base(message) { }
     }
+
+    /// <summary>How an offset alignment follows its parent alignment.</summary>
+    public enum AlignmentUpdateModeType { Static = 0, Dynamic = 1 }
 }
 
 namespace Autodesk.Civil.DatabaseServices

@@ -8,7 +8,7 @@ namespace AutoCAD.Extensions.EditorInput
     /// <summary>
     /// An extension class for PromptEntityResult.
     /// </summary>
-    public static class PromptEntityExtension
+    public static partial class PromptEntityExtension
     {
     }
 }

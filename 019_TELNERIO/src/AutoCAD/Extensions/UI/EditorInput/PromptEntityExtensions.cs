@@ -10,7 +10,7 @@ using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace AutoCAD.Extensions.UI.EditorInput
 {
-    public static class PromptEntityExtensions
+    public static partial class PromptEntityExtensions
     {
         /// <summary>
         /// Lets the user pick an entity in the drawing or, through the dialog, from a list built
