@@ -175,7 +175,7 @@ namespace VerificaNormativa
             Autodesk.AutoCAD.EditorInput.Editor ed = Acad.DocumentManager.MdiActiveDocument.Editor;
             Autodesk.AutoCAD.DatabaseServices.Database dbCor = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
 
-            using (Transaction trans = dbCor.TransactionManager.TopTransaction)
+            Transaction trans = dbCor.TransactionManager.TopTransaction;
             {
                 try
                 {
@@ -278,7 +278,7 @@ namespace VerificaNormativa
             Autodesk.AutoCAD.EditorInput.Editor ed = Acad.DocumentManager.MdiActiveDocument.Editor;
             Autodesk.AutoCAD.DatabaseServices.Database dbCor = HostApplicationServices.WorkingDatabase;
 
-            using (Transaction trans = dbCor.TransactionManager.TopTransaction)
+            Transaction trans = dbCor.TransactionManager.TopTransaction;
             {
                 try
                 {
@@ -354,7 +354,7 @@ namespace VerificaNormativa
         {
             Autodesk.AutoCAD.EditorInput.Editor ed = Acad.DocumentManager.MdiActiveDocument.Editor;
             Autodesk.AutoCAD.DatabaseServices.Database dbCor = HostApplicationServices.WorkingDatabase;
-            using (Transaction trans = dbCor.TransactionManager.TopTransaction)
+            Transaction trans = dbCor.TransactionManager.TopTransaction;
             {
                 try
                 {
@@ -583,7 +583,7 @@ namespace VerificaNormativa
             {
                 Autodesk.AutoCAD.EditorInput.Editor ed = Acad.DocumentManager.MdiActiveDocument.Editor;
                 Autodesk.AutoCAD.DatabaseServices.Database dbCor = HostApplicationServices.WorkingDatabase;
-                using (Transaction trans = dbCor.TransactionManager.TopTransaction)
+                Transaction trans = dbCor.TransactionManager.TopTransaction;
                 {
                     // Only an element with neighbours on both sides can be a tangent between two
                     // spirals.

@@ -15,6 +15,7 @@ using VerificaNormativa.Dati_Norma;
 using System.Windows.Forms;
 using VerificaNormativa.My.Resources;
 using Microsoft.VisualBasic;
+using OpenMode = Autodesk.AutoCAD.DatabaseServices.OpenMode;
 using Microsoft.VisualBasic.CompilerServices;
 using Exception = System.Exception;
 
@@ -50,7 +51,7 @@ namespace VerificaNormativa
 			sw.WriteLine("Lettura file di configurazione:");
 			// The criteria file path is taken from m_Alignment before the transaction below
 			// reopens it. GetCivilObject must therefore have set m_Alignment by this point.
-			sw.WriteLine(this.m_Alignment.CriteriaFileName);
+			sw.WriteLine(m_Alignment.CriteriaFileName);
 			sw.WriteLine("=============================================");
 			// The flag is kept until the end of the run. The results form is shown only when it is
 			// false.
@@ -60,7 +61,7 @@ namespace VerificaNormativa
 			try
 			{
 				XmlDocument Root = new XmlDocument();
-				Root.Load(this.m_Alignment.CriteriaFileName);
+				Root.Load(m_Alignment.CriteriaFileName);
 				// Each MinimumRadiusTable element is one road type. Its "name" attribute fills the
 				// combo, and its first two children give speed/radius pairs.
 				XmlNodeList roadList = Root.GetElementsByTagName("MinimumRadiusTable");
@@ -133,7 +134,7 @@ namespace VerificaNormativa
 				// entries (type code 1000) are read. "T=" carries the road type and "V=" the
 				// speed, and Substring(2) drops that prefix. Entries with any other code are
 				// skipped silently.
-				var buff = this.m_Alignment.GetXDataForApplication("C3DCKIT");
+				var buff = m_Alignment.GetXDataForApplication("C3DCKIT");
 				if (buff != null)
 				{
 					try

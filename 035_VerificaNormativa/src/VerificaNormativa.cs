@@ -18,6 +18,7 @@ using Autodesk.AutoCAD.Windows;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Microsoft.VisualBasic;
+using OpenMode = Autodesk.AutoCAD.DatabaseServices.OpenMode;
 using Microsoft.VisualBasic.CompilerServices;
 using Civil = Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;

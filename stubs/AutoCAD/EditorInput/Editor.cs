@@ -282,6 +282,14 @@ namespace Autodesk.AutoCAD.EditorInput
         public void TurnForcedPickOff() { }
         public Point3d PointToWorld(System.Windows.Point pt) => new Point3d(pt.X, pt.Y, 0);
         public void Command(params object[] parameter) => WriteMessage("\n[Command] " + string.Join(" ", parameter) + "\n");
+        /// <summary>Lets a modal dialog step aside while the user answers prompts; the stand-in's prompts read their input, so nothing moves.</summary>
+        public EditorUserInteraction StartUserInteraction(System.Windows.Forms.Control modalForm) => new EditorUserInteraction();
+    }
+
+    public sealed class EditorUserInteraction : IDisposable
+    {
+        public void End() { }
+        public void Dispose() { }
     }
 
     public delegate void PointMonitorEventHandler(object sender, PointMonitorEventArgs e);
