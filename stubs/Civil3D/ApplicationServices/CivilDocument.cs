@@ -1,4 +1,4 @@
-// Stand-in for the Civil 3D .NET API (Autodesk.Civil.ApplicationServices): the Civil document of an AutoCAD drawing.
+// Stand-in for the Civil 3D .NET API (Autodesk.Civil.ApplicationServices, Autodesk.Aec.ProductInformation): the Civil document of an AutoCAD drawing.
 // It holds nothing itself: alignments, surfaces, networks, corridors and styles are objects of the drawing.
 using System.Collections.Generic;
 using System.Linq;
@@ -6,6 +6,15 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.Civil.Settings;
+
+namespace Autodesk.Aec
+{
+    public static class ProductInformation
+    {
+        /// <summary>The release id of the running Civil 3D; the stand-in reports a current release.</summary>
+        public static double VersionIdAsDouble => 13.7;
+    }
+}
 
 namespace Autodesk.Civil.ApplicationServices
 {

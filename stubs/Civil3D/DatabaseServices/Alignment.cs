@@ -1,16 +1,59 @@
 // Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): alignments.
 // An alignment's path is a chain of vertices and bulges (as a polyline): bulge 0 gives a tangent (AlignmentLine),
-// any other bulge an arc (AlignmentArc). Stations run from StartingStation along the path; offsets are positive right.
+// any other bulge an arc (AlignmentArc). A piece named in Spirals is a spiral from its start vertex to its end vertex
+// (its chord stands for it in the curve's pieces); runs of spirals and arcs make one entity (SCS, SC, CS, …).
+// Stations run from StartingStation along the path; offsets are positive right.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.ApplicationServices;
+
+namespace Autodesk.Civil
+{
+    public enum SpiralType { Clothoid = 1, SineHalfWavelengthDiminishTangent = 2, CubicParabola = 3, Bloss = 4, Sinusoidal = 5, JapaneseCubic = 6, Cubic = 7 }
+
+    public enum SpiralDirectionType { DirectionLeft = 1, DirectionRight = 2 }
+
+    public enum SuperelevationCrossSegmentType
+    {
+        LeftOutShoulderCrossSlope = 0, LeftOutLaneCrossSlope = 1, LeftInLaneCrossSlope = 2, LeftInShoulderCrossSlope = 3,
+        RightInShoulderCrossSlope = 4, RightInLaneCrossSlope = 5, RightOutLaneCrossSlope = 6, RightOutShoulderCrossSlope = 7,
+    }
+
+    public class EntityNotFoundException : ArgumentException
+    {
+        public EntityNotFoundException(string message) : base(message) { }
+    }
+}
 
 namespace Autodesk.Civil.DatabaseServices
 {
     public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5 }
+
+    public enum AlignmentEntityType
+    {
+        Line = 257, Arc = 258, Spiral = 259, SpiralCurveSpiral = 260, SpiralLineSpiral = 261, SpiralLine = 262, LineSpiral = 263,
+        SpiralCurve = 264, CurveSpiral = 265, SpiralSpiralCurveSpiralSpiral = 266, SpiralCurveSpiralCurveSpiral = 267,
+        SpiralCurveSpiralSpiralCurveSpiral = 268, SpiralSpiral = 269, SpiralSpiralCurve = 270, CurveSpiralSpiral = 271,
+        MultipleSegments = 272, CurveLineCurve = 273, CurveReverseCurve = 274, CurveCurveReverseCurve = 275,
+    }
+
+    public enum AlignmentSubEntityType { Line = 1, Arc = 2, Spiral = 3 }
+
+    /// <summary>A spiral piece of the path: its length, the radii at its ends (0 = infinite, where it meets a tangent),
+    /// the side it turns to and its kind.</summary>
+    public class AlignmentSpiralData
+    {
+        public int Segment;
+        public double Length;
+        public double RadiusIn;
+        public double RadiusOut;
+        public SpiralDirectionType Direction = SpiralDirectionType.DirectionLeft;
+        public SpiralType SpiralDefinition = SpiralType.Clothoid;
+    }
 
     public class Alignment : Feature
     {
@@ -21,6 +64,17 @@ namespace Autodesk.Civil.DatabaseServices
         private ObjectId _site;
         private ObjectId _parentAlignment;
         private bool _dynamicOffset;
+        private List<AlignmentSpiralData> _spirals = new List<AlignmentSpiralData>();
+        private string _criteriaFileName = string.Empty;
+        private List<DesignSpeed> _designSpeeds = new List<DesignSpeed>();
+
+        public static ObjectId Create(CivilDocument document, string alignmentName, string siteName, string layerName, string styleName, string labelSetName)
+        {
+            var alignment = new Alignment();
+            alignment.SetDatabaseDefaults(document.Database);
+            alignment.Name = alignmentName;
+            return CivilDb.AppendToModelSpace(document.Database, alignment);
+        }
 
         protected internal override IList<Piece> Pieces
         {
@@ -36,27 +90,80 @@ namespace Autodesk.Civil.DatabaseServices
         public AlignmentType AlignmentType => _alignmentType;
         public ObjectId SiteId => _site;
         public double StartingStation => _startingStation;
-        public double Length => Pieces.Sum(p => p.Length);
+        public double Length => SubEntities().Sum(s => s.Length);
         public double EndingStation => _startingStation + Length;
+        public string CriteriaFileName { get => _criteriaFileName; set { AssertWriteEnabled(); _criteriaFileName = value; } }
+        public DesignSpeedCollection DesignSpeeds => new DesignSpeedCollection(this, _designSpeeds);
 
+        /// <summary>The stand-in's alignments carry no superelevation, as one whose superelevation was never calculated.</summary>
+        public double GetCrossSlopeAtStation(double station, SuperelevationCrossSegmentType crossSegmentType, bool isPositiveSlopeOnRight)
+            => throw new InvalidOperationException("The alignment has no superelevation data.");
+
+        /// <summary>The pieces of the path in order, with their stations.</summary>
+        private List<AlignmentSubEntity> SubEntities()
+        {
+            var pieces = Pieces;
+            double station = _startingStation;
+            var subs = new List<AlignmentSubEntity>();
+            for (int i = 0; i < pieces.Count; i++)
+            {
+                var p = pieces[i];
+                var spiral = _spirals.FirstOrDefault(s => s.Segment == i);
+                AlignmentSubEntity sub = spiral != null ? new AlignmentSubEntitySpiral(p.Start, p.End, station, spiral)
+                    : p.IsArc ? new AlignmentSubEntityArc(p.Start, p.End, station, p.Length, p.Center, p.Radius, p.Sweep < 0)
+                    : (AlignmentSubEntity)new AlignmentSubEntityLine(p.Start, p.End, station, p.Length);
+                subs.Add(sub);
+                station += sub.Length;
+            }
+            return subs;
+        }
+
+        private static readonly Dictionary<string, AlignmentEntityType> groups = new Dictionary<string, AlignmentEntityType>
+        {
+            ["C"] = AlignmentEntityType.Arc, ["S"] = AlignmentEntityType.Spiral, ["SCS"] = AlignmentEntityType.SpiralCurveSpiral,
+            ["SC"] = AlignmentEntityType.SpiralCurve, ["CS"] = AlignmentEntityType.CurveSpiral, ["SS"] = AlignmentEntityType.SpiralSpiral,
+            ["SSC"] = AlignmentEntityType.SpiralSpiralCurve, ["CSS"] = AlignmentEntityType.CurveSpiralSpiral,
+            ["SCSCS"] = AlignmentEntityType.SpiralCurveSpiralCurveSpiral, ["SCSSCS"] = AlignmentEntityType.SpiralCurveSpiralSpiralCurveSpiral,
+            ["SSCSS"] = AlignmentEntityType.SpiralSpiralCurveSpiralSpiral,
+        };
+
+        /// <summary>A tangent is an entity of its own; a run of arcs and spirals is cut into the longest groups Civil 3D
+        /// knows (an arc without spirals stays alone).</summary>
         public AlignmentEntityCollection Entities
         {
             get
             {
-                var pieces = Pieces;
-                double station = _startingStation;
+                var subs = SubEntities();
+                string kinds = string.Concat(subs.Select(s => s is AlignmentSubEntityLine ? "L" : s is AlignmentSubEntityArc ? "C" : "S"));
                 var entities = new List<AlignmentEntity>();
-                for (int i = 0; i < pieces.Count; i++)
+                for (int i = 0; i < subs.Count;)
                 {
-                    var p = pieces[i];
-                    AlignmentSubEntity sub = p.IsArc
-                        ? new AlignmentSubEntityArc(p.Start, p.End, station, p.Length, p.Center, p.Radius, p.Sweep < 0)
-                        : (AlignmentSubEntity)new AlignmentSubEntityLine(p.Start, p.End, station, p.Length);
-                    entities.Add(p.IsArc ? new AlignmentArc(i + 1, (AlignmentSubEntityArc)sub) : (AlignmentEntity)new AlignmentLine(i + 1, (AlignmentSubEntityLine)sub));
-                    station += p.Length;
+                    int n = 1;
+                    var type = AlignmentEntityType.Line;
+                    if (kinds[i] != 'L')
+                    {
+                        n = Enumerable.Range(1, Math.Min(6, subs.Count - i)).Reverse().First(k => groups.ContainsKey(kinds.Substring(i, k)));
+                        type = groups[kinds.Substring(i, n)];
+                    }
+                    entities.Add(AlignmentEntity.Create(this, entities.Count + 1, type, subs.GetRange(i, n)));
+                    i += n;
                 }
-                return new AlignmentEntityCollection(entities);
+                return new AlignmentEntityCollection(this, entities);
             }
+        }
+
+        internal void AddDesignSpeed(DesignSpeed speed) { AssertWriteEnabled(); _designSpeeds.Add(speed); }
+
+        /// <summary>Adds a piece to the end of the path, which the new piece must start from.</summary>
+        internal void Append(Point3d start, Point3d end, double bulge)
+        {
+            AssertWriteEnabled();
+            var from = new Point2d(start.X, start.Y);
+            if (_vertices.Count == 0) _vertices.Add(from);
+            else if (!_vertices[_vertices.Count - 1].IsEqualTo(from)) throw new ArgumentException("The entity does not start at the alignment's end.");
+            while (_bulges.Count < _vertices.Count - 1) _bulges.Add(0);
+            _bulges.Add(bulge);
+            _vertices.Add(new Point2d(end.X, end.Y));
         }
 
         /// <summary>The station and the (right positive) offset of a point; throws when its foot lies beyond the ends.</summary>
@@ -120,66 +227,173 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class AlignmentEntityCollection : IEnumerable<AlignmentEntity>
     {
+        private readonly Alignment _alignment;
         private readonly List<AlignmentEntity> _entities;
-        internal AlignmentEntityCollection(List<AlignmentEntity> entities) { _entities = entities; }
+        internal AlignmentEntityCollection(Alignment alignment, List<AlignmentEntity> entities) { _alignment = alignment; _entities = entities; }
         public int Count => _entities.Count;
         public AlignmentEntity this[int index] => _entities[index];
+
+        public AlignmentEntity GetEntityByOrder(int index)
+        {
+            if (index < 0 || index >= Count) throw new ArgumentException("The index is out of range.", nameof(index));
+            return _entities[index];
+        }
+
+        public AlignmentLine AddFixedLine(Point3d startPoint, Point3d endPoint)
+        {
+            _alignment.Append(startPoint, endPoint, 0);
+            return (AlignmentLine)_alignment.Entities.Last();
+        }
+
+        /// <summary>The arc from the start to the end point through the middle point.</summary>
+        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d passThroughPoint, Point3d endPoint)
+        {
+            Point3d a = startPoint, m = passThroughPoint, b = endPoint;
+            double d = 2 * (a.X * (m.Y - b.Y) + m.X * (b.Y - a.Y) + b.X * (a.Y - m.Y));
+            double a2 = a.X * a.X + a.Y * a.Y, m2 = m.X * m.X + m.Y * m.Y, b2 = b.X * b.X + b.Y * b.Y;
+            double cx = (a2 * (m.Y - b.Y) + m2 * (b.Y - a.Y) + b2 * (a.Y - m.Y)) / d, cy = (a2 * (b.X - m.X) + m2 * (a.X - b.X) + b2 * (m.X - a.X)) / d;
+            // counter-clockwise when the middle point lies right of the chord
+            bool ccw = (b.X - a.X) * (m.Y - a.Y) - (b.Y - a.Y) * (m.X - a.X) < 0;
+            double sweep = Math.Atan2(b.Y - cy, b.X - cx) - Math.Atan2(a.Y - cy, a.X - cx);
+            if (ccw) { while (sweep <= 0) sweep += 2 * Math.PI; }
+            else { while (sweep >= 0) sweep -= 2 * Math.PI; }
+            _alignment.Append(startPoint, endPoint, Math.Tan(sweep / 4));
+            return (AlignmentArc)_alignment.Entities.Last();
+        }
+
         public IEnumerator<AlignmentEntity> GetEnumerator() => _entities.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class DesignSpeed
+    {
+        public double Station { get; internal set; }
+        public double Value { get; internal set; }
+    }
+
+    /// <summary>The design speeds of an alignment, in order of station; each holds from its station to the next.</summary>
+    public class DesignSpeedCollection : IEnumerable<DesignSpeed>
+    {
+        private readonly Alignment _alignment;
+        private readonly List<DesignSpeed> _speeds;
+        internal DesignSpeedCollection(Alignment alignment, List<DesignSpeed> speeds) { _alignment = alignment; _speeds = speeds; }
+
+        private List<DesignSpeed> Sorted => _speeds.OrderBy(d => d.Station).ToList();
+
+        public int Count => _speeds.Count;
+        public DesignSpeed this[int index] => Sorted[index];
+
+        public DesignSpeed Add(double station, double value)
+        {
+            var speed = new DesignSpeed { Station = station, Value = value };
+            _alignment.AddDesignSpeed(speed);
+            return speed;
+        }
+
+        /// <summary>The design speed in force at the station: the last one set at or before it.</summary>
+        public DesignSpeed GetDesignSpeed(double station)
+            => Sorted.LastOrDefault(x => x.Station <= station + 1e-9) ?? throw new ArgumentException("The design speed is not exist.");
+
+        /// <summary>The highest speed in force anywhere between the two stations (0 when none is set).</summary>
+        internal double Highest(double start, double end)
+        {
+            var speeds = Sorted;
+            double v = 0;
+            for (int i = 0; i < speeds.Count; i++)
+                if (speeds[i].Station <= end + 1e-9 && (i + 1 == speeds.Count || speeds[i + 1].Station > start + 1e-9)) v = Math.Max(v, speeds[i].Value);
+            return v;
+        }
+
+        public IEnumerator<DesignSpeed> GetEnumerator() => Sorted.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public abstract class AlignmentEntity
     {
-        protected AlignmentEntity(int id) { EntityId = id; }
-        public int EntityId { get; }
-        public abstract int SubEntityCount { get; }
-        public abstract AlignmentSubEntity this[int index] { get; }
+        private Alignment _alignment;
+        private List<AlignmentSubEntity> _subs;
+
+        internal static AlignmentEntity Create(Alignment alignment, int id, AlignmentEntityType type, List<AlignmentSubEntity> subs)
+        {
+            AlignmentEntity e;
+            switch (type)
+            {
+                case AlignmentEntityType.Line: e = new AlignmentLine(); break;
+                case AlignmentEntityType.Arc: e = new AlignmentArc(); break;
+                case AlignmentEntityType.Spiral: e = new AlignmentSpiral(); break;
+                case AlignmentEntityType.SpiralCurveSpiralCurveSpiral: e = new AlignmentSCSCS(); break;
+                case AlignmentEntityType.SpiralCurveSpiralSpiralCurveSpiral: e = new AlignmentSCSSCS(); break;
+                case AlignmentEntityType.SpiralSpiralCurveSpiralSpiral: e = new AlignmentSSCSS(); break;
+                default: e = new AlignmentSCS(); break;
+            }
+            e._alignment = alignment;
+            e.EntityId = id;
+            e.EntityType = type;
+            e._subs = subs;
+            return e;
+        }
+
+        public int EntityId { get; private set; }
+        public AlignmentEntityType EntityType { get; private set; }
+        public int SubEntityCount => _subs.Count;
+        public AlignmentSubEntity this[int index] => _subs[index];
+
+        /// <summary>The highest design speed in force along the entity.</summary>
+        public double HighestDesignSpeed => _alignment.DesignSpeeds.Highest(_subs[0].StartStation, _subs[_subs.Count - 1].EndStation);
+
+        /// <summary>The n-th part of a kind; a group without it throws, as Civil 3D does for a missing part.</summary>
+        internal T Part<T>(int n) where T : AlignmentSubEntity
+            => _subs.OfType<T>().ElementAtOrDefault(n) ?? throw new InvalidOperationException("The group has no such part.");
+
+        internal T End<T>(bool last) where T : AlignmentSubEntity
+            => (last ? _subs[_subs.Count - 1] : _subs[0]) as T ?? throw new InvalidOperationException("The group has no such part.");
     }
 
-    public class AlignmentLine : AlignmentEntity
+    public abstract class AlignmentCurve : AlignmentEntity
     {
-        private readonly AlignmentSubEntityLine _line;
-        internal AlignmentLine(int id, AlignmentSubEntityLine line) : base(id) { _line = line; }
-        public override int SubEntityCount => 1;
-        public override AlignmentSubEntity this[int index] => _line;
-        public Point2d StartPoint => _line.StartPoint;
-        public Point2d EndPoint => _line.EndPoint;
-        public double Length => _line.Length;
-        public double StartStation => _line.StartStation;
-        public double EndStation => _line.EndStation;
+        public Point2d StartPoint => this[0].StartPoint;
+        public Point2d EndPoint => this[SubEntityCount - 1].EndPoint;
+        public double Length => EndStation - StartStation;
+        public double StartStation => this[0].StartStation;
+        public double EndStation => this[SubEntityCount - 1].EndStation;
     }
 
-    public class AlignmentArc : AlignmentEntity
+    public class AlignmentLine : AlignmentCurve
     {
-        private readonly AlignmentSubEntityArc _arc;
-        internal AlignmentArc(int id, AlignmentSubEntityArc arc) : base(id) { _arc = arc; }
-        public override int SubEntityCount => 1;
-        public override AlignmentSubEntity this[int index] => _arc;
-        public Point2d StartPoint => _arc.StartPoint;
-        public Point2d EndPoint => _arc.EndPoint;
-        public Point2d CenterPoint => _arc.CenterPoint;
-        public double Radius => _arc.Radius;
-        public bool Clockwise => _arc.Clockwise;
-        public double Length => _arc.Length;
-        public double StartStation => _arc.StartStation;
-        public double EndStation => _arc.EndStation;
+        internal AlignmentLine() { }
     }
 
-    // Spiral groups: an alignment of the stand-in has only tangents and arcs, so these never occur in a drawing.
-    public abstract class AlignmentGroup : AlignmentEntity
+    public class AlignmentArc : AlignmentCurve
     {
-        protected AlignmentGroup() : base(0) { }
-        public override int SubEntityCount => 0;
-        public override AlignmentSubEntity this[int index] => throw new ArgumentOutOfRangeException(nameof(index));
+        internal AlignmentArc() { }
+        private AlignmentSubEntityArc Arc => (AlignmentSubEntityArc)this[0];
+        public Point2d CenterPoint => Arc.CenterPoint;
+        public double Radius => Arc.Radius;
+        public bool Clockwise => Arc.Clockwise;
     }
-    public abstract class AlignmentCCRC : AlignmentGroup { public AlignmentSubEntityArc Arc1 { get; } public AlignmentSubEntityArc Arc2 { get; } public AlignmentSubEntityArc Arc3 { get; } }
-    public abstract class AlignmentCRC : AlignmentGroup { public AlignmentSubEntityArc Arc1 { get; } public AlignmentSubEntityArc Arc2 { get; } }
-    public abstract class AlignmentCTC : AlignmentGroup { public AlignmentSubEntityArc Arc1 { get; } public AlignmentSubEntityLine Tangent { get; } public AlignmentSubEntityArc Arc2 { get; } }
-    public abstract class AlignmentSCS : AlignmentGroup { public AlignmentSubEntitySpiral SpiralIn { get; } public AlignmentSubEntityArc Arc { get; } public AlignmentSubEntitySpiral SpiralOut { get; } }
-    public abstract class AlignmentSCSCS : AlignmentGroup { public AlignmentSubEntitySpiral Spiral1 { get; } public AlignmentSubEntityArc Arc1 { get; } public AlignmentSubEntitySpiral Spiral2 { get; } public AlignmentSubEntityArc Arc2 { get; } public AlignmentSubEntitySpiral Spiral3 { get; } }
-    public abstract class AlignmentSCSSCS : AlignmentGroup { public AlignmentSubEntitySpiral Spiral1 { get; } public AlignmentSubEntityArc Arc1 { get; } public AlignmentSubEntitySpiral Spiral2 { get; } public AlignmentSubEntitySpiral Spiral3 { get; } public AlignmentSubEntityArc Arc2 { get; } public AlignmentSubEntitySpiral Spiral4 { get; } }
-    public abstract class AlignmentSSCSS : AlignmentGroup { public AlignmentSubEntitySpiral Spiral1 { get; } public AlignmentSubEntitySpiral Spiral2 { get; } public AlignmentSubEntityArc Arc { get; } public AlignmentSubEntitySpiral Spiral3 { get; } public AlignmentSubEntitySpiral Spiral4 { get; } }
-    public abstract class AlignmentSTS : AlignmentGroup { public AlignmentSubEntitySpiral SpiralIn { get; } public AlignmentSubEntityLine Tangent { get; } public AlignmentSubEntitySpiral SpiralOut { get; } }
+
+    public class AlignmentSpiral : AlignmentCurve
+    {
+        internal AlignmentSpiral() { }
+        private AlignmentSubEntitySpiral Spiral => (AlignmentSubEntitySpiral)this[0];
+        public double A => Spiral.A;
+        public double RadiusIn => Spiral.RadiusIn;
+        public double RadiusOut => Spiral.RadiusOut;
+        public SpiralType SpiralDefinition => Spiral.SpiralDefinition;
+        public SpiralDirectionType Direction => Spiral.Direction;
+    }
+
+    // Groups of several pieces; the stand-in's alignments form the spiral groups (see Alignment.Entities), never the
+    // compound curves (CCRC, CRC, CTC) nor STS.
+    public class AlignmentCCRC : AlignmentCurve { internal AlignmentCCRC() { } public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); public AlignmentSubEntityArc Arc3 => Part<AlignmentSubEntityArc>(2); }
+    public class AlignmentCRC : AlignmentCurve { internal AlignmentCRC() { } public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); }
+    public class AlignmentCTC : AlignmentCurve { internal AlignmentCTC() { } public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntityLine Tangent => Part<AlignmentSubEntityLine>(0); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); }
+    /// <summary>Spiral-curve-spiral, also SC, CS, SS, SSC and CSS, whose missing parts throw.</summary>
+    public class AlignmentSCS : AlignmentCurve { internal AlignmentSCS() { } public AlignmentSubEntitySpiral SpiralIn => End<AlignmentSubEntitySpiral>(false); public AlignmentSubEntityArc Arc => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral SpiralOut => End<AlignmentSubEntitySpiral>(true); }
+    public class AlignmentSCSCS : AlignmentCurve { internal AlignmentSCSCS() { } public AlignmentSubEntitySpiral Spiral1 => Part<AlignmentSubEntitySpiral>(0); public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral Spiral2 => Part<AlignmentSubEntitySpiral>(1); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); public AlignmentSubEntitySpiral Spiral3 => Part<AlignmentSubEntitySpiral>(2); }
+    public class AlignmentSCSSCS : AlignmentCurve { internal AlignmentSCSSCS() { } public AlignmentSubEntitySpiral Spiral1 => Part<AlignmentSubEntitySpiral>(0); public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral Spiral2 => Part<AlignmentSubEntitySpiral>(1); public AlignmentSubEntitySpiral Spiral3 => Part<AlignmentSubEntitySpiral>(2); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); public AlignmentSubEntitySpiral Spiral4 => Part<AlignmentSubEntitySpiral>(3); }
+    public class AlignmentSSCSS : AlignmentCurve { internal AlignmentSSCSS() { } public AlignmentSubEntitySpiral Spiral1 => Part<AlignmentSubEntitySpiral>(0); public AlignmentSubEntitySpiral Spiral2 => Part<AlignmentSubEntitySpiral>(1); public AlignmentSubEntityArc Arc => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral Spiral3 => Part<AlignmentSubEntitySpiral>(2); public AlignmentSubEntitySpiral Spiral4 => Part<AlignmentSubEntitySpiral>(3); }
+    public class AlignmentSTS : AlignmentCurve { internal AlignmentSTS() { } public AlignmentSubEntitySpiral SpiralIn => End<AlignmentSubEntitySpiral>(false); public AlignmentSubEntityLine Tangent => Part<AlignmentSubEntityLine>(0); public AlignmentSubEntitySpiral SpiralOut => End<AlignmentSubEntitySpiral>(true); }
 
     public abstract class AlignmentSubEntity
     {
@@ -188,6 +402,7 @@ namespace Autodesk.Civil.DatabaseServices
             StartPoint = new Point2d(start.X, start.Y); EndPoint = new Point2d(end.X, end.Y);
             StartStation = startStation; Length = length;
         }
+        public abstract AlignmentSubEntityType SubEntityType { get; }
         public Point2d StartPoint { get; }
         public Point2d EndPoint { get; }
         public double StartStation { get; }
@@ -198,19 +413,30 @@ namespace Autodesk.Civil.DatabaseServices
     public class AlignmentSubEntityLine : AlignmentSubEntity
     {
         internal AlignmentSubEntityLine(Point3d start, Point3d end, double startStation, double length) : base(start, end, startStation, length) { }
+        public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Line;
     }
 
     public class AlignmentSubEntityArc : AlignmentSubEntity
     {
         internal AlignmentSubEntityArc(Point3d start, Point3d end, double startStation, double length, Point3d center, double radius, bool clockwise)
             : base(start, end, startStation, length) { CenterPoint = new Point2d(center.X, center.Y); Radius = radius; Clockwise = clockwise; }
+        public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Arc;
         public Point2d CenterPoint { get; }
         public double Radius { get; }
         public bool Clockwise { get; }
     }
 
-    public abstract class AlignmentSubEntitySpiral : AlignmentSubEntity
+    public class AlignmentSubEntitySpiral : AlignmentSubEntity
     {
-        protected AlignmentSubEntitySpiral() : base(Point3d.Origin, Point3d.Origin, 0, 0) { }
+        private readonly AlignmentSpiralData _data;
+        internal AlignmentSubEntitySpiral(Point3d start, Point3d end, double startStation, AlignmentSpiralData data) : base(start, end, startStation, data.Length) { _data = data; }
+        public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Spiral;
+        /// <summary>Radius at the start and the end (infinite where the spiral meets a tangent).</summary>
+        public double RadiusIn => _data.RadiusIn == 0 ? double.PositiveInfinity : _data.RadiusIn;
+        public double RadiusOut => _data.RadiusOut == 0 ? double.PositiveInfinity : _data.RadiusOut;
+        /// <summary>The clothoid's parameter: A² = L / |1/Rout - 1/Rin| (= R·L from or to a tangent).</summary>
+        public double A => Math.Sqrt(Length / Math.Abs(1 / RadiusOut - 1 / RadiusIn));
+        public SpiralType SpiralDefinition => _data.SpiralDefinition;
+        public SpiralDirectionType Direction => _data.Direction;
     }
 }
