@@ -640,6 +640,20 @@ public class DecimalSeperator
     }
 
     /// <summary>
+    /// Gives the number formats of every label, table and band style of the active drawing the chosen decimal
+    /// separator and digit grouping, in one transaction.
+    /// </summary>
+    public static void Execute(DecimalTypes decimalType, DigitalGrouping digitalGrouping)
+    {
+        var db = Application.DocumentManager.MdiActiveDocument.Database;
+        using (var ta = db.TransactionManager.StartTransaction())
+        {
+            new StyleUpdater { Decimaltype = decimalType, DigitalGroupingtype = digitalGrouping }.UpdateStyles(ta);
+            ta.Commit();
+        }
+    }
+
+    /// <summary>
     /// Finds every label, table and band style collection of the active drawing by reflection and
     /// rewrites their number-format codes using the selected decimal and grouping types. The caller
     /// owns the transaction and must commit it for the edits to persist.

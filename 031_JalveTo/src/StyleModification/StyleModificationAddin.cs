@@ -5,7 +5,6 @@ using System.Windows.Input;
 using StyleModification.Model;
 using StyleModification.UI;
 using Autodesk.AutoCAD.DatabaseServices;
-using AutoCAD.Extensions.UI.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.AutoCAD.Colors;
 using Color = Autodesk.AutoCAD.Colors.Color;
