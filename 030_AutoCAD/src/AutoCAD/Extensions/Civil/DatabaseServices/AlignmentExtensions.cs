@@ -3,7 +3,6 @@ using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.Geometry;
 using AutoCAD.Extensions.UI.Controls;
-using AutoCAD.Extensions.UI.EditorInput;
 
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;

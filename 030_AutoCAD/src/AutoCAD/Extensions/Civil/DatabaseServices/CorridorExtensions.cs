@@ -4,7 +4,6 @@ using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.EditorInput;
-using AutoCAD.Extensions.UI.EditorInput;
 
 namespace AutoCAD.Extensions.Civil.DatabaseServices;
 

@@ -59,7 +59,7 @@ namespace AutoCAD.Extensions.Civil.DatabaseServices
         {
             // The prompt runs before the transaction is opened; the part list is passed as a
             // delegate.
-            var pickResult = Application.DocumentManager.CurrentDocument.Editor.GetEntityId<Part>(message, GetAllNetworkPartsFromActiveDwg);
+            var pickResult = Application.DocumentManager.CurrentDocument.Editor.GetEntityId<Part>(message, GetAllNetworkPartsFromActiveDwg, "Name");
             return TransactionHelper.Wrap(ta =>
             {
                 if (pickResult.Status == PromptStatus.OK)

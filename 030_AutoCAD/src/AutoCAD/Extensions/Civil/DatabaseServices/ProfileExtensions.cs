@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using AutoCAD.Extensions.UI.EditorInput;
 using AutoCAD.Extensions.EditorInput;
 using AutoCAD.Extensions.Civil.ApplicationServices.Tag;
 using Autodesk.AutoCAD.ApplicationServices.Core;
@@ -31,7 +30,7 @@ namespace AutoCAD.Extensions.Civil.DatabaseServices
         /// </summary>
         public static PromptEntityIdResult<Profile> PickProfile(this ObjectId<Alignment> alignmentId, string message)
         {
-            return Application.DocumentManager.CurrentDocument.Editor.GetEntityId<Profile>(message, () =>alignmentId.GetProfiles());
+            return Application.DocumentManager.CurrentDocument.Editor.GetEntityId<Profile>(message, () =>alignmentId.GetProfiles(), "Name");
         }
         /// <summary>
         /// Returns null instead of throwing when the station is outside the profile's start and end

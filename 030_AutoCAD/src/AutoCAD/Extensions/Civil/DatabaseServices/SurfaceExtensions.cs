@@ -5,7 +5,6 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.Land;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.EditorInput;
-using AutoCAD.Extensions.UI.EditorInput;
 
 namespace AutoCAD.Extensions.Civil.DatabaseServices;
 
