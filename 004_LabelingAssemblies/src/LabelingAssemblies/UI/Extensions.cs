@@ -56,4 +56,6 @@ internal static class Extensions
   /// </summary>
   public static string GetFormDataPath<T>() => Path.Combine(Path.GetTempPath(), FormDataPrefix + typeof(T).Name);
 
+  public static string GetStyleName(ObjectId<LabelStyle> styleId) => styleId.IsNull ? null : styleId.Object.Name;
+
 }
