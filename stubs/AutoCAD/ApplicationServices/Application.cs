@@ -96,6 +96,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         private Document _active;
 
         public Document MdiActiveDocument { get => _active; set { _active = value; DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); } }
+        public Document CurrentDocument => _active;
         public int Count => _documents.Count;
         public bool IsApplicationContext => false;
         public bool DocumentActivationEnabled { get; set; } = true;
@@ -206,5 +207,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static object GetSystemVariable(string name) => Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable(name);
         public static void SetSystemVariable(string name, object value) => Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable(name, value);
         public static void ShowAlertDialog(string message) => Autodesk.AutoCAD.ApplicationServices.Application.ShowAlertDialog(message);
+        public static bool? ShowModalWindow(System.Windows.Window window) => Autodesk.AutoCAD.ApplicationServices.Application.ShowModalWindow(window);
     }
 }

@@ -12,7 +12,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     /// This object is used as a reference (identifier) to Objects(DBObjects) in the Database.
     /// Specifying the type of Object the ObjectId represents.
     /// </summary>
-    public struct ObjectId<T> where T : DBObject
+    public struct ObjectId<T> : IObjectId<T>, IComparable<ObjectId<T>> where T : DBObject
     {
             #region ObjectId Properties
 
@@ -170,6 +170,8 @@ namespace AutoCAD.Extensions.DatabaseServices
         /// <param name="ta">Transaction to use.</param>
         /// <param name="openMode"></param>
         /// <returns></returns>
+        public T GetObject( Transaction ta ) => GetObject( ta, OpenMode.ForRead );
+
         public T GetObject( Transaction ta, OpenMode openMode )
         {
             // With no transaction given, falls back to the top-transaction overload and its check.
