@@ -28,6 +28,7 @@ namespace Autodesk.Civil.ApplicationServices
         public ObjectIdCollection GetPipeNetworkIds() => CivilDb.Ids<Network>(Database);
         public ObjectIdCollection GetPressurePipeNetworkIds() => CivilDb.Ids<PressurePipeNetwork>(Database);
         public CorridorCollection CorridorCollection => new CorridorCollection(Database);
+        public AssemblyCollection AssemblyCollection => new AssemblyCollection(Database);
         public PointGroupCollection PointGroups => new PointGroupCollection(Database);
         public StylesRoot Styles => new StylesRoot(Database);
         public SettingsRoot Settings => new SettingsRoot(Database);

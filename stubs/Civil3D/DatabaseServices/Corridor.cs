@@ -41,6 +41,14 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    public class AssemblyCollection : IEnumerable<ObjectId>
+    {
+        private readonly Database _db;
+        internal AssemblyCollection(Database db) { _db = db; }
+        public IEnumerator<ObjectId> GetEnumerator() => CivilDb.Ids<Assembly>(_db).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
     public class Assembly : Entity
     {
         private Point3d _location;

@@ -185,6 +185,7 @@ namespace Autodesk.Civil.DatabaseServices
             return style == null ? new ObjectIdCollection() : style.GetComponents(Styles.LabelStyleComponentType.Text);
         }
         public void SetTextComponentOverride(ObjectId componentId, string textOverride, TextJustificationType justification) { AssertWriteEnabled(); _textOverride = textOverride; }
+        public void SetTextComponentOverride(ObjectId componentId, string textOverride) { AssertWriteEnabled(); _textOverride = textOverride; }
         public string TextOverride => _textOverride;
         protected override IEnumerable<Point3d> BoundingPoints => new[] { _location };
     }
