@@ -64,9 +64,16 @@ namespace Host
             var commandClasses = assembly.GetCustomAttributes(typeof(CommandClassAttribute), false).Cast<CommandClassAttribute>().Select(a => a.Type).ToList();
             foreach (var type in commandClasses.Count > 0 ? commandClasses : types)
                 foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly))
-                    foreach (CommandMethodAttribute attribute in method.GetCustomAttributes(typeof(CommandMethodAttribute), false))
+                    foreach (CommandMethodAttribute attribute in CommandAttributes(method))
                         _commands[attribute.GlobalName] = method;
             return assembly;
+        }
+
+        /// <summary>A method's command attributes; a method whose signature names a WPF type (absent under Mono) is none.</summary>
+        private static object[] CommandAttributes(MethodInfo method)
+        {
+            try { return method.GetCustomAttributes(typeof(CommandMethodAttribute), false); }
+            catch (FileNotFoundException) { return new object[0]; }
         }
 
         /// <summary>The types of an assembly that load here; types that need WPF (absent under Mono) are passed over.</summary>
