@@ -276,6 +276,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override int GetHashCode() => TypeCode ^ (Value?.GetHashCode() ?? 0);
     }
 
+    [Newtonsoft.Json.JsonObject] // kept in the drawing by its values, not read back as a list
     public class ResultBuffer : IEnumerable<TypedValue>, IDisposable
     {
         // Kept as a list of plain pairs so the drawing file can hold them: code, kind of value, value.
