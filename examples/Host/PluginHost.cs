@@ -81,8 +81,17 @@ namespace Host
         /// <summary>The types of an assembly that load here; types that need WPF (absent under Mono) are passed over.</summary>
         private static IEnumerable<Type> LoadableTypes(Assembly assembly)
         {
-            try { return assembly.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            return types.Where(Loads).ToList();
+        }
+
+        /// <summary>A type with a field of a WPF type (e.g. a closure holding a dialog) fails once its layout is needed.</summary>
+        private static bool Loads(Type type)
+        {
+            try { _ = typeof(IExtensionApplication).IsAssignableFrom(type); return true; }
+            catch (TypeLoadException) { return false; }
         }
 
         /// <summary>Runs a command by its global name, as typed on AutoCAD's command line; commands it queues run after it.</summary>
