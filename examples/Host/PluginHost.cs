@@ -66,16 +66,32 @@ namespace Host
             var commandClasses = assembly.GetCustomAttributes(typeof(CommandClassAttribute), false).Cast<CommandClassAttribute>().Select(a => a.Type).ToList();
             foreach (var type in commandClasses.Count > 0 ? commandClasses : types)
                 foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly))
-                    foreach (CommandMethodAttribute attribute in method.GetCustomAttributes(typeof(CommandMethodAttribute), false))
+                    foreach (CommandMethodAttribute attribute in CommandAttributes(method))
                         _commands[attribute.GlobalName] = method;
             return assembly;
+        }
+
+        /// <summary>A method's command attributes; a method whose signature names a WPF type (absent under Mono) is none.</summary>
+        private static object[] CommandAttributes(MethodInfo method)
+        {
+            try { return method.GetCustomAttributes(typeof(CommandMethodAttribute), false); }
+            catch (FileNotFoundException) { return new object[0]; }
         }
 
         /// <summary>The types of an assembly that load here; types that need WPF (absent under Mono) are passed over.</summary>
         private static IEnumerable<Type> LoadableTypes(Assembly assembly)
         {
-            try { return assembly.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            return types.Where(Loads).ToList();
+        }
+
+        /// <summary>A type with a field of a WPF type (e.g. a closure holding a dialog) fails once its layout is needed.</summary>
+        private static bool Loads(Type type)
+        {
+            try { _ = typeof(IExtensionApplication).IsAssignableFrom(type); return true; }
+            catch (TypeLoadException) { return false; }
         }
 
         /// <summary>Runs a command by its global name, as typed on AutoCAD's command line; commands it queues run after it.</summary>
