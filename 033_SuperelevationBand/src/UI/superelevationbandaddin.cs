@@ -1,9 +1,9 @@
-using AutoCAD.Extensions.Civil.Runtime;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.UI.Dialogs;
 using AutoCAD.Extensions.UI.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Runtime;
 using SuperelevationBand.Model;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -221,6 +221,7 @@ namespace SuperelevationBand.UI
         /// Shows the modal dialog and writes the CSV only when the user confirms with Ok.
         /// Cancelling leaves the drawing untouched.
         /// </summary>
+        [CommandMethod("RoCBuilder")]
         public void RoCBuilder()
         {
             Settings settings = new Settings()
