@@ -61,11 +61,10 @@ namespace Autodesk.AutoCAD.Runtime
 
     public class DisposableWrapper : IDisposable
     {
-        [NonSerialized] private bool _isDisposed;
-        public bool IsDisposed => _isDisposed;
-        public bool AutoDelete { get => true; set { } }
+        public bool IsDisposed { get; private set; }
+        public bool AutoDelete { get; set; } = true;
         public IntPtr UnmanagedObject => IntPtr.Zero;
-        public virtual void Dispose() { _isDisposed = true; }
+        public virtual void Dispose() { IsDisposed = true; }
     }
 
     public class RXObject : DisposableWrapper
