@@ -8,7 +8,6 @@ using System.Linq;
 using Alignment = Autodesk.Civil.DatabaseServices.Alignment;
 using CivilApp = Autodesk.Civil.ApplicationServices;
 using CivilDB = Autodesk.Civil.DatabaseServices;
-using Construction = Autodesk.Civil.DatabaseServices.Construction;
 using AutoCAD.Extensions.DatabaseServices;
 
 namespace SuperelevationBand.Model
