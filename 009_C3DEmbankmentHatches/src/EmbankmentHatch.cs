@@ -49,9 +49,6 @@ namespace C3D.EmbankmentHatches
                 if (_model.HatchOn)
                 {
                     DrawHatch((ObjectId<BlockTableRecord>)blockId);
-                    // DrawHatch already calls DeleteFrontAndBacklines, so this is a second call on
-                    // the same boundary.
-                    _model.Boundary.DeleteFrontAndBacklines();
                 }
 
                 if (_model.LinesOn)

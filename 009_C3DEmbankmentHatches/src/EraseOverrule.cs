@@ -16,6 +16,7 @@ public class EraseOverrule : ObjectOverrule
 
     public override void Erase(DBObject dbObject, Boolean erasing)
     {
+        base.Erase(dbObject, erasing);
         try
         {
             var deleted = dbObject as BlockReference;

@@ -59,5 +59,12 @@ namespace Autodesk.AutoCAD.Colors
         public byte Red => (byte)(_rgb >> 16);
         public byte Green => (byte)(_rgb >> 8);
         public byte Blue => (byte)_rgb;
+
+        /// <summary>The packed RGB (0xRRGGBB) of a colour index.</summary>
+        public static int LookUpRgb(byte colorIndex)
+        {
+            var c = Color.FromColorIndex(ColorMethod.ByAci, colorIndex);
+            return (c.Red << 16) | (c.Green << 8) | c.Blue;
+        }
     }
 }

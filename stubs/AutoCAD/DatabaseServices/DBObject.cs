@@ -95,6 +95,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public virtual void Erase(bool erasing)
         {
+            var overrule = Autodesk.AutoCAD.Runtime.Overrule.Find<ObjectOverrule>(this);
+            if (overrule != null) overrule.Erase(this, erasing); else EraseObject(erasing);
+        }
+
+        internal void EraseObject(bool erasing)
+        {
             AssertWriteEnabled();
             _erased = erasing;
             Erased?.Invoke(this, new ObjectErasedEventArgs(this, erasing));

@@ -228,6 +228,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 return p;
             }
 
+            // A result buffer is kept by its fields (the list of plain pairs), not as the list of values it enumerates.
+            protected override Newtonsoft.Json.Serialization.JsonContract CreateContract(Type objectType)
+                => objectType == typeof(ResultBuffer) ? CreateObjectContract(objectType) : base.CreateContract(objectType);
+
             protected override Newtonsoft.Json.Serialization.JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var c = base.CreateObjectContract(objectType);

@@ -98,6 +98,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool HasAttributeDefinitions => this.Select(id => _database.Find(id.OldId)).OfType<AttributeDefinition>().Any();
         public ObjectId LayoutId => ObjectId.Null;
 
+        internal ObjectId _drawOrderTable;
+
+        /// <summary>The block's draw order table, made when first asked for.</summary>
+        public ObjectId DrawOrderTableId
+        {
+            get
+            {
+                if (_drawOrderTable.IsNull) _drawOrderTable = _database.AddObject(new DrawOrderTable { _order = _entities.ToList() }, ObjectId);
+                return _drawOrderTable;
+            }
+        }
+
         public ObjectId AppendEntity(Entity entity)
         {
             AssertWriteEnabled();
@@ -119,6 +131,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public IEnumerator<ObjectId> GetEnumerator() => _entities.Where(id => id.IsValid && !id.IsErased).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public BlockTableRecordEnumerable IncludingErased => new BlockTableRecordEnumerable(_entities);
+    }
+
+    /// <summary>The draw order of a block's entities, first drawn first.</summary>
+    public class DrawOrderTable : DBObject
+    {
+        internal List<ObjectId> _order = new List<ObjectId>();
+
+        public void MoveToBottom(ObjectIdCollection objectIds)
+        {
+            AssertWriteEnabled();
+            var ids = objectIds.Cast<ObjectId>().ToList();
+            _order.RemoveAll(ids.Contains);
+            _order.InsertRange(0, ids);
+        }
     }
 
     public class BlockTableRecordEnumerable : IEnumerable<ObjectId>

@@ -33,4 +33,30 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     public abstract class Feature : Entity { }
+
+    /// <summary>A feature line: a 3D chain of straight pieces through its points.</summary>
+    public class FeatureLine : Feature
+    {
+        private List<Autodesk.AutoCAD.Geometry.Point3d> _points = new List<Autodesk.AutoCAD.Geometry.Point3d>();
+
+        protected internal override IList<Piece> Pieces
+        {
+            get
+            {
+                var pieces = new List<Piece>();
+                for (int i = 1; i < _points.Count; i++) pieces.Add(Piece.Line(_points[i - 1], _points[i]));
+                return pieces;
+            }
+        }
+
+        public double Length2D
+        {
+            get
+            {
+                double length = 0;
+                for (int i = 1; i < _points.Count; i++) length += new Autodesk.AutoCAD.Geometry.Point2d(_points[i - 1].X, _points[i - 1].Y).GetDistanceTo(new Autodesk.AutoCAD.Geometry.Point2d(_points[i].X, _points[i].Y));
+                return length;
+            }
+        }
+    }
 }

@@ -42,7 +42,7 @@ namespace AutoCAD.Extensions.DatabaseServices
 
                 var extensionDictionary = (DBDictionary)extensionDictionaryId.GetObject(OpenMode.ForWrite);
 
-                var entryId = extensionDictionary.GetAt(application);
+                var entryId = extensionDictionary.Contains(application) ? extensionDictionary.GetAt(application) : ObjectId.Null;
                 // A missing application entry is created, so Get never returns null; the new
                 // dictionary is open for write whatever openMode asks for.
                 if (entryId.IsNull)
