@@ -49,7 +49,7 @@ namespace Autodesk.AutoCAD.Runtime
         void Terminate();
     }
 
-    public enum ErrorStatus { OK = 0, NotApplicable = 3, InvalidInput = 5, InvalidIndex = 8, KeyNotFound = 12, NullObjectId = 48, WasErased = 83, NotOpenForWrite = 84, DuplicateKey = 86, NotInDatabase = 59, NullHandle = 58, InvalidKey = 89, GeneralModelingFailure = 139, NotImplementedYet = 11, WrongObjectType = 20, UserBreak = 114, FileNotFound = 209, DwgNeedsRecovery = 210, BadDxfSequence = 230, OutOfRange = 300, DuplicateRecordName = 307, InvalidLayer = 309, BlockNotFound = 330, FileAccessErr = 199, WrongDatabase = 137, UndefinedLinetype = 167, Unknown = 999 }
+    public enum ErrorStatus { OK = 0, NotApplicable = 3, InvalidInput = 5, InvalidIndex = 8, KeyNotFound = 12, NullObjectId = 48, WasErased = 83, NotOpenForWrite = 84, DuplicateKey = 86, NotInDatabase = 59, NullHandle = 58, InvalidKey = 89, GeneralModelingFailure = 139, NotImplementedYet = 11, WrongObjectType = 20, UserBreak = 114, FileNotFound = 209, DwgNeedsRecovery = 210, BadDxfSequence = 230, OutOfRange = 300, DuplicateRecordName = 307, InvalidLayer = 309, BlockNotFound = 330, FileAccessErr = 199, WrongDatabase = 137, UndefinedLinetype = 167, Coincide = 161, Unknown = 999 }
 
     public class Exception : System.Exception
     {
@@ -61,10 +61,11 @@ namespace Autodesk.AutoCAD.Runtime
 
     public class DisposableWrapper : IDisposable
     {
-        public bool IsDisposed { get; private set; }
-        public bool AutoDelete { get; set; } = true;
+        [NonSerialized] private bool _isDisposed;
+        public bool IsDisposed => _isDisposed;
+        public bool AutoDelete { get => true; set { } }
         public IntPtr UnmanagedObject => IntPtr.Zero;
-        public virtual void Dispose() { IsDisposed = true; }
+        public virtual void Dispose() { _isDisposed = true; }
     }
 
     public class RXObject : DisposableWrapper

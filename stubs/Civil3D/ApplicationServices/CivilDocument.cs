@@ -1,4 +1,4 @@
-// Stand-in for the Civil 3D .NET API (Autodesk.Civil.ApplicationServices): the Civil document of an AutoCAD drawing.
+// Stand-in for the Civil 3D .NET API (Autodesk.Civil.ApplicationServices, Autodesk.Aec.ProductInformation): the Civil document of an AutoCAD drawing.
 // It holds nothing itself: alignments, surfaces, networks, corridors and styles are objects of the drawing.
 using System.Collections.Generic;
 using System.Linq;
@@ -6,6 +6,15 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.Civil.Settings;
+
+namespace Autodesk.Aec
+{
+    public static class ProductInformation
+    {
+        /// <summary>The release id of the running Civil 3D; the stand-in reports a current release.</summary>
+        public static double VersionIdAsDouble => 13.7;
+    }
+}
 
 namespace Autodesk.Civil.ApplicationServices
 {
@@ -28,6 +37,7 @@ namespace Autodesk.Civil.ApplicationServices
         public ObjectIdCollection GetPipeNetworkIds() => CivilDb.Ids<Network>(Database);
         public ObjectIdCollection GetPressurePipeNetworkIds() => CivilDb.Ids<PressurePipeNetwork>(Database);
         public CorridorCollection CorridorCollection => new CorridorCollection(Database);
+        public AssemblyCollection AssemblyCollection => new AssemblyCollection(Database);
         public PointGroupCollection PointGroups => new PointGroupCollection(Database);
         public StylesRoot Styles => new StylesRoot(Database);
         public SettingsRoot Settings => new SettingsRoot(Database);
