@@ -67,7 +67,11 @@ public class SwapElevationColorsTests
         Assert.Contains("SwapElevationColors", host.Commands);
         // The dialog's OK with the main surface picked in this drawing hands both ids on to SwapColors.
         CivilHelper.SwapColors(Id("Main"), Id("Secondary"));
-        Assert.Equal(new[] { "255,0,0", "128,128,128", "128,128,128" }, Colors(Id("Secondary")));
+        var saved = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dwg");
+        Application.DocumentManager.MdiActiveDocument.Database.SaveAs(saved, DwgVersion.Current);
+        var secondary = CivilHelper.GetSurfaceFromDWG(saved).Single(s => s.Name == "Secondary");
+        Assert.Equal(new[] { "255,0,0", "128,128,128", "128,128,128" }, secondary.surfaceElevationData.Select(d => d.Scheme.ToString()));
+        Assert.Equal(new[] { 100, 110, 120.0 }, secondary.surfaceElevationData.Select(d => d.MinimumElevation));
     }
 
     [Fact]
