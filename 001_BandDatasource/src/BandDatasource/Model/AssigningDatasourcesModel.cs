@@ -53,27 +53,28 @@ namespace BandDatasource.Model
         /// Profile views are stored by name because ObjectIds do not survive between sessions. On
         /// load, the names are matched against the active drawing again.
         /// </summary>
-        public List<string> SelectedProfileViewNames
+        public string[] SelectedProfileViewNames
         {
             get
             {
                 if (SelectedProfileViews == null || SelectedProfileViews.Count == 0)
                 {
-                    return new List<string>();
+                    return new string[0];
                 }
 
                 var names = SelectedProfileViews.Cast<ProfileViewItem>()
                     .Select(pvi => pvi.Name)
-                    .ToList();
+                    .ToArray();
 
                 return names;
             }
 
-            // Init runs while the XmlSerializer loads the object. Names with no match in the
+            // Init runs while the XmlSerializer loads the object (an array, since a list would only be
+            // filled through the getter). Names with no match in the
             // drawing are dropped without notice.
             init
             {
-                SelectProfileViewsByName(value);
+                SelectProfileViewsByName(value.ToList());
             }
         }
 
