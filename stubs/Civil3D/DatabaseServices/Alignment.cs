@@ -113,6 +113,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public ObjectIdCollection GetProfileIds() => CivilDb.Ids<Profile>(Database, p => p.AlignmentId == ObjectId);
+        public ObjectIdCollection GetProfileViewIds() => CivilDb.Ids<ProfileView>(Database, v => v.AlignmentId == ObjectId);
         public ObjectIdCollection GetSampleLineGroupIds() => CivilDb.Ids<SampleLineGroup>(Database, g => g.ParentAlignmentId == ObjectId);
         public ObjectIdCollection GetChildOffsetAlignmentIds(bool onlyDynamicUpdate)
             => CivilDb.Ids<Alignment>(Database, a => a._parentAlignment == ObjectId && a._alignmentType == AlignmentType.Offset && (!onlyDynamicUpdate || a._dynamicOffset));
