@@ -46,7 +46,7 @@ namespace BandDatasource.Extensions
         {
             if (pickResult.Status == PromptStatus.OK)
             {
-                PressurePart pressurePart = pickResult.PickedEntity.GetObject(OpenMode.ForRead).As<PressurePart>();
+                PressurePart pressurePart = pickResult.ObjectId.GetObject(OpenMode.ForRead).As<PressurePart>();
 
                 if (pressurePart != null)
                 {
