@@ -18,7 +18,7 @@ public class BandDatasourceTests
     private static Database Open()
     {
         var host = new Host.PluginHost();
-        host.Open(Path.Combine(Path.GetDirectoryName(typeof(BandDatasourceTests).Assembly.Location), "profileviews.dwg"));
+        host.Open(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "profileviews.dwg"));
         host.Load(typeof(BandDatasourceAddin).Assembly.Location);
         return Application.DocumentManager.MdiActiveDocument.Database;
     }
