@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace RuleCheck
 {
-    public class CivilExplorer
+    public partial class CivilExplorer
     {
         #region Check
         public static bool IsAlignmentInDrawing(ObjectId<Alignment> alignment)

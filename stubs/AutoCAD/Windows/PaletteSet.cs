@@ -17,6 +17,14 @@ namespace Autodesk.AutoCAD.Windows
         ShowTabForSingle = 0x40, UsePaletteNameAsTitleForSingle = 0x80, NotifyOnCloseButton = 0x100,
     }
 
+    public enum StateEventIndex { Show = 0, Hide = 1, ThemeChange = 2, FocusChange = 3 }
+
+    public class PaletteSetStateEventArgs : EventArgs
+    {
+        public PaletteSetStateEventArgs(StateEventIndex newState) { NewState = newState; }
+        public StateEventIndex NewState { get; }
+    }
+
     public class Palette
     {
         internal Palette(string name, Control control) { Name = name; Control = control; }
@@ -44,7 +52,20 @@ namespace Autodesk.AutoCAD.Windows
         public Size MinimumSize { get; set; }
         public Size Size { get => _form?.Size ?? _size; set { _size = value; if (_form != null) _form.Size = value; } }
         public Point Location { get => _form?.Location ?? _location; set { _location = value; if (_form != null) _form.Location = value; } }
-        public bool Visible { get => _form != null && _form.Visible; set { if (value) Window.Show(); else _form?.Hide(); } }
+        public bool Visible
+        {
+            get => _form != null && _form.Visible;
+            set
+            {
+                if (value == Visible) return;
+                if (value) Window.Show(); else _form?.Hide();
+                StateChanged?.Invoke(this, new PaletteSetStateEventArgs(value ? StateEventIndex.Show : StateEventIndex.Hide));
+            }
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        public event EventHandler<PaletteSetStateEventArgs> StateChanged;
 
         /// <summary>The window that shows the palettes (made on first use).</summary>
         public Form Window
@@ -72,6 +93,9 @@ namespace Autodesk.AutoCAD.Windows
             return new Palette(name, control);
         }
 
-        public void Dispose() => _form?.Dispose();
+        /// <summary>A WPF control as a palette: WPF does not run here, so its tab stays empty.</summary>
+        public Palette AddVisual(string name, System.Windows.Media.Visual control) => Add(name, new Control());
+
+        public void Dispose() { _form?.Dispose(); IsDisposed = true; }
     }
 }

@@ -21,7 +21,10 @@ namespace Autodesk.Civil
     {
         LeftOutShoulderCrossSlope = 0, LeftOutLaneCrossSlope = 1, LeftInLaneCrossSlope = 2, LeftInShoulderCrossSlope = 3,
         RightInShoulderCrossSlope = 4, RightInLaneCrossSlope = 5, RightOutLaneCrossSlope = 6, RightOutShoulderCrossSlope = 7,
+        MainLeft = 8, MainRight = 9,
     }
+
+    public enum SpiralCurveType { InCurve = 0, OutCurve = 1 }
 
     public class EntityNotFoundException : ArgumentException
     {
@@ -94,6 +97,8 @@ namespace Autodesk.Civil.DatabaseServices
         public double EndingStation => _startingStation + Length;
         public string CriteriaFileName { get => _criteriaFileName; set { AssertWriteEnabled(); _criteriaFileName = value; } }
         public DesignSpeedCollection DesignSpeeds => new DesignSpeedCollection(this, _designSpeeds);
+        private List<SuperelevationCriticalStation> _superelevation = new List<SuperelevationCriticalStation>();
+        public IList<SuperelevationCriticalStation> SuperelevationCriticalStations => _superelevation.OrderBy(s => s.Station).ToList();
 
         /// <summary>The stand-in's alignments carry no superelevation, as one whose superelevation was never calculated.</summary>
         public double GetCrossSlopeAtStation(double station, SuperelevationCrossSegmentType crossSegmentType, bool isPositiveSlopeOnRight)
@@ -309,6 +314,16 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>A superelevation critical station: the cross slopes (ratio) of the left and the right side there.</summary>
+    public class SuperelevationCriticalStation
+    {
+        public double Station;
+        public double Left;
+        public double Right;
+        public double GetSlope(SuperelevationCrossSegmentType crossSegmentType)
+            => crossSegmentType == SuperelevationCrossSegmentType.MainLeft || crossSegmentType < SuperelevationCrossSegmentType.RightInShoulderCrossSlope ? Left : Right;
+    }
+
     public abstract class AlignmentEntity
     {
         private Alignment _alignment;
@@ -335,6 +350,9 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public int EntityId { get; private set; }
+        /// <summary>The ids of the entities before and after along the path (0 at the ends).</summary>
+        public int EntityBefore => _alignment.Entities.Any(e => e.EntityId == EntityId - 1) ? EntityId - 1 : 0;
+        public int EntityAfter => _alignment.Entities.Any(e => e.EntityId == EntityId + 1) ? EntityId + 1 : 0;
         public AlignmentEntityType EntityType { get; private set; }
         public int SubEntityCount => _subs.Count;
         public AlignmentSubEntity this[int index] => _subs[index];
@@ -409,6 +427,10 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartStation { get; }
         public double EndStation => StartStation + Length;
         public double Length { get; }
+
+        // Each reading of Alignment.Entities makes the pieces anew: the same piece of the path is the same sub-entity.
+        public override bool Equals(object obj) => obj is AlignmentSubEntity o && o.GetType() == GetType() && o.StartStation == StartStation && o.Length == Length && o.StartPoint == StartPoint;
+        public override int GetHashCode() => StartStation.GetHashCode() ^ Length.GetHashCode();
     }
 
     public class AlignmentSubEntityLine : AlignmentSubEntity
@@ -439,5 +461,9 @@ namespace Autodesk.Civil.DatabaseServices
         public double A => Math.Sqrt(Length / Math.Abs(1 / RadiusOut - 1 / RadiusIn));
         public SpiralType SpiralDefinition => _data.SpiralDefinition;
         public SpiralDirectionType Direction => _data.Direction;
+        /// <summary>In-curve when the curvature grows along the spiral.</summary>
+        public SpiralCurveType CurveType => 1 / RadiusOut > 1 / RadiusIn ? SpiralCurveType.InCurve : SpiralCurveType.OutCurve;
+        /// <summary>The spiral's change of direction (radians): L · (1/Rin + 1/Rout) / 2.</summary>
+        public double SPIAngle => Length * (1 / RadiusIn + 1 / RadiusOut) / 2;
     }
 }

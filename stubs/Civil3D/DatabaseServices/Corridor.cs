@@ -1,5 +1,5 @@
 // Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): corridors (baselines with their regions),
-// assemblies and subassemblies, pipe and pressure networks with their parts, point groups and description keys;
+// assemblies and subassemblies (with their links, applied at the baseline's stations on its profile), pipe and pressure networks with their parts, point groups and description keys;
 // all plain data kept in the drawing.
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +21,18 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId AlignmentId { get; set; }
         public ObjectId ProfileId { get; set; }
         public List<BaselineRegion> BaselineRegions { get; set; } = new List<BaselineRegion>();
+
+        /// <summary>The regions' ends and the stations every Frequency between them.</summary>
+        public double[] SortedStations() => BaselineRegions.SelectMany(r => r.Stations()).Distinct().OrderBy(s => s).ToArray();
+
+        /// <summary>The assembly of the region at the station, its links placed at the profile's elevation there.</summary>
+        public AppliedAssembly GetAppliedAssemblyAtStation(double station)
+        {
+            var region = BaselineRegions.FirstOrDefault(r => r.StartStation - 1e-9 <= station && station <= r.EndStation + 1e-9)
+                ?? throw new System.ArgumentException("No assembly is applied at the station.", nameof(station));
+            var profile = (Profile)ProfileId.GetObject(OpenMode.ForRead);
+            return new AppliedAssembly(station, profile.ElevationAt(station), (Assembly)region.AssemblyId.GetObject(OpenMode.ForRead));
+        }
     }
 
     public class BaselineRegion
@@ -29,6 +41,13 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartStation { get; set; }
         public double EndStation { get; set; }
         public ObjectId AssemblyId { get; set; }
+        public double Frequency { get; set; } = 10;
+
+        internal IEnumerable<double> Stations()
+        {
+            for (double s = StartStation; s < EndStation - 1e-9; s += Frequency) yield return s;
+            yield return EndStation;
+        }
     }
 
     public class CorridorCollection : IEnumerable<ObjectId>
@@ -63,6 +82,63 @@ namespace Autodesk.Civil.DatabaseServices
         private Point3d _origin;
         public ObjectId AssemblyId => _assembly;
         public Point3d Origin => _origin;
+        private List<SubassemblyLink> _links = new List<SubassemblyLink>();
+        public IList<SubassemblyLink> Links => _links;
+    }
+
+    /// <summary>A link of a subassembly: its codes and its points as (offset, height) from the assembly's baseline point.</summary>
+    public class SubassemblyLink
+    {
+        public List<string> Codes = new List<string>();
+        public List<Point2d> Points = new List<Point2d>();
+    }
+
+    public class AppliedAssembly
+    {
+        private readonly List<CalculatedLink> _links;
+
+        internal AppliedAssembly(double station, double elevation, Assembly assembly)
+        {
+            _links = assembly.GetSubassemblyIds().Cast<ObjectId>()
+                .SelectMany(id => ((Subassembly)id.GetObject(OpenMode.ForRead)).Links)
+                .Select(l => new CalculatedLink(l.Codes, l.Points.Select(p => new CalculatedPoint(new Point3d(station, p.X, elevation + p.Y)))))
+                .ToList();
+        }
+
+        public CalculatedLinkCollection GetLinksByCode(string code) => new CalculatedLinkCollection(_links.Where(l => l.CorridorCodes.Contains(code)));
+    }
+
+    public class CalculatedLink
+    {
+        internal CalculatedLink(IEnumerable<string> codes, IEnumerable<CalculatedPoint> points) { CorridorCodes = codes.ToArray(); CalculatedPoints = new CalculatedPointCollection(points); }
+        public string[] CorridorCodes { get; }
+        public CalculatedPointCollection CalculatedPoints { get; }
+    }
+
+    public class CalculatedPoint
+    {
+        internal CalculatedPoint(Point3d soe) { StationOffsetElevationToBaseline = soe; }
+        public Point3d StationOffsetElevationToBaseline { get; }
+    }
+
+    public class CalculatedLinkCollection : IEnumerable<CalculatedLink>
+    {
+        private readonly List<CalculatedLink> _items;
+        internal CalculatedLinkCollection(IEnumerable<CalculatedLink> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public CalculatedLink this[int index] => _items[index];
+        public IEnumerator<CalculatedLink> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CalculatedPointCollection : IEnumerable<CalculatedPoint>
+    {
+        private readonly List<CalculatedPoint> _items;
+        internal CalculatedPointCollection(IEnumerable<CalculatedPoint> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public CalculatedPoint this[int index] => _items[index];
+        public IEnumerator<CalculatedPoint> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Network : Entity

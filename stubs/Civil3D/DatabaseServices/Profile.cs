@@ -24,7 +24,7 @@ namespace Autodesk.Civil.DatabaseServices
         public double VerticalCurveLength { get; set; }
     }
 
-    public class Profile : Feature
+    public partial class Profile : Feature
     {
         private ObjectId _alignment;
         private List<ProfilePVI> _pVIs = new List<ProfilePVI>();
@@ -33,6 +33,7 @@ namespace Autodesk.Civil.DatabaseServices
         public IList<ProfilePVI> PVIs => _pVIs.OrderBy(p => p.Station).ToList();
         public double StartingStation => _pVIs.Count == 0 ? 0 : _pVIs.Min(p => p.Station);
         public double EndingStation => _pVIs.Count == 0 ? 0 : _pVIs.Max(p => p.Station);
+        public ProfileEntityCollection Entities => new ProfileEntityCollection(this);
 
         /// <summary>The elevation on the tangents between the PVIs, with a parabola of the PVI's curve length around it.</summary>
         public double ElevationAt(double station)
@@ -56,12 +57,38 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
+    public partial class Profile
+    {
+        /// <summary>The slope of the profile at the station (from the elevations a millimetre to either side).</summary>
+        public double GradeAt(double station)
+        {
+            double a = Math.Max(StartingStation, station - 1e-3), b = Math.Min(EndingStation, station + 1e-3);
+            return (ElevationAt(b) - ElevationAt(a)) / (b - a);
+        }
+    }
+
     public class ProfileView : Feature
     {
         private ObjectId _alignment;
         private ProfileViewBandSet _bands = new ProfileViewBandSet();
         public ObjectId AlignmentId => _alignment;
         public ProfileViewBandSet Bands => _bands;
+
+        // where the view's lower left corner (StationStart, ElevationMin) lies, and how much heights are exaggerated
+        private Autodesk.AutoCAD.Geometry.Point3d _location;
+        private double _stationStart;
+        private double _elevationMin;
+        private double _verticalExaggeration = 1;
+        public Autodesk.AutoCAD.Geometry.Point3d Location => _location;
+        public double StationStart => _stationStart;
+        public double ElevationMin => _elevationMin;
+
+        public bool FindXYAtStationAndElevation(double station, double elevation, ref double x, ref double y)
+        {
+            x = _location.X + station - _stationStart;
+            y = _location.Y + (elevation - _elevationMin) * _verticalExaggeration;
+            return true;
+        }
     }
 
     public enum BandLocationType { Top, Bottom }
