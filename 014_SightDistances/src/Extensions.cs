@@ -35,7 +35,7 @@ namespace SightDistances
             return new DirectoryInfo(Path.Combine(AutoCAD.Extensions.UI.Runtime.Profile.Current.DataDir.FullName, AddinSightDistances.Instance.AddinName));
         }
 
-        public static string AddResourceDirectory(string fileName)
+        public static string AddResourceDirectory(this string fileName)
         {
             var directory = GetResourceDirectory();
 
@@ -113,13 +113,13 @@ namespace SightDistances
 
         public static Point3d ConvertTo3D(this Point2d p) => new Point3d(p.X, p.Y, 0);
 
-        public static string CopyDefaultResources(string resourceName)
+        public static string CopyDefaultResources(this string resourceName)
         {
             // The manifest name is the default namespace plus the file name, so resourceName must
             // match the embedded file's name exactly.
             var resourceFile = Extensions.AddResourceDirectory(resourceName);
 
-            using (var reference = Assembly.GetExecutingAssembly().GetManifestResourceStream($@"{DefaultResourcesNameSpace}.{resourceName}"))
+            using (var reference = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream($@"{DefaultResourcesNameSpace}.{resourceName}"))
             using (var file = new FileStream(resourceFile, FileMode.Create, FileAccess.Write))
             {
                 reference.CopyTo(file);
@@ -237,7 +237,7 @@ namespace SightDistances
             }
         }
 
-        public static string GetValidValue(IEnumerable<String> values, string currentValue)
+        public static string GetValidValue(this IEnumerable<String> values, string currentValue)
         {
             if (values == null) return string.Empty;
 

@@ -10,7 +10,6 @@ using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using SightDistances.Model.AvailableSDFile;
 using SightDistances.Properties;
-using Utils;
 
 namespace SightDistances.Model
 {
@@ -406,8 +405,8 @@ namespace SightDistances.Model
                                     var difTotal = levels[1] - levels[0];
                                     this._stationHeights.Add(
                                     station,
-                                    difLast / difTotal * p.ElevationAt(levels[0])
-                                    + difNext / difTotal * p.ElevationAt(levels[1]));
+                                    difNext / difTotal * p.ElevationAt(levels[0])
+                                    + difLast / difTotal * p.ElevationAt(levels[1]));
                                     break;
                                 }
                                 else

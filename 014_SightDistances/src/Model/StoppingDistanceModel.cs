@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using SightDistances.Properties;
-using Utils;
 using User = SightDistances.Properties.User;
 
 namespace SightDistances.Model

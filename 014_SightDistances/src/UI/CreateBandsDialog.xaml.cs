@@ -89,7 +89,7 @@ public partial class CreateBandsDialog : AddinBaseDialog
         if (string.IsNullOrEmpty(fileName)) return true;
         if (fileName.Equals(Properties.Resources.TxtNoFileSelected))
             return false;
-        var availableSd = AvailableSDFile.SDFile.GetSDData(fileName, DialogData.Unit);
+        var availableSd = Model.AvailableSDFile.SDFile.GetSDData(fileName, DialogData.Unit);
         // The model is updated only if SetNew accepts the loaded data. Otherwise the caller
         // reports an invalid file.
         if (sd.SetNew(availableSd))
@@ -172,13 +172,13 @@ public partial class CreateBandsDialog : AddinBaseDialog
         var styleFileExists = new FileInfo(styleFileName).Exists;
         if (!styleFileExists)
         {
-            styleFileName = Extensions.AddResourceDirectory(Settings.Default.FileNameStyle);
+            styleFileName = SightDistances.Extensions.AddResourceDirectory(Settings.Default.FileNameStyle);
             styleFileExists = new FileInfo(styleFileName).Exists;
         }
 
         if (!styleFileExists)
         {
-            styleFileName = Extensions.CopyDefaultResources(Settings.Default.FileNameStyle);
+            styleFileName = SightDistances.Extensions.CopyDefaultResources(Settings.Default.FileNameStyle);
         }
 
         styleFileName = Extensions.OpenDrawingDialog(styleFileName);
@@ -199,7 +199,7 @@ public partial class CreateBandsDialog : AddinBaseDialog
                 .Select(s => s.Name));
             // GetValidValue keeps the current selection valid, falling back to the default band
             // name if needed.
-            DialogData.BandStyle = Extensions.GetValidValue(DialogData.BandStyles, Properties.Resources.NameSightDistanceBand);
+            DialogData.BandStyle = SightDistances.Extensions.GetValidValue(DialogData.BandStyles, Properties.Resources.NameSightDistanceBand);
         }
 
         Mouse.SetCursor(Cursors.Arrow);
@@ -212,19 +212,19 @@ public partial class CreateBandsDialog : AddinBaseDialog
         var layerFileExists = new FileInfo(layerFileName).Exists;
         if (!layerFileExists)
         {
-            layerFileName = Extensions.AddResourceDirectory(Settings.Default.FileNameLayer);
+            layerFileName = SightDistances.Extensions.AddResourceDirectory(Settings.Default.FileNameLayer);
             layerFileExists = new FileInfo(layerFileName).Exists;
         }
 
         if (!layerFileExists)
         {
-            layerFileName = Extensions.CopyDefaultResources(Settings.Default.FileNameLayer);
+            layerFileName = SightDistances.Extensions.CopyDefaultResources(Settings.Default.FileNameLayer);
         }
 
         layerFileName = Extensions.OpenLayerDialog(layerFileName);
         if (!string.IsNullOrEmpty(layerFileName))
         {
-            var answer = Extensions.CreateLayerFromFile(layerFileName, Properties.Resources.LayerSDPrefix);
+            var answer = SightDistances.Extensions.CreateLayerFromFile(layerFileName, Properties.Resources.LayerSDPrefix);
             DialogData.Layers.AddRange(answer);
             DialogData.SetLayers();
             if (answer.Any())
@@ -247,7 +247,7 @@ public partial class CreateBandsDialog : AddinBaseDialog
         var textBox = (TextBox)sender;
         // An unchanged text means there is nothing to validate.
         if (textBox.Text == DialogData.SightDistancesForward.FileName) return;
-        var sd = AvailableSDFile.SDFile.GetSDData(textBox.Text, DialogData.Unit);
+        var sd = Model.AvailableSDFile.SDFile.GetSDData(textBox.Text, DialogData.Unit);
         if (sd != null && sd.IsValid(DialogData.AlignmentName, DialogData.ProfileName, true))
         {
             DialogData.SetSightDistancesForward(sd);
@@ -262,11 +262,11 @@ public partial class CreateBandsDialog : AddinBaseDialog
     {
         var textBox = (TextBox)sender;
         if (textBox.Text == DialogData.SightDistancesBackward.FileName) return;
-        var sd = AvailableSDFile.SDFile.GetSDData(textBox.Text, DialogData.Unit);
+        var sd = Model.AvailableSDFile.SDFile.GetSDData(textBox.Text, DialogData.Unit);
         // Backward files are validated with the backward flag, false.
         if (sd != null && sd.IsValid(DialogData.AlignmentName, DialogData.ProfileName, false))
         {
-            DialogData.SetSightDistancesForward(sd);
+            DialogData.SetSightDistancesBackward(sd);
             return;
         }
 

@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using AutoCAD.Extensions.UI.ViewModel;
 using Microsoft.Win32;
 using SightDistances.Model;
 using SightDistances.Properties;
@@ -95,7 +94,7 @@ namespace SightDistances.UI
         /// Called on Loaded, after layout has sized the window, so its initial size becomes the
         /// minimum the user can shrink it to.
         /// </summary>
-        public static void ResizeWindow(Window window)
+        public static void ResizeWindow(this Window window)
         {
             window.MinWidth = window.Width;
             window.MinHeight = window.Height;

@@ -34,7 +34,7 @@ namespace SightDistances.UI
                 return;
 
             if (!DialogData.ReadFromFile(file))
-                MessageBox.Show(string.Format(SightDistances.Properties.Resources.ErrorStoppingDistanceFile, file, DialogData.FileName), SightDistances.Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(string.Format(SightDistances.Properties.Resources.ErrorISDFile, file, DialogData.FileName), SightDistances.Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         /// <summary>

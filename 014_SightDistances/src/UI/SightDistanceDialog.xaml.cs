@@ -133,7 +133,7 @@ public partial class SightDistanceDialog
 
         if (!DialogData.SetNew(newSdModel))
         {
-            MessageBox.Show(string.Format(Resources.ErrorInvalidSDFile, fileName, DialogData.FileName), Resources.TitleSD, MessageBoxButton.OK,MessageBoxImage.Error);
+            MessageBox.Show(string.Format(Properties.Resources.ErrorInvalidSDFile, fileName, DialogData.FileName), Properties.Resources.TitleSD, MessageBoxButton.OK,MessageBoxImage.Error);
             return;
         }
 
@@ -155,7 +155,7 @@ public partial class SightDistanceDialog
 
         if (!DialogData.SetNew(newSdModel))
         {
-            MessageBox.Show(string.Format(Resources.ErrorInvalidSDFile, fileName, DialogData.FileName), Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
+            MessageBox.Show(string.Format(Properties.Resources.ErrorInvalidSDFile, fileName, DialogData.FileName), Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
             ((TextBox)sender).Text = _existingFileName;
             return;
         }

@@ -27,11 +27,11 @@ public partial class StoppingDistanceControl
         if (string.IsNullOrEmpty(fileName))
             return;
         // The placeholder text for "no file" is not a real path and is ignored.
-        if (fileName.Equals(Resources.TxtNoFileSelected))
+        if (fileName.Equals(Properties.Resources.TxtNoFileSelected))
             return;
         if (!DialogData.ReadFromFile(fileName))
         {
-            MessageBox.Show(string.Format(Resources.ErrorStoppingDistanceFile, fileName, DialogData.FileName), Resources.TitleSD, MessageBoxButton.OK,MessageBoxImage.Error);
+            MessageBox.Show(string.Format(Properties.Resources.ErrorStoppingDistanceFile, fileName, DialogData.FileName), Properties.Resources.TitleSD, MessageBoxButton.OK,MessageBoxImage.Error);
         }
     }
 

@@ -67,7 +67,7 @@ public partial class StoppingDistanceDialog
             CreateGroupViewForSightDistances();
             return;
         }
-        MessageBox.Show(string.Format(Resources.ErrorStoppingDistanceFile, fileName, DialogData.FileName), Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
+        MessageBox.Show(string.Format(Properties.Resources.ErrorStoppingDistanceFile, fileName, DialogData.FileName), Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
     }
 
     private void AddRow(object sender, RoutedEventArgs e)
@@ -95,10 +95,10 @@ public partial class StoppingDistanceDialog
     private void SaveFile(object sender, RoutedEventArgs e)
     {
         // With the placeholder file name there is no target to save to, so nothing happens.
-        if (DialogData.FileName == Resources.TxtNoFileSelected)
+        if (DialogData.FileName == Properties.Resources.TxtNoFileSelected)
             return;
 
-        var result = MessageBox.Show(string.Format(Resources.MessageOverwriteFile, DialogData.FileName), Resources.TitleSD,
+        var result = MessageBox.Show(string.Format(Properties.Resources.MessageOverwriteFile, DialogData.FileName), Properties.Resources.TitleSD,
             MessageBoxButton.YesNoCancel, MessageBoxImage.Error);
         switch (result)
         {
@@ -114,13 +114,13 @@ public partial class StoppingDistanceDialog
 
     private void SaveAsFile(object sender, RoutedEventArgs e)
     {
-        if (DialogData.FileName == Resources.TxtNoFileSelected)
+        if (DialogData.FileName == Properties.Resources.TxtNoFileSelected)
             return;
 
         var newFileName = Extensions.SaveDialog(DialogData.FileName);
         if (!string.IsNullOrEmpty(newFileName))
             if (!DialogData.WriteFile(newFileName))
-                MessageBox.Show(string.Format(Resources.ErrorCannotWriteFile, newFileName), Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(string.Format(Properties.Resources.ErrorCannotWriteFile, newFileName), Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
     }
 
     private void WindowLoaded(object sender, RoutedEventArgs e)

@@ -167,6 +167,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Editor Editor { get; }
         public string Name => string.IsNullOrEmpty(Database.Filename) ? "Drawing1.dwg" : Database.Filename;
         public bool IsReadOnly => false;
+        public bool IsNamedDrawing => !string.IsNullOrEmpty(Database.Filename);
         public bool IsActive => Application.DocumentManager.MdiActiveDocument == this;
         public Hashtable UserData { get; } = new Hashtable();
         public Autodesk.AutoCAD.DatabaseServices.TransactionManager TransactionManager => Database.TransactionManager;

@@ -19,6 +19,7 @@ namespace Autodesk.AutoCAD.Colors
         public static Color FromColorIndex(ColorMethod colorMethod, short colorIndex) => new Color { _method = colorMethod, _index = colorIndex, _rgb = Aci(colorIndex) };
         public static Color FromRgb(byte red, byte green, byte blue) => new Color { _method = ColorMethod.ByColor, _index = -1, _rgb = (red << 16) | (green << 8) | blue };
         public static Color FromColor(System.Drawing.Color color) => FromRgb(color.R, color.G, color.B);
+        public static Color FromDictionaryName(string name) => FromColor(System.Drawing.Color.FromName(name));
 
         private static int Aci(short index)
         {

@@ -22,6 +22,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool Erased { get; }
     }
 
+    public enum AnnotativeStates { NotApplicable = 0, False = 1, True = 2 }
+
     public abstract class DBObject : Drawable
     {
         [NonSerialized] internal Database _database;
@@ -43,6 +45,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsErased => _erased;
         public bool IsNewObject => _isNew || _database == null;
         public bool IsWriteEnabled => _writeEnabled || _database == null;
+        public AnnotativeStates Annotative { get; set; } = AnnotativeStates.NotApplicable;
         public bool IsReadEnabled => true;
         public bool IsNotifyEnabled => false;
         public bool IsModified => _writeEnabled;

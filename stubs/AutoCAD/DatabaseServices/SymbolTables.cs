@@ -110,6 +110,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
+        /// <summary>Dynamic block references are not kept apart in the stand-in, so there is nothing to update.</summary>
+        public void UpdateAnonymousBlocks() { }
         public ObjectId AppendEntity(Entity entity)
         {
             AssertWriteEnabled();

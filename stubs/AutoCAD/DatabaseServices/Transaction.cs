@@ -131,5 +131,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class OpenCloseTransaction : Transaction
     {
         internal OpenCloseTransaction(TransactionManager manager) : base(manager) { }
+        /// <summary>Works on the working drawing, as the top transaction while it runs.</summary>
+        public OpenCloseTransaction() : this(HostApplicationServices.WorkingDatabase.TransactionManager) { TransactionManager._stack.Add(this); }
     }
 }

@@ -11,6 +11,7 @@ namespace Autodesk.AutoCAD.Geometry
         private readonly List<Point3d> _items = new List<Point3d>();
 
         public Point3dCollection() { }
+        public Point3dCollection(Point3d[] points) { _items.AddRange(points); }
 
         public int Count => _items.Count;
         public Point3d this[int index] { get => _items[index]; set => _items[index] = value; }

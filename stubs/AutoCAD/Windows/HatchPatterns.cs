@@ -6,6 +6,14 @@ using System.Linq;
 
 namespace Autodesk.AutoCAD.Windows.Data
 {
+    public class HatchRibbonItem
+    {
+        private readonly string _name;
+        private HatchRibbonItem(string name) { _name = name; }
+        public static explicit operator HatchRibbonItem(string name) => new HatchRibbonItem(name);
+        public override string ToString() => _name;
+    }
+
     public class HatchPatterns
     {
         private HatchPatterns() { }

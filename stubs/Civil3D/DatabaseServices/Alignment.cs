@@ -31,6 +31,16 @@ namespace Autodesk.Civil
 
 namespace Autodesk.Civil.DatabaseServices
 {
+    [Flags] public enum StationTypes { GeometryPoint = 1, SuperElevationCritical = 2, Major = 4, Minor = 8, DesignSpeed = 16, StationEquation = 32, All = 0x7FFFFFFF }
+
+    public class Station
+    {
+        internal Station(double rawStation, Point2d location, StationTypes stationType) { RawStation = rawStation; Location = new Point3d(location.X, location.Y, 0); StationType = stationType; }
+        public double RawStation { get; }
+        public Point3d Location { get; }
+        public StationTypes StationType { get; }
+    }
+
     public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5 }
 
     public enum AlignmentEntityType
@@ -217,6 +227,51 @@ namespace Autodesk.Civil.DatabaseServices
                 }
                 dist -= piece.Length;
             }
+        }
+
+        /// <summary>The start and end stations of the geometry pieces (StationTypes.GeometryPoint), or of the whole
+        /// alignment (All adds nothing more here: the stand-in has no station equations, super elevation or speeds).</summary>
+        public Station[] GetStationSet(StationTypes type)
+        {
+            var stations = new List<Station>();
+            foreach (var sub in SubEntities())
+            {
+                stations.Add(new Station(sub.StartStation, sub.StartPoint, StationTypes.GeometryPoint));
+                stations.Add(new Station(sub.StartStation + sub.Length, sub.EndPoint, StationTypes.GeometryPoint));
+            }
+            return stations.GroupBy(s => Math.Round(s.RawStation, 6)).Select(g => g.First()).Where(s => (s.StationType & type) != 0).ToArray();
+        }
+
+        /// <summary>A polyline along the alignment (arcs as bulges, spirals as chords), added to model space.</summary>
+        public ObjectId GetPolyline()
+        {
+            var pl = new Polyline();
+            pl.SetDatabaseDefaults(Database);
+            for (int i = 0; i < _vertices.Count; i++) pl.AddVertexAt(i, _vertices[i], i < _bulges.Count ? _bulges[i] : 0, 0, 0);
+            return CivilDb.AppendToModelSpace(Database, pl);
+        }
+
+        /// <summary>An alignment at a (right positive) offset of the parent: each piece moved along its normal, arcs
+        /// keeping their centre and sweep.</summary>
+        public static ObjectId CreateOffsetAlignment(string alignmentName, ObjectId parentAlignmentId, double offset, ObjectId styleId)
+        {
+            var parent = (Alignment)parentAlignmentId.GetObject(OpenMode.ForRead);
+            var alignment = new Alignment();
+            alignment.SetDatabaseDefaults(parent.Database);
+            alignment.Name = alignmentName;
+            alignment._alignmentType = AlignmentType.Offset;
+            alignment._parentAlignment = parentAlignmentId;
+            alignment._startingStation = parent._startingStation;
+            alignment.StyleId = styleId;
+            var pieces = parent.Pieces;
+            for (int i = 0; i < pieces.Count; i++)
+            {
+                Point2d Moved(double t) { var at = pieces[i].At(t); var tan = pieces[i].Tangent(t).GetNormal(); return new Point2d(at.X + tan.Y * offset, at.Y - tan.X * offset); }
+                alignment._vertices.Add(Moved(0));
+                alignment._bulges.Add(i < parent._bulges.Count ? parent._bulges[i] : 0);
+                if (i == pieces.Count - 1) alignment._vertices.Add(Moved(1));
+            }
+            return CivilDb.AppendToModelSpace(parent.Database, alignment);
         }
 
         public ObjectIdCollection GetProfileIds() => CivilDb.Ids<Profile>(Database, p => p.AlignmentId == ObjectId);

@@ -29,6 +29,34 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartStation { get; set; }
         public double EndStation { get; set; }
         public ObjectId AssemblyId { get; set; }
+        private List<SubassemblyTargetInfo> _targets = new List<SubassemblyTargetInfo>();
+        private SortedDictionary<double, string> _stations = new SortedDictionary<double, string>();
+        public SubassemblyTargetInfoCollection GetTargets() => new SubassemblyTargetInfoCollection(_targets.Select(t => new SubassemblyTargetInfo { TargetType = t.TargetType, AssemblyGroupName = t.AssemblyGroupName, TargetIds = new ObjectIdCollection(t.TargetIds.Cast<ObjectId>().ToArray()) }));
+        public void SetTargets(SubassemblyTargetInfoCollection targets) => _targets = targets.ToList();
+        public void AddStation(double station, string description)
+        {
+            if (station < StartStation || station > EndStation) throw new System.ArgumentException("Station outside the region.");
+            _stations[station] = description;
+        }
+    }
+
+    public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
+
+    public class SubassemblyTargetInfo
+    {
+        public SubassemblyLogicalNameType TargetType { get; set; }
+        public string AssemblyGroupName { get; set; } = "";
+        public ObjectIdCollection TargetIds { get; set; } = new ObjectIdCollection();
+    }
+
+    public class SubassemblyTargetInfoCollection : IEnumerable<SubassemblyTargetInfo>
+    {
+        private readonly List<SubassemblyTargetInfo> _items;
+        internal SubassemblyTargetInfoCollection(IEnumerable<SubassemblyTargetInfo> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public SubassemblyTargetInfo this[int index] => _items[index];
+        public IEnumerator<SubassemblyTargetInfo> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class CorridorCollection : IEnumerable<ObjectId>

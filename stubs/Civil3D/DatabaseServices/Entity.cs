@@ -8,7 +8,9 @@ namespace Autodesk.Aec.DatabaseServices
 {
     public abstract class Entity : Curve
     {
+        private ObjectId _style;
         protected internal override IList<Piece> Pieces => new Piece[0];
+        public ObjectId StyleId { get => _style; set { AssertWriteEnabled(); _style = value; } }
     }
 }
 
@@ -29,10 +31,8 @@ namespace Autodesk.Civil.DatabaseServices
     public abstract class Entity : Autodesk.Aec.DatabaseServices.Entity
     {
         private string _name = string.Empty;
-        private ObjectId _style;
 
         public string Name { get => _name; set { AssertWriteEnabled(); _name = value ?? string.Empty; } }
-        public ObjectId StyleId { get => _style; set { AssertWriteEnabled(); _style = value; } }
     }
 
     public abstract class Feature : Entity { }

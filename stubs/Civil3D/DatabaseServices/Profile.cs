@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil
 {
@@ -60,8 +61,19 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private ObjectId _alignment;
         private ProfileViewBandSet _bands = new ProfileViewBandSet();
+        private Point3d _location;
+        private double _stationStart;
+        private double _stationEnd;
+        private double _height;
         public ObjectId AlignmentId => _alignment;
         public ProfileViewBandSet Bands => _bands;
+        public string DisplayName => Name;
+        public double StationStart => _stationStart;
+        public double StationEnd => _stationEnd;
+        /// <summary>The bottom edge of the grid, from the start station to the end station.</summary>
+        protected internal override IList<Piece> Pieces => new[] { Piece.Line(_location, _location + new Vector3d(_stationEnd - _stationStart, 0, 0)) };
+        /// <summary>The grid from its lower left corner, one drawing unit a station unit.</summary>
+        protected override IEnumerable<Point3d> BoundingPoints => new[] { _location, _location + new Vector3d(_stationEnd - _stationStart, _height, 0) };
     }
 
     public enum BandLocationType { Top, Bottom }
@@ -83,6 +95,7 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId DataSourceId { get; set; }
         public ObjectId Profile1Id { get; set; }
         public ObjectId Profile2Id { get; set; }
+        public double Gap { get; set; }
         internal ProfileViewBandItem Copy() => (ProfileViewBandItem)MemberwiseClone();
     }
 
@@ -92,6 +105,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal ProfileViewBandItemCollection(IEnumerable<ProfileViewBandItem> items) { _items = items.ToList(); }
         public int Count => _items.Count;
         public ProfileViewBandItem this[int index] => _items[index];
+        public void Add(ObjectId styleId) => _items.Add(new ProfileViewBandItem { BandStyleId = styleId, BandType = ((Styles.BandStyle)styleId.GetObject(OpenMode.ForRead)).BandType });
         public IEnumerator<ProfileViewBandItem> GetEnumerator() => _items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -10,6 +10,7 @@ namespace Autodesk.Civil
 {
     public enum LinearUnitType { Millimeter = 1, Centimeter = 2, Meter = 3, Kilometer = 4, Foot = 30, Inch = 31, Mile = 33 }
     public enum GradeFormatType { Percent = 1, Decimal = 2, Prom = 3 }
+    public enum StyleConflictResolverType { Override = 0, Rename = 1, UseExistingStyle = 2 }
 }
 
 namespace Autodesk.Civil.Settings
@@ -34,6 +35,15 @@ namespace Autodesk.Civil.Settings
         private SettingsAbbreviation _abbreviationsSettings = new SettingsAbbreviation();
         public SettingsAmbient AmbientSettings => _ambientSettings;
         public SettingsAbbreviation AbbreviationsSettings => _abbreviationsSettings;
+        private SettingsUnitZone _unitZoneSettings = new SettingsUnitZone();
+        public SettingsUnitZone UnitZoneSettings => _unitZoneSettings;
+    }
+
+    public enum DrawingUnitType { Feet = 1, Meters = 2 }
+
+    public class SettingsUnitZone
+    {
+        public DrawingUnitType DrawingUnits { get; set; } = DrawingUnitType.Meters;
     }
 
     public class SettingsAmbient

@@ -26,7 +26,24 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         private string _collection;
         public string Name { get => _name; set { AssertWriteEnabled(); _name = value; } }
         internal string Collection { get => _collection; set => _collection = value; }
+
+        /// <summary>Copies the style into the same collection of another drawing; a style of that name there is kept
+        /// (UseExistingStyle) or overwritten (Override).</summary>
+        public void ExportTo(Database destinationDb, StyleConflictResolverType conflictResolver)
+        {
+            var existing = CivilDb.All<StyleBase>(destinationDb).FirstOrDefault(s => s.Collection == _collection && s.Name == _name);
+            if (existing == null) CivilDb.Add(destinationDb, DrawingFormat.CreateCopy(this));
+            else if (conflictResolver == StyleConflictResolverType.Override) DrawingFormat.Load(existing, DrawingFormat.Save(this));
+        }
     }
+
+    public class DisplayStyle
+    {
+        public string Layer { get; set; } = "0";
+        public bool Visible { get; set; } = true;
+    }
+
+    public enum ProfileDataDisplayStyleType { Header = 0, MajorStationTick = 1, MinorStationTick = 2, Title = 3 }
 
     /// <summary>The styles of one named collection.</summary>
     public abstract class StyleCollectionBase : IEnumerable<ObjectId>
@@ -127,6 +144,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         private readonly Database _db;
         internal BandStylesRoot(Database db) { _db = db; }
         public BandStyleCollection ProfileDataBandStyles => new BandStyleCollection(_db, "ProfileDataBandStyles");
+        public BandStyleCollection ProfileViewProfileDataBandStyles => ProfileDataBandStyles;
         public BandStyleCollection VerticalGeometryBandStyles => new BandStyleCollection(_db, "VerticalGeometryBandStyles");
         public BandStyleCollection HorizontalGeometryBandStyles => new BandStyleCollection(_db, "HorizontalGeometryBandStyles");
         public BandStyleCollection SuperelevationBandStyles => new BandStyleCollection(_db, "SuperelevationBandStyles");
@@ -218,6 +236,8 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     {
         public abstract BandType BandType { get; }
         public ObjectId TitleTextLabelStyleId { get; set; }
+        public double BandHeight { get; set; }
+        public double TextBoxWidth { get; set; }
     }
 
     public class ProfileDataBandStyle : BandStyle
@@ -229,6 +249,12 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public ObjectId HGPLabelStyleId { get; set; }
         public ObjectId MinorIncrementLabelStyleId { get; set; }
         public ObjectId MajorIncrementLabelStyleId { get; set; }
+        private List<DisplayStyle> _displayStylesPlan = new List<DisplayStyle>();
+        public DisplayStyle GetDisplayStylePlan(ProfileDataDisplayStyleType type)
+        {
+            while (_displayStylesPlan.Count <= (int)type) _displayStylesPlan.Add(new DisplayStyle());
+            return _displayStylesPlan[(int)type];
+        }
     }
 
     public class VerticalGeometryBandStyle : BandStyle
