@@ -7,6 +7,7 @@ using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using RuleCheck.Model.Properties;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 
 namespace RuleCheck.Model.Checker
 {
