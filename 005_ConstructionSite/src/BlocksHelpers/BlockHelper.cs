@@ -9,7 +9,8 @@ namespace ConstructionSite.BlocksHelpers
     using Autodesk.AutoCAD.DatabaseServices;
     using Autodesk.AutoCAD.EditorInput;
     using Autodesk.AutoCAD.Geometry;
-    public class BlockHelper
+    using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+    public partial class BlockHelper
     {
         /// <summary>
         /// create a block in blocktable from curve data

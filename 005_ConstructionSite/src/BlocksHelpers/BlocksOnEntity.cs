@@ -23,7 +23,7 @@ namespace ConstructionSite.BlocksHelpers
         /// EndBlockName, then optionally highlights and zooms. A failure at one distance skips only
         /// that sign.
         /// </summary>
-        public void AddBlocksOnEntity(CurveHelper curveHelper, double interval, double xOffset, double yoffset, bool isInvert, bool isAngleCurve, double rotationAngle, string SignName, ReferencePointType referencePoint, int skipInterval, int addInterval, int skipInStart, int skipInEnd, string EndBlockName, ObjectId prevLayerid, bool IsAddHighlight, bool IsZoom)
+        public ObjectId AddBlocksOnEntity(CurveHelper curveHelper, double interval, double xOffset, double yoffset, bool isInvert, bool isAngleCurve, double rotationAngle, string SignName, ReferencePointType referencePoint, int skipInterval, int addInterval, int skipInStart, int skipInEnd, string EndBlockName, ObjectId prevLayerid, bool IsAddHighlight, bool IsZoom)
         {
             var aDoc = AcApp.DocumentManager.MdiActiveDocument;
             var ed = AcApp.DocumentManager.MdiActiveDocument.Editor;
@@ -112,8 +112,9 @@ namespace ConstructionSite.BlocksHelpers
                 extents.AddExtents(blockToAddSign.GeometricExtents);
                 CivilHelper.ZoomWin(ed, extents.MinPoint, extents.MaxPoint);
             }
-            if (!previousLayerId.IsNull) blockToAddSign.LayerId = previousLayerId;
+            if (!prevLayerid.IsNull) blockToAddSign.LayerId = prevLayerid;
             ta.Commit();
+            return MainBlockID;
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ namespace ConstructionSite.ExtendedData
     using Autodesk.AutoCAD.ApplicationServices;
     using Autodesk.AutoCAD.ApplicationServices.Core;
     using Autodesk.AutoCAD.DatabaseServices;
+    using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
     /// <summary>
     /// extension data class helper
@@ -107,7 +108,7 @@ namespace ConstructionSite.ExtendedData
                     DBDictionary extensionDic = (DBDictionary)tr.GetObject(extensionDicID, OpenMode.ForWrite);
 
                     // second remove old data
-                    if (IsRemoveOld)
+                    if (IsRemoveOld && extensionDic.Contains(ExtensionNameConstructionSite))
                         extensionDic.Remove(ExtensionNameConstructionSite);
 
                     // third write new data if not already exist

@@ -11,6 +11,7 @@ namespace ConstructionSite.ExtendedData
     using ConstructionSite.Helpers;
     using ConstructionSite.Model;
     using System;
+    using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
     /// <summary>
     /// extension data class helper
@@ -99,7 +100,7 @@ namespace ConstructionSite.ExtendedData
                     DBDictionary extensionDic = (DBDictionary)tr.GetObject(extensionDicID, OpenMode.ForWrite);
 
                     // second remove old data
-                    if (IsRemoveOld)
+                    if (IsRemoveOld && extensionDic.Contains(ExtensionNameConstructionSite))
                         extensionDic.Remove(ExtensionNameConstructionSite);
 
                     // third write new data if not already exist
@@ -350,7 +351,7 @@ namespace ConstructionSite.ExtendedData
                         DBDictionary extensionDic = (DBDictionary)tr.GetObject(extensionDicID, OpenMode.ForWrite);
 
                         // second remove old data
-                        if (IsRemoveOld)
+                        if (IsRemoveOld && extensionDic.Contains(ExtensionNameCurve))
                             extensionDic.Remove(ExtensionNameCurve);
 
                         // third write new data if not already exist

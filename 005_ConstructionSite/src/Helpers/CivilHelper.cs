@@ -4,7 +4,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace ConstructionSite.Helpers
 {
-    public class CivilHelper
+    public partial class CivilHelper
     {
         /// <summary>
         /// Returns ObjectId.Null for any handle that cannot be resolved instead of throwing.

@@ -198,7 +198,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Save() => SaveAs(Filename, DwgVersion.Current);
 
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
-            => Cloning.CloneBlocks(this, identifiers, mapping, cloning);
+            => Cloning.CloneBlocks(id.Database, identifiers, mapping, cloning);
 
         /// <summary>Defines (or redefines) the block <paramref name="blockName"/> from the source database's model space.</summary>
         public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)

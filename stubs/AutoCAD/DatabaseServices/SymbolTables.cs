@@ -128,6 +128,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectIdCollection GetAnonymousBlockIds() => new ObjectIdCollection();
 
+        /// <summary>Moves the entities from the blocks that own them into this one.</summary>
+        public void AssumeOwnershipOf(ObjectIdCollection entitiesToMove)
+        {
+            AssertWriteEnabled();
+            foreach (ObjectId id in entitiesToMove)
+            {
+                var entity = _database.Find(id.OldId);
+                if (entity.OwnerId == ObjectId) continue;
+                (_database.Find(entity.OwnerId.OldId) as BlockTableRecord)?._entities.Remove(id);
+                entity._owner = ObjectId;
+                _entities.Add(id);
+            }
+        }
+
         public IEnumerator<ObjectId> GetEnumerator() => _entities.Where(id => id.IsValid && !id.IsErased).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public BlockTableRecordEnumerable IncludingErased => new BlockTableRecordEnumerable(_entities);

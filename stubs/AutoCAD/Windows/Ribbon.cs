@@ -83,3 +83,9 @@ namespace Autodesk.Windows
         public object ExpandedContent { get; set; }
     }
 }
+
+namespace Autodesk.AutoCAD.Ribbon
+{
+    // AutoCAD's ribbon services (AcWindows); imported by 005, which uses none of its members.
+    public static class RibbonServices { }
+}

@@ -166,6 +166,8 @@ namespace Autodesk.Civil.DatabaseServices
             _vertices.Add(new Point2d(end.X, end.Y));
         }
 
+        public void StationOffset(double easting, double northing, double tolerance, ref double station, ref double offset) => StationOffset(easting, northing, ref station, ref offset);
+
         /// <summary>The station and the (right positive) offset of a point; throws when its foot lies beyond the ends.</summary>
         public void StationOffset(double easting, double northing, ref double station, ref double offset)
         {

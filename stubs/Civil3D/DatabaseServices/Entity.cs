@@ -61,5 +61,15 @@ namespace Autodesk.Civil.DatabaseServices
                 return length;
             }
         }
+
+        public double Length3D
+        {
+            get
+            {
+                double length = 0;
+                for (int i = 1; i < _points.Count; i++) length += _points[i - 1].DistanceTo(_points[i]);
+                return length;
+            }
+        }
     }
 }

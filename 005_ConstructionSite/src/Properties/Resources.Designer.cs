@@ -1,0 +1,21 @@
+// Strongly typed resources of ConstructionSite.Properties.Resources (the designer file was missing; written from the keys its callers use).
+namespace ConstructionSite.Properties {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        private static global::System.Resources.ResourceManager resourceMan;
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources() { }
+
+        internal static global::System.Resources.ResourceManager ResourceManager =>
+            resourceMan ??= new global::System.Resources.ResourceManager("ConstructionSite.Properties.Resources", typeof(Resources).Assembly);
+
+        internal static global::System.Globalization.CultureInfo Culture { get => resourceCulture; set => resourceCulture = value; }
+
+        internal static string Heading => ResourceManager.GetString("Heading", resourceCulture);
+        internal static string Insert => ResourceManager.GetString("Insert", resourceCulture);
+        internal static string Edit => ResourceManager.GetString("Edit", resourceCulture);
+    }
+}
