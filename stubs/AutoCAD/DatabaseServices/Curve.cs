@@ -227,6 +227,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
+        public virtual void ReverseCurve() => throw new Exception(ErrorStatus.NotImplementedYet, "ReverseCurve is not available for " + GetType().Name);
+
         public virtual DBObjectCollection GetOffsetCurves(double offsetDist) => throw new Exception(ErrorStatus.NotImplementedYet, "GetOffsetCurves is not available for " + GetType().Name);
 
         internal virtual DBObjectCollection SplitAt(IEnumerable<double> parameters) => throw new Exception(ErrorStatus.NotImplementedYet, "GetSplitCurves is not available for " + GetType().Name);

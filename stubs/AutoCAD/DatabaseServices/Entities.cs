@@ -25,6 +25,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         protected override double ParamOf(int piece, double fraction) => fraction * Length;
         protected override void PieceOf(double param, out int piece, out double fraction) { piece = 0; fraction = Length == 0 ? 0 : param / Length; }
         public override void TransformBy(Matrix3d m) { AssertWriteEnabled(); _startPoint = _startPoint.TransformBy(m); _endPoint = _endPoint.TransformBy(m); }
+        public override void ReverseCurve() { AssertWriteEnabled(); var p = _startPoint; _startPoint = _endPoint; _endPoint = p; }
         public override DBObjectCollection GetOffsetCurves(double offsetDist)
         {
             var d = (_endPoint - _startPoint).GetNormal();

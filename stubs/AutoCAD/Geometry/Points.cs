@@ -104,9 +104,10 @@ namespace Autodesk.AutoCAD.Geometry
         public static Point3d operator *(double f, Point3d p) => p.MultiplyBy(f);
         public static Point3d operator *(Point3d p, double f) => p.MultiplyBy(f);
         public static Point3d operator *(Matrix3d m, Point3d p) => m.Apply(p);
-        public static bool operator ==(Point3d a, Point3d b) => a._x == b._x && a._y == b._y && a._z == b._z;
+        // As in AutoCAD, == compares within the global tolerance; Equals stays exact (it goes with GetHashCode).
+        public static bool operator ==(Point3d a, Point3d b) => a.IsEqualTo(b);
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
-        public override bool Equals(object obj) => obj is Point3d p && this == p;
+        public override bool Equals(object obj) => obj is Point3d p && _x == p._x && _y == p._y && _z == p._z;
         public override int GetHashCode() => Fmt.Hash(_x, _y, _z);
         public override string ToString() => "(" + Fmt.D(_x) + "," + Fmt.D(_y) + "," + Fmt.D(_z) + ")";
         public string ToString(IFormatProvider provider) => "(" + Fmt.D(_x, provider) + "," + Fmt.D(_y, provider) + "," + Fmt.D(_z, provider) + ")";

@@ -55,7 +55,7 @@ namespace Autodesk.Civil.DatabaseServices
         public SpiralType SpiralDefinition = SpiralType.Clothoid;
     }
 
-    public class Alignment : Feature
+    public partial class Alignment : Feature
     {
         private List<Point2d> _vertices = new List<Point2d>();
         private List<double> _bulges = new List<double>();

@@ -37,17 +37,18 @@ namespace Autodesk.Civil.DatabaseServices
 
     public abstract class Feature : Entity { }
 
-    /// <summary>A feature line: a 3D chain of straight pieces through its points.</summary>
-    public class FeatureLine : Feature
+    /// <summary>A feature line: a 3D chain of pieces through its points, straight or arcs (by their bulges).</summary>
+    public partial class FeatureLine : Feature
     {
         private List<Autodesk.AutoCAD.Geometry.Point3d> _points = new List<Autodesk.AutoCAD.Geometry.Point3d>();
+        private List<double> _bulges = new List<double>();
 
         protected internal override IList<Piece> Pieces
         {
             get
             {
                 var pieces = new List<Piece>();
-                for (int i = 1; i < _points.Count; i++) pieces.Add(Piece.Line(_points[i - 1], _points[i]));
+                for (int i = 1; i < _points.Count; i++) pieces.Add(Piece.Bulge(_points[i - 1], _points[i], i - 1 < _bulges.Count ? _bulges[i - 1] : 0));
                 return pieces;
             }
         }

@@ -88,7 +88,7 @@ namespace Intersections.UI
             double alpha = 0;
             if (string.IsNullOrEmpty(_settings.SelectedIntersection)) return alpha;
             Alignment selectedAlignment = (Alignment)ta.GetObject(_settings.CurbAlignmentID, OpenMode.ForRead);
-            if (selectedAlignment.AlignmentType != AlignmentType.CurveReturn) return alpha;
+            if (selectedAlignment.AlignmentType != AlignmentType.CurbReturn) return alpha;
 
             // Takes the angle of the first intersection region whose curb return is the chosen
             // curb alignment.
@@ -106,7 +106,7 @@ namespace Intersections.UI
         {
             if (string.IsNullOrEmpty(_settings.SelectedIntersection)) return false;
             Alignment selectedAlignment =(Alignment)ta.GetObject(SelectedObjectID, OpenMode.ForRead);
-            if (selectedAlignment.AlignmentType!=AlignmentType.CurveReturn) return false;
+            if (selectedAlignment.AlignmentType!=AlignmentType.CurbReturn) return false;
             Intersection intersectionAlignment =(Intersection)ta.GetObject(_settings.IntersectionID, OpenMode.ForRead);
 
             bool IsExist = false;
@@ -163,27 +163,27 @@ namespace Intersections.UI
         /// </summary>
         private void IA_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceWidening = Resources.Widening_IA.ToImageSource();
+            _settings.ImageSourceWidening = Properties.Resources.Widening_IA.ToImageSource();
         }
         private void IV_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceWidening = Resources.Widening_IV.ToImageSource();
+            _settings.ImageSourceWidening = Properties.Resources.Widening_IV.ToImageSource();
         }
         private void IZ_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceWidening = Resources.Widening_IZ.ToImageSource();
+            _settings.ImageSourceWidening = Properties.Resources.Widening_IZ.ToImageSource();
         }
         private void StopRight_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceWidening = Resources.Widening_IR.ToImageSource();
+            _settings.ImageSourceWidening = Properties.Resources.Widening_IR.ToImageSource();
         }
         private void StopLeft_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceWidening = Resources.Widening_IL.ToImageSource();
+            _settings.ImageSourceWidening = Properties.Resources.Widening_IL.ToImageSource();
         }
         private void TransitionRadius_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceWidening = Resources.Widening_Radius.ToImageSource();
+            _settings.ImageSourceWidening = Properties.Resources.Widening_Radius.ToImageSource();
         }
         #endregion
         /// <summary>
@@ -192,55 +192,55 @@ namespace Intersections.UI
         /// </summary>
         private void Intersection_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_Intersection.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_Intersection.ToImageSource();
         }
         private void IntersectionPoint_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_IntercestionPoint.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_IntercestionPoint.ToImageSource();
         }
         private void MainAlignment_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_MainAlignment.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_MainAlignment.ToImageSource();
         }
         private void LeftOffsetLane_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_LeftOffset.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_LeftOffset.ToImageSource();
         }
         private void RightOffsetLane_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_RightOffset.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_RightOffset.ToImageSource();
         }
         private void Curb_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_Curb.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_Curb.ToImageSource();
         }
         private void Alpha_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_IntersectionAngle.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_IntersectionAngle.ToImageSource();
         }
         private void LaneWidth_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_LaneWidth.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_LaneWidth.ToImageSource();
         }
         private void Secondary_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_SecondaryAlignment.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_SecondaryAlignment.ToImageSource();
         }
         private void Widening_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_Widening.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_Widening.ToImageSource();
         }
         private void Small_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_SmallDrop.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_SmallDrop.ToImageSource();
         }
         private void Big_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_Bigdrop.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_Bigdrop.ToImageSource();
         }
         private void Triangle_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSelection = Resources.Selection_Triangle.ToImageSource();
+            _settings.ImageSourceSelection = Properties.Resources.Selection_Triangle.ToImageSource();
         }
         #region SmallDrop
         /// <summary>
@@ -249,34 +249,34 @@ namespace Intersections.UI
         /// </summary>
         private void SmallLinksabbieger_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSmallDrop = Resources.SmallDrop_Linksabbieger.ToImageSource();
+            _settings.ImageSourceSmallDrop = Properties.Resources.SmallDrop_Linksabbieger.ToImageSource();
         }
         private void SmallLinkseinbieger_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSmallDrop = Resources.SmallDrop_Linkseinbieger.ToImageSource();
+            _settings.ImageSourceSmallDrop = Properties.Resources.SmallDrop_Linkseinbieger.ToImageSource();
         }
         private void SmallDropWidth_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceSmallDrop = Resources.SmallDrop_Width.ToImageSource();
+            _settings.ImageSourceSmallDrop = Properties.Resources.SmallDrop_Width.ToImageSource();
         }
         #endregion
         #region BigDrop
         private void BigDropLinksabbieger_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceBigDrop = Resources.BigDrop_Linksabbieger.ToImageSource();
+            _settings.ImageSourceBigDrop = Properties.Resources.BigDrop_Linksabbieger.ToImageSource();
         }
         private void BigDropLinkseinbieger_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceBigDrop = Resources.BigDrop_Linkseinbieger.ToImageSource();
+            _settings.ImageSourceBigDrop = Properties.Resources.BigDrop_Linkseinbieger.ToImageSource();
         }
         private void BigDropRightOffset_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceBigDrop = Resources.BigDrop_Offset.ToImageSource();
+            _settings.ImageSourceBigDrop = Properties.Resources.BigDrop_Offset.ToImageSource();
         }
         #endregion
         private void TriangleLength_GotFocus(object sender, RoutedEventArgs e)
         {
-            _settings.ImageSourceTriangle = Resources.Triangle_Length.ToImageSource();
+            _settings.ImageSourceTriangle = Properties.Resources.Triangle_Length.ToImageSource();
         }
         /// <summary>
         /// Resets the values of the four option pages. The Selection page values, such as lane

@@ -6,23 +6,17 @@ using Autodesk.AutoCAD.ApplicationServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Internal;
-using Intersections.Modеl.Common.CivilHelpers;
-using Autodesk.AutoCAD.DatabaseServices.Designer;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.GraphicsInterface;
-using static Autodesk.AutoCAD.DatabaseServices.Indexes;
 using Autodesk.AutoCAD.Windows;
 using Microsoft.Win32;
-using Autodesk.Runtime;
 using System.IO;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.AutoCAD.Gis.Map;
 using Intersections.Model.ExtendedData;
 using Cad = Autodesk.AutoCAD.ApplicationServices.Application;
 using Intersections.Model.Properties;
@@ -32,7 +26,7 @@ using Alignment = Autodesk.Civil.DatabaseServices.Alignment;
 
 namespace Intersections.Model.Common
 {
-    public class CivilHelper
+    public partial class CivilHelper
     {
 
 

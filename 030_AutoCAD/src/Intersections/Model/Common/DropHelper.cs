@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using Intersections.Common.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +13,7 @@ using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 
 namespace Intersections.Model.Common
 {
-    public class DropHelper
+    public partial class DropHelper
     {
         public static Point3d GetIntersectionPoint(Entity E1, Entity E2)
         {

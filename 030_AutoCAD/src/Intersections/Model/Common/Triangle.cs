@@ -5,6 +5,7 @@ using AutoCAD.Extensions.DatabaseServices;
 using Intersections.Model.Settings;
 using System;
 using System.Collections.Generic;
+using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 
 namespace Intersections.Model.Common
 {

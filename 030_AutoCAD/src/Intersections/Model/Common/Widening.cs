@@ -12,7 +12,7 @@ namespace Intersections.Model.Common
     /// <summary>
     /// Giivenlik şeridi ve yol genişlemeleri veri taşıyıcı
     /// </summary>
-    public class Widening
+    public partial class Widening
     {
         /// <summary>
         /// Stores the IDs of the main, left-offset and right-offset alignments and of the
