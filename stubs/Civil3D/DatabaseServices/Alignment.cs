@@ -258,29 +258,6 @@ namespace Autodesk.Civil.DatabaseServices
             return CivilDb.AppendToModelSpace(Database, pl);
         }
 
-        /// <summary>An alignment at a (right positive) offset of the parent: each piece moved along its normal, arcs
-        /// keeping their centre and sweep.</summary>
-        public static ObjectId CreateOffsetAlignment(string alignmentName, ObjectId parentAlignmentId, double offset, ObjectId styleId)
-        {
-            var parent = (Alignment)parentAlignmentId.GetObject(OpenMode.ForRead);
-            var alignment = new Alignment();
-            alignment.SetDatabaseDefaults(parent.Database);
-            alignment.Name = alignmentName;
-            alignment._alignmentType = AlignmentType.Offset;
-            alignment._parentAlignment = parentAlignmentId;
-            alignment._startingStation = parent._startingStation;
-            alignment.StyleId = styleId;
-            var pieces = parent.Pieces;
-            for (int i = 0; i < pieces.Count; i++)
-            {
-                Point2d Moved(double t) { var at = pieces[i].At(t); var tan = pieces[i].Tangent(t).GetNormal(); return new Point2d(at.X + tan.Y * offset, at.Y - tan.X * offset); }
-                alignment._vertices.Add(Moved(0));
-                alignment._bulges.Add(i < parent._bulges.Count ? parent._bulges[i] : 0);
-                if (i == pieces.Count - 1) alignment._vertices.Add(Moved(1));
-            }
-            return CivilDb.AppendToModelSpace(parent.Database, alignment);
-        }
-
         public ObjectIdCollection GetProfileIds() => CivilDb.Ids<Profile>(Database, p => p.AlignmentId == ObjectId);
         public ObjectIdCollection GetProfileViewIds() => CivilDb.Ids<ProfileView>(Database, v => v.AlignmentId == ObjectId);
         public ObjectIdCollection GetSampleLineGroupIds() => CivilDb.Ids<SampleLineGroup>(Database, g => g.ParentAlignmentId == ObjectId);
