@@ -30,7 +30,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         {
             ["DWGPREFIX"] = "", ["DWGNAME"] = "Drawing1.dwg", ["LUNITS"] = (short)2, ["LUPREC"] = (short)3, ["INSUNITS"] = (short)6,
             ["CLAYER"] = "0", ["OSMODE"] = (short)0, ["CMDECHO"] = (short)1, ["FILEDIA"] = (short)1, ["PDMODE"] = (short)0,
-            ["COLORTHEME"] = (short)1, ["LOCALE"] = "DEU", ["PROGRAM"] = "acad", ["ACADVER"] = "25.0s", ["DIMZIN"] = (short)0,
+            ["COLORTHEME"] = (short)1, ["LOCALE"] = "DEU", ["PROGRAM"] = "acad", ["ACADVER"] = "25.0s", ["DIMZIN"] = (short)0, ["CANNOSCALEVALUE"] = 1.0,
         };
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();

@@ -68,6 +68,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public int Insunits { get; set; } = 6;
         public int Measurement { get; set; } = 1;
         public int Lunits { get; set; } = 2;
+        public bool AnnoAllVisible { get; set; } = true;
+        public ObjectContextManager ObjectContextManager => new ObjectContextManager();
         public int Luprec { get; set; } = 3;
 
         private ObjectId Header(string key) => _header.TryGetValue(key, out var id) ? id : ObjectId.Null;

@@ -181,7 +181,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The contents without format codes.</summary>
         public string Text => System.Text.RegularExpressions.Regex.Replace(_contents.Replace("\\P", "\n"), @"\\[A-Za-z][^;\\]*;|[{}]", string.Empty);
         public double TextHeight { get; set; } = 2.5;
-        public double Height => TextHeight * Math.Max(1, Text.Split('\n').Length);
+        public double Height { get => TextHeight * Math.Max(1, Text.Split('\n').Length); set => TextHeight = value / Math.Max(1, Text.Split('\n').Length); }
         public double Width { get; set; }
         public double ActualWidth => Width > 0 ? Width : Text.Split('\n').Max(l => l.Length) * TextHeight * 0.8;
         public double ActualHeight => Height;

@@ -14,6 +14,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private string _textString = string.Empty;
         public Point3d Position { get; set; }
         public Point3d AlignmentPoint { get; set; }
+        public AnnotativeStates Annotative { get; set; } = AnnotativeStates.NotApplicable;
         public string TextString { get => _textString; set => _textString = value ?? string.Empty; }
         public double Height { get; set; } = 2.5;
         public double Rotation { get; set; }

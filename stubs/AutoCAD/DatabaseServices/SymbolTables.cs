@@ -95,6 +95,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsFromExternalReference => !string.IsNullOrEmpty(PathName);
         public bool IsFromOverlayReference => false;
         public bool IsDynamicBlock => false;
+        /// <summary>Brings anonymous (dynamic block) copies up to date; the stand-in has none.</summary>
+        public void UpdateAnonymousBlocks() { }
         public bool HasAttributeDefinitions => this.Select(id => _database.Find(id.OldId)).OfType<AttributeDefinition>().Any();
         public ObjectId LayoutId => ObjectId.Null;
 

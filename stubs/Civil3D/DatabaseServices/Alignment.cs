@@ -219,11 +219,54 @@ namespace Autodesk.Civil.DatabaseServices
             }
         }
 
+        /// <summary>Stations of one kind: Station = where the geometry changes, Pi = the tangents' intersections at
+        /// arcs, SpiralStart / SpiralEnd; the stand-in has no superelevation, so no SuperTransition stations.</summary>
+        public Station[] GetStationSet(StationTypes type)
+        {
+            var subs = SubEntities();
+            IEnumerable<double> stations;
+            switch (type)
+            {
+                case StationTypes.Station: stations = subs.Select(s => s.StartStation).Concat(subs.Select(s => s.EndStation)); break;
+                case StationTypes.Pi: stations = subs.OfType<AlignmentSubEntityArc>().Select(a => a.StartStation + a.Radius * Math.Tan(a.Length / a.Radius / 2)); break;
+                case StationTypes.SpiralStart: stations = subs.OfType<AlignmentSubEntitySpiral>().Select(s => s.StartStation); break;
+                case StationTypes.SpiralEnd: stations = subs.OfType<AlignmentSubEntitySpiral>().Select(s => s.EndStation); break;
+                default: stations = new double[0]; break;
+            }
+            return stations.Distinct().OrderBy(s => s).Select(s => new Station(s, type)).ToArray();
+        }
+
+        public SuperelevationCriticalStationCollection SuperelevationCriticalStations => new SuperelevationCriticalStationCollection();
+
         public ObjectIdCollection GetProfileIds() => CivilDb.Ids<Profile>(Database, p => p.AlignmentId == ObjectId);
         public ObjectIdCollection GetProfileViewIds() => CivilDb.Ids<ProfileView>(Database, v => v.AlignmentId == ObjectId);
         public ObjectIdCollection GetSampleLineGroupIds() => CivilDb.Ids<SampleLineGroup>(Database, g => g.ParentAlignmentId == ObjectId);
         public ObjectIdCollection GetChildOffsetAlignmentIds(bool onlyDynamicUpdate)
             => CivilDb.Ids<Alignment>(Database, a => a._parentAlignment == ObjectId && a._alignmentType == AlignmentType.Offset && (!onlyDynamicUpdate || a._dynamicOffset));
+    }
+
+    [Flags]
+    public enum StationTypes { Station = 1, Pi = 2, Spiral = 4, SpiralStart = 8, SpiralEnd = 16, SpiralSecantEnd = 32, SuperTransition = 64 }
+
+    public class Station
+    {
+        internal Station(double rawStation, StationTypes type) { RawStation = rawStation; StationType = type; }
+        public double RawStation { get; }
+        public StationTypes StationType { get; }
+    }
+
+    public class SuperelevationCriticalStation
+    {
+        public double Station { get; internal set; }
+    }
+
+    /// <summary>The alignment's superelevation critical stations (none in the stand-in).</summary>
+    public class SuperelevationCriticalStationCollection : IEnumerable<SuperelevationCriticalStation>
+    {
+        private readonly List<SuperelevationCriticalStation> _stations = new List<SuperelevationCriticalStation>();
+        public int Count => _stations.Count;
+        public IEnumerator<SuperelevationCriticalStation> GetEnumerator() => _stations.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class AlignmentEntityCollection : IEnumerable<AlignmentEntity>

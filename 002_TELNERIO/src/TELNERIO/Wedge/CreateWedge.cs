@@ -101,7 +101,7 @@ namespace TELNERIO.Wedge
             
             _civildata = new CorridorHelper();
             // select alignment
-            PromptEntityIdResult<Alignment> result = AlignmentExtensions.PickAlignment(Resources.AchseAauswaehlen, true, FlaggedAlignmentType.Centerline | FlaggedAlignmentType.Offset | FlaggedAlignmentType.CurbReturn);
+            PromptEntityIdResult<Alignment> result = AlignmentExtensions.PickAlignment(Properties.Resources.AchseAauswaehlen, true, FlaggedAlignmentType.Centerline | FlaggedAlignmentType.Offset | FlaggedAlignmentType.CurbReturn);
 
             if (result.Status != PromptStatus.OK)
             {
@@ -129,7 +129,7 @@ namespace TELNERIO.Wedge
             if (_civildata.Corridor == null || _civildata.Baseline == null || _civildata.Profile == null)
             {
 
-                System.Windows.MessageBox.Show(Resources.keineAchse);
+                System.Windows.MessageBox.Show(Properties.Resources.keineAchse);
                 return;
             }
 
@@ -142,7 +142,7 @@ namespace TELNERIO.Wedge
 
             _dialogdata = new DialogData(StationDataList);
             _dialogdata.Alignment = WedgeAlignment;
-            WedgeDialog m_Dialog = new WedgeDialog(_dialogdata, Resources.Speichern);
+            WedgeDialog m_Dialog = new WedgeDialog(_dialogdata, Properties.Resources.Speichern);
 
             acApp.ShowModalWindow(m_Dialog);
             WedgeAlignment = _dialogdata.Alignment;
@@ -212,7 +212,7 @@ namespace TELNERIO.Wedge
             {
                 _dialogdata = new DialogData(StationDataList);
                 _dialogdata.Alignment = WedgeAlignment;
-                WedgeDialog m_Dialog = new WedgeDialog(_dialogdata, Resources.OkContent);
+                WedgeDialog m_Dialog = new WedgeDialog(_dialogdata, Properties.Resources.OkContent);
 
                 acApp.ShowModalWindow(m_Dialog);
                 WedgeAlignment = _dialogdata.Alignment;
@@ -1528,7 +1528,7 @@ namespace TELNERIO.Wedge
             {
                 using (ProgressMeter pm = new ProgressMeter())
                 {
-                    pm.Start(Resources.Progress);
+                    pm.Start(Properties.Resources.Progress);
 
                     Test(pm);
 

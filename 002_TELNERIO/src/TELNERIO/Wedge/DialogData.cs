@@ -49,6 +49,11 @@ namespace TELNERIO.Wedge
             {
                 return _alignment;
             }
+            set
+            {
+                _alignment = value;
+                ReadAlignmentData();
+            }
         }
 
         public Station StartStation { get; set; }

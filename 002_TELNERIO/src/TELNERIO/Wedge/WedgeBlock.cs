@@ -51,7 +51,7 @@ namespace TELNERIO.Wedge
             _selectedDelimiter = selectedDelimiter;
             _numberFormatInfo = new NumberFormatInfo { NumberDecimalSeparator = _selectedDelimiter == Delimiter.Point ? "." : "," };
             Calculate();
-            double dTextH = Wedge.Properties.Settings.Default.TextHeight / (double)Application.GetSystemVariable("CANNOSCALEVALUE");
+            double dTextH = Properties.Settings.Default.TextHeight / (double)Application.GetSystemVariable("CANNOSCALEVALUE");
             // The block table and model space are opened through the caller's transaction, so they
             // stay valid for the insertion below after the inner definition transaction has ended.
             _blocktable = HostApplicationServices.WorkingDatabase.BlockTableId.GetObject(OpenMode.ForWrite) as BlockTable;
@@ -80,7 +80,7 @@ namespace TELNERIO.Wedge
                     ObjectIdCollection acObjIdColl = new();
 
                     //create wedge
-                    if (blockName.Contains(Wedge.Properties.Settings.Default.Wedge))
+                    if (blockName.Contains(Properties.Settings.Default.Wedge))
                     {
                         CreateBoundLine(new Point3d(0.0, -_dWR, rPosition.Z), new Point3d(0.0, _dWL, rPosition.Z), acObjIdColl); //Rand1
                         CreateBoundLine(new Point3d(0.0, _dWL, rPosition.Z), new Point3d(dLH, _dWL, rPosition.Z), acObjIdColl); //Rand2
@@ -88,7 +88,7 @@ namespace TELNERIO.Wedge
                         CreateBoundLine(new Point3d(dH, 0.0, rPosition.Z), new Point3d(dRH, -_dWR, rPosition.Z), acObjIdColl); //Rand4
                         CreateBoundLine(new Point3d(dRH, -_dWR, rPosition.Z), new Point3d(0.0, -_dWR, rPosition.Z), acObjIdColl); //Rand5
                     }
-                    if (blockName.Contains(Wedge.Properties.Settings.Default.WedgeL))
+                    if (blockName.Contains(Properties.Settings.Default.WedgeL))
                     {
                         CreateBoundLine(new Point3d(0.0, 0, rPosition.Z), new Point3d(0.0, _dWL, rPosition.Z), acObjIdColl); //Rand1
                         CreateBoundLine(new Point3d(0.0, _dWL, rPosition.Z), new Point3d(dLH, _dWL, rPosition.Z), acObjIdColl); //Rand2
@@ -96,7 +96,7 @@ namespace TELNERIO.Wedge
                         CreateBoundLine(new Point3d(dH, 0.0, rPosition.Z), new Point3d(0.0, 0.0, rPosition.Z), acObjIdColl); //Rand4
                     }
                     //create wedge
-                    if (blockName.Contains(Wedge.Properties.Settings.Default.WedgeR))
+                    if (blockName.Contains(Properties.Settings.Default.WedgeR))
                     {
                         CreateBoundLine(new Point3d(0.0, -_dWR, rPosition.Z), new Point3d(0.0, 0, rPosition.Z), acObjIdColl); //Rand1
                         CreateBoundLine(new Point3d(0.0, 0, rPosition.Z), new Point3d(dH, 0.0, rPosition.Z), acObjIdColl); //Rand2
@@ -130,7 +130,7 @@ namespace TELNERIO.Wedge
                 // assignment is ignored and the reference keeps its default layer.
                 try
                 {
-                    acBlkRef.Layer = Wedge.Properties.Settings.Default.Layer;
+                    acBlkRef.Layer = Properties.Settings.Default.Layer;
                 }
                 catch { }
                 acBlkRef.SetDatabaseDefaults();
@@ -171,7 +171,7 @@ namespace TELNERIO.Wedge
                                 case "LAYER":
                                     subAtt.SetAttributeFromBlock(acAttDef, acBlkRef.BlockTransform);
                                     subAtt.Position = new Point3d(0.1, 0.0, 0.0);
-                                    subAtt.TextString = Wedge.Properties.Settings.Default.Layer; break;
+                                    subAtt.TextString = Properties.Settings.Default.Layer; break;
                                 case "DWL":
                                     subAtt.SetAttributeFromBlock(acAttDef, acBlkRef.BlockTransform);
                                     subAtt.Position = new Point3d(0.1, 0.0, 0.0); break;
@@ -250,7 +250,7 @@ namespace TELNERIO.Wedge
                             switch (acAttDef.Tag)
                             {
                                 case "LAYER":
-                                    if (acAttDef.TextString.Equals(Wedge.Properties.Settings.Default.Layer)) break;
+                                    if (acAttDef.TextString.Equals(Properties.Settings.Default.Layer)) break;
                                     isGoodBlock = false;
                                     break;
                                 case "DWL":
@@ -335,8 +335,8 @@ namespace TELNERIO.Wedge
             //Cross slope in percent
             dCrossL = Math.Tan(_dAngleL) * 100.0;
             dCrossR = Math.Tan(_dAngleR) * 100.0;
-            dCrossL_H = Math.Tan(_dAngleL) * _dWL * Wedge.Properties.Settings.Default.Ueberhoehung;
-            dCrossR_H = Math.Tan(_dAngleR) * _dWR * Wedge.Properties.Settings.Default.Ueberhoehung;
+            dCrossL_H = Math.Tan(_dAngleL) * _dWL * Properties.Settings.Default.Ueberhoehung;
+            dCrossR_H = Math.Tan(_dAngleR) * _dWR * Properties.Settings.Default.Ueberhoehung;
 
             // If every side that has a width has a height change above 0.02, the minimum thickness
             // drops to 0.001. The wedge then follows the slopes almost exactly instead of being
@@ -455,7 +455,7 @@ namespace TELNERIO.Wedge
                 acLine.Visible = true;
                 try
                 {
-                    acLine.Layer = Wedge.Properties.Settings.Default.Layer;
+                    acLine.Layer = Properties.Settings.Default.Layer;
                 }
                 catch { }
                 _newBlockTableRecord.AppendEntity(acLine);
@@ -478,7 +478,7 @@ namespace TELNERIO.Wedge
             mtext.Visible = true;
             try
             {
-                mtext.Layer = Wedge.Properties.Settings.Default.Layer;
+                mtext.Layer = Properties.Settings.Default.Layer;
             }
             catch { }
             _newBlockTableRecord.AppendEntity(mtext);
@@ -517,7 +517,7 @@ namespace TELNERIO.Wedge
                 Justify = justify,
                 AlignmentPoint = point
             };
-            acAtt.Layer = Wedge.Properties.Settings.Default.Layer;
+            acAtt.Layer = Properties.Settings.Default.Layer;
             acAtt.SetDatabaseDefaults();
             _newBlockTableRecord.AppendEntity(acAtt);
             m_Act_Trans_Block.AddNewlyCreatedDBObject(acAtt, true);
@@ -525,7 +525,7 @@ namespace TELNERIO.Wedge
         private void SetAttribute(double dWL, double dWR)
         {
             ObjectId acTextStyleTable;
-            double dTextH = Wedge.Properties.Settings.Default.TextHeight / (double)Application.GetSystemVariable("CANNOSCALEVALUE");
+            double dTextH = Properties.Settings.Default.TextHeight / (double)Application.GetSystemVariable("CANNOSCALEVALUE");
             double cPosx;
             double cPosY;
             acTextStyleTable = GetTextStyle();
@@ -540,11 +540,11 @@ namespace TELNERIO.Wedge
             SetNetAttributs("DH", dH.ToString(_numberFormatInfo), AttachmentPoint.BottomCenter, 0.0001, new Point3d(0.070, 0.0, 0.0), Math.PI / 2.0, acTextStyleTable);
             SetNetAttributs("DLH", dLH.ToString(_numberFormatInfo), AttachmentPoint.BottomCenter, 0.0001, new Point3d(0.080, 0.0, 0.0), Math.PI / 2.0, acTextStyleTable);
             SetNetAttributs("DRH", dRH.ToString(_numberFormatInfo), AttachmentPoint.BottomCenter, 0.0001, new Point3d(0.090, 0.0, 0.0), Math.PI / 2.0, acTextStyleTable);
-            SetNetAttributs("LAYER", Wedge.Properties.Settings.Default.Layer, AttachmentPoint.BottomCenter, 0.0001, new Point3d(0.090, 0.0, 0.0), Math.PI / 2.0, acTextStyleTable);
+            SetNetAttributs("LAYER", Properties.Settings.Default.Layer, AttachmentPoint.BottomCenter, 0.0001, new Point3d(0.090, 0.0, 0.0), Math.PI / 2.0, acTextStyleTable);
             string sText = "";
-            if (Wedge.Properties.Settings.Default.DrawWidth)
+            if (Properties.Settings.Default.DrawWidth)
             {
-                sText = GetBlockString(_dWidth, Wedge.Properties.Settings.Default.DecimalPlacesWidht, _numberFormatInfo);
+                sText = GetBlockString(_dWidth, Properties.Settings.Default.DecimalPlacesWidht, _numberFormatInfo);
             }
 
             // The width label sits a third of the text height outside the base edge, halfway
@@ -560,7 +560,7 @@ namespace TELNERIO.Wedge
             {
                 cPosx = (Math.Abs(dH + dLH) / 2.0 + Math.Abs(dH + dRH) / 2.0) / 2.0;
                 cPosY = ((dWL / 2.0) - (dWR / 2.0)) / 2.0;
-                sText = GetBlockString(Math.Abs(dCrossL), Wedge.Properties.Settings.Default.DecimalPlacesSlope, _numberFormatInfo) + "%";
+                sText = GetBlockString(Math.Abs(dCrossL), Properties.Settings.Default.DecimalPlacesSlope, _numberFormatInfo) + "%";
 
                 // Turns the label so it runs parallel to the sloped top edge from (dH, 0) to (dLH,
                 // dWL).
@@ -575,7 +575,7 @@ namespace TELNERIO.Wedge
                 {
                     cPosx = Math.Abs(dH + dLH) / 2.0;
                     cPosY = _dWL / 2.0;
-                    sText = GetBlockString(Math.Abs(dCrossL), Wedge.Properties.Settings.Default.DecimalPlacesSlope, _numberFormatInfo) + "%";
+                    sText = GetBlockString(Math.Abs(dCrossL), Properties.Settings.Default.DecimalPlacesSlope, _numberFormatInfo) + "%";
                     double dAngle = -Math.Atan((dLH - dH) / _dWL);
                     SetNetAttributs("CROSSL", sText, AttachmentPoint.BottomCenter, dTextH, new Point3d(cPosx, cPosY, 0.0), dAngle - Math.PI / 2.0, acTextStyleTable);
 
@@ -584,7 +584,7 @@ namespace TELNERIO.Wedge
                 {
                     cPosx = Math.Abs(dH + dRH) / 2.0;
                     cPosY = -_dWR / 2.0;
-                    sText = GetBlockString(Math.Abs(dCrossR), Wedge.Properties.Settings.Default.DecimalPlacesSlope, _numberFormatInfo) + "%";
+                    sText = GetBlockString(Math.Abs(dCrossR), Properties.Settings.Default.DecimalPlacesSlope, _numberFormatInfo) + "%";
                     double dAngle = Math.Atan((dRH - dH) / _dWR);
                     SetNetAttributs("CROSSR", sText, AttachmentPoint.BottomCenter, dTextH, new Point3d(cPosx, cPosY, 0.0), dAngle - Math.PI / 2.0, acTextStyleTable);
                 }

@@ -359,7 +359,7 @@ namespace TELNERIO.Wedge.Properties
 		}
 
 		[UserScopedSetting]
-		[DefaultSettingValue("Dot")]
+		[DefaultSettingValue("Point")]
 		[DebuggerNonUserCode]
 		public string Delimiter
 		{
