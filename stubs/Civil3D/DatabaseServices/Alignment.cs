@@ -21,7 +21,10 @@ namespace Autodesk.Civil
     {
         LeftOutShoulderCrossSlope = 0, LeftOutLaneCrossSlope = 1, LeftInLaneCrossSlope = 2, LeftInShoulderCrossSlope = 3,
         RightInShoulderCrossSlope = 4, RightInLaneCrossSlope = 5, RightOutLaneCrossSlope = 6, RightOutShoulderCrossSlope = 7,
+        MainLeft = 8, MainRight = 9,
     }
+
+    public enum SpiralCurveType { InCurve = 0, OutCurve = 1 }
 
     public class EntityNotFoundException : ArgumentException
     {
@@ -94,6 +97,8 @@ namespace Autodesk.Civil.DatabaseServices
         public double EndingStation => _startingStation + Length;
         public string CriteriaFileName { get => _criteriaFileName; set { AssertWriteEnabled(); _criteriaFileName = value; } }
         public DesignSpeedCollection DesignSpeeds => new DesignSpeedCollection(this, _designSpeeds);
+        private List<SuperelevationCriticalStation> _superelevation = new List<SuperelevationCriticalStation>();
+        public SuperelevationCriticalStationCollection SuperelevationCriticalStations => new SuperelevationCriticalStationCollection(_superelevation.OrderBy(s => s.Station));
 
         /// <summary>The stand-in's alignments carry no superelevation, as one whose superelevation was never calculated.</summary>
         public double GetCrossSlopeAtStation(double station, SuperelevationCrossSegmentType crossSegmentType, bool isPositiveSlopeOnRight)
@@ -220,7 +225,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         /// <summary>Stations of one kind: Station = where the geometry changes, Pi = the tangents' intersections at
-        /// arcs, SpiralStart / SpiralEnd; the stand-in has no superelevation, so no SuperTransition stations.</summary>
+        /// arcs, SpiralStart / SpiralEnd; the stand-in keeps no superelevation transitions, so no SuperTransition stations.</summary>
         public Station[] GetStationSet(StationTypes type)
         {
             var subs = SubEntities();
@@ -235,8 +240,6 @@ namespace Autodesk.Civil.DatabaseServices
             }
             return stations.Distinct().OrderBy(s => s).Select(s => new Station(s, type)).ToArray();
         }
-
-        public SuperelevationCriticalStationCollection SuperelevationCriticalStations => new SuperelevationCriticalStationCollection();
 
         public ObjectIdCollection GetProfileIds() => CivilDb.Ids<Profile>(Database, p => p.AlignmentId == ObjectId);
         public ObjectIdCollection GetProfileViewIds() => CivilDb.Ids<ProfileView>(Database, v => v.AlignmentId == ObjectId);
@@ -255,16 +258,13 @@ namespace Autodesk.Civil.DatabaseServices
         public StationTypes StationType { get; }
     }
 
-    public class SuperelevationCriticalStation
-    {
-        public double Station { get; internal set; }
-    }
-
-    /// <summary>The alignment's superelevation critical stations (none in the stand-in).</summary>
+    /// <summary>The alignment's superelevation critical stations, by station.</summary>
     public class SuperelevationCriticalStationCollection : IEnumerable<SuperelevationCriticalStation>
     {
-        private readonly List<SuperelevationCriticalStation> _stations = new List<SuperelevationCriticalStation>();
+        private readonly List<SuperelevationCriticalStation> _stations;
+        internal SuperelevationCriticalStationCollection(IEnumerable<SuperelevationCriticalStation> stations) { _stations = stations.ToList(); }
         public int Count => _stations.Count;
+        public SuperelevationCriticalStation this[int index] => _stations[index];
         public IEnumerator<SuperelevationCriticalStation> GetEnumerator() => _stations.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -352,6 +352,16 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>A superelevation critical station: the cross slopes (ratio) of the left and the right side there.</summary>
+    public class SuperelevationCriticalStation
+    {
+        public double Station;
+        public double Left;
+        public double Right;
+        public double GetSlope(SuperelevationCrossSegmentType crossSegmentType)
+            => crossSegmentType == SuperelevationCrossSegmentType.MainLeft || crossSegmentType < SuperelevationCrossSegmentType.RightInShoulderCrossSlope ? Left : Right;
+    }
+
     public abstract class AlignmentEntity
     {
         private Alignment _alignment;
@@ -378,6 +388,9 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public int EntityId { get; private set; }
+        /// <summary>The ids of the entities before and after along the path (0 at the ends).</summary>
+        public int EntityBefore => _alignment.Entities.Any(e => e.EntityId == EntityId - 1) ? EntityId - 1 : 0;
+        public int EntityAfter => _alignment.Entities.Any(e => e.EntityId == EntityId + 1) ? EntityId + 1 : 0;
         public AlignmentEntityType EntityType { get; private set; }
         public int SubEntityCount => _subs.Count;
         public AlignmentSubEntity this[int index] => _subs[index];
@@ -452,6 +465,10 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartStation { get; }
         public double EndStation => StartStation + Length;
         public double Length { get; }
+
+        // Each reading of Alignment.Entities makes the pieces anew: the same piece of the path is the same sub-entity.
+        public override bool Equals(object obj) => obj is AlignmentSubEntity o && o.GetType() == GetType() && o.StartStation == StartStation && o.Length == Length && o.StartPoint == StartPoint;
+        public override int GetHashCode() => StartStation.GetHashCode() ^ Length.GetHashCode();
     }
 
     public class AlignmentSubEntityLine : AlignmentSubEntity
@@ -482,5 +499,9 @@ namespace Autodesk.Civil.DatabaseServices
         public double A => Math.Sqrt(Length / Math.Abs(1 / RadiusOut - 1 / RadiusIn));
         public SpiralType SpiralDefinition => _data.SpiralDefinition;
         public SpiralDirectionType Direction => _data.Direction;
+        /// <summary>In-curve when the curvature grows along the spiral.</summary>
+        public SpiralCurveType CurveType => 1 / RadiusOut > 1 / RadiusIn ? SpiralCurveType.InCurve : SpiralCurveType.OutCurve;
+        /// <summary>The spiral's change of direction (radians): L · (1/Rin + 1/Rout) / 2.</summary>
+        public double SPIAngle => Length * (1 / RadiusIn + 1 / RadiusOut) / 2;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): corridors (baselines with their regions),
-// assemblies and subassemblies, pipe and pressure networks with their parts, point groups and description keys;
+// assemblies and subassemblies (with their links, applied at the baseline's stations on its profile), pipe and pressure networks with their parts, point groups and description keys;
 // all plain data kept in the drawing.
 using System.Collections;
 using System.Collections.Generic;
@@ -17,14 +17,11 @@ namespace Autodesk.Civil.DatabaseServices
         /// <summary>The codes of the links of the assemblies its regions apply.</summary>
         public string[] GetLinkCodes()
             => Baselines.SelectMany(b => b.BaselineRegions).Select(r => r.AssemblyId).Distinct().Where(id => !id.IsNull)
-                .SelectMany(id => ((Assembly)Database.Open(id, OpenMode.ForRead, false)).Links.SelectMany(l => l.Codes)).Distinct().ToArray();
+                .SelectMany(id => ((Assembly)Database.Open(id, OpenMode.ForRead, false)).GetSubassemblyIds().Cast<ObjectId>())
+                .SelectMany(id => ((Subassembly)Database.Open(id, OpenMode.ForRead, false)).Links.SelectMany(l => l.Codes)).Distinct().ToArray();
 
-        /// <summary>Applies the assemblies again: each region at its start, end, every Frequency and its added stations.</summary>
-        public void Rebuild()
-        {
-            AssertWriteEnabled();
-            foreach (var region in Baselines.SelectMany(b => b.BaselineRegions)) region.Apply();
-        }
+        /// <summary>The stand-in applies the assemblies whenever they are read, so a rebuild has nothing left to do.</summary>
+        public void Rebuild() => AssertWriteEnabled();
     }
 
     /// <summary>The path of a corridor baseline: its alignment and profile.</summary>
@@ -33,12 +30,9 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId AlignmentId { get; set; }
         public ObjectId ProfileId { get; set; }
         [System.NonSerialized] internal Corridor Corridor;
-        internal Database Db => Corridor.Database;
-        internal Alignment Alignment => (Alignment)Db.Open(AlignmentId, OpenMode.ForRead, false);
+        internal Alignment Alignment => (Alignment)Corridor.Database.Open(AlignmentId, OpenMode.ForRead, false);
         public double StartStation => Alignment.StartingStation;
         public double EndStation => Alignment.EndingStation;
-
-        internal Profile Profile => (Profile)Db.Open(ProfileId, OpenMode.ForRead, false);
 
         /// <summary>(station, offset right positive, elevation) to a drawing point.</summary>
         public Point3d StationOffsetElevationToXYZ(Point3d soe)
@@ -59,25 +53,6 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum CorridorBaselineType { AlignmentAndProfile = 1, FeatureLine = 2, NotAutosampled = 3 }
 
-    public class Baseline : BaseBaseline
-    {
-        private List<BaselineRegion> _baselineRegions = new List<BaselineRegion>();
-        public string Name { get; set; }
-        public List<BaselineRegion> BaselineRegions
-        {
-            get { foreach (var r in _baselineRegions) r.Baseline = this; return _baselineRegions; }
-            set { _baselineRegions = value; }
-        }
-
-        /// <summary>The assembly applied at the station; throws where the corridor applies none.</summary>
-        public AppliedAssembly GetAppliedAssemblyAtStation(double station)
-        {
-            var region = BaselineRegions.FirstOrDefault(r => r.AppliedStations.Any(s => System.Math.Abs(s - station) < 1e-6));
-            if (region == null) throw new System.ArgumentException("No assembly is applied at this station.", nameof(station));
-            return new AppliedAssembly(region, station);
-        }
-    }
-
     /// <summary>An offset baseline of a region: its own alignment and profile beside the main baseline's.</summary>
     public class OffsetBaseline : BaseBaseline
     {
@@ -93,24 +68,52 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
+    public class Baseline : BaseBaseline
+    {
+        private List<BaselineRegion> _baselineRegions = new List<BaselineRegion>();
+        public string Name { get; set; }
+        public List<BaselineRegion> BaselineRegions
+        {
+            get { foreach (var r in _baselineRegions) r.Baseline = this; return _baselineRegions; }
+            set { _baselineRegions = value; }
+        }
+
+        /// <summary>The regions' ends and the stations every Frequency between them.</summary>
+        public double[] SortedStations() => BaselineRegions.SelectMany(r => r.Stations()).Distinct().OrderBy(s => s).ToArray();
+
+        /// <summary>The assembly of the region at the station, its links placed at the profile's elevation there.</summary>
+        public AppliedAssembly GetAppliedAssemblyAtStation(double station)
+        {
+            var region = BaselineRegions.FirstOrDefault(r => r.StartStation - 1e-9 <= station && station <= r.EndStation + 1e-9)
+                ?? throw new System.ArgumentException("No assembly is applied at the station.", nameof(station));
+            var profile = (Profile)ProfileId.GetObject(OpenMode.ForRead);
+            return new AppliedAssembly(station, profile.ElevationAt(station), (Assembly)region.AssemblyId.GetObject(OpenMode.ForRead));
+        }
+    }
+
     public class BaselineRegion
     {
         private List<double> _additionalStations = new List<double>();
-        private List<double> _appliedStations = new List<double>();
         private List<OffsetBaseline> _offsetBaselines = new List<OffsetBaseline>();
         [System.NonSerialized] internal Baseline Baseline;
         public string Name { get; set; }
         public double StartStation { get; set; }
         public double EndStation { get; set; }
         public ObjectId AssemblyId { get; set; }
-        /// <summary>The sampling interval of the region (Civil 3D's frequency along tangents).</summary>
-        public double Frequency { get; set; } = 25;
+        public double Frequency { get; set; } = 10;
         public ObjectId CorridorId => Baseline.Corridor.ObjectId;
         public List<OffsetBaseline> OffsetBaselines { get { foreach (var o in _offsetBaselines) { o.Corridor = Baseline.Corridor; o.Main = Baseline; } return _offsetBaselines; } }
         public AppliedAssemblyCollection AppliedAssemblies => new AppliedAssemblyCollection(this);
-        internal IList<double> AppliedStations => _appliedStations;
 
-        /// <summary>Adds a sample station (applied with the next rebuild); throws outside the region.</summary>
+        /// <summary>The region's ends, the stations every Frequency and the added ones.</summary>
+        internal IEnumerable<double> Stations()
+        {
+            for (double s = StartStation; s < EndStation - 1e-9; s += Frequency) yield return s;
+            yield return EndStation;
+            foreach (var s in _additionalStations) yield return s;
+        }
+
+        /// <summary>Adds a sample station; throws outside the region.</summary>
         public void AddStation(double station, string description)
         {
             if (station < StartStation - 1e-9 || station > EndStation + 1e-9) throw new System.ArgumentException("The station is outside the region.", nameof(station));
@@ -118,15 +121,15 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public void ClearAdditionalStations() => _additionalStations.Clear();
+    }
 
-        internal void Apply()
-        {
-            var stations = new List<double> { StartStation, EndStation };
-            if (Frequency > 0)
-                for (double s = StartStation + Frequency; s < EndStation - 1e-9; s += Frequency) stations.Add(s);
-            stations.AddRange(_additionalStations);
-            _appliedStations = stations.Distinct().OrderBy(s => s).ToList();
-        }
+    public class AppliedAssemblyCollection : IEnumerable<AppliedAssembly>
+    {
+        private readonly BaselineRegion _region;
+        internal AppliedAssemblyCollection(BaselineRegion region) { _region = region; }
+        public double[] Stations() => _region.Stations().Distinct().OrderBy(s => s).ToArray();
+        public IEnumerator<AppliedAssembly> GetEnumerator() => Stations().Select(s => _region.Baseline.GetAppliedAssemblyAtStation(s)).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class CorridorCollection : IEnumerable<ObjectId>
@@ -150,10 +153,7 @@ namespace Autodesk.Civil.DatabaseServices
     public class Assembly : Entity
     {
         private Point3d _location;
-        private List<AssemblyLink> _links = new List<AssemblyLink>();
         public Point3d Location => _location;
-        /// <summary>The links of its subassemblies, as the stand-in's drawing gives them.</summary>
-        internal IList<AssemblyLink> Links => _links;
         public ObjectIdCollection GetSubassemblyIds() => CivilDb.Ids<Subassembly>(Database, s => s.AssemblyId == ObjectId);
         protected override IEnumerable<Point3d> BoundingPoints => new[] { _location };
     }
@@ -164,6 +164,64 @@ namespace Autodesk.Civil.DatabaseServices
         private Point3d _origin;
         public ObjectId AssemblyId => _assembly;
         public Point3d Origin => _origin;
+        private List<SubassemblyLink> _links = new List<SubassemblyLink>();
+        public IList<SubassemblyLink> Links => _links;
+    }
+
+    /// <summary>A link of a subassembly: its codes and its points as (offset, height) from the assembly's baseline point.</summary>
+    public class SubassemblyLink
+    {
+        public List<string> Codes = new List<string>();
+        public List<Point2d> Points = new List<Point2d>();
+    }
+
+    public class AppliedAssembly
+    {
+        private readonly List<CalculatedLink> _links;
+
+        internal AppliedAssembly(double station, double elevation, Assembly assembly)
+        {
+            _links = assembly.GetSubassemblyIds().Cast<ObjectId>()
+                .SelectMany(id => ((Subassembly)id.GetObject(OpenMode.ForRead)).Links)
+                .Select(l => new CalculatedLink(l.Codes, l.Points.Select(p => new CalculatedPoint(new Point3d(station, p.X, elevation + p.Y)))))
+                .ToList();
+        }
+
+        public CalculatedLinkCollection Links => new CalculatedLinkCollection(_links);
+        public CalculatedLinkCollection GetLinksByCode(string code) => new CalculatedLinkCollection(_links.Where(l => l.CorridorCodes.Contains(code)));
+    }
+
+    public class CalculatedLink
+    {
+        internal CalculatedLink(IEnumerable<string> codes, IEnumerable<CalculatedPoint> points) { CorridorCodes = codes.ToArray(); CalculatedPoints = new CalculatedPointCollection(points); }
+        public string[] CorridorCodes { get; }
+        public CalculatedPointCollection CalculatedPoints { get; }
+    }
+
+    public class CalculatedPoint
+    {
+        internal CalculatedPoint(Point3d soe) { StationOffsetElevationToBaseline = soe; }
+        public Point3d StationOffsetElevationToBaseline { get; }
+    }
+
+    public class CalculatedLinkCollection : IEnumerable<CalculatedLink>
+    {
+        private readonly List<CalculatedLink> _items;
+        internal CalculatedLinkCollection(IEnumerable<CalculatedLink> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public CalculatedLink this[int index] => _items[index];
+        public IEnumerator<CalculatedLink> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CalculatedPointCollection : IEnumerable<CalculatedPoint>
+    {
+        private readonly List<CalculatedPoint> _items;
+        internal CalculatedPointCollection(IEnumerable<CalculatedPoint> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public CalculatedPoint this[int index] => _items[index];
+        public IEnumerator<CalculatedPoint> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Network : Entity

@@ -6,6 +6,7 @@ using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 using RuleCheck.Model.Properties;
 
 namespace RuleCheck.Model.Checker
