@@ -1,4 +1,4 @@
-// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices annotative states and object contexts,
+// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices object contexts,
 // Autodesk.AutoCAD.Internal.ObjectContexts, LayoutManager): the drawing has one annotation scale, 1:1, and model
 // space is the current layout.
 using System.Collections;
@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum AnnotativeStates { False = 0, True = 1, NotApplicable = 2 }
-
     public class ObjectContext
     {
         internal ObjectContext(string name) { Name = name; }

@@ -95,8 +95,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsFromExternalReference => !string.IsNullOrEmpty(PathName);
         public bool IsFromOverlayReference => false;
         public bool IsDynamicBlock => false;
-        /// <summary>Brings anonymous (dynamic block) copies up to date; the stand-in has none.</summary>
-        public void UpdateAnonymousBlocks() { }
         public bool HasAttributeDefinitions => this.Select(id => _database.Find(id.OldId)).OfType<AttributeDefinition>().Any();
         public ObjectId LayoutId => ObjectId.Null;
 
@@ -112,6 +110,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
+        /// <summary>Dynamic block references are not kept apart in the stand-in, so there is nothing to update.</summary>
+        public void UpdateAnonymousBlocks() { }
         public ObjectId AppendEntity(Entity entity)
         {
             AssertWriteEnabled();
@@ -129,6 +129,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public ObjectIdCollection GetAnonymousBlockIds() => new ObjectIdCollection();
+
+        /// <summary>Moves the entities from the blocks that own them into this one.</summary>
+        public void AssumeOwnershipOf(ObjectIdCollection entitiesToMove)
+        {
+            AssertWriteEnabled();
+            foreach (ObjectId id in entitiesToMove)
+            {
+                var entity = _database.Find(id.OldId);
+                if (entity.OwnerId == ObjectId) continue;
+                (_database.Find(entity.OwnerId.OldId) as BlockTableRecord)?._entities.Remove(id);
+                entity._owner = ObjectId;
+                _entities.Add(id);
+            }
+        }
 
         public IEnumerator<ObjectId> GetEnumerator() => _entities.Where(id => id.IsValid && !id.IsErased).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

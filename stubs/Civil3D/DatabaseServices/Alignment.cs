@@ -34,6 +34,16 @@ namespace Autodesk.Civil
 
 namespace Autodesk.Civil.DatabaseServices
 {
+    [Flags] public enum StationTypes { GeometryPoint = 1, SuperElevationCritical = 2, Major = 4, Minor = 8, DesignSpeed = 16, StationEquation = 32, Station = 64, Pi = 128, Spiral = 256, SpiralStart = 512, SpiralEnd = 1024, SpiralSecantEnd = 2048, SuperTransition = 4096, All = 0x7FFFFFFF }
+
+    public class Station
+    {
+        internal Station(double rawStation, Point2d location, StationTypes stationType) { RawStation = rawStation; Location = new Point3d(location.X, location.Y, 0); StationType = stationType; }
+        public double RawStation { get; }
+        public Point3d Location { get; }
+        public StationTypes StationType { get; }
+    }
+
     public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5 }
 
     public enum AlignmentEntityType
@@ -58,7 +68,7 @@ namespace Autodesk.Civil.DatabaseServices
         public SpiralType SpiralDefinition = SpiralType.Clothoid;
     }
 
-    public class Alignment : Feature
+    public partial class Alignment : Feature
     {
         private List<Point2d> _vertices = new List<Point2d>();
         private List<double> _bulges = new List<double>();
@@ -171,6 +181,8 @@ namespace Autodesk.Civil.DatabaseServices
             _vertices.Add(new Point2d(end.X, end.Y));
         }
 
+        public void StationOffset(double easting, double northing, double tolerance, ref double station, ref double offset) => StationOffset(easting, northing, ref station, ref offset);
+
         /// <summary>The station and the (right positive) offset of a point; throws when its foot lies beyond the ends.</summary>
         public void StationOffset(double easting, double northing, ref double station, ref double offset)
         {
@@ -224,21 +236,38 @@ namespace Autodesk.Civil.DatabaseServices
             }
         }
 
-        /// <summary>Stations of one kind: Station = where the geometry changes, Pi = the tangents' intersections at
-        /// arcs, SpiralStart / SpiralEnd; the stand-in keeps no superelevation transitions, so no SuperTransition stations.</summary>
+        /// <summary>The start and end stations of the geometry pieces (StationTypes.GeometryPoint, also Station), the
+        /// tangents' intersections at arcs (Pi), the ends of spirals (SpiralStart, SpiralEnd); All adds nothing more here:
+        /// the stand-in has no station equations, super elevation transitions or speeds.</summary>
         public Station[] GetStationSet(StationTypes type)
         {
-            var subs = SubEntities();
-            IEnumerable<double> stations;
-            switch (type)
+            var stations = new List<Station>();
+            foreach (var sub in SubEntities())
             {
-                case StationTypes.Station: stations = subs.Select(s => s.StartStation).Concat(subs.Select(s => s.EndStation)); break;
-                case StationTypes.Pi: stations = subs.OfType<AlignmentSubEntityArc>().Select(a => a.StartStation + a.Radius * Math.Tan(a.Length / a.Radius / 2)); break;
-                case StationTypes.SpiralStart: stations = subs.OfType<AlignmentSubEntitySpiral>().Select(s => s.StartStation); break;
-                case StationTypes.SpiralEnd: stations = subs.OfType<AlignmentSubEntitySpiral>().Select(s => s.EndStation); break;
-                default: stations = new double[0]; break;
+                stations.Add(new Station(sub.StartStation, sub.StartPoint, StationTypes.GeometryPoint | StationTypes.Station));
+                stations.Add(new Station(sub.StartStation + sub.Length, sub.EndPoint, StationTypes.GeometryPoint | StationTypes.Station));
+                if (sub is AlignmentSubEntityArc arc)
+                {
+                    double station = arc.StartStation + arc.Radius * Math.Tan(arc.Length / arc.Radius / 2), x = 0, y = 0;
+                    PointLocation(station, 0, ref x, ref y);
+                    stations.Add(new Station(station, new Point2d(x, y), StationTypes.Pi));
+                }
+                if (sub is AlignmentSubEntitySpiral)
+                {
+                    stations.Add(new Station(sub.StartStation, sub.StartPoint, StationTypes.SpiralStart));
+                    stations.Add(new Station(sub.EndStation, sub.EndPoint, StationTypes.SpiralEnd));
+                }
             }
-            return stations.Distinct().OrderBy(s => s).Select(s => new Station(s, type)).ToArray();
+            return stations.Where(s => (s.StationType & type) != 0).GroupBy(s => Math.Round(s.RawStation, 6)).Select(g => g.First()).OrderBy(s => s.RawStation).ToArray();
+        }
+
+        /// <summary>A polyline along the alignment (arcs as bulges, spirals as chords), added to model space.</summary>
+        public ObjectId GetPolyline()
+        {
+            var pl = new Polyline();
+            pl.SetDatabaseDefaults(Database);
+            for (int i = 0; i < _vertices.Count; i++) pl.AddVertexAt(i, _vertices[i], i < _bulges.Count ? _bulges[i] : 0, 0, 0);
+            return CivilDb.AppendToModelSpace(Database, pl);
         }
 
         public ObjectIdCollection GetProfileIds() => CivilDb.Ids<Profile>(Database, p => p.AlignmentId == ObjectId);
@@ -246,16 +275,6 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectIdCollection GetSampleLineGroupIds() => CivilDb.Ids<SampleLineGroup>(Database, g => g.ParentAlignmentId == ObjectId);
         public ObjectIdCollection GetChildOffsetAlignmentIds(bool onlyDynamicUpdate)
             => CivilDb.Ids<Alignment>(Database, a => a._parentAlignment == ObjectId && a._alignmentType == AlignmentType.Offset && (!onlyDynamicUpdate || a._dynamicOffset));
-    }
-
-    [Flags]
-    public enum StationTypes { Station = 1, Pi = 2, Spiral = 4, SpiralStart = 8, SpiralEnd = 16, SpiralSecantEnd = 32, SuperTransition = 64 }
-
-    public class Station
-    {
-        internal Station(double rawStation, StationTypes type) { RawStation = rawStation; StationType = type; }
-        public double RawStation { get; }
-        public StationTypes StationType { get; }
     }
 
     /// <summary>The alignment's superelevation critical stations, by station.</summary>

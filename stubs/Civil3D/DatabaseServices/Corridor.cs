@@ -93,7 +93,6 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class BaselineRegion
     {
-        private List<double> _additionalStations = new List<double>();
         private List<OffsetBaseline> _offsetBaselines = new List<OffsetBaseline>();
         [System.NonSerialized] internal Baseline Baseline;
         public string Name { get; set; }
@@ -110,17 +109,19 @@ namespace Autodesk.Civil.DatabaseServices
         {
             for (double s = StartStation; s < EndStation - 1e-9; s += Frequency) yield return s;
             yield return EndStation;
-            foreach (var s in _additionalStations) yield return s;
+            foreach (var s in _stations.Keys) yield return s;
         }
-
-        /// <summary>Adds a sample station; throws outside the region.</summary>
+        private List<SubassemblyTargetInfo> _targets = new List<SubassemblyTargetInfo>();
+        private SortedDictionary<double, string> _stations = new SortedDictionary<double, string>();
+        public SubassemblyTargetInfoCollection GetTargets() => new SubassemblyTargetInfoCollection(_targets.Select(t => new SubassemblyTargetInfo { TargetType = t.TargetType, AssemblyGroupName = t.AssemblyGroupName, TargetIds = new ObjectIdCollection(t.TargetIds.Cast<ObjectId>().ToArray()) }));
+        public void SetTargets(SubassemblyTargetInfoCollection targets) => _targets = targets.ToList();
         public void AddStation(double station, string description)
         {
-            if (station < StartStation - 1e-9 || station > EndStation + 1e-9) throw new System.ArgumentException("The station is outside the region.", nameof(station));
-            if (!_additionalStations.Contains(station)) _additionalStations.Add(station);
+            if (station < StartStation || station > EndStation) throw new System.ArgumentException("Station outside the region.");
+            _stations[station] = description;
         }
 
-        public void ClearAdditionalStations() => _additionalStations.Clear();
+        public void ClearAdditionalStations() => _stations.Clear();
     }
 
     public class AppliedAssemblyCollection : IEnumerable<AppliedAssembly>
@@ -129,6 +130,25 @@ namespace Autodesk.Civil.DatabaseServices
         internal AppliedAssemblyCollection(BaselineRegion region) { _region = region; }
         public double[] Stations() => _region.Stations().Distinct().OrderBy(s => s).ToArray();
         public IEnumerator<AppliedAssembly> GetEnumerator() => Stations().Select(s => _region.Baseline.GetAppliedAssemblyAtStation(s)).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
+
+    public class SubassemblyTargetInfo
+    {
+        public SubassemblyLogicalNameType TargetType { get; set; }
+        public string AssemblyGroupName { get; set; } = "";
+        public ObjectIdCollection TargetIds { get; set; } = new ObjectIdCollection();
+    }
+
+    public class SubassemblyTargetInfoCollection : IEnumerable<SubassemblyTargetInfo>
+    {
+        private readonly List<SubassemblyTargetInfo> _items;
+        internal SubassemblyTargetInfoCollection(IEnumerable<SubassemblyTargetInfo> items) { _items = items.ToList(); }
+        public int Count => _items.Count;
+        public SubassemblyTargetInfo this[int index] => _items[index];
+        public IEnumerator<SubassemblyTargetInfo> GetEnumerator() => _items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 

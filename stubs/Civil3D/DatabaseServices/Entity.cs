@@ -8,7 +8,9 @@ namespace Autodesk.Aec.DatabaseServices
 {
     public abstract class Entity : Curve
     {
+        private ObjectId _style;
         protected internal override IList<Piece> Pieces => new Piece[0];
+        public ObjectId StyleId { get => _style; set { AssertWriteEnabled(); _style = value; } }
     }
 }
 
@@ -29,25 +31,24 @@ namespace Autodesk.Civil.DatabaseServices
     public abstract class Entity : Autodesk.Aec.DatabaseServices.Entity
     {
         private string _name = string.Empty;
-        private ObjectId _style;
 
         public string Name { get => _name; set { AssertWriteEnabled(); _name = value ?? string.Empty; } }
-        public ObjectId StyleId { get => _style; set { AssertWriteEnabled(); _style = value; } }
     }
 
     public abstract class Feature : Entity { }
 
-    /// <summary>A feature line: a 3D chain of straight pieces through its points.</summary>
-    public class FeatureLine : Feature
+    /// <summary>A feature line: a 3D chain of pieces through its points, straight or arcs (by their bulges).</summary>
+    public partial class FeatureLine : Feature
     {
         private List<Autodesk.AutoCAD.Geometry.Point3d> _points = new List<Autodesk.AutoCAD.Geometry.Point3d>();
+        private List<double> _bulges = new List<double>();
 
         protected internal override IList<Piece> Pieces
         {
             get
             {
                 var pieces = new List<Piece>();
-                for (int i = 1; i < _points.Count; i++) pieces.Add(Piece.Line(_points[i - 1], _points[i]));
+                for (int i = 1; i < _points.Count; i++) pieces.Add(Piece.Bulge(_points[i - 1], _points[i], i - 1 < _bulges.Count ? _bulges[i - 1] : 0));
                 return pieces;
             }
         }
@@ -58,6 +59,16 @@ namespace Autodesk.Civil.DatabaseServices
             {
                 double length = 0;
                 for (int i = 1; i < _points.Count; i++) length += new Autodesk.AutoCAD.Geometry.Point2d(_points[i - 1].X, _points[i - 1].Y).GetDistanceTo(new Autodesk.AutoCAD.Geometry.Point2d(_points[i].X, _points[i].Y));
+                return length;
+            }
+        }
+
+        public double Length3D
+        {
+            get
+            {
+                double length = 0;
+                for (int i = 1; i < _points.Count; i++) length += _points[i - 1].DistanceTo(_points[i]);
                 return length;
             }
         }

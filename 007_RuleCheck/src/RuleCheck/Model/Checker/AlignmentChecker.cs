@@ -6,8 +6,8 @@ using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 using RuleCheck.Model.Properties;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 
 namespace RuleCheck.Model.Checker
 {
