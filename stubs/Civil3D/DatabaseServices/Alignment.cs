@@ -34,7 +34,7 @@ namespace Autodesk.Civil
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    [Flags] public enum StationTypes { GeometryPoint = 1, SuperElevationCritical = 2, Major = 4, Minor = 8, DesignSpeed = 16, StationEquation = 32, All = 0x7FFFFFFF }
+    [Flags] public enum StationTypes { GeometryPoint = 1, SuperElevationCritical = 2, Major = 4, Minor = 8, DesignSpeed = 16, StationEquation = 32, Station = 64, Pi = 128, Spiral = 256, SpiralStart = 512, SpiralEnd = 1024, SpiralSecantEnd = 2048, SuperTransition = 4096, All = 0x7FFFFFFF }
 
     public class Station
     {
@@ -108,7 +108,7 @@ namespace Autodesk.Civil.DatabaseServices
         public string CriteriaFileName { get => _criteriaFileName; set { AssertWriteEnabled(); _criteriaFileName = value; } }
         public DesignSpeedCollection DesignSpeeds => new DesignSpeedCollection(this, _designSpeeds);
         private List<SuperelevationCriticalStation> _superelevation = new List<SuperelevationCriticalStation>();
-        public IList<SuperelevationCriticalStation> SuperelevationCriticalStations => _superelevation.OrderBy(s => s.Station).ToList();
+        public SuperelevationCriticalStationCollection SuperelevationCriticalStations => new SuperelevationCriticalStationCollection(_superelevation.OrderBy(s => s.Station));
 
         /// <summary>The stand-in's alignments carry no superelevation, as one whose superelevation was never calculated.</summary>
         public double GetCrossSlopeAtStation(double station, SuperelevationCrossSegmentType crossSegmentType, bool isPositiveSlopeOnRight)
@@ -236,17 +236,29 @@ namespace Autodesk.Civil.DatabaseServices
             }
         }
 
-        /// <summary>The start and end stations of the geometry pieces (StationTypes.GeometryPoint), or of the whole
-        /// alignment (All adds nothing more here: the stand-in has no station equations, super elevation or speeds).</summary>
+        /// <summary>The start and end stations of the geometry pieces (StationTypes.GeometryPoint, also Station), the
+        /// tangents' intersections at arcs (Pi), the ends of spirals (SpiralStart, SpiralEnd); All adds nothing more here:
+        /// the stand-in has no station equations, super elevation transitions or speeds.</summary>
         public Station[] GetStationSet(StationTypes type)
         {
             var stations = new List<Station>();
             foreach (var sub in SubEntities())
             {
-                stations.Add(new Station(sub.StartStation, sub.StartPoint, StationTypes.GeometryPoint));
-                stations.Add(new Station(sub.StartStation + sub.Length, sub.EndPoint, StationTypes.GeometryPoint));
+                stations.Add(new Station(sub.StartStation, sub.StartPoint, StationTypes.GeometryPoint | StationTypes.Station));
+                stations.Add(new Station(sub.StartStation + sub.Length, sub.EndPoint, StationTypes.GeometryPoint | StationTypes.Station));
+                if (sub is AlignmentSubEntityArc arc)
+                {
+                    double station = arc.StartStation + arc.Radius * Math.Tan(arc.Length / arc.Radius / 2), x = 0, y = 0;
+                    PointLocation(station, 0, ref x, ref y);
+                    stations.Add(new Station(station, new Point2d(x, y), StationTypes.Pi));
+                }
+                if (sub is AlignmentSubEntitySpiral)
+                {
+                    stations.Add(new Station(sub.StartStation, sub.StartPoint, StationTypes.SpiralStart));
+                    stations.Add(new Station(sub.EndStation, sub.EndPoint, StationTypes.SpiralEnd));
+                }
             }
-            return stations.GroupBy(s => Math.Round(s.RawStation, 6)).Select(g => g.First()).Where(s => (s.StationType & type) != 0).ToArray();
+            return stations.Where(s => (s.StationType & type) != 0).GroupBy(s => Math.Round(s.RawStation, 6)).Select(g => g.First()).OrderBy(s => s.RawStation).ToArray();
         }
 
         /// <summary>A polyline along the alignment (arcs as bulges, spirals as chords), added to model space.</summary>
@@ -263,6 +275,17 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectIdCollection GetSampleLineGroupIds() => CivilDb.Ids<SampleLineGroup>(Database, g => g.ParentAlignmentId == ObjectId);
         public ObjectIdCollection GetChildOffsetAlignmentIds(bool onlyDynamicUpdate)
             => CivilDb.Ids<Alignment>(Database, a => a._parentAlignment == ObjectId && a._alignmentType == AlignmentType.Offset && (!onlyDynamicUpdate || a._dynamicOffset));
+    }
+
+    /// <summary>The alignment's superelevation critical stations, by station.</summary>
+    public class SuperelevationCriticalStationCollection : IEnumerable<SuperelevationCriticalStation>
+    {
+        private readonly List<SuperelevationCriticalStation> _stations;
+        internal SuperelevationCriticalStationCollection(IEnumerable<SuperelevationCriticalStation> stations) { _stations = stations.ToList(); }
+        public int Count => _stations.Count;
+        public SuperelevationCriticalStation this[int index] => _stations[index];
+        public IEnumerator<SuperelevationCriticalStation> GetEnumerator() => _stations.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class AlignmentEntityCollection : IEnumerable<AlignmentEntity>

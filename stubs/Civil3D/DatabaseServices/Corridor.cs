@@ -12,15 +12,71 @@ namespace Autodesk.Civil.DatabaseServices
     public class Corridor : Feature
     {
         private List<Baseline> _baselines = new List<Baseline>();
-        public IEnumerable<Baseline> Baselines => _baselines;
+        public IEnumerable<Baseline> Baselines { get { foreach (var b in _baselines) b.Corridor = this; return _baselines; } }
+
+        /// <summary>The codes of the links of the assemblies its regions apply.</summary>
+        public string[] GetLinkCodes()
+            => Baselines.SelectMany(b => b.BaselineRegions).Select(r => r.AssemblyId).Distinct().Where(id => !id.IsNull)
+                .SelectMany(id => ((Assembly)Database.Open(id, OpenMode.ForRead, false)).GetSubassemblyIds().Cast<ObjectId>())
+                .SelectMany(id => ((Subassembly)Database.Open(id, OpenMode.ForRead, false)).Links.SelectMany(l => l.Codes)).Distinct().ToArray();
+
+        /// <summary>The stand-in applies the assemblies whenever they are read, so a rebuild has nothing left to do.</summary>
+        public void Rebuild() => AssertWriteEnabled();
     }
 
-    public class Baseline
+    /// <summary>The path of a corridor baseline: its alignment and profile.</summary>
+    public abstract class BaseBaseline
     {
-        public string Name { get; set; }
         public ObjectId AlignmentId { get; set; }
         public ObjectId ProfileId { get; set; }
-        public List<BaselineRegion> BaselineRegions { get; set; } = new List<BaselineRegion>();
+        [System.NonSerialized] internal Corridor Corridor;
+        internal Alignment Alignment => (Alignment)Corridor.Database.Open(AlignmentId, OpenMode.ForRead, false);
+        public double StartStation => Alignment.StartingStation;
+        public double EndStation => Alignment.EndingStation;
+
+        /// <summary>(station, offset right positive, elevation) to a drawing point.</summary>
+        public Point3d StationOffsetElevationToXYZ(Point3d soe)
+        {
+            double x = 0, y = 0;
+            Alignment.PointLocation(soe.X, soe.Y, ref x, ref y);
+            return new Point3d(x, y, soe.Z);
+        }
+
+        public Vector3d GetDirectionAtStation(double station)
+        {
+            double x = 0, y = 0, x1 = 0, y1 = 0;
+            Alignment.PointLocation(station, 0, ref x, ref y);
+            Alignment.PointLocation(station, 1, ref x1, ref y1);
+            return new Vector3d(y - y1, x1 - x, 0);
+        }
+    }
+
+    public enum CorridorBaselineType { AlignmentAndProfile = 1, FeatureLine = 2, NotAutosampled = 3 }
+
+    /// <summary>An offset baseline of a region: its own alignment and profile beside the main baseline's.</summary>
+    public class OffsetBaseline : BaseBaseline
+    {
+        public CorridorBaselineType BaselineType { get; set; } = CorridorBaselineType.AlignmentAndProfile;
+        [System.NonSerialized] internal Baseline Main;
+
+        public double MainBaselineStationToOffsetBaselineStation(double mainBaselineStation)
+        {
+            var p = Main.StationOffsetElevationToXYZ(new Point3d(mainBaselineStation, 0, 0));
+            double station = 0, offset = 0;
+            Alignment.StationOffset(p.X, p.Y, ref station, ref offset);
+            return station;
+        }
+    }
+
+    public class Baseline : BaseBaseline
+    {
+        private List<BaselineRegion> _baselineRegions = new List<BaselineRegion>();
+        public string Name { get; set; }
+        public List<BaselineRegion> BaselineRegions
+        {
+            get { foreach (var r in _baselineRegions) r.Baseline = this; return _baselineRegions; }
+            set { _baselineRegions = value; }
+        }
 
         /// <summary>The regions' ends and the stations every Frequency between them.</summary>
         public double[] SortedStations() => BaselineRegions.SelectMany(r => r.Stations()).Distinct().OrderBy(s => s).ToArray();
@@ -37,16 +93,23 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class BaselineRegion
     {
+        private List<OffsetBaseline> _offsetBaselines = new List<OffsetBaseline>();
+        [System.NonSerialized] internal Baseline Baseline;
         public string Name { get; set; }
         public double StartStation { get; set; }
         public double EndStation { get; set; }
         public ObjectId AssemblyId { get; set; }
         public double Frequency { get; set; } = 10;
+        public ObjectId CorridorId => Baseline.Corridor.ObjectId;
+        public List<OffsetBaseline> OffsetBaselines { get { foreach (var o in _offsetBaselines) { o.Corridor = Baseline.Corridor; o.Main = Baseline; } return _offsetBaselines; } }
+        public AppliedAssemblyCollection AppliedAssemblies => new AppliedAssemblyCollection(this);
 
+        /// <summary>The region's ends, the stations every Frequency and the added ones.</summary>
         internal IEnumerable<double> Stations()
         {
             for (double s = StartStation; s < EndStation - 1e-9; s += Frequency) yield return s;
             yield return EndStation;
+            foreach (var s in _stations.Keys) yield return s;
         }
         private List<SubassemblyTargetInfo> _targets = new List<SubassemblyTargetInfo>();
         private SortedDictionary<double, string> _stations = new SortedDictionary<double, string>();
@@ -57,6 +120,17 @@ namespace Autodesk.Civil.DatabaseServices
             if (station < StartStation || station > EndStation) throw new System.ArgumentException("Station outside the region.");
             _stations[station] = description;
         }
+
+        public void ClearAdditionalStations() => _stations.Clear();
+    }
+
+    public class AppliedAssemblyCollection : IEnumerable<AppliedAssembly>
+    {
+        private readonly BaselineRegion _region;
+        internal AppliedAssemblyCollection(BaselineRegion region) { _region = region; }
+        public double[] Stations() => _region.Stations().Distinct().OrderBy(s => s).ToArray();
+        public IEnumerator<AppliedAssembly> GetEnumerator() => Stations().Select(s => _region.Baseline.GetAppliedAssemblyAtStation(s)).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
@@ -133,6 +207,7 @@ namespace Autodesk.Civil.DatabaseServices
                 .ToList();
         }
 
+        public CalculatedLinkCollection Links => new CalculatedLinkCollection(_links);
         public CalculatedLinkCollection GetLinksByCode(string code) => new CalculatedLinkCollection(_links.Where(l => l.CorridorCodes.Contains(code)));
     }
 
