@@ -75,16 +75,16 @@ public class ZenretiaAddin : AutoCADAddin
 		zenretiaPaletteSet.StateChanged += ZenretiaPaletteSet_StateChanged;
 
 		_browseDialog = new Dialogs.BrowseDialog(SelectionHandler.Instance, zenretiaService, Logger);
-		zenretiaPaletteSet.AddVisual(Resources.Sample, _browseDialog);
+		zenretiaPaletteSet.AddVisual(Properties.Resources.Sample, _browseDialog);
 
 		CostDialog costDialog = new(zenretiaService, Logger);
-		zenretiaPaletteSet.AddVisual(Resources.ConstructionCosts, costDialog);
+		zenretiaPaletteSet.AddVisual(Properties.Resources.ConstructionCosts, costDialog);
 
 		// The cost dialog reloads its data each time its tab is activated, matched by the resource
 		// name it was added under.
 		zenretiaPaletteSet.PaletteActivated += async (sender, e) =>
 		{
-			if (e.Activated.Name == Resources.ConstructionCosts)
+			if (e.Activated.Name == Properties.Resources.ConstructionCosts)
 			{
 				await costDialog.RefreshAsync();
 			}

@@ -68,7 +68,7 @@ public partial class ElementCostsView : UserControl, INotifyPropertyChanged
 	/// BIM Elemente gruppiert nach Stlb Leistungsart
 	/// </summary>
 	public IOrderedEnumerable<BIMElementWorkItem> StlbGroups
-		=> Elements.GroupByStlb().SelectMany(group => group.WorkItemsAggregated)
+		=> CostsService.GroupByStlb(Elements).SelectMany(group => group.WorkItemsAggregated)
 		.OrderBy(item => item.Group.WorkCategory)
 		.ThenBy(item => item.ShortDescription);
 
@@ -105,7 +105,7 @@ public partial class ElementCostsView : UserControl, INotifyPropertyChanged
 			{
 				this._selectedElement = value;
 
-				Autodesk.AutoCAD.EditorInput.Editor editor = Application.DocumentManager.CurrentDocument.Editor;
+				Autodesk.AutoCAD.EditorInput.Editor editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.Editor;
 				switch (this._selectedElement)
 				{
 					case BIMElement bimElement:

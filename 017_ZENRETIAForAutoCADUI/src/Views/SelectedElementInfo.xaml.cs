@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ZENRETIA.ForAutoCAD.AutoCADApi.BIMElements;
 using JalveTo.WPF.Converters;
+using AutoCAD.Extensions.UI.Converters;
 
 namespace ZENRETIA.ForAutoCAD.UI.Views;
 

@@ -177,6 +177,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public event CommandEventHandler CommandCancelled;
         public event CommandEventHandler CommandFailed;
         public event EventHandler BeginDocumentClose;
+        public event EventHandler ImpliedSelectionChanged;
 
         public DocumentLock LockDocument() => new DocumentLock();
         public DocumentLock LockDocument(DocumentLockMode lockMode, string globalCommandName, string localCommandName, bool promptIfFails) => new DocumentLock();

@@ -165,6 +165,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             throw new Exception(ErrorStatus.NullHandle);
         }
 
+        /// <summary>The next handle to be given out; every object's handle is below it.</summary>
+        public Handle Handseed => new Handle(_nextHandle);
+
         public bool TryGetObjectId(Handle objHandle, out ObjectId id)
         {
             id = Contains(objHandle.Value) ? new ObjectId(this, objHandle.Value) : ObjectId.Null;

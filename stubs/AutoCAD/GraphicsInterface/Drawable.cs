@@ -8,6 +8,8 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public virtual bool IsPersistentDrawable => false;
     }
 
+    public abstract class WorldDraw : RXObject { }
+
     public struct FontDescriptor
     {
         public FontDescriptor(string typeFace, bool bold, bool italic, int characterSet, int pitchAndFamily)

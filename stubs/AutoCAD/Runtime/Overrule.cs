@@ -33,3 +33,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void Erase(DBObject dbObject, bool erasing) => dbObject.EraseObject(erasing);
     }
 }
+
+namespace Autodesk.AutoCAD.GraphicsInterface
+{
+    /// <summary>Overrules the drawing of objects; with an xdata filter it applies only to objects carrying xdata of that application.</summary>
+    public abstract class DrawableOverrule : Autodesk.AutoCAD.Runtime.Overrule
+    {
+        public string XDataFilter { get; private set; }
+        public void SetXDataFilter(string regAppName) => XDataFilter = regAppName;
+        public virtual bool WorldDraw(Drawable drawable, WorldDraw wd) => false;
+    }
+}

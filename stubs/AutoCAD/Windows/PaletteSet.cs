@@ -17,6 +17,25 @@ namespace Autodesk.AutoCAD.Windows
         ShowTabForSingle = 0x40, UsePaletteNameAsTitleForSingle = 0x80, NotifyOnCloseButton = 0x100,
     }
 
+    public enum StateEventIndex { Show = 0, Hide = 1, ThemeChange = 2, PaletteSetMoved = 3, PaletteSetSized = 4 }
+
+    public class PaletteSetStateEventArgs : EventArgs
+    {
+        public PaletteSetStateEventArgs(StateEventIndex newState) { NewState = newState; }
+        public StateEventIndex NewState { get; }
+    }
+
+    public delegate void PaletteSetStateEventHandler(object sender, PaletteSetStateEventArgs e);
+
+    public class PaletteActivatedEventArgs : EventArgs
+    {
+        public PaletteActivatedEventArgs(Palette activated, Palette deactivated) { Activated = activated; Deactivated = deactivated; }
+        public Palette Activated { get; }
+        public Palette Deactivated { get; }
+    }
+
+    public delegate void PaletteActivatedEventHandler(object sender, PaletteActivatedEventArgs e);
+
     public class Palette
     {
         internal Palette(string name, Control control) { Name = name; Control = control; }
@@ -44,7 +63,10 @@ namespace Autodesk.AutoCAD.Windows
         public Size MinimumSize { get; set; }
         public Size Size { get => _form?.Size ?? _size; set { _size = value; if (_form != null) _form.Size = value; } }
         public Point Location { get => _form?.Location ?? _location; set { _location = value; if (_form != null) _form.Location = value; } }
-        public bool Visible { get => _form != null && _form.Visible; set { if (value) Window.Show(); else _form?.Hide(); } }
+        public bool Visible { get => _form != null && _form.Visible; set { if (value) Window.Show(); else _form?.Hide(); StateChanged?.Invoke(this, new PaletteSetStateEventArgs(value ? StateEventIndex.Show : StateEventIndex.Hide)); } }
+
+        public event PaletteSetStateEventHandler StateChanged;
+        public event PaletteActivatedEventHandler PaletteActivated;
 
         /// <summary>The window that shows the palettes (made on first use).</summary>
         public Form Window
@@ -53,6 +75,7 @@ namespace Autodesk.AutoCAD.Windows
             {
                 if (_form != null) return _form;
                 _tabs = new TabControl { Dock = DockStyle.Fill };
+                _tabs.Selected += (s, e) => PaletteActivated?.Invoke(this, new PaletteActivatedEventArgs(e.TabPage?.Tag as Palette, null));
                 _form = new Form { Text = Name, Size = _size, MinimumSize = MinimumSize, StartPosition = FormStartPosition.Manual, Location = _location, ShowInTaskbar = false };
                 if (Icon != null) _form.Icon = Icon;
                 _form.Controls.Add(_tabs);
@@ -69,8 +92,16 @@ namespace Autodesk.AutoCAD.Windows
             tab.Controls.Add(control);
             _ = Window;
             _tabs.TabPages.Add(tab);
-            return new Palette(name, control);
+            var palette = new Palette(name, control);
+            tab.Tag = palette;
+            return palette;
         }
+
+        /// <summary>Adds a WPF palette, hosted in the window like AutoCAD hosts it.</summary>
+        public Palette AddVisual(string name, System.Windows.Media.Visual visual)
+            => Add(name, new System.Windows.Forms.Integration.ElementHost { Child = (System.Windows.UIElement)visual });
+
+        public void Close() => Visible = false;
 
         public void Dispose() => _form?.Dispose();
     }

@@ -3,7 +3,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace AutoCAD.Extensions.DatabaseServices;
 
-public static class EntityExtensions
+public static partial class EntityExtensions
 {
 	/// <summary>
 	/// Appends the <typeparamref name="T"/> to the given <see cref="BlockTableRecord"/> via a transaction.

@@ -11,7 +11,7 @@ namespace AutoCAD.Extensions.EditorInput;
 /// <summary>
 /// Extension methods function as readble object to the Autodesk.AutoCAD.EditorInput.Editor class.
 /// </summary>
-public static class PromptEntityExtension
+public static partial class PromptEntityExtension
 {
 	/// <summary>
 	/// Queries the user to pick a DBObject (that is intended to be a <typeparamref name="T"/>)

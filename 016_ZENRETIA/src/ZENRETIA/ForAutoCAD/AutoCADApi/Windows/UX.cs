@@ -1,0 +1,4 @@
+// Target of the GAEB exporter's alias AWU.
+namespace ZENRETIA.ForAutoCAD.AutoCADApi.Windows.UX
+{
+}
