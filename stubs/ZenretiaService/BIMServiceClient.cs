@@ -1,5 +1,5 @@
 // Stand-in for the ZENRETIA BIM cost web service (DIN BIM Cloud) behind the client's generated service reference
-// (BIMServiceClient), run in process: a catalog of DIN SPEC 91350 element types (BIMCatalog.json beside this assembly)
+// (BIMServiceClient), run in process: a catalog of DIN SPEC 91350 element types (BIMCatalog.json, embedded)
 // with their features and STLB-Bau work items. A BIM key names an element type and the feature values that differ from
 // the type's defaults; prices and times of a key's work items are computed from the catalog's unit rates, scaled by the
 // key's feature value where the catalog says so. Sign-in to the dbd service is refused here.
@@ -21,8 +21,8 @@ namespace ZENRETIA.ForAutoCAD.WebApi.BIMServiceReference
         public BIMServiceClient(Uri address)
         {
             Address = address;
-            var file = Path.Combine(Path.GetDirectoryName(typeof(BIMServiceClient).Assembly.Location), "BIMCatalog.json");
-            _catalog = JsonConvert.DeserializeObject<List<CatalogElement>>(File.ReadAllText(file));
+            using var catalog = new StreamReader(typeof(BIMServiceClient).Assembly.GetManifestResourceStream("BIMCatalog.json"));
+            _catalog = JsonConvert.DeserializeObject<List<CatalogElement>>(catalog.ReadToEnd());
         }
 
         public Uri Address { get; }
