@@ -75,7 +75,6 @@ namespace Autodesk.AutoCAD.Windows
             {
                 if (_form != null) return _form;
                 _tabs = new TabControl { Dock = DockStyle.Fill };
-                _tabs.Selected += (s, e) => PaletteActivated?.Invoke(this, new PaletteActivatedEventArgs(e.TabPage?.Tag as Palette, null));
                 _form = new Form { Text = Name, Size = _size, MinimumSize = MinimumSize, StartPosition = FormStartPosition.Manual, Location = _location, ShowInTaskbar = false };
                 if (Icon != null) _form.Icon = Icon;
                 _form.Controls.Add(_tabs);
@@ -92,9 +91,7 @@ namespace Autodesk.AutoCAD.Windows
             tab.Controls.Add(control);
             _ = Window;
             _tabs.TabPages.Add(tab);
-            var palette = new Palette(name, control);
-            tab.Tag = palette;
-            return palette;
+            return new Palette(name, control);
         }
 
         /// <summary>Adds a WPF palette, hosted in the window like AutoCAD hosts it.</summary>
