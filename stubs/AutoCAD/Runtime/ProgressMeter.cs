@@ -7,6 +7,7 @@ namespace Autodesk.AutoCAD.Runtime
         public int Limit { get; private set; }
         public int Position { get; private set; }
 
+        public void Start() => Start(string.Empty);
         public void Start(string displayString) => Autodesk.AutoCAD.EditorInput.Editor.Output.WriteLine(displayString);
         public void SetLimit(int max) => Limit = max;
         public void MeterProgress() => Position++;

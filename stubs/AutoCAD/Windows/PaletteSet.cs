@@ -25,6 +25,15 @@ namespace Autodesk.AutoCAD.Windows
         public StateEventIndex NewState { get; }
     }
 
+    public class PaletteActivatedEventArgs : EventArgs
+    {
+        public PaletteActivatedEventArgs(Palette activated, Palette deactivated) { Activated = activated; Deactivated = deactivated; }
+        public Palette Activated { get; }
+        public Palette Deactivated { get; }
+    }
+
+    public delegate void PaletteActivatedEventHandler(object sender, PaletteActivatedEventArgs e);
+
     public class Palette
     {
         internal Palette(string name, Control control) { Name = name; Control = control; }
@@ -66,6 +75,7 @@ namespace Autodesk.AutoCAD.Windows
         public bool IsDisposed { get; private set; }
 
         public event EventHandler<PaletteSetStateEventArgs> StateChanged;
+        public event PaletteActivatedEventHandler PaletteActivated;
 
         /// <summary>The window that shows the palettes (made on first use).</summary>
         public Form Window
@@ -97,5 +107,7 @@ namespace Autodesk.AutoCAD.Windows
         public Palette AddVisual(string name, System.Windows.Media.Visual control) => Add(name, new Control());
 
         public void Dispose() { _form?.Dispose(); IsDisposed = true; }
+
+        public void Close() => Visible = false;
     }
 }
