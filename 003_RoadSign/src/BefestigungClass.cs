@@ -111,7 +111,7 @@ namespace RoadSign
             QuerschnittSockel = 0;
 			QuerschnittSockel2 = 0;
 
-			BefestigungsTyp = RoadSign.Properties.Resources.existiert;
+			BefestigungsTyp = global::RoadSign.Properties.Resources.existiert;
             BefestigungsQuerschnitt = RoadSignFile.Selection_rund;
             if (Typ == 2)
             {
@@ -125,7 +125,7 @@ namespace RoadSign
                 string sQuerschnittRiegel = "";
                 // Cross-section is "post/bar", e.g. "60x40/50x30". Without a slash there is no
                 // bar.
-                if (a[2].Contains('/'))
+                if (a[2].Contains("/"))
                 {
                     string[] b1 = a[2].Split('/');
                     sQuerschnitt = b1[0];

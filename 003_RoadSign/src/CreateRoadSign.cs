@@ -42,7 +42,7 @@ namespace RoadSign
         double dChangeToUnit = 1000.0;
         public List<String> ListLayer { get; set; }
         public List<double> ListDrehwinkel { get; set; }
-        public enum AngleTyp { Grad,Gon, Rad };
+        public enum AngleTyp { Grad,Gon, Rad, Undefined };
         public AngleTyp CivilAngleTyp = AngleTyp.Gon;
         public bool IsAdd = false;
         public bool IsGetVKZ = false;

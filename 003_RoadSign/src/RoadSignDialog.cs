@@ -37,7 +37,7 @@ namespace RoadSign
 		public RoadSignDialog(DialogData_RoadSign dataContext1, CreateRoadSign dataContext2)
 			: base((AutoCADAddin)RoadSign.Instance)
 		{
-			string country = AutoCAD.Extensions.Civil.ApplicationServices.ApplicationExtensions.Country;
+			string country = AutoCAD.Extensions.Civil.ApplicationServices.ApplicationExtensions.Country.ToString();
 			RoadSign roadSign = new RoadSign();
 			dChangeToUnit = 1000.0;
 			if (HostApplicationServices.WorkingDatabase.Insunits == UnitsValue.Feet)
@@ -171,10 +171,10 @@ namespace RoadSign
 			double num = 1.0;
 			double num2 = 0.0;
 			double num3 = 0.0;
-			string[] array = dialogdata_roadsign.BefestigungMasse.Split(';', StringSplitOptions.None);
+			string[] array = dialogdata_roadsign.BefestigungMasse.Split(new[] { ';' }, StringSplitOptions.None);
 			try
 			{
-				string[] array2 = array[0].Split('x', StringSplitOptions.None);
+				string[] array2 = array[0].Split(new[] { 'x' }, StringSplitOptions.None);
 				if (array2 != null && array2.Length != 0)
 				{
 					l = Autocad_Functions.ToDouble(array2[0]) / dChangeToUnit;
@@ -192,7 +192,7 @@ namespace RoadSign
 			}
 			try
 			{
-				string[] array3 = array[1].Split('x', StringSplitOptions.None);
+				string[] array3 = array[1].Split(new[] { 'x' }, StringSplitOptions.None);
 				if (array3 != null && array3.Length != 0)
 				{
 					num = Autocad_Functions.ToDouble(array3[0]) / dChangeToUnit;
@@ -303,7 +303,7 @@ namespace RoadSign
 					{
 						dialogdata_roadsign.Positionierungswinkel = Math.Round(200.0 * val3.Value / Math.PI, 4);
 					}
-					if (CreateRoadSign.CivilAngleTyp == CreateRoadSign.AngleTyp.Deg)
+					if (CreateRoadSign.CivilAngleTyp == CreateRoadSign.AngleTyp.Grad)
 					{
 						dialogdata_roadsign.Positionierungswinkel = Math.Round(180.0 * val3.Value / Math.PI, 4);
 					}
@@ -378,7 +378,7 @@ namespace RoadSign
 					Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("SNAPMODE", 0);
 					object systemVariable2 = Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("OSMODE");
 					Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("OSMODE", 0);
-					string verkehrszeichentippen = Resources.Verkehrszeichentippen;
+					string verkehrszeichentippen = Properties.Resources.Verkehrszeichentippen;
 					PromptEntityOptions val2 = new PromptEntityOptions("\n" + verkehrszeichentippen);
 					val2.SetRejectMessage("\n" + verkehrszeichentippen);
 					val2.AddAllowedClass(typeof(BlockReference), true);

@@ -14,7 +14,7 @@ namespace Autodesk.AutoCAD.Colors
         private short _index;
         private int _rgb;
 
-        private Color() { }
+        public Color() { }
 
         public static Color FromColorIndex(ColorMethod colorMethod, short colorIndex) => new Color { _method = colorMethod, _index = colorIndex, _rgb = Aci(colorIndex) };
         public static Color FromRgb(byte red, byte green, byte blue) => new Color { _method = ColorMethod.ByColor, _index = -1, _rgb = (red << 16) | (green << 8) | blue };

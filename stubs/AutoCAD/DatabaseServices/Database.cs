@@ -65,7 +65,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Autodesk.AutoCAD.Geometry.Point3d Insbase { get; set; }
         public Autodesk.AutoCAD.Geometry.Point3d Extmin { get; set; }
         public Autodesk.AutoCAD.Geometry.Point3d Extmax { get; set; }
-        public int Insunits { get; set; } = 6;
+        public UnitsValue Insunits { get; set; } = UnitsValue.Meters;
+        [NonSerialized] private ObjectContextManager _objectContextManager;
+        public ObjectContextManager ObjectContextManager => _objectContextManager ??= new ObjectContextManager();
         public int Measurement { get; set; } = 1;
         public int Lunits { get; set; } = 2;
         public int Luprec { get; set; } = 3;

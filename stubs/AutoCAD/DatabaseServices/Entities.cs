@@ -355,6 +355,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Position { get; set; }
         public double Rotation { get; set; }
         public Scale3d ScaleFactors { get; set; } = new Scale3d(1, 1, 1);
+        public AnnotativeStates Annotative { get; set; } = AnnotativeStates.False;
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public ObjectId BlockTableRecord { get => _blockTableRecord; set => _blockTableRecord = value; }
         public ObjectId DynamicBlockTableRecord => _blockTableRecord;

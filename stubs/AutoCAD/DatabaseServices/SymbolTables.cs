@@ -90,6 +90,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool Explodable { get; set; } = true;
         public UnitsValue Units { get; set; }
         public string PathName { get; set; }
+        [NonSerialized] private System.Drawing.Bitmap _previewIcon;
+        public System.Drawing.Bitmap PreviewIcon { get => _previewIcon; set => _previewIcon = value; }
+        /// <summary>Dynamic blocks are not kept by the stand-in, so there are no anonymous copies to bring up to date.</summary>
+        public void UpdateAnonymousBlocks() { }
         public bool IsLayout => Name != null && (Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase));
         public bool IsAnonymous => Name != null && Name.StartsWith("*") && !IsLayout;
         public bool IsFromExternalReference => !string.IsNullOrEmpty(PathName);

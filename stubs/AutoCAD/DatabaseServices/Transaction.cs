@@ -39,7 +39,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer)
             => TopTransaction != null ? TopTransaction.GetObject(id, mode, openErased, forceOpenOnLockedLayer) : id.Database.Open(id, mode, openErased);
 
-        public void AddNewlyCreatedDBObject(DBObject obj, bool add) => TopTransaction?.AddNewlyCreatedDBObject(obj, add);
+        public void AddNewlyCreatedDBObject(DBObject obj, bool added) => TopTransaction?.AddNewlyCreatedDBObject(obj, added);
         public void QueueForGraphicsFlush() { }
         public void FlushGraphics() { }
         public void EnableGraphicsFlush(bool doIt) { }
@@ -77,9 +77,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal void Created(DBObject obj) => _created.Add(obj);
 
-        public void AddNewlyCreatedDBObject(DBObject obj, bool add)
+        public void AddNewlyCreatedDBObject(DBObject obj, bool added)
         {
-            if (!add && obj._database != null) { obj._database.Remove(obj); _created.Remove(obj); }
+            if (!added && obj._database != null) { obj._database.Remove(obj); _created.Remove(obj); }
         }
 
         public virtual void Commit()

@@ -144,6 +144,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptAngleOptions(string message) : base(message) { }
         public Point3d BasePoint { get; set; }
         public bool UseBasePoint { get; set; }
+        public bool UseAngleBase { get; set; }
     }
 
     public class PromptIntegerOptions : PromptNumericalOptions

@@ -83,6 +83,8 @@ namespace Autodesk.Civil.DatabaseServices
             }
         }
 
+        public TinSurfaceTriangleCollection GetTriangles(bool includeHiddenTriangles) => Triangles;
+
         public override double FindElevationAtXY(double x, double y)
         {
             foreach (var t in Triangulate())

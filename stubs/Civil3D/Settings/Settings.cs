@@ -10,6 +10,8 @@ namespace Autodesk.Civil
 {
     public enum LinearUnitType { Millimeter = 1, Centimeter = 2, Meter = 3, Kilometer = 4, Foot = 30, Inch = 31, Mile = 33 }
     public enum GradeFormatType { Percent = 1, Decimal = 2, Prom = 3 }
+    public enum AngleUnitType { Radian = 1, Degree = 2, Grad = 3 }
+    public enum AngleFormatType { DecimalDegrees = 1, DegreesMinutesSeconds = 2, DegreesMinutesSecondsSpaced = 3, DegreesDecimalMinutes = 4 }
 }
 
 namespace Autodesk.Civil.Settings
@@ -44,6 +46,22 @@ namespace Autodesk.Civil.Settings
         public SettingsStation Station => _station;
         public SettingsDistance Distance => _distance;
         public SettingsGrade Grade => _grade;
+        private SettingsAngle _angle = new SettingsAngle();
+        public SettingsAngle Angle => _angle;
+
+        public abstract class SettingsUnitFormatNumber<TUnit, TFormat> : SettingsFormatNumber
+        {
+            private Property<TUnit> _unit;
+            private Property<TFormat> _format;
+            protected SettingsUnitFormatNumber(TUnit unit, TFormat format) { _unit = new Property<TUnit>(unit); _format = new Property<TFormat>(format); }
+            public Property<TUnit> Unit => _unit;
+            public Property<TFormat> Format => _format;
+        }
+
+        public class SettingsAngle : SettingsUnitFormatNumber<AngleUnitType, AngleFormatType>
+        {
+            public SettingsAngle() : base(AngleUnitType.Degree, AngleFormatType.DecimalDegrees) { }
+        }
 
         /// <summary>A number format: decimal places, decimal character and digit grouping character.</summary>
         public abstract class SettingsFormatNumber
