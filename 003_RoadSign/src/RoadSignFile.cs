@@ -25,7 +25,7 @@ namespace RoadSign;
 public class RoadSignFile : INotifyPropertyChanged
 {
     private static readonly char[] cSplit = { ',' };
-    private readonly List<RoadSignData> m_CopySaveFile = new List<RoadSignData>();
+    private List<RoadSignData> m_CopySaveFile;
     private string _RoadSignDirectory;
     private string _ResourcenDirectory;
     private string _Country;
@@ -36,8 +36,9 @@ public class RoadSignFile : INotifyPropertyChanged
     private string _VisibleWert8;
     private string _VisibleName;
 
-    public ObservableCollection<RoadSignData> ListRoadSignData { get; set; } = new ObservableCollection<RoadSignData>();
-    public ObservableCollection<RoadSignData> AllKategories { get; set; } = new ObservableCollection<RoadSignData>();
+    // Made when the catalogue is read.
+    public ObservableCollection<RoadSignData> ListRoadSignData { get; set; }
+    public ObservableCollection<RoadSignData> AllKategories { get; set; }
     public ObservableCollection<Zusatzdaten> ListStringData { get; set; } = new ObservableCollection<Zusatzdaten>();
     public ObservableCollection<Zusatzdateien> ListZusatzdateien { get; set; } = new ObservableCollection<Zusatzdateien>();
     public ObservableCollection<string> ListCountryPart { get; set; } = new ObservableCollection<string>();
@@ -203,15 +204,23 @@ public class RoadSignFile : INotifyPropertyChanged
         }
         SetAttributnamen();
         GetZusatzdateien(ListZusatzdateien, Zusatzdateien);
-        ReadData(ListRoadSignData, bitmap);
+        if (File.Exists(RoadSigndatei))
+        {
+            ListRoadSignData = ReadData(bitmap);
+        }
         if (IsOnlyDialog)
         {
-            Application.ShowModalWindow(new EditRoadSignFile(this));
+            ShowEditor();
         }
         Settings.Default.RoadSignDirectory = RoadSignDirectory;
         Settings.Default.Resourcenverzeichnis = ResourcenDirectory;
         Settings.Default.CountryPart = CountryPart;
         return true;
+    }
+
+    private void ShowEditor()
+    {
+        Application.ShowModalWindow(new EditRoadSignFile(this));
     }
 
     public void CreateNewCountryPart()
@@ -256,12 +265,12 @@ public class RoadSignFile : INotifyPropertyChanged
     /// Catalogue rows: Kategorie, Nummer, Beschreibung, Darstellung, DWG, Block, Form, OriginX,
     /// then per size 1..5 the flag and the x/y offsets, Attribut1..5, Bemerkung. Line 1 is the header.
     /// </summary>
-    private void ReadData(ObservableCollection<RoadSignData> list, bool bitmap)
+    private ObservableCollection<RoadSignData> ReadData(bool bitmap)
     {
-        list.Clear();
+        ObservableCollection<RoadSignData> list = new ObservableCollection<RoadSignData>();
         if (!File.Exists(RoadSigndatei))
         {
-            return;
+            return list;
         }
         string[] lines = File.ReadAllLines(RoadSigndatei, Encoding.UTF8);
         header1 = lines.Length > 0 ? lines[0] : "";
@@ -285,6 +294,7 @@ public class RoadSignFile : INotifyPropertyChanged
                 I(8, 1), D(9), D(10), I(11, 1), D(12), D(13), I(14, 1), D(15), D(16), I(17, 0), D(18), D(19), I(20, 0), D(21), D(22),
                 F(23), F(24), F(25), F(26), F(27), F(28)));
         }
+        return list;
     }
 
     private static string Row(RoadSignData d)
@@ -308,8 +318,8 @@ public class RoadSignFile : INotifyPropertyChanged
 
     public void CopyFile()
     {
-        m_CopySaveFile.Clear();
-        m_CopySaveFile.AddRange(ListRoadSignData.Select(d => d.Copy()));
+        ListRoadSignData ??= new ObservableCollection<RoadSignData>();
+        m_CopySaveFile = ListRoadSignData.Select(d => d.Copy()).ToList();
     }
 
     public void BackFile()
@@ -324,7 +334,7 @@ public class RoadSignFile : INotifyPropertyChanged
     /// <summary>AllKategories: every row of the catalogue as read now.</summary>
     public void AllKategoriesFile()
     {
-        ReadData(AllKategories, false);
+        AllKategories = ReadData(false);
     }
 
     /// <summary>The editor's list: every row, or only those of ActDWG when AlleDWG is off.</summary>
@@ -357,7 +367,7 @@ public class RoadSignFile : INotifyPropertyChanged
     public void SetNew()
     {
         AllKategoriesFile();
-        ReadData(ListRoadSignData, true);
+        ListRoadSignData = ReadData(true);
     }
 
     /// <summary>
@@ -371,6 +381,7 @@ public class RoadSignFile : INotifyPropertyChanged
         {
             return;
         }
+        ListRoadSignData ??= new ObservableCollection<RoadSignData>();
         foreach (string file in Directory.GetFiles(dwgDir, "*.dwg"))
         {
             ActDWG = Path.GetFileName(file);
@@ -483,11 +494,11 @@ public class RoadSignFile : INotifyPropertyChanged
         return ((DBDictionary)tr.GetObject(dictId, OpenMode.ForRead)).Contains(ConstructionSite) ? ConstructionSite : "";
     }
 
-    /// <summary>Writes the stored preview of every block of the catalogue's drawings to Images/&lt;block&gt;.bmp.</summary>
+    /// <summary>Writes the stored preview of every block of the country part's drawings (DWG) to Images/&lt;block&gt;.bmp.</summary>
     public static void GenerateBlockView()
     {
         RoadSignFile file = new RoadSignFile(false, false);
-        string dir = Path.GetDirectoryName(file.RoadSigndatei) ?? "";
+        string dir = file.RoadSignDirectory ?? "";
         string dwgDir = Path.Combine(dir, "DWG");
         string imagesDir = Path.Combine(dir, "Images");
         if (!Directory.Exists(dwgDir))
