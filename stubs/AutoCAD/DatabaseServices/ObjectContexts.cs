@@ -1,27 +1,35 @@
-// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices object contexts,
-// Autodesk.AutoCAD.Internal.ObjectContexts, LayoutManager): the drawing has one annotation scale, 1:1, and model
-// space is the current layout.
+// Stands in for the AutoCAD .NET API's object contexts (annotation scales): Database.ObjectContextManager, its
+// context collections, Autodesk.AutoCAD.Internal.ObjectContexts.AddContext, which records a context on an object, and
+// the LayoutManager (model space is the current layout).
 using System.Collections;
 using System.Collections.Generic;
+using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class ObjectContext
     {
-        internal ObjectContext(string name) { Name = name; }
+        public ObjectContext(string name) { Name = name; }
         public string Name { get; }
     }
 
     public class ObjectContextCollection : IEnumerable<ObjectContext>
     {
-        private readonly List<ObjectContext> _contexts = new List<ObjectContext> { new ObjectContext("1:1") };
+        private readonly List<ObjectContext> _contexts = new List<ObjectContext>();
+        public string Name { get; }
+        internal ObjectContextCollection(string name, params ObjectContext[] contexts) { Name = name; _contexts.AddRange(contexts); }
         public IEnumerator<ObjectContext> GetEnumerator() => _contexts.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>A drawing has the annotation scale 1:1 to begin with.</summary>
     public class ObjectContextManager
     {
-        public ObjectContextCollection GetContextCollection(string collectionName) => new ObjectContextCollection();
+        private readonly Dictionary<string, ObjectContextCollection> _collections = new Dictionary<string, ObjectContextCollection>
+        {
+            ["ACDB_ANNOTATIONSCALES"] = new ObjectContextCollection("ACDB_ANNOTATIONSCALES", new ObjectContext("1:1")),
+        };
+        public ObjectContextCollection GetContextCollection(string collectionName) => _collections.TryGetValue(collectionName, out var c) ? c : null;
     }
 
     public class LayoutManager
@@ -31,11 +39,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 }
 
+
 namespace Autodesk.AutoCAD.Internal
 {
     public static class ObjectContexts
     {
-        /// <summary>Attaches an annotation scale to an object; the stand-in keeps no scale representations.</summary>
-        public static void AddContext(Autodesk.AutoCAD.DatabaseServices.DBObject obj, Autodesk.AutoCAD.DatabaseServices.ObjectContext context) { }
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<DBObject, List<ObjectContext>> contexts = new System.Runtime.CompilerServices.ConditionalWeakTable<DBObject, List<ObjectContext>>();
+        public static void AddContext(DBObject obj, ObjectContext context)
+        {
+            var list = contexts.GetOrCreateValue(obj);
+            if (!list.Contains(context)) list.Add(context);
+        }
     }
 }
