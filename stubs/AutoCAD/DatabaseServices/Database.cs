@@ -51,7 +51,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId MLeaderStyleDictionaryId => GetNamedDictionary("ACAD_MLEADERSTYLE");
         public ObjectId TableStyleDictionaryId => GetNamedDictionary("ACAD_TABLESTYLE");
         public ObjectId ModelSpaceId => ((BlockTable)Find(BlockTableId.OldId))[BlockTableRecord.ModelSpace];
-        public ObjectId CurrentSpaceId => ModelSpaceId;
+        public ObjectId CurrentSpaceId => Header("CurrentSpace").IsNull ? ModelSpaceId : Header("CurrentSpace");
+        /// <summary>False while a layout's paper space is current (header entry "CurrentSpace").</summary>
+        public ObjectId PaperSpaceVportId { get; set; }
+        public bool TileMode { get => CurrentSpaceId == ModelSpaceId; set => _header["CurrentSpace"] = value ? ModelSpaceId : SymbolUtilityServices.GetBlockPaperSpaceId(this); }
         public ObjectId Clayer { get => Header("Clayer"); set => _header["Clayer"] = value; }
         public ObjectId Textstyle { get => Header("Textstyle"); set => _header["Textstyle"] = value; }
         public ObjectId Celtype { get => Header("Celtype"); set => _header["Celtype"] = value; }

@@ -194,6 +194,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double LineSpaceDistance { get; set; }
         public double LineSpacingFactor { get; set; } = 1;
         public bool BackgroundFill { get; set; }
+        public bool ShowBorders { get; set; }
         public bool UseBackgroundColor { get; set; }
         public double BackgroundScaleFactor { get; set; } = 1.5;
         public override void TransformBy(Matrix3d m) { AssertWriteEnabled(); Location = Location.TransformBy(m); }

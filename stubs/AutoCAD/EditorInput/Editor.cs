@@ -240,6 +240,7 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public PromptSelectionResult SelectImplied() => new PromptSelectionResult(PromptStatus.Error, null);
         public void SetImpliedSelection(ObjectId[] selectedObjects) { }
+        public ObjectId CurrentViewportObjectId { get; set; }
         public void SetImpliedSelection(SelectionSet selectionSet) { }
         public PromptSelectionResult SelectWindow(Point3d pt1, Point3d pt2) => SelectWindow(pt1, pt2, null);
         public PromptSelectionResult SelectCrossingWindow(Point3d pt1, Point3d pt2) => SelectCrossingWindow(pt1, pt2, null);

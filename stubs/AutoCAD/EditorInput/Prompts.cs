@@ -161,6 +161,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public string MessageForAdding { get; set; }
         public string MessageForRemoval { get; set; }
         public bool SingleOnly { get; set; }
+        public bool SelectEverythingInAperture { get; set; }
         public bool SinglePickInSpace { get; set; }
         public bool AllowDuplicates { get; set; }
         public bool RejectObjectsOnLockedLayers { get; set; }

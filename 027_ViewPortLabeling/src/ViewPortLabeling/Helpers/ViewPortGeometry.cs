@@ -10,7 +10,7 @@ namespace ViewPortLabeling.Helpers
     /// Holds a viewport's corners, edge midpoints and centre lines in paper space, plus the
     /// bounding extents of its corners in model space and paper space.
     /// </summary>
-    public class ViewPortGeometry
+    public partial class ViewPortGeometry
     {
         public Point2d ButtomLeftInPS { get; set; }
         public Point2d ButtomRightInPS { get; set; }

@@ -7,7 +7,7 @@ namespace ViewPortLabeling.Linking
     /// <summary>
     /// Intended home for reading and writing grid settings in an extension dictionary.
     /// </summary>
-    public class ExtensionDictionaryHelper
+    public partial class ExtensionDictionaryHelper
     {
         /// <summary>
         /// Dictionary key under which grid data is stored.
