@@ -7,7 +7,6 @@ using ModifyPressurePipeNetwork.Model;
 using ModifyPressurePipeNetwork.Properties;
 using ModifyPressurePipeNetwork.Solid;
 using ModifyPressurePipeNetwork.UI;
-using Ribbons = AutoCAD.Extensions.UI.Ribbon;
 
 namespace ModifyPressurePipeNetwork
 {

@@ -22,15 +22,39 @@ namespace Autodesk.Civil.DatabaseServices
         public double Station { get; set; }
         public double Elevation { get; set; }
         public double VerticalCurveLength { get; set; }
+        public double RawStation => Station;
+    }
+
+    /// <summary>The PVIs of a profile in station order; AddPVI adds to the profile.</summary>
+    public class ProfilePVICollection : List<ProfilePVI>
+    {
+        private readonly Profile _profile;
+        internal ProfilePVICollection(Profile profile, IEnumerable<ProfilePVI> pvis) : base(pvis) { _profile = profile; }
+
+        public ProfilePVI AddPVI(double station, double elevation)
+        {
+            _profile.AssertWriteEnabled();
+            var pvi = new ProfilePVI { Station = station, Elevation = elevation };
+            _profile._pVIs.Add(pvi);
+            return pvi;
+        }
     }
 
     public class Profile : Feature
     {
         private ObjectId _alignment;
-        private List<ProfilePVI> _pVIs = new List<ProfilePVI>();
+        internal List<ProfilePVI> _pVIs = new List<ProfilePVI>();
 
         public ObjectId AlignmentId => _alignment;
-        public IList<ProfilePVI> PVIs => _pVIs.OrderBy(p => p.Station).ToList();
+        public ProfilePVICollection PVIs => new ProfilePVICollection(this, _pVIs.OrderBy(p => p.Station));
+
+        /// <summary>A new profile without PVIs on the alignment, with the given layer and style.</summary>
+        public static ObjectId CreateByLayout(string profileName, ObjectId alignmentId, ObjectId layerId, ObjectId styleId, ObjectId labelSetId)
+        {
+            var profile = new Profile { _alignment = alignmentId, Name = profileName, StyleId = styleId };
+            profile.LayerId = layerId;
+            return CivilDb.Add(alignmentId.Database, profile);
+        }
         public double StartingStation => _pVIs.Count == 0 ? 0 : _pVIs.Min(p => p.Station);
         public double EndingStation => _pVIs.Count == 0 ? 0 : _pVIs.Max(p => p.Station);
 

@@ -58,6 +58,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public class TableStyleCollection : StyleCollectionBase { internal TableStyleCollection(Database db, string key) : base(db, key) { } }
     public class BandStyleCollection : StyleCollectionBase { internal BandStyleCollection(Database db, string key) : base(db, key) { } }
     public class FeatureLineStyleCollection : StyleCollectionBase { internal FeatureLineStyleCollection(Database db, string key) : base(db, key) { } }
+    public class StyleCollection : StyleCollectionBase { internal StyleCollection(Database db, string key) : base(db, key) { } }
 
     public class StylesRoot
     {
@@ -67,6 +68,18 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public TableStylesRoot TableStyles => new TableStylesRoot(_db);
         public BandStylesRoot BandStyles => new BandStylesRoot(_db);
         public FeatureLineStyleCollection FeatureLineStyles => new FeatureLineStyleCollection(_db, "FeatureLineStyles");
+        public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(_db);
+        public StyleCollection CodeSetStyles => new StyleCollection(_db, "CodeSetStyles");
+        public StyleCollection AlignmentStyles => new StyleCollection(_db, "AlignmentStyles");
+        public StyleCollection ProfileStyles => new StyleCollection(_db, "ProfileStyles");
+    }
+
+    public class LabelSetStylesRoot
+    {
+        private readonly Database _db;
+        internal LabelSetStylesRoot(Database db) { _db = db; }
+        public StyleCollection AlignmentLabelSetStyles => new StyleCollection(_db, "AlignmentLabelSetStyles");
+        public StyleCollection ProfileLabelSetStyles => new StyleCollection(_db, "ProfileLabelSetStyles");
     }
 
     public class LabelStylesRoot
@@ -181,6 +194,11 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     }
 
     public class FeatureLineStyle : StyleBase { }
+    public class CodeSetStyle : StyleBase { }
+    public class AlignmentStyle : StyleBase { }
+    public class ProfileStyle : StyleBase { }
+    public class AlignmentLabelSetStyle : StyleBase { }
+    public class ProfileLabelSetStyle : StyleBase { }
 
     public enum TableSegmentDataType { UpDownInclinationDirectionBasedOnStylesFormat, InclinationPercentBasedOnStylesFormat, FlowDirectionSymbol }
 

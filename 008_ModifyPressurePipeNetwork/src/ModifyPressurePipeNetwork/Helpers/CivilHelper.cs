@@ -11,7 +11,7 @@ using Autodesk.Civil;
 
 namespace ModifyPressurePipeNetwork.Helpers
 {
-    public class CivilHelper
+    public partial class CivilHelper
     {
         /// <summary>
         /// Returns an empty dictionary when no active document or transaction exists and the names

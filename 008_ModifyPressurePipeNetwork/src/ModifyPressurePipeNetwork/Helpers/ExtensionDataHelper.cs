@@ -8,7 +8,7 @@ namespace ModifyPressurePipeNetwork.Helpers
 {
     // Hier definieren wir Xdata ExtensionDataHelper. extensionDatat und dataToStore helfen bei
     // Abfrage und Setzen des daten.
-    public class ExtensionDataHelper
+    public partial class ExtensionDataHelper
     {
         // Hier den Namen des Schlüssels definieren
         private const string ExtensionName = "ModifyPressurePipeNetwork";

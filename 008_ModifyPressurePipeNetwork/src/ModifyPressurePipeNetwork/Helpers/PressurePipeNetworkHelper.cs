@@ -13,7 +13,7 @@ using Autodesk.AutoCAD.Runtime;
 namespace ModifyPressurePipeNetwork.Helpers
 {
     // Hier definieren wir PressurePipeNetwork Helfer für die interaktionen mit Civil Netzwerken
-    public class PressurePipeNetworkHelper
+    public partial class PressurePipeNetworkHelper
     {
         public static Dictionary<ObjectId, string> AllNetworks(Document doc)
         {

@@ -161,7 +161,7 @@ namespace ModifyPressurePipeNetwork.Renaming
                     // A standard reducer is renamed only when exactly two of its connections are
                     // pipes collected for the same run. Otherwise it is skipped without using up a
                     // counter value.
-                    if (fitting.PartType == PressureFilterType.ReducerStandard)
+                    if (fitting.PartType == Autodesk.Civil.DatabaseServices.PressurePartType.Reducer)
                     {
                         int connectionsCount = 0;
                         for (int i = 0; i < fitting.ConnectionCount; i++)

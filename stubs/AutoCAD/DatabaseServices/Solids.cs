@@ -1,0 +1,27 @@
+// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices): 3D solids and bodies. A solid here is a
+// cross-section swept along a straight path; its volume is area times length.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public struct Solid3dMassProperties
+    {
+        internal Solid3dMassProperties(double volume) { Volume = volume; }
+        public double Volume { get; }
+    }
+
+    public class Solid3d : Entity
+    {
+        private double _area;
+        private double _length;
+
+        public Solid3dMassProperties MassProperties => new Solid3dMassProperties(_area * _length);
+
+        internal void SetSweep(double area, double length)
+        {
+            AssertWriteEnabled();
+            _area = area;
+            _length = length;
+        }
+    }
+
+    public class Body : Entity { }
+}
