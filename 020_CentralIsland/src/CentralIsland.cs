@@ -10,7 +10,6 @@ using Autodesk.AutoCAD.Runtime;
 using System.Windows.Forms;
 using AutoCAD.Extensions.Geometry;
 using AcAp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
-using CIAttributes = Autodesk.AutoCAD.DatabaseServices.Attribute;
 
 namespace CentralIsland
 {

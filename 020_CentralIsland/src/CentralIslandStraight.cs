@@ -10,11 +10,11 @@ using CentralIsland.Properties;
 
 namespace CentralIsland
 {
-    public class CentralIslandStraight : Civil3D.Alignment.CentralIsland
+    public partial class CentralIslandStraight : CentralIsland
     {
         private bool clockwise;
 
-        public CentralIslandStraight(Civil3D.Alignment.CreateCentralIsland createcentralisland) : base(createcentralisland)
+        public CentralIslandStraight(CreateCentralIsland createcentralisland) : base(createcentralisland)
         {
             radiuspointAnfang1 = Point3d.Origin;
             radiuspointAnfang2 = Point3d.Origin;

@@ -14,7 +14,7 @@ using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 
 namespace CentralIsland
 {
-    public class DeleteIsland
+    public partial class DeleteIsland
     {
         public string OriginCorridor;
         public string OriginRegion;

@@ -1,6 +1,6 @@
 using AutoCAD.Extensions.Civil.UI;
 using AutoCAD.Extensions.UI.Dialogs;
-using AutoCAD.Extensions.Utility;
+//using AutoCAD.Extensions.Utility;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;

@@ -1,7 +1,99 @@
 // Stand-in for the Civil 3D / AEC .NET API (Autodesk.Aec.PropertyData.DatabaseServices): property sets.
+using System.Collections.Generic;
 using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.Aec.PropertyData
+{
+    public enum DataType { Integer, Real, RealNumber = Real, Text, TrueFalse, AutoIncrement, List, Graphic }
+}
 
 namespace Autodesk.Aec.PropertyData.DatabaseServices
 {
-    public class PropertySet : DBObject { }
+    public class PropertySet : DBObject
+    {
+        private ObjectId _definition;
+        private List<string> _names = new List<string>();
+        private List<object> _values = new List<object>();
+
+        internal PropertySet(PropertySetDefinition def)
+        {
+            _definition = def.ObjectId;
+            foreach (var d in def.Definitions) { _names.Add(d.Name); _values.Add(d.DefaultData); }
+        }
+
+        public PropertySet() { }
+        public ObjectId PropertySetDefinition => _definition;
+        public int PropertyNameToId(string name) => _names.IndexOf(name);
+        public object GetAt(int id) => _values[id];
+        public void SetAt(int id, object value) { AssertWriteEnabled(); _values[id] = value; }
+    }
+
+    public class PropertyDefinition
+    {
+        public string Name { get; set; }
+        public Autodesk.Aec.PropertyData.DataType DataType { get; set; }
+        public object DefaultData { get; set; }
+        public void SetToStandard(Database db) { }
+        public void SubSetDatabaseDefaults(Database db) { }
+    }
+
+    public class PropertySetDefinition : DBObject
+    {
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public List<PropertyDefinition> Definitions { get; set; } = new List<PropertyDefinition>();
+        public void SetToStandard(Database db) { }
+        public void SubSetDatabaseDefaults(Database db) { }
+    }
+
+    /// <summary>The property set definitions: a dictionary under the named objects dictionary.</summary>
+    public class DictionaryPropertySetDefinitions
+    {
+        private const string Key = "AEC_PROPERTY_SET_DEFS";
+        private readonly Database _db;
+        public DictionaryPropertySetDefinitions(Database db) { _db = db; }
+
+        public ObjectId Records => Dictionary(false)?.ObjectId ?? ObjectId.Null;
+
+        private DBDictionary Dictionary(bool create)
+        {
+            var nod = (DBDictionary)_db.NamedObjectsDictionaryId.GetObject(OpenMode.ForRead);
+            if (nod.Contains(Key)) return (DBDictionary)nod.GetAt(Key).GetObject(create ? OpenMode.ForWrite : OpenMode.ForRead);
+            if (!create) return null;
+            nod.UpgradeOpen();
+            var dict = new DBDictionary();
+            nod.SetAt(Key, dict);
+            return dict;
+        }
+
+        public bool Has(string name, Transaction tr) => Dictionary(false)?.Contains(name) == true;
+        public ObjectId GetAt(string name) => Dictionary(false).GetAt(name);
+
+        public void AddNewRecord(string name, DBObject obj)
+        {
+            if (obj is PropertySetDefinition def) def.Name = name;
+            Dictionary(true).SetAt(name, obj);
+        }
+    }
+
+    /// <summary>Property sets attached to an object sit in its extension dictionary.</summary>
+    public static class PropertyDataServices
+    {
+        public static ObjectIdCollection GetPropertySets(DBObject obj)
+        {
+            var ids = new ObjectIdCollection();
+            if (obj.ExtensionDictionary.IsNull) return ids;
+            foreach (var e in (DBDictionary)obj.ExtensionDictionary.GetObject(OpenMode.ForRead))
+                if (e.Value.GetObject(OpenMode.ForRead) is PropertySet) ids.Add(e.Value);
+            return ids;
+        }
+
+        public static void AddPropertySet(DBObject obj, ObjectId propertySetDefinitionId)
+        {
+            var def = (PropertySetDefinition)propertySetDefinitionId.GetObject(OpenMode.ForRead);
+            if (obj.ExtensionDictionary.IsNull) obj.CreateExtensionDictionary();
+            var dict = (DBDictionary)obj.ExtensionDictionary.GetObject(OpenMode.ForWrite);
+            if (!dict.Contains(def.Name)) dict.SetAt(def.Name, new PropertySet(def));
+        }
+    }
 }
