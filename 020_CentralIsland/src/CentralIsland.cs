@@ -2364,8 +2364,8 @@ public partial class CentralIsland
                 Point3d start = Point3d.Origin;
                 Point3d end = Point3d.Origin;
                 Point3dCollection coll = new Point3dCollection();
-                IntPtr ptr = 0;
-                IntPtr ptr1 = 0;
+                IntPtr ptr = IntPtr.Zero;
+                IntPtr ptr1 = IntPtr.Zero;
                 if (m_oAlignment_InselA_Versatz_einseitig is not null)
                 {
                     m_oAlignment_InselA_Versatz_einseitig.IntersectWith(line1, Autodesk.AutoCAD.DatabaseServices.Intersect.OnBothOperands, coll, ptr, ptr1);

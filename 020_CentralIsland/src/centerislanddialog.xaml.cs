@@ -1,6 +1,5 @@
 using AutoCAD.Extensions.Civil.UI;
 using AutoCAD.Extensions.UI.Dialogs;
-//using AutoCAD.Extensions.Utility;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -255,7 +254,7 @@ namespace CentralIsland
 						// A missing template only shows a message. The export goes on without it.
 						if (!File.Exists(CentralIslandCommands.InstallDir + @"\..\Assemblies\Template.dwg"))
 						{
-							WinForm.MessageBox.Show(Resources.Template);
+							WinForm.MessageBox.Show(Properties.Resources.Template);
 						}
 						using Database db = new Database(false, false);
 						// Each pass reads the temp copy into its own side database, which is

@@ -216,6 +216,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return id;
         }
 
+        /// <summary>Copies the source's model space entities into this model space, transformed.</summary>
+        public void Insert(Autodesk.AutoCAD.Geometry.Matrix3d transform, Database dataBase, bool preserveSourceDatabase)
+        {
+            var mapping = new IdMapping();
+            var copies = new List<Entity>();
+            var modelSpace = (BlockTableRecord)Find(ModelSpaceId.OldId);
+            modelSpace.UpgradeOpen();
+            foreach (var entityId in (BlockTableRecord)dataBase.Find(dataBase.ModelSpaceId.OldId))
+            {
+                var entity = (Entity)DrawingFormat.CreateCopy(dataBase.Find(entityId.OldId));
+                modelSpace.AppendEntity(entity);
+                mapping.Add(new IdPair(entityId, entity.ObjectId, true));
+                copies.Add(entity);
+            }
+            foreach (var copy in copies)
+            {
+                Cloning.Remap(copy, mapping);
+                if (!transform.Equals(Autodesk.AutoCAD.Geometry.Matrix3d.Identity)) copy.TransformBy(transform);
+            }
+        }
+
         public void LoadLineTypeFile(string lineTypeName, string fileName) => Cloning.LoadLineType(this, lineTypeName, fileName);
 
         public void Dispose() { IsDisposed = true; }

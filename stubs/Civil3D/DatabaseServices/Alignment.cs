@@ -21,7 +21,7 @@ namespace Autodesk.Civil
     {
         LeftOutShoulderCrossSlope = 0, LeftOutLaneCrossSlope = 1, LeftInLaneCrossSlope = 2, LeftInShoulderCrossSlope = 3,
         RightInShoulderCrossSlope = 4, RightInLaneCrossSlope = 5, RightOutLaneCrossSlope = 6, RightOutShoulderCrossSlope = 7,
-        MainLeft = 8, MainRight = 9,
+        MainLeft = 8, MainRight = 9, Left = MainLeft, Right = MainRight,
     }
 
     public enum SpiralCurveType { InCurve = 0, OutCurve = 1 }
@@ -165,6 +165,13 @@ namespace Autodesk.Civil.DatabaseServices
                 }
                 return new AlignmentEntityCollection(this, entities);
             }
+        }
+
+        internal void RemoveLastPieces(int count)
+        {
+            AssertWriteEnabled();
+            for (int i = 0; i < count; i++) { _bulges.RemoveAt(_bulges.Count - 1); _vertices.RemoveAt(_vertices.Count - 1); }
+            if (_vertices.Count == 1) _vertices.Clear();
         }
 
         internal void AddDesignSpeed(DesignSpeed speed) { AssertWriteEnabled(); _designSpeeds.Add(speed); }
@@ -323,6 +330,45 @@ namespace Autodesk.Civil.DatabaseServices
             _alignment.Append(startPoint, endPoint, Math.Tan(sweep / 4));
             return (AlignmentArc)_alignment.Entities.Last();
         }
+
+        /// <summary>Appended at the end; the previous entity is the last one.</summary>
+        public AlignmentLine AddFixedLine(int previousEntityId, Point3d startPoint, Point3d endPoint) => AddFixedLine(startPoint, endPoint);
+
+        /// <summary>The arc of that radius from the start to the end point, turning as given.</summary>
+        public AlignmentArc AddFixedCurve(int previousEntityId, Point3d startPoint, Point3d endPoint, double radius, bool isClockwise, bool isGreaterThan180)
+        {
+            double sweep = 2 * Math.Asin(Math.Min(1, startPoint.DistanceTo(endPoint) / (2 * radius)));
+            if (isGreaterThan180) sweep = 2 * Math.PI - sweep;
+            return AddArc(startPoint, endPoint, isClockwise ? -sweep : sweep);
+        }
+
+        /// <summary>The arc leaving the start point in the direction, to the end point.</summary>
+        public AlignmentArc AddFixedCurve(Point3d startPoint, Vector3d startDirection, Point3d endPoint)
+            => AddArc(startPoint, endPoint, 2 * Turn(startDirection, endPoint - startPoint));
+
+        /// <summary>The arc from the start point reaching the end point in the direction.</summary>
+        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d endPoint, Vector3d endDirection)
+            => AddArc(startPoint, endPoint, 2 * Turn(endPoint - startPoint, endDirection));
+
+        private static double Turn(Vector3d from, Vector3d to) => Math.Atan2(from.X * to.Y - from.Y * to.X, from.X * to.X + from.Y * to.Y);
+
+        private AlignmentArc AddArc(Point3d startPoint, Point3d endPoint, double sweep)
+        {
+            _alignment.Append(startPoint, endPoint, Math.Tan(sweep / 4));
+            return (AlignmentArc)_alignment.Entities.Last();
+        }
+
+        /// <summary>Removes an entity from the end of the alignment.</summary>
+        public void RemoveAt(int index)
+        {
+            if (index != Count - 1) throw new NotSupportedException("The stand-in removes entities from the alignment's end only.");
+            _alignment.RemoveLastPieces(_entities[index].SubEntityCount);
+            _entities.RemoveAt(index);
+        }
+
+        public AlignmentEntity EntityAtStation(double station)
+            => _entities.FirstOrDefault(e => e[0].StartStation - 1e-9 <= station && station <= e[e.SubEntityCount - 1].EndStation + 1e-9)
+               ?? throw new ArgumentException("The station is outside the alignment.", nameof(station));
 
         public IEnumerator<AlignmentEntity> GetEnumerator() => _entities.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -12,7 +12,7 @@ namespace Autodesk.Civil.DatabaseServices
     public class Corridor : Feature
     {
         private List<Baseline> _baselines = new List<Baseline>();
-        public IEnumerable<Baseline> Baselines { get { foreach (var b in _baselines) b.Corridor = this; return _baselines; } }
+        public BaselineCollection Baselines { get { foreach (var b in _baselines) b.Corridor = this; return new BaselineCollection(this, _baselines); } }
 
         /// <summary>The codes of the links of the assemblies its regions apply.</summary>
         public string[] GetLinkCodes()
@@ -70,11 +70,11 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class Baseline : BaseBaseline
     {
-        private List<BaselineRegion> _baselineRegions = new List<BaselineRegion>();
+        private BaselineRegionCollection _baselineRegions = new BaselineRegionCollection();
         public string Name { get; set; }
-        public List<BaselineRegion> BaselineRegions
+        public BaselineRegionCollection BaselineRegions
         {
-            get { foreach (var r in _baselineRegions) r.Baseline = this; return _baselineRegions; }
+            get { foreach (var r in _baselineRegions) r.Baseline = this; _baselineRegions.Baseline = this; return _baselineRegions; }
             set { _baselineRegions = value; }
         }
 
@@ -113,7 +113,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
         private List<SubassemblyTargetInfo> _targets = new List<SubassemblyTargetInfo>();
         private SortedDictionary<double, string> _stations = new SortedDictionary<double, string>();
-        public SubassemblyTargetInfoCollection GetTargets() => new SubassemblyTargetInfoCollection(_targets.Select(t => new SubassemblyTargetInfo { TargetType = t.TargetType, AssemblyGroupName = t.AssemblyGroupName, TargetIds = new ObjectIdCollection(t.TargetIds.Cast<ObjectId>().ToArray()) }));
+        public SubassemblyTargetInfoCollection GetTargets() => new SubassemblyTargetInfoCollection(_targets.Select(t => new SubassemblyTargetInfo { TargetType = t.TargetType, AssemblyGroupName = t.AssemblyGroupName, TargetIds = new ObjectIdCollection(t.TargetIds.Cast<ObjectId>().ToArray()), LogicalName = t.LogicalName, SubassemblyName = t.SubassemblyName, DisplayName = t.DisplayName, TargetToOption = t.TargetToOption }));
         public void SetTargets(SubassemblyTargetInfoCollection targets) => _targets = targets.ToList();
         public void AddStation(double station, string description)
         {
@@ -122,6 +122,84 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public void ClearAdditionalStations() => _stations.Clear();
+
+        public AppliedAssemblySetting AppliedAssemblySetting => _setting;
+        private AppliedAssemblySetting _setting = new AppliedAssemblySetting();
+
+        /// <summary>Cuts the region at the station; the part after it becomes a new region with the same assembly, targets and settings.</summary>
+        public BaselineRegion Split(double station)
+        {
+            if (station <= StartStation || station >= EndStation) throw new System.ArgumentException("Station outside the region.");
+            var region = new BaselineRegion { Name = Name + " (1)", StartStation = station, EndStation = EndStation, AssemblyId = AssemblyId, Frequency = Frequency, _targets = _targets.ToList(), Baseline = Baseline };
+            EndStation = station;
+            Baseline.BaselineRegions.Insert(Baseline.BaselineRegions.IndexOf(this) + 1, region);
+            return region;
+        }
+    }
+
+    public enum CorridorAlongCurveOption { AtIncrement = 0, AtStationAndOneHalfTangentLengthPastCurve = 1, ByCurvatureDependentIncrement = 2 }
+    public enum CorridorAlongOffsetTargetCurveOption { UseOffsetTargetFrequencyAlong = 0, UseBaselineFrequencyAlong = 1 }
+
+    /// <summary>How often a region applies its assembly.</summary>
+    public class AppliedAssemblySetting
+    {
+        public double FrequencyAlongTangents { get; set; } = 10;
+        public double FrequencyAlongTargetCurves { get; set; } = 10;
+        public double FrequencyAlongCurves { get; set; } = 10;
+        public double FrequencyAlongProfileCurves { get; set; } = 10;
+        public double FrequencyAlongSpirals { get; set; } = 10;
+        public double MODAlongCurves { get; set; } = 0.1;
+        public double MODAlongTargetCurves { get; set; } = 0.1;
+        public bool AppliedAtSuperelevationCriticalPoints { get; set; } = true;
+        public bool AppliedAtProfileGeometryPoints { get; set; } = true;
+        public bool AppliedAdjacentToOffsetTargetStartEnd { get; set; } = true;
+        public bool AppliedAtHorizontalGeometryPoints { get; set; } = true;
+        public bool AppliedAtOffsetTargetGeometryPoints { get; set; } = true;
+        public bool AppliedAtProfileHighLowPoints { get; set; } = true;
+        public CorridorAlongCurveOption CorridorAlongCurvesOption { get; set; }
+        public CorridorAlongOffsetTargetCurveOption TargetCurveOption { get; set; }
+    }
+
+    public class BaselineCollection : IEnumerable<Baseline>
+    {
+        private readonly Corridor _corridor;
+        private readonly List<Baseline> _items;
+        internal BaselineCollection(Corridor corridor, List<Baseline> items) { _corridor = corridor; _items = items; }
+        public int Count => _items.Count;
+        public Baseline this[int index] => _items[index];
+
+        public Baseline Add(string baselineName, ObjectId alignmentId, ObjectId profileId)
+        {
+            _corridor.AssertWriteEnabled();
+            var baseline = new Baseline { Name = baselineName, AlignmentId = alignmentId, ProfileId = profileId, Corridor = _corridor };
+            _items.Add(baseline);
+            return baseline;
+        }
+
+        public Baseline Add(string baselineName, string alignmentName, string profileName)
+        {
+            var alignment = CivilDb.All<Alignment>(_corridor.Database).First(a => a.Name == alignmentName);
+            var profile = CivilDb.All<Profile>(_corridor.Database).First(p => p.Name == profileName && p.AlignmentId == alignment.ObjectId);
+            return Add(baselineName, alignment.ObjectId, profile.ObjectId);
+        }
+
+        public void RemoveAt(int index) { _corridor.AssertWriteEnabled(); _items.RemoveAt(index); }
+        public IEnumerator<Baseline> GetEnumerator() => _items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class BaselineRegionCollection : List<BaselineRegion>
+    {
+        [System.NonSerialized] internal Baseline Baseline;
+
+        /// <summary>A region applying the assembly of that name between the stations.</summary>
+        public BaselineRegion Add(string regionName, string assemblyName, double startStation, double endStation)
+        {
+            var assembly = CivilDb.All<Assembly>(Baseline.Corridor.Database).First(a => a.Name == assemblyName);
+            var region = new BaselineRegion { Name = regionName, AssemblyId = assembly.ObjectId, StartStation = startStation, EndStation = endStation, Baseline = Baseline };
+            Add(region);
+            return region;
+        }
     }
 
     public class AppliedAssemblyCollection : IEnumerable<AppliedAssembly>
@@ -135,11 +213,17 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
+    public enum SubassemblyTargetToOption { Nearest = 0, HonorEachTarget = 1 }
+
     public class SubassemblyTargetInfo
     {
         public SubassemblyLogicalNameType TargetType { get; set; }
         public string AssemblyGroupName { get; set; } = "";
         public ObjectIdCollection TargetIds { get; set; } = new ObjectIdCollection();
+        public string LogicalName { get; set; } = "";
+        public string SubassemblyName { get; set; } = "";
+        public string DisplayName { get; set; } = "";
+        public SubassemblyTargetToOption TargetToOption { get; set; }
     }
 
     public class SubassemblyTargetInfoCollection : IEnumerable<SubassemblyTargetInfo>

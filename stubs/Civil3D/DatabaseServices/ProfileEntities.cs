@@ -4,6 +4,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil.DatabaseServices
 {
@@ -13,7 +15,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public abstract class ProfileEntity
     {
-        public int EntityId { get; internal set; }
+        public uint EntityId { get; internal set; }
         public abstract ProfileEntityType EntityType { get; }
         public double StartStation { get; internal set; }
         public double EndStation { get; internal set; }
@@ -43,8 +45,11 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private readonly List<ProfileEntity> _entities = new List<ProfileEntity>();
 
+        private readonly Profile _profile;
+
         internal ProfileEntityCollection(Profile profile)
         {
+            _profile = profile;
             var pvis = profile.PVIs;
             if (pvis.Count < 2) return;
             double Grade(int k) => (pvis[k + 1].Elevation - pvis[k].Elevation) / (pvis[k + 1].Station - pvis[k].Station);
@@ -65,7 +70,7 @@ namespace Autodesk.Civil.DatabaseServices
         private void Add(ProfileEntity entity, Profile profile, double start, double end)
         {
             if (end - start < 1e-9) return;
-            entity.EntityId = _entities.Count + 1;
+            entity.EntityId = (uint)(_entities.Count + 1);
             entity.StartStation = start;
             entity.EndStation = end;
             entity.StartElevation = profile.ElevationAt(start);
@@ -74,6 +79,15 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public int Count => _entities.Count;
+
+        public ProfileTangent AddFixedTangent(Point2d startPoint, Point2d endPoint)
+        {
+            _profile.AddTangent(startPoint, endPoint);
+            return _profile.Entities.OfType<ProfileTangent>().FirstOrDefault(t => Math.Abs(t.EndStation - endPoint.X) < 1e-6);
+        }
+
+        public ProfileTangent AddFixedTangentWithPreviousEntity(uint previousEntityId, Point2d startPoint, Point2d endPoint) => AddFixedTangent(startPoint, endPoint);
+
         public IEnumerator<ProfileEntity> GetEnumerator() => _entities.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -84,7 +84,25 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public TableStylesRoot TableStyles => new TableStylesRoot(_db);
         public BandStylesRoot BandStyles => new BandStylesRoot(_db);
         public FeatureLineStyleCollection FeatureLineStyles => new FeatureLineStyleCollection(_db, "FeatureLineStyles");
+        public StyleCollection AlignmentStyles => new StyleCollection(_db, "AlignmentStyles");
+        public StyleCollection ProfileStyles => new StyleCollection(_db, "ProfileStyles");
+        public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(_db);
     }
+
+    public class StyleCollection : StyleCollectionBase { internal StyleCollection(Database db, string key) : base(db, key) { } }
+
+    public class LabelSetStylesRoot
+    {
+        private readonly Database _db;
+        internal LabelSetStylesRoot(Database db) { _db = db; }
+        public StyleCollection AlignmentLabelSetStyles => new StyleCollection(_db, "AlignmentLabelSetStyles");
+        public StyleCollection ProfileLabelSetStyles => new StyleCollection(_db, "ProfileLabelSetStyles");
+    }
+
+    public class AlignmentStyle : StyleBase { }
+    public class ProfileStyle : StyleBase { }
+    public class AlignmentLabelSetStyle : StyleBase { }
+    public class ProfileLabelSetStyle : StyleBase { }
 
     public class LabelStylesRoot
     {
