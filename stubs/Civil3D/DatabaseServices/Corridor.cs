@@ -73,6 +73,13 @@ namespace Autodesk.Civil.DatabaseServices
             return baseline;
         }
 
+        public Baseline Add(string baselineName, string alignmentName, string profileName)
+        {
+            var alignment = CivilDb.All<Alignment>(_corridor.Database).First(a => a.Name == alignmentName);
+            var profile = CivilDb.All<Profile>(_corridor.Database).First(p => p.Name == profileName && p.AlignmentId == alignment.ObjectId);
+            return Add(baselineName, alignment.ObjectId, profile.ObjectId);
+        }
+
         public void RemoveAt(int index) { _corridor.AssertWriteEnabled(); _baselines.RemoveAt(index); }
         public void Remove(Baseline baseline) { _corridor.AssertWriteEnabled(); _baselines.Remove(baseline); }
         public IEnumerator<Baseline> GetEnumerator() { foreach (var b in _baselines) b.Corridor = _corridor; return _baselines.ToList().GetEnumerator(); }
@@ -151,6 +158,8 @@ namespace Autodesk.Civil.DatabaseServices
         public BaselineRegion this[int index] { get { _regions[index].Baseline = _baseline; return _regions[index]; } }
         public void RemoveAt(int index) => _regions.RemoveAt(index);
         public void Remove(BaselineRegion region) => _regions.Remove(region);
+        public int IndexOf(BaselineRegion region) => _regions.IndexOf(region);
+        public void Insert(int index, BaselineRegion region) { region.Baseline = _baseline; _regions.Insert(index, region); }
 
         public BaselineRegion Add(string regionName, ObjectId assemblyId, double startStation, double endStation)
         {
@@ -162,6 +171,10 @@ namespace Autodesk.Civil.DatabaseServices
             _regions.Add(region);
             return region;
         }
+
+        /// <summary>A region applying the assembly of that name between the stations.</summary>
+        public BaselineRegion Add(string regionName, string assemblyName, double startStation, double endStation)
+            => Add(regionName, CivilDb.All<Assembly>(_baseline.Corridor.Database).First(a => a.Name == assemblyName).ObjectId, startStation, endStation);
 
         public IEnumerator<BaselineRegion> GetEnumerator() { foreach (var r in _regions) r.Baseline = _baseline; return _regions.ToList().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -199,6 +212,37 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public void ClearAdditionalStations() => _stations.Clear();
+
+
+        /// <summary>Cuts the region at the station; the part after it becomes a new region with the same assembly, targets and settings.</summary>
+        public BaselineRegion Split(double station)
+        {
+            if (station <= StartStation || station >= EndStation) throw new System.ArgumentException("Station outside the region.");
+            var region = new BaselineRegion { Name = Name + " (1)", StartStation = station, EndStation = EndStation, AssemblyId = AssemblyId, Frequency = Frequency, _targets = _targets.ToList(), Baseline = Baseline };
+            EndStation = station;
+            Baseline.BaselineRegions.Insert(Baseline.BaselineRegions.IndexOf(this) + 1, region);
+            return region;
+        }
+    }
+
+    /// <summary>How often a region applies its assembly.</summary>
+    public class AppliedAssemblySetting
+    {
+        public double FrequencyAlongTangents { get; set; } = 10;
+        public double FrequencyAlongTargetCurves { get; set; } = 10;
+        public double FrequencyAlongCurves { get; set; } = 10;
+        public double FrequencyAlongProfileCurves { get; set; } = 10;
+        public double FrequencyAlongSpirals { get; set; } = 10;
+        public double MODAlongCurves { get; set; } = 0.1;
+        public double MODAlongTargetCurves { get; set; } = 0.1;
+        public bool AppliedAtSuperelevationCriticalPoints { get; set; } = true;
+        public bool AppliedAtProfileGeometryPoints { get; set; } = true;
+        public bool AppliedAdjacentToOffsetTargetStartEnd { get; set; } = true;
+        public bool AppliedAtHorizontalGeometryPoints { get; set; } = true;
+        public bool AppliedAtOffsetTargetGeometryPoints { get; set; } = true;
+        public bool AppliedAtProfileHighLowPoints { get; set; } = true;
+        public Autodesk.Civil.CorridorAlongCurveOption CorridorAlongCurvesOption { get; set; }
+        public Autodesk.Civil.CorridorAlongOffsetTargetCurveOption TargetCurveOption { get; set; }
     }
 
     public class AppliedAssemblyCollection : IEnumerable<AppliedAssembly>
@@ -212,27 +256,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
-    /// <summary>How often and where the assembly is applied along a region.</summary>
-    public class AppliedAssemblySetting
-    {
-        public double FrequencyAlongTangents { get; set; }
-        public double FrequencyAlongCurves { get; set; }
-        public double FrequencyAlongSpirals { get; set; }
-        public double FrequencyAlongProfileCurves { get; set; }
-        public double FrequencyAlongTargetCurves { get; set; }
-        public double MODAlongCurves { get; set; }
-        public double MODAlongTargetCurves { get; set; }
-        public bool AppliedAtHorizontalGeometryPoints { get; set; }
-        public bool AppliedAtSuperelevationCriticalPoints { get; set; }
-        public bool AppliedAtProfileGeometryPoints { get; set; }
-        public bool AppliedAtProfileHighLowPoints { get; set; }
-        public bool AppliedAtOffsetTargetGeometryPoints { get; set; }
-        public bool AppliedAdjacentToOffsetTargetStartEnd { get; set; }
-        public Autodesk.Civil.CorridorAlongCurveOption CorridorAlongCurvesOption { get; set; }
-        public Autodesk.Civil.CorridorAlongOffsetTargetCurveOption TargetCurveOption { get; set; }
-    }
-
-    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1 }
+    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2 }
 
     /// <summary>One target of a subassembly in a region: the objects it targets.</summary>
     public class SubassemblyTargetInfo
@@ -245,6 +269,8 @@ namespace Autodesk.Civil.DatabaseServices
         public string AssemblyGroupName { get; set; } = "";
         public ObjectIdCollection TargetIds { get => new ObjectIdCollection(_targetIds); set => _targetIds = value.Cast<ObjectId>().ToList(); }
         internal SubassemblyTargetInfo Copy() { var copy = (SubassemblyTargetInfo)MemberwiseClone(); copy._targetIds = _targetIds.ToList(); return copy; }
+        public string LogicalName { get; set; } = "";
+        public string SubassemblyName { get; set; } = "";
     }
 
     public class SubassemblyTargetInfoCollection : IEnumerable<SubassemblyTargetInfo>

@@ -10,8 +10,8 @@ using Autodesk.Civil.DatabaseServices;
 namespace Autodesk.Civil
 {
     public enum CorridorRegionLockType { LockNone = 0, ByFrequency = 1, ByStation = 2 }
-    public enum CorridorAlongCurveOption { Increment = 0, Chord = 1 }
-    public enum CorridorAlongOffsetTargetCurveOption { Curved = 0, Chord = 1 }
+    public enum CorridorAlongCurveOption { Increment = 0, Chord = 1, AtStationAndOneHalfTangentLengthPastCurve = 2, ByCurvatureDependentIncrement = 3 }
+    public enum CorridorAlongOffsetTargetCurveOption { Curved = 0, Chord = 1, UseOffsetTargetFrequencyAlong = 2, UseBaselineFrequencyAlong = 3 }
 }
 
 namespace Autodesk.Civil.ApplicationServices

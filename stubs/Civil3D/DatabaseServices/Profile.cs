@@ -49,13 +49,6 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId AlignmentId => _alignment;
         public ProfilePVICollection PVIs => new ProfilePVICollection(this, _pVIs.OrderBy(p => p.Station));
 
-        /// <summary>A new profile without PVIs on the alignment, with the given layer and style.</summary>
-        public static ObjectId CreateByLayout(string profileName, ObjectId alignmentId, ObjectId layerId, ObjectId styleId, ObjectId labelSetId)
-        {
-            var profile = new Profile { _alignment = alignmentId, Name = profileName, StyleId = styleId };
-            profile.LayerId = layerId;
-            return CivilDb.Add(alignmentId.Database, profile);
-        }
         public double StartingStation => _pVIs.Count == 0 ? 0 : _pVIs.Min(p => p.Station);
         public double EndingStation => _pVIs.Count == 0 ? 0 : _pVIs.Max(p => p.Station);
         public ProfileEntityCollection Entities => new ProfileEntityCollection(this);

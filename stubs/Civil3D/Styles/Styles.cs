@@ -99,6 +99,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public StyleCollection ProfileLabelSetStyles => new StyleCollection(_db, "ProfileLabelSetStyles");
     }
 
+
     public class LabelStylesRoot
     {
         private readonly Database _db;
