@@ -141,6 +141,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
+    /// <summary>A 3D face of four corners.</summary>
+    public class Face : Entity
+    {
+        private Point3d[] _vertices = new Point3d[4];
+        public Face() { }
+        public Face(Point3d v0, Point3d v1, Point3d v2, Point3d v3, bool e0, bool e1, bool e2, bool e3) { _vertices = new[] { v0, v1, v2, v3 }; }
+        public Point3d GetVertexAt(short index) => _vertices[index];
+        protected override IEnumerable<Point3d> BoundingPoints => _vertices;
+    }
+
     /// <summary>A polygon of loops taken from closed polylines; tells which loops hold a point.</summary>
     public class MPolygon : Entity
     {

@@ -22,6 +22,7 @@ namespace Autodesk.Civil
         LeftOutShoulderCrossSlope = 0, LeftOutLaneCrossSlope = 1, LeftInLaneCrossSlope = 2, LeftInShoulderCrossSlope = 3,
         RightInShoulderCrossSlope = 4, RightInLaneCrossSlope = 5, RightOutLaneCrossSlope = 6, RightOutShoulderCrossSlope = 7,
         MainLeft = 8, MainRight = 9,
+        Lane0Left = 10, Lane0Right = 11, LeftInsideLane = 12, RightInsideLane = 13,
     }
 
     public enum SpiralCurveType { InCurve = 0, OutCurve = 1 }
@@ -109,6 +110,9 @@ namespace Autodesk.Civil.DatabaseServices
         public DesignSpeedCollection DesignSpeeds => new DesignSpeedCollection(this, _designSpeeds);
         private List<SuperelevationCriticalStation> _superelevation = new List<SuperelevationCriticalStation>();
         public SuperelevationCriticalStationCollection SuperelevationCriticalStations => new SuperelevationCriticalStationCollection(_superelevation.OrderBy(s => s.Station));
+        /// <summary>The run of critical stations as one superelevation curve (none without critical stations).</summary>
+        public IList<SuperelevationCurve> SuperelevationCurves => _superelevation.Count == 0 ? new List<SuperelevationCurve>()
+            : new List<SuperelevationCurve> { new SuperelevationCurve { StartStation = _superelevation.Min(s => s.Station), EndStation = _superelevation.Max(s => s.Station) } };
 
         /// <summary>The stand-in's alignments carry no superelevation, as one whose superelevation was never calculated.</summary>
         public double GetCrossSlopeAtStation(double station, SuperelevationCrossSegmentType crossSegmentType, bool isPositiveSlopeOnRight)
@@ -372,13 +376,20 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>A superelevation critical station: the cross slopes (ratio) of the left and the right side there.</summary>
+    public class SuperelevationCurve
+    {
+        public double StartStation { get; set; }
+        public double EndStation { get; set; }
+    }
+
     public class SuperelevationCriticalStation
     {
         public double Station;
         public double Left;
         public double Right;
         public double GetSlope(SuperelevationCrossSegmentType crossSegmentType)
-            => crossSegmentType == SuperelevationCrossSegmentType.MainLeft || crossSegmentType < SuperelevationCrossSegmentType.RightInShoulderCrossSlope ? Left : Right;
+            => crossSegmentType == SuperelevationCrossSegmentType.MainLeft || crossSegmentType == SuperelevationCrossSegmentType.Lane0Left
+               || crossSegmentType == SuperelevationCrossSegmentType.LeftInsideLane || crossSegmentType < SuperelevationCrossSegmentType.RightInShoulderCrossSlope ? Left : Right;
     }
 
     public abstract class AlignmentEntity

@@ -12,7 +12,9 @@ namespace Autodesk.Civil
     public enum BandType
     {
         Profile, ProfileVerticalGeometry, AlignmentGeometry, Superelevation, SectionData, SectionSegment,
-        ProfileViewPipeNetwork, SectionView, ProfileViewPressureNetwork, PipeNetwork = ProfileViewPipeNetwork
+        ProfileViewPipeNetwork, SectionView, ProfileViewPressureNetwork, PipeNetwork = ProfileViewPipeNetwork,
+        /// <summary>Any band of a profile view (style lookup by name).</summary>
+        ProfileViewBand
     }
 }
 
@@ -96,6 +98,13 @@ namespace Autodesk.Civil.DatabaseServices
         {
             x = _location.X + station - _stationStart;
             y = _location.Y + (elevation - _elevationMin) * _verticalExaggeration;
+            return true;
+        }
+
+        public bool FindStationAndElevationAtXY(double x, double y, ref double station, ref double elevation)
+        {
+            station = _stationStart + x - _location.X;
+            elevation = _elevationMin + (y - _location.Y) / _verticalExaggeration;
             return true;
         }
     }

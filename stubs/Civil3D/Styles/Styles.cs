@@ -41,7 +41,10 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     {
         public string Layer { get; set; } = "0";
         public bool Visible { get; set; } = true;
+        public Autodesk.AutoCAD.Colors.Color Color { get; set; } = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByLayer, 256);
     }
+
+    public enum SuperelevationDataDisplayStyleType { BandBorder = 0, TitleBorder = 1, LeftLabels = 2, RightLabels = 3 }
 
     public enum ProfileDataDisplayStyleType { Header = 0, MajorStationTick = 1, MinorStationTick = 2, Title = 3 }
 
@@ -238,6 +241,15 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public ObjectId TitleTextLabelStyleId { get; set; }
         public double BandHeight { get; set; }
         public double TextBoxWidth { get; set; }
+
+        /// <summary>The band style of that name; ProfileViewBand takes any band kind of a profile view. None: ArgumentException.</summary>
+        public static ObjectId GetBandStyleId(Database db, BandType bandType, string name)
+        {
+            var kinds = new[] { BandType.Profile, BandType.ProfileVerticalGeometry, BandType.AlignmentGeometry, BandType.Superelevation, BandType.ProfileViewPipeNetwork, BandType.ProfileViewPressureNetwork };
+            var style = CivilDb.All<BandStyle>(db).FirstOrDefault(s => s.Name == name && (s.BandType == bandType || bandType == BandType.ProfileViewBand && kinds.Contains(s.BandType)));
+            if (style == null) throw new System.ArgumentException("No band style named " + name);
+            return style.ObjectId;
+        }
     }
 
     public class ProfileDataBandStyle : BandStyle
@@ -278,6 +290,12 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public class SuperelevationDataBandStyle : BandStyle
     {
         public override BandType BandType => BandType.Superelevation;
+        private List<DisplayStyle> _displayStylesPlan = new List<DisplayStyle>();
+        public DisplayStyle GetDisplayStylePlan(SuperelevationDataDisplayStyleType type)
+        {
+            while (_displayStylesPlan.Count <= (int)type) _displayStylesPlan.Add(new DisplayStyle());
+            return _displayStylesPlan[(int)type];
+        }
         public ObjectId SlopeTransitionRegionLabelStyleId { get; set; }
         public ObjectId ShoulderCriticalPointsLabelStyleId { get; set; }
         public ObjectId FullSuperLabelStyleId { get; set; }

@@ -3,7 +3,7 @@ using AutoCAD.Extensions.Geometry;
 using System.Collections.Generic;
 namespace SuperelevationBand.Helpers
 {
-    public class CivilHelper
+    public partial class CivilHelper
     {
         public static Polyline ConvertFaceToPolyline(Face face, Transaction ta)
         {

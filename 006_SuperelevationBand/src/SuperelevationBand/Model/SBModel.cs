@@ -6,7 +6,6 @@ using System.Windows;
 
 using AutoCAD.Extensions.ApplicationServices;
 using AutoCAD.Extensions.Civil.ApplicationServices;
-using AutoCAD.Extensions.Civil.Extensions;
 using AutoCAD.Extensions.DatabaseServices;
 
 using Autodesk.Civil.DatabaseServices;

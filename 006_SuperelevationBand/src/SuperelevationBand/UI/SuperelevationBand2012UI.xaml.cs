@@ -6,7 +6,6 @@ using SuperelevationBand.Helpers;
 using SuperelevationBand.Model;
 using SuperelevationBand.Properties;
 using Autodesk.AutoCAD.ApplicationServices;
-using AutoCAD.Extensions.UI.Dialogs.Messenger;
 
 namespace SuperelevationBand.UI
 {

@@ -1,0 +1,4 @@
+namespace SuperelevationBand.Model
+{
+    public enum RoadTypeUI { SingleRoad, DoubleRoad }
+}
