@@ -1,7 +1,6 @@
 using AutoCAD.Extensions.Runtime;
 using AutoCAD.Extensions.UI.Runtime;
 using AutoCAD.Extensions.UI.Runtime.Ribbon;
-using AutoCAD.Extensions.UI.Runtime.ToolPalettes;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Windows;
 using BusBay.Model.Common;

@@ -35,7 +35,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 double chord = Math.Sqrt((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y));
                 double radius = chord / (2 * Math.Sin(Math.Abs(sweep) / 2));
                 double mx = (a.X + b.X) / 2, my = (a.Y + b.Y) / 2;
-                double h = radius * Math.Cos(sweep / 2); // distance from the chord's middle to the centre, signed
+                double h = Math.Sign(sweep) * radius * Math.Cos(sweep / 2); // distance from the chord's middle to the centre, signed (left of the chord for a counter-clockwise arc)
                 double ux = (b.X - a.X) / chord, uy = (b.Y - a.Y) / chord;
                 var center = new Point3d(mx - uy * h, my + ux * h, a.Z);
                 double start = Math.Atan2(a.Y - center.Y, a.X - center.X);

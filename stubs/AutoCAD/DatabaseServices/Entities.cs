@@ -73,6 +73,26 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public void RemoveVertexAt(int index) { AssertWriteEnabled(); _vertices.RemoveAt(index); }
+        /// <summary>Drops the vertices from index on (all when reuse is false).</summary>
+        public void Reset(bool reuse, int vertices) { AssertWriteEnabled(); _vertices.RemoveRange(reuse ? vertices : 0, _vertices.Count - (reuse ? vertices : 0)); }
+        public override void ReverseCurve()
+        {
+            AssertWriteEnabled();
+            var bulges = _vertices.Select(v => -v.Bulge).ToList();
+            _vertices.Reverse();
+            for (int i = 0; i < _vertices.Count; i++) _vertices[i].Bulge = i + 1 < _vertices.Count ? bulges[_vertices.Count - 2 - i] : 0;
+        }
+        /// <summary>Lines and (counter-clockwise) arcs of the segments.</summary>
+        public override void Explode(DBObjectCollection entitySet)
+        {
+            foreach (var p in Pieces)
+            {
+                Entity e = !p.IsArc ? new Line(p.Start, p.End)
+                    : p.Sweep > 0 ? new Arc(p.Center, p.Radius, p.StartAngle, p.StartAngle + p.Sweep) : new Arc(p.Center, p.Radius, p.StartAngle + p.Sweep, p.StartAngle);
+                e.SetPropertiesFrom(this);
+                entitySet.Add(e);
+            }
+        }
         public Point2d GetPoint2dAt(int index) => _vertices[index].Point;
         public Point3d GetPoint3dAt(int index) => new Point3d(_vertices[index].Point.X, _vertices[index].Point.Y, Elevation);
         public void SetPointAt(int index, Point2d pt) => _vertices[index].Point = pt;

@@ -301,6 +301,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>Stand-in for AutoCAD's Property type: only named by the code (a using alias), never used.</summary>
+    public class Property { }
+
     public class Xrecord : DBObject, IEnumerable<TypedValue>
     {
         private ResultBuffer _data;

@@ -89,6 +89,27 @@ namespace Autodesk.Civil.DatabaseServices
             return CivilDb.AppendToModelSpace(document.Database, alignment);
         }
 
+        /// <summary>An alignment along the segments of a polyline.</summary>
+        public static ObjectId Create(CivilDocument document, PolylineOptions polylineOptions, string alignmentName, ObjectId siteId, ObjectId layerId, ObjectId styleId, ObjectId labelSetId)
+        {
+            var pline = (Polyline)polylineOptions.PlineId.GetObject(OpenMode.ForRead);
+            var alignment = new Alignment();
+            alignment.SetDatabaseDefaults(document.Database);
+            alignment.Name = alignmentName;
+            alignment.LayerId = layerId;
+            alignment._site = siteId;
+            alignment._styleName = ((Styles.StyleBase)styleId.GetObject(OpenMode.ForRead)).Name;
+            for (int i = 0; i + 1 < pline.NumberOfVertices; i++)
+                alignment.Append(pline.GetPoint3dAt(i), pline.GetPoint3dAt(i + 1), pline.GetBulgeAt(i));
+            if (polylineOptions.EraseExistingEntities) { pline.UpgradeOpen(); pline.Erase(); }
+            return CivilDb.AppendToModelSpace(document.Database, alignment);
+        }
+
+        private string _styleName = string.Empty;
+        public string StyleName { get => _styleName; set { AssertWriteEnabled(); _styleName = value; } }
+
+        internal void ClearPath() { AssertWriteEnabled(); _vertices.Clear(); _bulges.Clear(); _spirals.Clear(); }
+
         protected internal override IList<Piece> Pieces
         {
             get
@@ -324,6 +345,16 @@ namespace Autodesk.Civil.DatabaseServices
             return (AlignmentArc)_alignment.Entities.Last();
         }
 
+        public void Clear() => _alignment.ClearPath();
+
+        /// <summary>The arc of that radius, less than a half circle, from the start to the end point.</summary>
+        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d endPoint, double radius, bool isClockwise)
+        {
+            double sweep = 2 * Math.Asin(Math.Min(1, startPoint.DistanceTo(endPoint) / (2 * radius)));
+            _alignment.Append(startPoint, endPoint, (isClockwise ? -1 : 1) * Math.Tan(sweep / 4));
+            return (AlignmentArc)_alignment.Entities.Last();
+        }
+
         public IEnumerator<AlignmentEntity> GetEnumerator() => _entities.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -522,5 +553,15 @@ namespace Autodesk.Civil.DatabaseServices
         public SpiralCurveType CurveType => 1 / RadiusOut > 1 / RadiusIn ? SpiralCurveType.InCurve : SpiralCurveType.OutCurve;
         /// <summary>The spiral's change of direction (radians): L · (1/Rin + 1/Rout) / 2.</summary>
         public double SPIAngle => Length * (1 / RadiusIn + 1 / RadiusOut) / 2;
+    }
+}
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    public class PolylineOptions
+    {
+        public ObjectId PlineId { get; set; }
+        public bool EraseExistingEntities { get; set; }
+        public bool AddCurvesBetweenTangents { get; set; }
     }
 }

@@ -73,6 +73,24 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     }
 
     public class TableStyleCollection : StyleCollectionBase { internal TableStyleCollection(Database db, string key) : base(db, key) { } }
+    public class AlignmentStyleCollection : StyleCollectionBase
+    {
+        internal AlignmentStyleCollection(Database db, string key) : base(db, key) { }
+        public ObjectId Add(string name) => Add(new AlignmentStyle(), name);
+    }
+    public class AlignmentLabelSetStyleCollection : StyleCollectionBase
+    {
+        internal AlignmentLabelSetStyleCollection(Database db, string key) : base(db, key) { }
+        public ObjectId Add(string name) => Add(new AlignmentLabelSetStyle(), name);
+    }
+    public class AlignmentStyle : StyleBase { }
+    public class AlignmentLabelSetStyle : StyleBase { }
+    public class LabelSetStylesRoot
+    {
+        private readonly Database _db;
+        internal LabelSetStylesRoot(Database db) { _db = db; }
+        public AlignmentLabelSetStyleCollection AlignmentLabelSetStyles => new AlignmentLabelSetStyleCollection(_db, "AlignmentLabelSetStyles");
+    }
     public class BandStyleCollection : StyleCollectionBase { internal BandStyleCollection(Database db, string key) : base(db, key) { } }
     public class FeatureLineStyleCollection : StyleCollectionBase { internal FeatureLineStyleCollection(Database db, string key) : base(db, key) { } }
 
@@ -84,6 +102,8 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public TableStylesRoot TableStyles => new TableStylesRoot(_db);
         public BandStylesRoot BandStyles => new BandStylesRoot(_db);
         public FeatureLineStyleCollection FeatureLineStyles => new FeatureLineStyleCollection(_db, "FeatureLineStyles");
+        public AlignmentStyleCollection AlignmentStyles => new AlignmentStyleCollection(_db, "AlignmentStyles");
+        public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(_db);
     }
 
     public class LabelStylesRoot

@@ -493,7 +493,7 @@ namespace BusBay.Model.Common
                     oldAlighnment.Name = Alignment.GetNextUniqueName(setting.AlignmentName);
                 }
 
-                if (oldAlighnment.LayerId != setting.layerID)
+                if (oldAlighnment.LayerId != (ObjectId)setting.layerID)
                 {
                     oldAlighnment.LayerId = setting.layerID;
                 }

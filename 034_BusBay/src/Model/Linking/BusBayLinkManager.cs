@@ -11,7 +11,7 @@ namespace BusBay.Model.Linking
     /// <summary>
     /// Link manager whose records are stored under the "BusbayLink" key for the given document.
     /// </summary>
-    public class BusBayLinkManager : LinkManager
+    public partial class BusBayLinkManager : LinkManager
     {
         public BusBayLinkManager(Document document, ILogger logger) : base(document, "BusbayLink", logger)
         {
