@@ -17,7 +17,6 @@ namespace Autodesk.Civil.DatabaseServices
             return id;
         }
 
-        public string StyleName => StyleId.IsNull ? "" : ((Styles.StyleBase)StyleId.GetObject(OpenMode.ForRead)).Name;
 
         /// <summary>An offset alignment along the alignment of that name, styled by the style of that name.</summary>
         public static ObjectId CreateOffsetAlignment(Database db, string offsetAlignmentName, string parentAlignmentName, double offset, string styleName)
