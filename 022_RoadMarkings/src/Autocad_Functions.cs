@@ -22,7 +22,7 @@ using static System.Windows.Forms.VisualStyles.VisualStyleElement.ListView;
 
 namespace RoadMarkings
 {
-    public class Autocad_Functions
+    public partial class Autocad_Functions
     {
         public Autocad_Functions()
         {
@@ -445,22 +445,22 @@ namespace RoadMarkings
                 switch (i)
                 {
                     case 0:
-                        RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft1= zus.Data;
+                        global::RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft1= zus.Data;
                         break;
                     case 1:
-                        RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft2 = zus.Data;
+                        global::RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft2 = zus.Data;
                         break;
                     case 2:
-                        RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft3 = zus.Data;
+                        global::RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft3 = zus.Data;
                         break;
                     case 3:
-                        RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft4 = zus.Data;
+                        global::RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft4 = zus.Data;
                         break;
                     case 4:
-                        RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft5 = zus.Data;
+                        global::RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft5 = zus.Data;
                         break;
                     case 5:
-                        RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft6 = zus.Data;
+                        global::RoadMarkings.Properties.Settings.Default.OptionaleEigenschaft6 = zus.Data;
                         break;
                     default:
                         break;
@@ -552,9 +552,9 @@ namespace RoadMarkings
 
                 if (aList.Count > 0)
                 {
-                    if (aList.Contains(RoadMarkings.Properties.Settings.Default.Strassentyp))
+                    if (aList.Contains(global::RoadMarkings.Properties.Settings.Default.Strassentyp))
                     {
-                        strRueck = RoadMarkings.Properties.Settings.Default.Strassentyp;
+                        strRueck = global::RoadMarkings.Properties.Settings.Default.Strassentyp;
                     }
                     else
                     {

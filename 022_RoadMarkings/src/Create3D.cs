@@ -89,7 +89,7 @@ public partial class Create3D : AddinBaseDialog
         if (Application.DocumentManager.MdiActiveDocument.Name.Equals(Create3D_Data.WBlockFile))
         {
             Create3D_Data.WBlockFile = string.Empty;
-            MessageBox.Show(Resources.gleich);
+            MessageBox.Show(Properties.Resources.gleich);
         }
     }
 

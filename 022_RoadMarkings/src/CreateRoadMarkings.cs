@@ -24,7 +24,7 @@ using RoadMarkings;
 
 namespace RoadMarkings
 {
-    public class CreateRoadMarkings : INotifyPropertyChanged
+    public partial class CreateRoadMarkings : INotifyPropertyChanged
     {
         public RoadMarkingsFile RoadSignFile;
         public DialogData_RoadMarkings dialogdata_RoadMarkings;
@@ -67,8 +67,8 @@ namespace RoadMarkings
         public CreateRoadMarkings()
         {
             CivilAngleTyp = AngleTyp.Gon;
-            if (Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.Settings.DrawingSettings.AmbientSettings.Angle.Unit.Value.Equals(Autodesk.Civil.AngleUnitType.AngDgMcs)) CivilAngleTyp = AngleTyp.Grad;
-            if (Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.Settings.DrawingSettings.AmbientSettings.Angle.Unit.Value.Equals(Autodesk.Civil.AngleUnitType.AngRadians)) CivilAngleTyp = AngleTyp.Rad;
+            if (Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.Settings.DrawingSettings.AmbientSettings.Angle.Unit.Value.Equals(Autodesk.Civil.AngleUnitType.Degree)) CivilAngleTyp = AngleTyp.Grad;
+            if (Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.Settings.DrawingSettings.AmbientSettings.Angle.Unit.Value.Equals(Autodesk.Civil.AngleUnitType.Radian)) CivilAngleTyp = AngleTyp.Rad;
 
 
             DialogStatus = Status.Create;

@@ -1481,9 +1481,9 @@ namespace RoadMarkings
 					DirectoryInfo[] array2 = directoryInfo3.GetDirectories("*");
 					foreach (DirectoryInfo directoryInfo4 in array2)
 					{
-						ReadOnlySpan<char> fullName = directoryInfo4.FullName;
+						string fullName = directoryInfo4.FullName;
 						char directorySeparatorChar = Path.DirectorySeparatorChar;
-						DirectoryInfo directoryInfo5 = new DirectoryInfo(string.Concat(fullName, new ReadOnlySpan<char>(in directorySeparatorChar)));
+						DirectoryInfo directoryInfo5 = new DirectoryInfo(string.Concat(fullName, directorySeparatorChar.ToString()));
 						string path = ((directoryInfo5 != null) ? (directoryInfo5.ToString() + "Piktogramme.txt") : null);
 						string path2 = ((directoryInfo5 != null) ? (directoryInfo5.ToString() + "Pictogram.txt") : null);
 						if (File.Exists(path) || File.Exists(path2))
@@ -1513,9 +1513,9 @@ namespace RoadMarkings
 				DirectoryInfo[] directories = directoryInfo.GetDirectories("*");
 				foreach (DirectoryInfo directoryInfo2 in directories)
 				{
-					ReadOnlySpan<char> fullName = directoryInfo2.FullName;
+					string fullName = directoryInfo2.FullName;
 					char directorySeparatorChar = Path.DirectorySeparatorChar;
-					DirectoryInfo directoryInfo3 = new DirectoryInfo(string.Concat(fullName, new ReadOnlySpan<char>(in directorySeparatorChar)));
+					DirectoryInfo directoryInfo3 = new DirectoryInfo(string.Concat(fullName, directorySeparatorChar.ToString()));
 					string path = ((directoryInfo3 != null) ? (directoryInfo3.ToString() + "Piktogramme.txt") : null);
 					string path2 = ((directoryInfo3 != null) ? (directoryInfo3.ToString() + "Pictogram.txt") : null);
 					if (File.Exists(path) || File.Exists(path2))
@@ -1574,9 +1574,9 @@ namespace RoadMarkings
 				CountryPart = ListCountryPart[0];
 			}
 			Settings.Default.CountryPart = CountryPart;
-			ReadOnlySpan<char> resourcenDirectory = ResourcenDirectory;
+			string resourcenDirectory = ResourcenDirectory;
 			char directorySeparatorChar = Path.DirectorySeparatorChar;
-			RoadMarkingsDirectory = string.Concat(resourcenDirectory, new ReadOnlySpan<char>(in directorySeparatorChar), CountryPart);
+			RoadMarkingsDirectory = string.Concat(resourcenDirectory, directorySeparatorChar.ToString(), CountryPart);
 			if ((RoadMarkingsdatei = GetPropertiesFile("Piktogramme.txt")).Equals(string.Empty))
 			{
 				RoadMarkingsdatei = GetPropertiesFile("Pictogram.txt");
@@ -1627,9 +1627,9 @@ namespace RoadMarkings
 				return;
 			}
 			Settings.Default.CountryPart = CountryPart;
-			ReadOnlySpan<char> resourcenDirectory = ResourcenDirectory;
+			string resourcenDirectory = ResourcenDirectory;
 			char directorySeparatorChar = Path.DirectorySeparatorChar;
-			RoadMarkingsDirectory = string.Concat(resourcenDirectory, new ReadOnlySpan<char>(in directorySeparatorChar), CountryPart);
+			RoadMarkingsDirectory = string.Concat(resourcenDirectory, directorySeparatorChar.ToString(), CountryPart);
 			SetSettingsSTLEmpty();
 			MakeNewData(IsOnlyDialog: false);
 		}
@@ -1642,9 +1642,9 @@ namespace RoadMarkings
 		/// </summary>
 		public string GetPropertiesFile(string file)
 		{
-			ReadOnlySpan<char> roadMarkingsDirectory = RoadMarkingsDirectory;
+			string roadMarkingsDirectory = RoadMarkingsDirectory;
 			char directorySeparatorChar = Path.DirectorySeparatorChar;
-			DirectoryInfo directoryInfo = new DirectoryInfo(string.Concat(roadMarkingsDirectory, new ReadOnlySpan<char>(in directorySeparatorChar)));
+			DirectoryInfo directoryInfo = new DirectoryInfo(string.Concat(roadMarkingsDirectory, directorySeparatorChar.ToString()));
 			try
 			{
 				FileInfo[] files = directoryInfo.GetFiles();
@@ -1923,12 +1923,12 @@ namespace RoadMarkings
 			string bemerkung = "";
 			string dWG = "";
 			string blockname = "";
-			ReadOnlySpan<char> directoryName = Path.GetDirectoryName(RoadMarkingsdatei);
+			string directoryName = Path.GetDirectoryName(RoadMarkingsdatei);
 			char directorySeparatorChar = Path.DirectorySeparatorChar;
-			string text = string.Concat(directoryName, new ReadOnlySpan<char>(in directorySeparatorChar), "DWG");
-			ReadOnlySpan<char> directoryName2 = Path.GetDirectoryName(RoadMarkingsdatei);
+			string text = string.Concat(directoryName, directorySeparatorChar.ToString(), "DWG");
+			string directoryName2 = Path.GetDirectoryName(RoadMarkingsdatei);
 			char directorySeparatorChar2 = Path.DirectorySeparatorChar;
-			string text2 = string.Concat(directoryName2, new ReadOnlySpan<char>(in directorySeparatorChar2), "Images");
+			string text2 = string.Concat(directoryName2, directorySeparatorChar2.ToString(), "Images");
 			if (!Directory.Exists(text))
 			{
 				return;
@@ -1958,11 +1958,11 @@ namespace RoadMarkings
 				Transaction transaction = database.TransactionManager.StartTransaction();
 				try
 				{
-					Database database2 = new Database(noDialog: false, buildDefaultDrawing: true);
+					Database database2 = new Database(true, false);
 					try
 					{
-						database2.ReadDwgFile(fileInfo.FullName, FileShare.Read, bReadOnly: true, "");
-						database2.CloseInput(bClosingDrawing: true);
+						database2.ReadDwgFile(fileInfo.FullName, FileShare.Read, true, "");
+						database2.CloseInput(true);
 						Autodesk.AutoCAD.DatabaseServices.TransactionManager transactionManager = database2.TransactionManager;
 						Transaction transaction2 = transactionManager.StartTransaction();
 						try
@@ -1970,7 +1970,7 @@ namespace RoadMarkings
 							foreach (ObjectId item in (BlockTable)transaction2.GetObject(database2.BlockTableId, OpenMode.ForRead, openErased: false))
 							{
 								BlockTableRecord blockTableRecord = (BlockTableRecord)transaction2.GetObject(item, OpenMode.ForRead, openErased: false);
-								ObjectIdCollection blockReferenceIds = blockTableRecord.GetBlockReferenceIds(referringStaticReferences: true, referringDynamicReferences: false);
+								ObjectIdCollection blockReferenceIds = blockTableRecord.GetBlockReferenceIds(true, false);
 								// Layouts, anonymous blocks and definitions with no static
 								// reference in the drawing are skipped, so only inserted blocks
 								// enter the catalogue.
@@ -1988,9 +1988,9 @@ namespace RoadMarkings
 								block = blockname;
 								block = blockname;
 								darstellung = blockname + ".bmp";
-								ReadOnlySpan<char> imagesdir = text2;
+								string imagesdir = text2;
 								char directorySeparatorChar3 = Path.DirectorySeparatorChar;
-								string path = string.Concat(imagesdir, new ReadOnlySpan<char>(in directorySeparatorChar3), darstellung);
+								string path = string.Concat(imagesdir, directorySeparatorChar3.ToString(), darstellung);
 								ImageSource blockImage = null;
 								if (File.Exists(path))
 								{
@@ -2195,11 +2195,11 @@ namespace RoadMarkings
 			Transaction transaction = mdiActiveDocument.Database.TransactionManager.StartTransaction();
 			try
 			{
-				using Database database = new Database(noDialog: false, buildDefaultDrawing: true);
+				using Database database = new Database(true, false);
 				try
 				{
-					database.ReadDwgFile(dwg, FileShare.Read, bReadOnly: true, "");
-					database.CloseInput(bClosingDrawing: true);
+					database.ReadDwgFile(dwg, FileShare.Read, true, "");
+					database.CloseInput(true);
 					Transaction transaction2 = database.TransactionManager.StartTransaction();
 					try
 					{

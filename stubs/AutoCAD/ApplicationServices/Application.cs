@@ -202,6 +202,23 @@ namespace Autodesk.AutoCAD.ApplicationServices
     }
 }
 
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public static class DocumentExtension
+    {
+        /// <summary>The document's COM automation object (late-bound); the stand-in's offers SendCommand.</summary>
+        public static object GetAcadDocument(this Document doc) => new AcadDocument(doc);
+    }
+
+    /// <summary>Stand-in for the COM AcadDocument: SendCommand queues the command like SendStringToExecute.</summary>
+    public class AcadDocument
+    {
+        private readonly Document _document;
+        internal AcadDocument(Document document) { _document = document; }
+        public void SendCommand(string command) => _document.SendStringToExecute(command, true, false, true);
+    }
+}
+
 namespace Autodesk.AutoCAD.ApplicationServices.Core
 {
     public static class Application

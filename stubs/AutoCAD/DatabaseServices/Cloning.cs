@@ -77,6 +77,54 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return record.ObjectId;
         }
 
+        /// <summary>
+        /// Copies the entities into the target's model space, with their attributes and the blocks they reference
+        /// (nested ones too; a block the target has already is kept unless cloning is Replace).
+        /// </summary>
+        internal static void CloneEntities(Database target, IEnumerable<ObjectId> ids, IdMapping mapping, DuplicateRecordCloning cloning)
+        {
+            var copies = new List<DBObject>();
+            var space = (BlockTableRecord)target.Find(target.ModelSpaceId.OldId);
+            space.UpgradeOpen();
+            foreach (var id in ids) CopyEntity(target, space, id, mapping, cloning, copies);
+            foreach (var copy in copies) Remap(copy, mapping);
+        }
+
+        private static void CopyEntity(Database target, BlockTableRecord owner, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, List<DBObject> copies)
+        {
+            var source = id.Database.Find(id.OldId);
+            var reference = source as BlockReference;
+            if (reference != null && !reference.BlockTableRecord.IsNull && !mapping.Contains(reference.BlockTableRecord))
+            {
+                var block = (BlockTableRecord)id.Database.Find(reference.BlockTableRecord.OldId);
+                var table = (BlockTable)target.Find(target.BlockTableId.OldId);
+                if (table.Has(block.Name) && cloning != DuplicateRecordCloning.Replace)
+                    mapping.Add(new IdPair(block.ObjectId, table[block.Name], false));
+                else
+                {
+                    var record = (BlockTableRecord)DrawingFormat.CreateCopy(block);
+                    record._entities = new List<ObjectId>();
+                    table.UpgradeOpen();
+                    if (table.Has(block.Name)) { var old = target.Find(table[block.Name].OldId); old.UpgradeOpen(); old.Erase(true); }
+                    table.Add(record);
+                    mapping.Add(new IdPair(block.ObjectId, record.ObjectId, true));
+                    copies.Add(record);
+                    foreach (var entityId in block) CopyEntity(target, record, entityId, mapping, cloning, copies);
+                }
+            }
+            var entity = (Entity)DrawingFormat.CreateCopy(source);
+            owner.AppendEntity(entity);
+            mapping.Add(new IdPair(id, entity.ObjectId, true));
+            copies.Add(entity);
+            if (reference == null) return;
+            foreach (ObjectId attributeId in reference.AttributeCollection)
+            {
+                var attribute = DrawingFormat.CreateCopy(id.Database.Find(attributeId.OldId));
+                mapping.Add(new IdPair(attributeId, target.AddObject(attribute, entity.ObjectId), true));
+                copies.Add(attribute);
+            }
+        }
+
         /// <summary>Points the copy's ids at the copies of what they named; ids left in another database become null.</summary>
         internal static void Remap(DBObject copy, IdMapping mapping)
         {

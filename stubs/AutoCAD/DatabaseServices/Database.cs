@@ -206,6 +206,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
             => Cloning.CloneBlocks(id.Database, identifiers, mapping, cloning);
 
+        /// <summary>Writes the entities (with the blocks they use) into the output drawing's model space (the stand-in does not move them by the base point).</summary>
+        public void Wblock(Database outputDatabase, ObjectIdCollection outObjIds, Autodesk.AutoCAD.Geometry.Point3d basePoint, DuplicateRecordCloning cloning)
+            => Cloning.CloneEntities(outputDatabase, outObjIds, new IdMapping(), cloning);
+
         /// <summary>Defines (or redefines) the block <paramref name="blockName"/> from the source database's model space.</summary>
         public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
         {

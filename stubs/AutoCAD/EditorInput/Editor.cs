@@ -309,10 +309,5 @@ namespace Autodesk.AutoCAD.EditorInput
         public FullSubentityPath[] GetPickedEntities() => new FullSubentityPath[0];
     }
 
-    public struct FullSubentityPath
-    {
-        public ObjectId[] GetObjectIds() => new ObjectId[0];
-    }
-
     public abstract class Jig { }
 }

@@ -22,6 +22,16 @@ namespace Autodesk.Civil.DatabaseServices
 
         /// <summary>The stand-in applies the assemblies whenever they are read, so a rebuild has nothing left to do.</summary>
         public void Rebuild() => AssertWriteEnabled();
+
+        private List<CorridorSurface> _corridorSurfaces = new List<CorridorSurface>();
+        public List<CorridorSurface> CorridorSurfaces => _corridorSurfaces;
+    }
+
+    /// <summary>A surface built from the corridor; the TIN surface itself is a drawing object.</summary>
+    public class CorridorSurface
+    {
+        public string Name { get; set; }
+        public ObjectId SurfaceId { get; set; }
     }
 
     /// <summary>The path of a corridor baseline: its alignment and profile.</summary>
@@ -78,6 +88,11 @@ namespace Autodesk.Civil.DatabaseServices
             set { _baselineRegions = value; }
         }
 
+        /// <summary>A baseline without an alignment follows a feature line.</summary>
+        public bool IsFeatureLineBased() => AlignmentId.IsNull;
+
+        public BaselineFeatureLines MainBaselineFeatureLines => new BaselineFeatureLines(this);
+
         /// <summary>The regions' ends and the stations every Frequency between them.</summary>
         public double[] SortedStations() => BaselineRegions.SelectMany(r => r.Stations()).Distinct().OrderBy(s => s).ToArray();
 
@@ -89,6 +104,54 @@ namespace Autodesk.Civil.DatabaseServices
             var profile = (Profile)ProfileId.GetObject(OpenMode.ForRead);
             return new AppliedAssembly(station, profile.ElevationAt(station), (Assembly)region.AssemblyId.GetObject(OpenMode.ForRead));
         }
+    }
+
+    /// <summary>
+    /// The corridor feature lines of a baseline: per link code, one line through the first point of the links with that
+    /// code at each of the baseline's stations that has an assembly applied.
+    /// </summary>
+    public class BaselineFeatureLines
+    {
+        private readonly Baseline _baseline;
+        internal BaselineFeatureLines(Baseline baseline) { _baseline = baseline; }
+
+        public IEnumerable<FeatureLineCollection> FeatureLineCollectionMap
+        {
+            get
+            {
+                var lines = new Dictionary<string, List<FeatureLinePoint>>();
+                foreach (double station in _baseline.SortedStations())
+                    foreach (var link in _baseline.GetAppliedAssemblyAtStation(station).Links)
+                        foreach (string code in link.CorridorCodes)
+                        {
+                            var soe = link.CalculatedPoints.First().StationOffsetElevationToBaseline;
+                            if (!lines.ContainsKey(code)) lines[code] = new List<FeatureLinePoint>();
+                            lines[code].Add(new FeatureLinePoint(_baseline.StationOffsetElevationToXYZ(soe)));
+                        }
+                return lines.Select(l => new FeatureLineCollection(new[] { new CorridorFeatureLine(l.Key, l.Value) }));
+            }
+        }
+    }
+
+    public class FeatureLineCollection : IEnumerable<CorridorFeatureLine>
+    {
+        private readonly List<CorridorFeatureLine> _items;
+        internal FeatureLineCollection(IEnumerable<CorridorFeatureLine> items) { _items = items.ToList(); }
+        public IEnumerator<CorridorFeatureLine> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CorridorFeatureLine
+    {
+        internal CorridorFeatureLine(string codeName, List<FeatureLinePoint> points) { CodeName = codeName; FeatureLinePoints = points; }
+        public string CodeName { get; }
+        public IEnumerable<FeatureLinePoint> FeatureLinePoints { get; }
+    }
+
+    public class FeatureLinePoint
+    {
+        internal FeatureLinePoint(Point3d xyz) { XYZ = xyz; }
+        public Point3d XYZ { get; }
     }
 
     public class BaselineRegion
