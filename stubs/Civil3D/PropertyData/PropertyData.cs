@@ -1,7 +1,9 @@
-// Stand-in for the Civil 3D / AEC .NET API (Autodesk.Aec.PropertyData.DatabaseServices): property sets.
-// Definitions sit in a dictionary of the named objects dictionary, an object's property sets in its extension dictionary.
+// Stand-in for the AEC property data API (Autodesk.Aec.PropertyData.DatabaseServices): property set definitions
+// (named lists of property names) and the property sets that attach their values to drawing objects.
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices;
 
 namespace Autodesk.Aec.PropertyData
 {
@@ -10,28 +12,6 @@ namespace Autodesk.Aec.PropertyData
 
 namespace Autodesk.Aec.PropertyData.DatabaseServices
 {
-    public class PropertySet : DBObject
-    {
-        public ObjectId PropertySetDefinition { get; internal set; }
-        private Dictionary<int, object> _values = new Dictionary<int, object>();
-
-        public int PropertyNameToId(string name)
-        {
-            var definition = (PropertySetDefinition)PropertySetDefinition.GetObject(OpenMode.ForRead);
-            int i = definition.Definitions.FindIndex(d => d.Name == name);
-            if (i < 0) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.KeyNotFound, name);
-            return i;
-        }
-
-        public object GetAt(int id) => _values.TryGetValue(id, out var v) ? v : null;
-
-        public void SetAt(int id, object value)
-        {
-            AssertWriteEnabled();
-            _values[id] = value;
-        }
-    }
-
     public class PropertyDefinition
     {
         public string Name { get; set; }
@@ -43,75 +23,70 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
 
     public class PropertySetDefinition : DBObject
     {
-        public string Name { get; internal set; }
+        private string _name = string.Empty;
+        private List<PropertyDefinition> _definitions = new List<PropertyDefinition>();
+        public string Name { get => _name; set { AssertWriteEnabled(); _name = value; } }
+        public IList<PropertyDefinition> Definitions => _definitions;
         public string Description { get; set; }
-        public List<PropertyDefinition> Definitions { get; } = new List<PropertyDefinition>();
         public void SetToStandard(Database database) { }
         public void SubSetDatabaseDefaults(Database database) { }
     }
 
+    /// <summary>The drawing's property set definitions, by name.</summary>
     public class DictionaryPropertySetDefinitions
     {
-        private const string Key = "AEC_PROPERTY_SET_DEFS";
         private readonly Database _database;
-
         public DictionaryPropertySetDefinitions(Database database) { _database = database; }
-
-        private DBDictionary Dictionary(bool create)
-        {
-            var nod = (DBDictionary)_database.NamedObjectsDictionaryId.GetObject(OpenMode.ForRead);
-            if (nod.Contains(Key)) return (DBDictionary)nod.GetAt(Key).GetObject(create ? OpenMode.ForWrite : OpenMode.ForRead);
-            if (!create) return null;
-            nod.UpgradeOpen();
-            var dict = new DBDictionary();
-            nod.SetAt(Key, dict);
-            return dict;
-        }
-
-        public ObjectIdCollection Records
-        {
-            get
-            {
-                var ids = new ObjectIdCollection();
-                var dict = Dictionary(false);
-                if (dict != null) foreach (var entry in dict) ids.Add(entry.Value);
-                return ids;
-            }
-        }
-
-        public bool Has(string name, Transaction transaction) => Dictionary(false)?.Contains(name) == true;
-
-        public ObjectId GetAt(string name) => Dictionary(false).GetAt(name);
+        public ObjectIdCollection Records => CivilDb.Ids<PropertySetDefinition>(_database);
+        public bool Has(string name, Transaction transaction) => CivilDb.All<PropertySetDefinition>(_database).Any(d => d.Name == name);
+        public ObjectId GetAt(string name) => CivilDb.All<PropertySetDefinition>(_database).First(d => d.Name == name).ObjectId;
 
         public void AddNewRecord(string name, DBObject record)
         {
             ((PropertySetDefinition)record).Name = name;
-            Dictionary(true).SetAt(name, record);
+            CivilDb.Add(_database, record);
         }
+    }
+
+    /// <summary>The values of one definition's properties on one object (its owner).</summary>
+    public class PropertySet : DBObject
+    {
+        private ObjectId _definition;
+        private Dictionary<string, object> _values = new Dictionary<string, object>();
+        public ObjectId PropertySetDefinition => _definition;
+        private PropertySetDefinition Definition => (PropertySetDefinition)_definition.GetObject(OpenMode.ForRead);
+        public int PropertyNameToId(string name) => Definition.Definitions.ToList().FindIndex(d => d.Name == name);
+        public object GetAt(int id) => _values.TryGetValue(Definition.Definitions[id].Name, out var value) ? value : null;
+
+        public void SetAt(int id, object value)
+        {
+            AssertWriteEnabled();
+            _values[Definition.Definitions[id].Name] = value;
+        }
+
+        internal static PropertySet Create(ObjectId definition, Dictionary<string, object> values) => new PropertySet { _definition = definition, _values = values };
     }
 
     public static class PropertyDataServices
     {
-        private const string Key = "AEC_PROPERTY_SETS";
-
-        public static ObjectIdCollection GetPropertySets(DBObject dbObject)
-        {
-            var ids = new ObjectIdCollection();
-            if (dbObject.ExtensionDictionary.IsNull) return ids;
-            var ext = (DBDictionary)dbObject.ExtensionDictionary.GetObject(OpenMode.ForRead);
-            if (!ext.Contains(Key)) return ids;
-            foreach (var entry in (DBDictionary)ext.GetAt(Key).GetObject(OpenMode.ForRead)) ids.Add(entry.Value);
-            return ids;
-        }
+        public static ObjectIdCollection GetPropertySets(DBObject dbObject) => CivilDb.Ids<PropertySet>(dbObject.Database, s => s.OwnerId == dbObject.ObjectId);
 
         public static void AddPropertySet(DBObject dbObject, ObjectId propertySetDefinitionId)
+            => dbObject.Database.AddObject(PropertySet.Create(propertySetDefinitionId, new Dictionary<string, object>()), dbObject.ObjectId);
+
+        /// <summary>Attaches a property set of the named definition (made when missing) holding the given values.</summary>
+        internal static void AttachValues(DBObject dbObject, string definitionName, params (string Name, object Value)[] values)
         {
-            dbObject.CreateExtensionDictionary();
-            var ext = (DBDictionary)dbObject.ExtensionDictionary.GetObject(OpenMode.ForWrite);
-            if (!ext.Contains(Key)) ext.SetAt(Key, new DBDictionary());
-            var sets = (DBDictionary)ext.GetAt(Key).GetObject(OpenMode.ForWrite);
-            var definition = (PropertySetDefinition)propertySetDefinitionId.GetObject(OpenMode.ForRead);
-            sets.SetAt(definition.Name, new PropertySet { PropertySetDefinition = propertySetDefinitionId });
+            var db = dbObject.Database;
+            var definition = CivilDb.All<PropertySetDefinition>(db).FirstOrDefault(d => d.Name == definitionName);
+            if (definition == null)
+            {
+                definition = new PropertySetDefinition { Name = definitionName };
+                CivilDb.Add(db, definition);
+            }
+            foreach (var value in values.Where(v => definition.Definitions.All(d => d.Name != v.Name)))
+                definition.Definitions.Add(new PropertyDefinition { Name = value.Name });
+            db.AddObject(PropertySet.Create(definition.ObjectId, values.ToDictionary(v => v.Name, v => v.Value)), dbObject.ObjectId);
         }
     }
 }
