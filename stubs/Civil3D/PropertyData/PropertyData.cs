@@ -54,7 +54,16 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
         private readonly Database _db;
         public DictionaryPropertySetDefinitions(Database db) { _db = db; }
 
-        public ObjectId Records => Dictionary(false)?.ObjectId ?? ObjectId.Null;
+        public ObjectIdCollection Records
+        {
+            get
+            {
+                var ids = new ObjectIdCollection();
+                var dictionary = Dictionary(false);
+                if (dictionary != null) foreach (var entry in dictionary) ids.Add(entry.Value);
+                return ids;
+            }
+        }
 
         private DBDictionary Dictionary(bool create)
         {
