@@ -1,8 +1,5 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using PelsaVel.Reports.Elements;
-using PelsaVel.Reports.Reporters;
 using TELNERIO.ModifyPipeNetwork.Helpers;
-using TELNERIO.ModifyPipeNetwork.References;
 using System.Windows;
 
 namespace TELNERIO.ModifyPipeNetwork

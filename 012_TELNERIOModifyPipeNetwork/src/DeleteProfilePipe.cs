@@ -11,13 +11,10 @@ using AutoCAD.Extensions.Geometry;
 using TELNERIO.ModifyPipeNetwork.Helpers;
 using TELNERIO.ModifyPipeNetwork.Properties;
 using TELNERIO.ModifyPipeNetwork.UI;
-using TELNERIO.ModifyPipeNetwork.Service;
 using System.Windows;
 using System.Windows.Forms;
-using TELNERIO.ModifyPipeNetwork.Extensions;
 using Autodesk.Civil;
 using Autodesk.AutoCAD.Windows;
-using TELNERIO.ModifyPipeNetwork.PipeProject;
 using Autodesk.AutoCAD.Windows.Data;
 using TELNERIO.ModifyPipeNetwork;
 

@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.Civil.Runtime;
 
 namespace TELNERIO.ModifyPipeNetwork.Helpers
 {

@@ -1,4 +1,3 @@
-using ModifyPipeNetwork.Helpers;
 
 
 namespace TELNERIO.ModifyPipeNetwork.Helpers

@@ -2,7 +2,6 @@ using System.Windows;
 
 using AutoCAD.Extensions.UI.Dialogs;
 
-using ModifyPipeNetwork;
 
 namespace TELNERIO.ModifyPipeNetwork.UI;
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using AutoCAD.Extensions.UI.Dialogs;
 
-using ModifyPipeNetwork;
 
 namespace TELNERIO.ModifyPipeNetwork.UI;
 
