@@ -19,7 +19,7 @@ namespace TELNERIO.ModifyPipeNetwork
     /// Registers the pipe-network commands as ribbon buttons and adds a toggle that switches
     /// between applying changes to all structures or only a selected area.
     /// </summary>
-    public class ModifyPipeNetworkAddin : AutoCADAddin
+    public partial class ModifyPipeNetworkAddin : AutoCADAddin
     {
 
         /// <summary>

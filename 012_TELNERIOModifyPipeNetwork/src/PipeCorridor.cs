@@ -41,10 +41,14 @@ namespace TELNERIO.ModifyPipeNetwork
                 // The order is required: the baseline needs AlignmentId and ProfileId, the solid
                 // export needs the rebuilt corridor, and the manhole solids need CorridorId,
                 // AlignmentId and the baseline.
-                CreateAlignmentAndProfile();
-                InitializeCorridor();
-                ExportSolidFromCorridor();
-                CreateStructureSolid();
+                using (var ta = Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+                {
+                    CreateAlignmentAndProfile(ta);
+                    InitializeCorridor(ta);
+                    ExportSolidFromCorridor(ta);
+                    CreateStructureSolid(ta);
+                    ta.Commit();
+                }
             }
             catch (Exception e)
             {

@@ -10,7 +10,7 @@ using System;
 
 namespace TELNERIO.ModifyPipeNetwork.Helpers
 {
-    public class NetworkHelper
+    public partial class NetworkHelper
     {
         /// <summary>
         /// If all structures are included, true is returned even when area is null. Otherwise a

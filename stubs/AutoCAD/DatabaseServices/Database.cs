@@ -216,6 +216,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return id;
         }
 
+        /// <summary>Copies the source database's model space entities into this model space, moved by the transform.</summary>
+        public void Insert(Autodesk.AutoCAD.Geometry.Matrix3d transform, Database dataBase, bool preserveSourceDatabase)
+        {
+            var mapping = new IdMapping();
+            var copies = new List<DBObject>();
+            var modelSpace = (BlockTableRecord)Find(ModelSpaceId.OldId);
+            modelSpace.UpgradeOpen();
+            foreach (var entityId in (BlockTableRecord)dataBase.Find(dataBase.ModelSpaceId.OldId))
+            {
+                var entity = (Entity)DrawingFormat.CreateCopy(dataBase.Find(entityId.OldId));
+                modelSpace.AppendEntity(entity);
+                mapping.Add(new IdPair(entityId, entity.ObjectId, true));
+                copies.Add(entity);
+            }
+            foreach (var copy in copies)
+            {
+                Cloning.Remap(copy, mapping);
+                if (transform != Autodesk.AutoCAD.Geometry.Matrix3d.Identity) ((Entity)copy).TransformBy(transform);
+            }
+        }
+
         public void LoadLineTypeFile(string lineTypeName, string fileName) => Cloning.LoadLineType(this, lineTypeName, fileName);
 
         public void Dispose() { IsDisposed = true; }

@@ -32,6 +32,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return regions;
         }
 
+        /// <summary>Area of the outline in the XY plane.</summary>
+        public double Area
+        {
+            get
+            {
+                double area = 0;
+                for (int i = 0; i < _outline.Count; i++)
+                {
+                    Point3d a = _outline[i], b = _outline[(i + 1) % _outline.Count];
+                    area += a.X * b.Y - b.X * a.Y;
+                }
+                return System.Math.Abs(area) / 2;
+            }
+        }
+
         public RegionAreaProperties AreaProperties(ref Point3d origin, ref Vector3d xAxis, ref Vector3d yAxis)
         {
             double area = 0, cx = 0, cy = 0;

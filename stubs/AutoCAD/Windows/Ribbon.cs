@@ -57,11 +57,14 @@ namespace Autodesk.Windows
         public System.Windows.Input.ICommand CommandHandler { get; set; }
         public object CommandParameter { get; set; }
         public System.Windows.Controls.Orientation Orientation { get; set; }
+        public System.Uri HelpSource { get; set; }
     }
 
     public class RibbonToggleButton : RibbonButton
     {
         public bool IsChecked { get; set; }
+        public bool? CheckState { get; set; }
+        public event System.EventHandler CheckStateChanged;
     }
 
     public class RibbonRowPanel : RibbonItem
@@ -81,6 +84,7 @@ namespace Autodesk.Windows
         public System.Uri HelpSource { get; set; }
         public string HelpTopic { get; set; }
         public object ExpandedContent { get; set; }
+        public bool IsHelpEnabled { get; set; }
     }
 }
 

@@ -169,6 +169,8 @@ namespace Autodesk.Civil.DatabaseServices
 
         internal void AddDesignSpeed(DesignSpeed speed) { AssertWriteEnabled(); _designSpeeds.Add(speed); }
 
+        internal void ClearPath() { AssertWriteEnabled(); _vertices.Clear(); _bulges.Clear(); }
+
         /// <summary>Adds a piece to the end of the path, which the new piece must start from.</summary>
         internal void Append(Point3d start, Point3d end, double bulge)
         {
@@ -323,6 +325,20 @@ namespace Autodesk.Civil.DatabaseServices
             _alignment.Append(startPoint, endPoint, Math.Tan(sweep / 4));
             return (AlignmentArc)_alignment.Entities.Last();
         }
+
+        /// <summary>A line after the entity of the given id (0: at the start; the stand-in appends at the end).</summary>
+        public AlignmentLine AddFixedLine(int previousEntityId, Point3d startPoint, Point3d endPoint) => AddFixedLine(startPoint, endPoint);
+
+        /// <summary>An arc of the radius from the start to the end point, turning clockwise or not, the longer one when asked.</summary>
+        public AlignmentArc AddFixedCurve(int previousEntityId, Point3d startPoint, Point3d endPoint, double radius, bool isClockwise, bool isGreaterThan180)
+        {
+            double half = Math.Asin(Math.Min(1, startPoint.DistanceTo(endPoint) / (2 * radius)));
+            double sweep = isGreaterThan180 ? 2 * Math.PI - 2 * half : 2 * half;
+            _alignment.Append(startPoint, endPoint, Math.Tan(sweep / 4) * (isClockwise ? -1 : 1));
+            return (AlignmentArc)_alignment.Entities.Last();
+        }
+
+        public void Clear() => _alignment.ClearPath();
 
         public IEnumerator<AlignmentEntity> GetEnumerator() => _entities.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

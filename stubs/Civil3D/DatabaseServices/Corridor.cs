@@ -9,10 +9,10 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public class Corridor : Feature
+    public partial class Corridor : Feature
     {
         private List<Baseline> _baselines = new List<Baseline>();
-        public IEnumerable<Baseline> Baselines { get { foreach (var b in _baselines) b.Corridor = this; return _baselines; } }
+        public BaselineCollection Baselines { get { foreach (var b in _baselines) b.Corridor = this; return new BaselineCollection(this, _baselines); } }
 
         /// <summary>The codes of the links of the assemblies its regions apply.</summary>
         public string[] GetLinkCodes()
@@ -70,11 +70,11 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class Baseline : BaseBaseline
     {
-        private List<BaselineRegion> _baselineRegions = new List<BaselineRegion>();
+        private BaselineRegionCollection _baselineRegions = new BaselineRegionCollection();
         public string Name { get; set; }
-        public List<BaselineRegion> BaselineRegions
+        public BaselineRegionCollection BaselineRegions
         {
-            get { foreach (var r in _baselineRegions) r.Baseline = this; return _baselineRegions; }
+            get { foreach (var r in _baselineRegions) r.Baseline = this; _baselineRegions.Owner = this; return _baselineRegions; }
             set { _baselineRegions = value; }
         }
 
@@ -91,7 +91,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public class BaselineRegion
+    public partial class BaselineRegion
     {
         private List<OffsetBaseline> _offsetBaselines = new List<OffsetBaseline>();
         [System.NonSerialized] internal Baseline Baseline;
@@ -113,7 +113,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
         private List<SubassemblyTargetInfo> _targets = new List<SubassemblyTargetInfo>();
         private SortedDictionary<double, string> _stations = new SortedDictionary<double, string>();
-        public SubassemblyTargetInfoCollection GetTargets() => new SubassemblyTargetInfoCollection(_targets.Select(t => new SubassemblyTargetInfo { TargetType = t.TargetType, AssemblyGroupName = t.AssemblyGroupName, TargetIds = new ObjectIdCollection(t.TargetIds.Cast<ObjectId>().ToArray()) }));
+        public SubassemblyTargetInfoCollection GetTargets() => new SubassemblyTargetInfoCollection(_targets.Select(t => new SubassemblyTargetInfo { TargetType = t.TargetType, AssemblyGroupName = t.AssemblyGroupName, DisplayName = t.DisplayName, TargetToOption = t.TargetToOption, TargetIds = new ObjectIdCollection(t.TargetIds.Cast<ObjectId>().ToArray()) }));
         public void SetTargets(SubassemblyTargetInfoCollection targets) => _targets = targets.ToList();
         public void AddStation(double station, string description)
         {
@@ -135,7 +135,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
-    public class SubassemblyTargetInfo
+    public partial class SubassemblyTargetInfo
     {
         public SubassemblyLogicalNameType TargetType { get; set; }
         public string AssemblyGroupName { get; set; } = "";
@@ -152,7 +152,7 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class CorridorCollection : IEnumerable<ObjectId>
+    public partial class CorridorCollection : IEnumerable<ObjectId>
     {
         private readonly Database _db;
         internal CorridorCollection(Database db) { _db = db; }
@@ -162,7 +162,7 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class AssemblyCollection : IEnumerable<ObjectId>
+    public partial class AssemblyCollection : IEnumerable<ObjectId>
     {
         private readonly Database _db;
         internal AssemblyCollection(Database db) { _db = db; }
@@ -170,7 +170,7 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Assembly : Entity
+    public partial class Assembly : Entity
     {
         private Point3d _location;
         public Point3d Location => _location;
@@ -178,7 +178,7 @@ namespace Autodesk.Civil.DatabaseServices
         protected override IEnumerable<Point3d> BoundingPoints => new[] { _location };
     }
 
-    public class Subassembly : Entity
+    public partial class Subassembly : Entity
     {
         private ObjectId _assembly;
         private Point3d _origin;
@@ -244,27 +244,27 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Network : Entity
+    public partial class Network : Entity
     {
         public ObjectIdCollection GetPipeIds() => CivilDb.Ids<Pipe>(Database, p => p.NetworkId == ObjectId);
         public ObjectIdCollection GetStructureIds() => CivilDb.Ids<Structure>(Database, p => p.NetworkId == ObjectId);
         public ObjectIdCollection GetPartIds() => CivilDb.Ids<Part>(Database, p => p.NetworkId == ObjectId);
     }
 
-    public abstract class Part : Entity
+    public abstract partial class Part : Entity
     {
         private ObjectId _network;
         public ObjectId NetworkId => _network;
     }
 
-    public class Pipe : Part
+    public partial class Pipe : Part
     {
         private Point3d _startPoint, _endPoint;
         public override Point3d StartPoint { get => _startPoint; set { AssertWriteEnabled(); _startPoint = value; } }
         public override Point3d EndPoint { get => _endPoint; set { AssertWriteEnabled(); _endPoint = value; } }
     }
 
-    public class Structure : Part
+    public partial class Structure : Part
     {
         private Point3d _position;
         public Point3d Position => _position;

@@ -60,6 +60,25 @@ namespace Autodesk.Civil.DatabaseServices
 
     public partial class Profile
     {
+        internal void ClearPVIs() { AssertWriteEnabled(); _pVIs.Clear(); }
+
+        internal void AddPVI(double station, double elevation)
+        {
+            AssertWriteEnabled();
+            if (!_pVIs.Any(p => Math.Abs(p.Station - station) < 1e-9)) _pVIs.Add(new ProfilePVI { Station = station, Elevation = elevation });
+        }
+
+        /// <summary>An empty layout profile of the named alignment.</summary>
+        public static ObjectId CreateByLayout(string profileName, Autodesk.Civil.ApplicationServices.CivilDocument document, string alignmentName, string layerName, string styleName, string labelSetName)
+        {
+            var alignment = CivilDb.All<Alignment>(document.Database).FirstOrDefault(a => a.Name == alignmentName)
+                ?? throw new ArgumentException("No alignment " + alignmentName, nameof(alignmentName));
+            var profile = new Profile { _alignment = alignment.ObjectId };
+            profile.SetDatabaseDefaults(document.Database);
+            profile.Name = profileName;
+            return CivilDb.AppendToModelSpace(document.Database, profile);
+        }
+
         /// <summary>The slope of the profile at the station (from the elevations a millimetre to either side).</summary>
         public double GradeAt(double station)
         {

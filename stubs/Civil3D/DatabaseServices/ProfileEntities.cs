@@ -42,9 +42,11 @@ namespace Autodesk.Civil.DatabaseServices
     public class ProfileEntityCollection : IEnumerable<ProfileEntity>
     {
         private readonly List<ProfileEntity> _entities = new List<ProfileEntity>();
+        private readonly Profile _profile;
 
         internal ProfileEntityCollection(Profile profile)
         {
+            _profile = profile;
             var pvis = profile.PVIs;
             if (pvis.Count < 2) return;
             double Grade(int k) => (pvis[k + 1].Elevation - pvis[k].Elevation) / (pvis[k + 1].Station - pvis[k].Station);
@@ -74,6 +76,17 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public int Count => _entities.Count;
+
+        /// <summary>A straight grade between the two (station, elevation) points: their PVIs.</summary>
+        public ProfileTangent AddFixedTangent(Autodesk.AutoCAD.Geometry.Point2d startPoint, Autodesk.AutoCAD.Geometry.Point2d endPoint)
+        {
+            _profile.AddPVI(startPoint.X, startPoint.Y);
+            _profile.AddPVI(endPoint.X, endPoint.Y);
+            return new ProfileTangent { StartStation = startPoint.X, EndStation = endPoint.X, StartElevation = startPoint.Y, EndElevation = endPoint.Y };
+        }
+
+        public void Clear() => _profile.ClearPVIs();
+
         public IEnumerator<ProfileEntity> GetEnumerator() => _entities.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

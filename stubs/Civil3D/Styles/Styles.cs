@@ -76,7 +76,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public class BandStyleCollection : StyleCollectionBase { internal BandStyleCollection(Database db, string key) : base(db, key) { } }
     public class FeatureLineStyleCollection : StyleCollectionBase { internal FeatureLineStyleCollection(Database db, string key) : base(db, key) { } }
 
-    public class StylesRoot
+    public partial class StylesRoot
     {
         private readonly Database _db;
         internal StylesRoot(Database db) { _db = db; }

@@ -21,5 +21,13 @@ namespace AutoCAD.Extensions.DatabaseServices
         {
             return obj as T;
         }
+
+        /// <summary>
+        /// The object's extension dictionary entry of the application (see ExtensionDictionary.Get).
+        /// </summary>
+        public static ExtensionDictionary Get(this ObjectId id, string application, OpenMode openMode)
+        {
+            return ExtensionDictionary.Get(id, application, openMode);
+        }
     }
 }
