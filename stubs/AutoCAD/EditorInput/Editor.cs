@@ -284,6 +284,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public void Command(params object[] parameter) => WriteMessage("\n[Command] " + string.Join(" ", parameter) + "\n");
         /// <summary>Lets a modal dialog step aside while the user answers prompts; the stand-in's prompts read their input, so nothing moves.</summary>
         public EditorUserInteraction StartUserInteraction(System.Windows.Forms.Control modalForm) => new EditorUserInteraction();
+        public EditorUserInteraction StartUserInteraction(System.IntPtr modalWindow) => new EditorUserInteraction();
     }
 
     public sealed class EditorUserInteraction : IDisposable

@@ -1,5 +1,6 @@
 // Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): the members of gravity pipe network parts
-// (connections, sizes, part data) and the parts lists with their families and sizes, kept in the drawing.
+// (connections, sizes, part data), the parts lists with their families and sizes, and the style collections
+// (alignment, profile, code set, label set styles), kept in the drawing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +30,16 @@ namespace Autodesk.Civil.DatabaseServices
         public PartDataRecord PartData => _partData;
         public PartType PartType => _partFamily.IsNull ? PartType.Undefined : ((PartFamily)_partFamily.GetObject(OpenMode.ForRead)).PartType;
         public string NetworkName => NetworkId.IsNull ? string.Empty : ((Network)NetworkId.GetObject(OpenMode.ForRead)).Name;
+
+        /// <summary>Gives the part the family and size: the size's name and data.</summary>
+        public void SwapPartFamilyAndSize(ObjectId partFamilyId, ObjectId partSizeId)
+        {
+            AssertWriteEnabled();
+            var size = (PartSize)partSizeId.GetObject(OpenMode.ForRead);
+            _partFamily = partFamilyId;
+            _partSizeName = size.Name;
+            _partData = new PartDataRecord { Fields = size.SizeDataRecord.Fields.Select(f => new PartDataField { Context = f.Context, Value = f.Value }).ToList() };
+        }
     }
 
     public partial class Pipe
@@ -125,5 +136,30 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public partial class StylesRoot
     {
         public PartsListCollection PartsListSet => new PartsListCollection(_db);
+    }
+}
+
+namespace Autodesk.Civil.DatabaseServices.Styles
+{
+    public partial class StylesRoot
+    {
+        public AlignmentStyleCollection AlignmentStyles => new AlignmentStyleCollection(_db, "AlignmentStyles");
+        public ProfileStyleCollection ProfileStyles => new ProfileStyleCollection(_db, "ProfileStyles");
+        public CodeSetStyleCollection CodeSetStyles => new CodeSetStyleCollection(_db, "CodeSetStyles");
+        public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(_db);
+    }
+
+    public class AlignmentStyleCollection : StyleCollectionBase { internal AlignmentStyleCollection(Database db, string key) : base(db, key) { } }
+    public class ProfileStyleCollection : StyleCollectionBase { internal ProfileStyleCollection(Database db, string key) : base(db, key) { } }
+    public class CodeSetStyleCollection : StyleCollectionBase { internal CodeSetStyleCollection(Database db, string key) : base(db, key) { } }
+    public class AlignmentLabelSetStyleCollection : StyleCollectionBase { internal AlignmentLabelSetStyleCollection(Database db, string key) : base(db, key) { } }
+    public class ProfileLabelSetStyleCollection : StyleCollectionBase { internal ProfileLabelSetStyleCollection(Database db, string key) : base(db, key) { } }
+
+    public class LabelSetStylesRoot
+    {
+        private readonly Database _db;
+        internal LabelSetStylesRoot(Database db) { _db = db; }
+        public AlignmentLabelSetStyleCollection AlignmentLabelSetStyles => new AlignmentLabelSetStyleCollection(_db, "AlignmentLabelSetStyles");
+        public ProfileLabelSetStyleCollection ProfileLabelSetStyles => new ProfileLabelSetStyleCollection(_db, "ProfileLabelSetStyles");
     }
 }
