@@ -70,6 +70,7 @@ namespace PelsaVel.Reports.Reporters
                         int column = 1;
                         foreach (var cell in tableRow.Cells)
                         {
+                            if (cell == null) { column++; continue; }
                             var xlCell = sheet.Cell(row, column);
                             xlCell.Value = cell.Text;
                             xlCell.Style.Font.Bold = cell.IsBold;
