@@ -1,6 +1,5 @@
 // Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): the members of gravity pipe network parts
-// (connections, sizes, part data), the parts lists with their families and sizes, and the style collections
-// (alignment, profile, code set, label set styles), kept in the drawing.
+// (connections, sizes, part data by context) and the parts lists with their families and sizes, kept in the drawing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,12 +87,6 @@ namespace Autodesk.Civil.DatabaseServices
             => Fields.FirstOrDefault(f => f.Context == context) ?? throw new ArgumentException("No field of context " + context);
     }
 
-    public class PartDataField
-    {
-        public PartContextType Context;
-        public object Value;
-    }
-
     public class PartsListCollection : IEnumerable<ObjectId>
     {
         private readonly Database _db;
@@ -136,30 +129,5 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public partial class StylesRoot
     {
         public PartsListCollection PartsListSet => new PartsListCollection(_db);
-    }
-}
-
-namespace Autodesk.Civil.DatabaseServices.Styles
-{
-    public partial class StylesRoot
-    {
-        public AlignmentStyleCollection AlignmentStyles => new AlignmentStyleCollection(_db, "AlignmentStyles");
-        public ProfileStyleCollection ProfileStyles => new ProfileStyleCollection(_db, "ProfileStyles");
-        public CodeSetStyleCollection CodeSetStyles => new CodeSetStyleCollection(_db, "CodeSetStyles");
-        public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(_db);
-    }
-
-    public class AlignmentStyleCollection : StyleCollectionBase { internal AlignmentStyleCollection(Database db, string key) : base(db, key) { } }
-    public class ProfileStyleCollection : StyleCollectionBase { internal ProfileStyleCollection(Database db, string key) : base(db, key) { } }
-    public class CodeSetStyleCollection : StyleCollectionBase { internal CodeSetStyleCollection(Database db, string key) : base(db, key) { } }
-    public class AlignmentLabelSetStyleCollection : StyleCollectionBase { internal AlignmentLabelSetStyleCollection(Database db, string key) : base(db, key) { } }
-    public class ProfileLabelSetStyleCollection : StyleCollectionBase { internal ProfileLabelSetStyleCollection(Database db, string key) : base(db, key) { } }
-
-    public class LabelSetStylesRoot
-    {
-        private readonly Database _db;
-        internal LabelSetStylesRoot(Database db) { _db = db; }
-        public AlignmentLabelSetStyleCollection AlignmentLabelSetStyles => new AlignmentLabelSetStyleCollection(_db, "AlignmentLabelSetStyles");
-        public ProfileLabelSetStyleCollection ProfileLabelSetStyles => new ProfileLabelSetStyleCollection(_db, "ProfileLabelSetStyles");
     }
 }

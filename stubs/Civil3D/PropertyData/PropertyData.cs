@@ -1,9 +1,9 @@
-// Stand-in for the Civil 3D / AEC .NET API (Autodesk.Aec.PropertyData.DatabaseServices): property sets.
-// Definitions are named objects of the drawing; a property set is an object owned by the object it is attached to,
-// holding one value per property of its definition.
+// Stand-in for the AEC property data API (Autodesk.Aec.PropertyData.DatabaseServices): property set definitions
+// (named lists of property names) and the property sets that attach their values to drawing objects.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices;
 
 namespace Autodesk.Aec.PropertyData
 {
@@ -12,48 +12,6 @@ namespace Autodesk.Aec.PropertyData
 
 namespace Autodesk.Aec.PropertyData.DatabaseServices
 {
-    public class PropertySet : DBObject
-    {
-        private ObjectId _definition;
-        private List<object> _values = new List<object>();
-
-        public ObjectId PropertySetDefinition => _definition;
-
-        private PropertySetDefinition Definition => (PropertySetDefinition)_definition.GetObject(OpenMode.ForRead);
-
-        /// <summary>The index of the property in the definition; throws for an unknown name.</summary>
-        public int PropertyNameToId(string name)
-        {
-            int index = Definition.Definitions.FindIndex(d => d.Name == name);
-            if (index < 0) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.KeyNotFound, name);
-            return index;
-        }
-
-        public object GetAt(int id) => id < _values.Count && _values[id] != null ? _values[id] : Definition.Definitions[id].DefaultData;
-
-        public void SetAt(int id, object value)
-        {
-            AssertWriteEnabled();
-            while (_values.Count <= id) _values.Add(null);
-            _values[id] = value;
-        }
-
-        internal static PropertySet Create(ObjectId definition, ObjectId owner) => new PropertySet { _definition = definition, OwnerId = owner };
-    }
-
-    public class PropertySetDefinition : DBObject
-    {
-        private string _name = string.Empty;
-        private string _description = string.Empty;
-        private List<PropertyDefinition> _definitions = new List<PropertyDefinition>();
-
-        public string Name { get => _name; internal set => _name = value; }
-        public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
-        public List<PropertyDefinition> Definitions => _definitions;
-        public void SetToStandard(Database db) { }
-        public void SubSetDatabaseDefaults(Database db) { }
-    }
-
     public class PropertyDefinition
     {
         public string Name { get; set; }
@@ -63,35 +21,72 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
         public void SubSetDatabaseDefaults(Database db) { }
     }
 
+    public class PropertySetDefinition : DBObject
+    {
+        private string _name = string.Empty;
+        private List<PropertyDefinition> _definitions = new List<PropertyDefinition>();
+        public string Name { get => _name; set { AssertWriteEnabled(); _name = value; } }
+        public IList<PropertyDefinition> Definitions => _definitions;
+        public string Description { get; set; } = string.Empty;
+        public void SetToStandard(Database db) { }
+        public void SubSetDatabaseDefaults(Database db) { }
+    }
+
+    /// <summary>The property set definitions of a drawing, by name.</summary>
     public class DictionaryPropertySetDefinitions
     {
         private readonly Database _db;
         public DictionaryPropertySetDefinitions(Database db) { _db = db; }
-
-        private PropertySetDefinition Find(string name)
-            => _db.AllObjects.OfType<PropertySetDefinition>().FirstOrDefault(d => !d.IsErased && d.Name == name);
-
+        private PropertySetDefinition Find(string name) => CivilDb.All<PropertySetDefinition>(_db).FirstOrDefault(d => d.Name == name);
         public bool Has(string name, Transaction ta) => Find(name) != null;
-
         public ObjectId GetAt(string name) => Find(name)?.ObjectId ?? throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.KeyNotFound, name);
-
         public void AddNewRecord(string name, PropertySetDefinition definition)
         {
             definition.Name = name;
-            _db.AddObject(definition, ObjectId.Null);
+            CivilDb.Add(_db, definition);
         }
+    }
+
+    /// <summary>The values of one definition's properties on one object (its owner).</summary>
+    public class PropertySet : DBObject
+    {
+        private ObjectId _definition;
+        private Dictionary<string, object> _values = new Dictionary<string, object>();
+        public ObjectId PropertySetDefinition => _definition;
+        private PropertySetDefinition Definition => (PropertySetDefinition)_definition.GetObject(OpenMode.ForRead);
+        public int PropertyNameToId(string name) => Definition.Definitions.ToList().FindIndex(d => d.Name == name);
+        public object GetAt(int id) => _values.TryGetValue(Definition.Definitions[id].Name, out var value) ? value : Definition.Definitions[id].DefaultData;
+
+        public void SetAt(int id, object value)
+        {
+            AssertWriteEnabled();
+            _values[Definition.Definitions[id].Name] = value;
+        }
+
+        internal static PropertySet Create(ObjectId definition, Dictionary<string, object> values) => new PropertySet { _definition = definition, _values = values };
     }
 
     public static class PropertyDataServices
     {
-        public static ObjectIdCollection GetPropertySets(DBObject dbObject)
-            => new ObjectIdCollection(dbObject.Database.AllObjects.OfType<PropertySet>().Where(p => !p.IsErased && p.OwnerId == dbObject.ObjectId).Select(p => p.ObjectId).ToArray());
+        public static ObjectIdCollection GetPropertySets(DBObject dbObject) => CivilDb.Ids<PropertySet>(dbObject.Database, s => s.OwnerId == dbObject.ObjectId);
 
-        /// <summary>Attaches a property set of the definition to the object (the object must be open for write).</summary>
+        /// <summary>Attaches an empty property set of the definition to the object.</summary>
         public static void AddPropertySet(DBObject dbObject, ObjectId propertySetDefinitionId)
+            => dbObject.Database.AddObject(PropertySet.Create(propertySetDefinitionId, new Dictionary<string, object>()), dbObject.ObjectId);
+
+        /// <summary>Attaches a property set of the named definition (made when missing) holding the given values.</summary>
+        internal static void AttachValues(DBObject dbObject, string definitionName, params (string Name, object Value)[] values)
         {
-            dbObject.AssertWriteEnabled();
-            dbObject.Database.AddObject(PropertySet.Create(propertySetDefinitionId, dbObject.ObjectId), dbObject.ObjectId);
+            var db = dbObject.Database;
+            var definition = CivilDb.All<PropertySetDefinition>(db).FirstOrDefault(d => d.Name == definitionName);
+            if (definition == null)
+            {
+                definition = new PropertySetDefinition { Name = definitionName };
+                CivilDb.Add(db, definition);
+            }
+            foreach (var value in values.Where(v => definition.Definitions.All(d => d.Name != v.Name)))
+                definition.Definitions.Add(new PropertyDefinition { Name = value.Name });
+            db.AddObject(PropertySet.Create(definition.ObjectId, values.ToDictionary(v => v.Name, v => v.Value)), dbObject.ObjectId);
         }
     }
 }
