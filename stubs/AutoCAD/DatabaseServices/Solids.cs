@@ -19,6 +19,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Solid3dMassProperties MassProperties => new Solid3dMassProperties(_area * _length);
 
+
+        /// <summary>Moves and rotates keep the volume; the solid keeps no outline of its own.</summary>
+        public override void TransformBy(Autodesk.AutoCAD.Geometry.Matrix3d transform) => AssertWriteEnabled();
+
         internal void SetSweep(double area, double length)
         {
             AssertWriteEnabled();

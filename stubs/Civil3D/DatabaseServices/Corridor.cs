@@ -13,6 +13,7 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private List<Baseline> _baselines = new List<Baseline>();
         private ObjectId _codeSetStyle;
+        private string _codeSetStyleName = string.Empty;
         private Autodesk.Civil.CorridorRegionLockType _regionLockMode;
         public BaselineCollection Baselines => new BaselineCollection(this, _baselines);
 
@@ -22,6 +23,7 @@ namespace Autodesk.Civil.DatabaseServices
                 .SelectMany(id => ((Assembly)Database.Open(id, OpenMode.ForRead, false)).GetSubassemblyIds().Cast<ObjectId>())
                 .SelectMany(id => ((Subassembly)Database.Open(id, OpenMode.ForRead, false)).Links.SelectMany(l => l.Codes)).Distinct().ToArray();
         public ObjectId CodeSetStyleId { get => _codeSetStyle; set { AssertWriteEnabled(); _codeSetStyle = value; } }
+        public string CodeSetStyleName { get => _codeSetStyleName; set { AssertWriteEnabled(); _codeSetStyleName = value ?? string.Empty; } }
         public Autodesk.Civil.CorridorRegionLockType RegionLockMode { get => _regionLockMode; set { AssertWriteEnabled(); _regionLockMode = value; } }
 
         /// <summary>The stand-in keeps no built model: assemblies are applied when read, solids made when exported.</summary>
@@ -319,7 +321,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
-    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2 }
+    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3 }
 
     /// <summary>One target of a subassembly in a region: the objects it targets.</summary>
     public class SubassemblyTargetInfo
@@ -423,6 +425,7 @@ namespace Autodesk.Civil.DatabaseServices
         private readonly Subassembly _owner;
         internal ParamDouble(Subassembly owner, string key) { _owner = owner; Key = key; }
         public string Key { get; }
+        public string DisplayName => Key;
         public double Value { get => _owner._paramsDouble[Key]; set { _owner.AssertWriteEnabled(); _owner._paramsDouble[Key] = value; } }
     }
 
@@ -512,27 +515,27 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Network : Entity
+    public partial class Network : Entity
     {
         public ObjectIdCollection GetPipeIds() => CivilDb.Ids<Pipe>(Database, p => p.NetworkId == ObjectId);
         public ObjectIdCollection GetStructureIds() => CivilDb.Ids<Structure>(Database, p => p.NetworkId == ObjectId);
         public ObjectIdCollection GetPartIds() => CivilDb.Ids<Part>(Database, p => p.NetworkId == ObjectId);
     }
 
-    public abstract class Part : Entity
+    public abstract partial class Part : Entity
     {
         private ObjectId _network;
         public ObjectId NetworkId => _network;
     }
 
-    public class Pipe : Part
+    public partial class Pipe : Part
     {
         private Point3d _startPoint, _endPoint;
         public override Point3d StartPoint { get => _startPoint; set { AssertWriteEnabled(); _startPoint = value; } }
         public override Point3d EndPoint { get => _endPoint; set { AssertWriteEnabled(); _endPoint = value; } }
     }
 
-    public class Structure : Part
+    public partial class Structure : Part
     {
         private Point3d _position;
         public Point3d Position => _position;

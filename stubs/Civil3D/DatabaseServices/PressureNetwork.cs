@@ -10,8 +10,8 @@ using Autodesk.Civil.DatabaseServices;
 namespace Autodesk.Civil
 {
     public enum CorridorRegionLockType { LockNone = 0, ByFrequency = 1, ByStation = 2 }
-    public enum CorridorAlongCurveOption { Increment = 0, Chord = 1, AtStationAndOneHalfTangentLengthPastCurve = 2, ByCurvatureDependentIncrement = 3 }
-    public enum CorridorAlongOffsetTargetCurveOption { Curved = 0, Chord = 1, UseOffsetTargetFrequencyAlong = 2, UseBaselineFrequencyAlong = 3 }
+    public enum CorridorAlongCurveOption { Increment = 0, Chord = 1, AtStationAndOneHalfTangentLengthPastCurve = 2, ByCurvatureDependentIncrement = 3, AlsoPlaceAdjacentToCurves = 4 }
+    public enum CorridorAlongOffsetTargetCurveOption { Curved = 0, Chord = 1, UseOffsetTargetFrequencyAlong = 2, UseBaselineFrequencyAlong = 3, AddAdjacentToTarget = 4 }
 }
 
 namespace Autodesk.Civil.ApplicationServices
@@ -31,6 +31,7 @@ namespace Autodesk.Civil.DatabaseServices
     {
         public string Name { get; set; }
         public object Value { get; set; }
+        public PartContextType Context { get; set; }
     }
 
     /// <summary>A pipe run: a named chain of parts of a pressure network along its alignment and profile.</summary>

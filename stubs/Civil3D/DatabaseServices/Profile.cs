@@ -79,6 +79,15 @@ namespace Autodesk.Civil.DatabaseServices
 
     public partial class Profile
     {
+        internal void ClearPVIs() { AssertWriteEnabled(); _pVIs.Clear(); }
+
+        internal void AddPVI(double station, double elevation)
+        {
+            AssertWriteEnabled();
+            if (!_pVIs.Any(p => Math.Abs(p.Station - station) < 1e-9)) _pVIs.Add(new ProfilePVI { Station = station, Elevation = elevation });
+        }
+
+
         /// <summary>The slope of the profile at the station (from the elevations a millimetre to either side).</summary>
         public double GradeAt(double station)
         {

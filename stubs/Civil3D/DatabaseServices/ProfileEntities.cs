@@ -44,7 +44,6 @@ namespace Autodesk.Civil.DatabaseServices
     public class ProfileEntityCollection : IEnumerable<ProfileEntity>
     {
         private readonly List<ProfileEntity> _entities = new List<ProfileEntity>();
-
         private readonly Profile _profile;
 
         internal ProfileEntityCollection(Profile profile)
@@ -87,6 +86,8 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public ProfileTangent AddFixedTangentWithPreviousEntity(uint previousEntityId, Point2d startPoint, Point2d endPoint) => AddFixedTangent(startPoint, endPoint);
+
+        public void Clear() => _profile.ClearPVIs();
 
         public IEnumerator<ProfileEntity> GetEnumerator() => _entities.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

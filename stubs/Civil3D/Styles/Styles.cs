@@ -80,7 +80,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public class FeatureLineStyleCollection : StyleCollectionBase { internal FeatureLineStyleCollection(Database db, string key) : base(db, key) { } }
     public class StyleCollection : StyleCollectionBase { internal StyleCollection(Database db, string key) : base(db, key) { } }
 
-    public class StylesRoot
+    public partial class StylesRoot
     {
         private readonly Database _db;
         internal StylesRoot(Database db) { _db = db; }
