@@ -21,7 +21,7 @@ namespace Autodesk.Civil
     {
         LeftOutShoulderCrossSlope = 0, LeftOutLaneCrossSlope = 1, LeftInLaneCrossSlope = 2, LeftInShoulderCrossSlope = 3,
         RightInShoulderCrossSlope = 4, RightInLaneCrossSlope = 5, RightOutLaneCrossSlope = 6, RightOutShoulderCrossSlope = 7,
-        MainLeft = 8, MainRight = 9, Left = MainLeft, Right = MainRight,
+        MainLeft = 8, MainRight = 9, Left = 14, Right = 15,
         Lane0Left = 10, Lane0Right = 11, LeftInsideLane = 12, RightInsideLane = 13,
     }
 
@@ -465,7 +465,7 @@ namespace Autodesk.Civil.DatabaseServices
         public double Left;
         public double Right;
         public double GetSlope(SuperelevationCrossSegmentType crossSegmentType)
-            => crossSegmentType == SuperelevationCrossSegmentType.MainLeft || crossSegmentType == SuperelevationCrossSegmentType.Lane0Left
+            => crossSegmentType == SuperelevationCrossSegmentType.MainLeft || crossSegmentType == SuperelevationCrossSegmentType.Left || crossSegmentType == SuperelevationCrossSegmentType.Lane0Left
                || crossSegmentType == SuperelevationCrossSegmentType.LeftInsideLane || crossSegmentType < SuperelevationCrossSegmentType.RightInShoulderCrossSlope ? Left : Right;
     }
 
