@@ -172,6 +172,26 @@ namespace RoadSegmentation
         }
 
 
+        public static ObjectId GetPropertySetDefinitionID(string name)
+        {
+            ObjectId id = ObjectId.Null;
+            TransactionHelper.ExecuteTransaction(ta =>
+            {
+                Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+                id = SearchForPropertySetDefinition(ta, db, new DictionaryPropertySetDefinitions(db), name);
+            });
+            return id;
+        }
+
+        public static void DeletePropertiesSetFromDB(string name)
+        {
+            var id = GetPropertySetDefinitionID(name);
+            if (!id.IsNull)
+            {
+                Erase(id);
+            }
+        }
+
         /// <summary>
         /// Erases the object in its own transaction.
         /// </summary>

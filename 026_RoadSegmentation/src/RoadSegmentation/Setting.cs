@@ -108,7 +108,7 @@ namespace RoadSegmentation
                 // names are joined with commas for saving, so a region name containing a comma
                 // will split into two names when reloaded.
                 SelectedRegionsNamesList = _selectedRegionsNames.OfType<RegionName>().Select(rn=>rn.Name);
-                SavedRegionsNames = string.Join(',', SelectedRegionsNamesList);
+                SavedRegionsNames = string.Join(",", SelectedRegionsNamesList);
                 // The filter depends on SavedCorridorName, so the corridor must be set before the
                 // regions.
                 SolidsInSelectedCorridorAndRegions = AllCorridorSolids.Where(s => s.CorridorName == SavedCorridorName && SelectedRegionsNamesList.Contains(s.RegionName));

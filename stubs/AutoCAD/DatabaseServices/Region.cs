@@ -14,6 +14,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Region : Entity
     {
         private List<Point3d> _outline = new List<Point3d>();
+        internal IReadOnlyList<Point3d> Outline => _outline;
 
         public static DBObjectCollection CreateFromCurves(DBObjectCollection curveSegments)
         {

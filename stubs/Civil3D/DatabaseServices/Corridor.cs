@@ -42,6 +42,8 @@ namespace Autodesk.Civil.DatabaseServices
             return new Point3d(x, y, soe.Z);
         }
 
+        public virtual double[] SortedStations() => new double[0];
+
         public Vector3d GetDirectionAtStation(double station)
         {
             double x = 0, y = 0, x1 = 0, y1 = 0;
@@ -79,7 +81,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         /// <summary>The regions' ends and the stations every Frequency between them.</summary>
-        public double[] SortedStations() => BaselineRegions.SelectMany(r => r.Stations()).Distinct().OrderBy(s => s).ToArray();
+        public override double[] SortedStations() => BaselineRegions.SelectMany(r => r.Stations()).Distinct().OrderBy(s => s).ToArray();
 
         /// <summary>The assembly of the region at the station, its links placed at the profile's elevation there.</summary>
         public AppliedAssembly GetAppliedAssemblyAtStation(double station)
@@ -158,6 +160,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal CorridorCollection(Database db) { _db = db; }
         public int Count => CivilDb.All<Corridor>(_db).Count();
         public ObjectId this[string name] => CivilDb.All<Corridor>(_db).FirstOrDefault(c => c.Name == name)?.ObjectId ?? ObjectId.Null;
+        public bool Contains(string name) => CivilDb.All<Corridor>(_db).Any(c => c.Name == name);
         public IEnumerator<ObjectId> GetEnumerator() => CivilDb.Ids<Corridor>(_db).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -198,9 +201,14 @@ namespace Autodesk.Civil.DatabaseServices
     public class AppliedAssembly
     {
         private readonly List<CalculatedLink> _links;
+        private readonly List<AppliedSubassembly> _subassemblies;
 
         internal AppliedAssembly(double station, double elevation, Assembly assembly)
         {
+            _subassemblies = assembly.GetSubassemblyIds().Cast<ObjectId>()
+                .Select(id => new AppliedSubassembly(id, ((Subassembly)id.GetObject(OpenMode.ForRead)).Links
+                    .Select(l => new CalculatedLink(l.Codes, l.Points.Select(p => new CalculatedPoint(new Point3d(station, p.X, elevation + p.Y)))))))
+                .ToList();
             _links = assembly.GetSubassemblyIds().Cast<ObjectId>()
                 .SelectMany(id => ((Subassembly)id.GetObject(OpenMode.ForRead)).Links)
                 .Select(l => new CalculatedLink(l.Codes, l.Points.Select(p => new CalculatedPoint(new Point3d(station, p.X, elevation + p.Y)))))
@@ -208,7 +216,27 @@ namespace Autodesk.Civil.DatabaseServices
         }
 
         public CalculatedLinkCollection Links => new CalculatedLinkCollection(_links);
+        public IEnumerable<AppliedSubassembly> GetAppliedSubassemblies() => _subassemblies;
         public CalculatedLinkCollection GetLinksByCode(string code) => new CalculatedLinkCollection(_links.Where(l => l.CorridorCodes.Contains(code)));
+    }
+
+    /// <summary>A subassembly as applied at a station: one shape made of all its links.</summary>
+    public class AppliedSubassembly
+    {
+        internal AppliedSubassembly(ObjectId subassemblyId, IEnumerable<CalculatedLink> links)
+        {
+            SubassemblyId = subassemblyId;
+            Shapes = new[] { new CalculatedShape(links) };
+        }
+        public ObjectId SubassemblyId { get; }
+        public IEnumerable<CalculatedShape> Shapes { get; }
+    }
+
+    public class CalculatedShape
+    {
+        internal CalculatedShape(IEnumerable<CalculatedLink> links) { CalculatedLinks = new CalculatedLinkCollection(links); CorridorCodes = links.SelectMany(l => l.CorridorCodes).Distinct().ToArray(); }
+        public string[] CorridorCodes { get; }
+        public CalculatedLinkCollection CalculatedLinks { get; }
     }
 
     public class CalculatedLink

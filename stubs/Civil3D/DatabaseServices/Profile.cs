@@ -147,7 +147,17 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private ObjectId _group;
         private double _station;
+        private List<SampleLineVertex> _vertices = new List<SampleLineVertex>();
         public ObjectId GroupId => _group;
         public double Station => _station;
+        public IEnumerable<SampleLineVertex> Vertices => _vertices;
+    }
+
+    public enum SampleLineVertexSideType { Left = 0, Center = 1, Right = 2 }
+
+    public class SampleLineVertex
+    {
+        public Autodesk.AutoCAD.Geometry.Point3d Location { get; set; }
+        public SampleLineVertexSideType Side { get; set; }
     }
 }

@@ -29,6 +29,8 @@ namespace RoadSegmentation.Model
     /// </summary>
     public class CorridorSolid
     {
+        public ObjectId<Solid3d> ObjectId { get; set; }
+        public ObjectId<Autodesk.Civil.DatabaseServices.Corridor> CorridorId => CivilHelper.GetCorridorIdByName(CorridorName);
         public double StartStation { get; set; }
         public double EndStation { get; set; }
 

@@ -65,6 +65,12 @@ namespace RoadSegmentation.Model
         #endregion
         #endregion
 
+        public SegmentedSolidProperties(VolumeFileElement volumeFileElement, CorridorSolid corridorSolid = null)
+        {
+            _volumeFileElement = volumeFileElement;
+            _corridorSolid = corridorSolid;
+        }
+
         #region Methods
         #region Utilities
         /// <summary>

@@ -48,7 +48,7 @@ namespace RoadSegmentation.Model
             {
                 // Splitting into at most two parts keeps any ':' inside a value, as in "Path:C:\a"
                 // giving "C:\a".
-                var nameValue = settingField.Split(NameValueSeparator, 2);
+                var nameValue = settingField.Split(new[] { NameValueSeparator }, 2);
                 // An unknown field name yields a null field, and SetValue then throws.
                 var field = typeof(Setting).GetField(nameValue[0]);
                 field.SetValue(setting, nameValue[1]);

@@ -155,6 +155,15 @@ namespace AutoCAD.Extensions.DatabaseServices
             }
         }
 
+        /// <summary>Erases the object; false when that fails.</summary>
+        public bool TryEraseObject()
+        {
+            try { DeleteObject(); return true; }
+            catch ( System.Exception ) { return false; }
+        }
+
+        public T GetObject() => GetObject( OpenMode.ForRead );
+
         // For Programming Interface Consistancy.
         public T GetObject( OpenMode openMode )
         {

@@ -1,0 +1,72 @@
+// Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices.Solid3d): a prism, an outline in a horizontal
+// plane extruded upwards by a height; sliced by vertical planes (the outline clipped), volume = area x height.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+using Exception = Autodesk.AutoCAD.Runtime.Exception;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public struct Solid3dMassProperties
+    {
+        public double Volume { get; internal set; }
+    }
+
+    public class Solid3d : Entity
+    {
+        private List<Point3d> _outline = new List<Point3d>();
+        private double _height;
+
+        public void Extrude(Region region, double height, double taperAngle)
+        {
+            AssertWriteEnabled();
+            _outline = region.Outline.ToList();
+            _height = height;
+        }
+
+        public Solid3dMassProperties MassProperties
+        {
+            get
+            {
+                double area = 0;
+                for (int i = 0; i < _outline.Count; i++)
+                {
+                    Point3d a = _outline[i], b = _outline[(i + 1) % _outline.Count];
+                    area += a.X * b.Y - b.X * a.Y;
+                }
+                return new Solid3dMassProperties { Volume = Math.Abs(area) / 2 * _height };
+            }
+        }
+
+        /// <summary>Keeps the part on the plane's normal side; returns the other part when asked (null if empty).</summary>
+        public Solid3d Slice(Plane plane, bool getNegHalfToo)
+        {
+            AssertWriteEnabled();
+            if (Math.Abs(plane.Normal.Z) > 1e-9) throw new Exception(ErrorStatus.NotImplementedYet, "Only vertical planes slice a prism");
+            var neg = Clip(plane, -1);
+            _outline = Clip(plane, 1);
+            if (!getNegHalfToo || neg.Count < 3) return null;
+            var other = (Solid3d)Clone();
+            other._outline = neg;
+            return other;
+        }
+
+        private List<Point3d> Clip(Plane plane, int sign)
+        {
+            var result = new List<Point3d>();
+            Func<Point3d, double> side = p => sign * (p - plane.PointOnPlane).DotProduct(plane.Normal);
+            for (int i = 0; i < _outline.Count; i++)
+            {
+                Point3d a = _outline[i], b = _outline[(i + 1) % _outline.Count];
+                double da = side(a), db = side(b);
+                if (da >= 0) result.Add(a);
+                if (da * db < 0) result.Add(a + (b - a) * (da / (da - db)));
+            }
+            return result;
+        }
+
+        protected override IEnumerable<Point3d> BoundingPoints => _outline.Concat(_outline.Select(p => p + new Vector3d(0, 0, _height)));
+    }
+}
