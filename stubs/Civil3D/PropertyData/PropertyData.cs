@@ -1,11 +1,10 @@
-// Stand-in for the Civil 3D / AEC .NET API (Autodesk.Aec.PropertyData.DatabaseServices): property set definitions kept
-// in the database, and property sets attached to objects (a set names the object it is on and holds values by name).
+// Stand-in for the AEC property data API (Autodesk.Aec.PropertyData.DatabaseServices): property set definitions
+// (named lists of property names) kept in the database, and the property sets that attach their values to drawing
+// objects.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.AutoCAD.Runtime;
-using Exception = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.Aec.PropertyData
 {
@@ -30,22 +29,24 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
 
     public class PropertySetDefinition : DBObject
     {
-        private string _name;
-        private string _description;
+        private string _name = string.Empty;
+        private string _description = string.Empty;
         private List<PropertyDefinition> _definitions = new List<PropertyDefinition>();
-        public string Name { get => _name; internal set => _name = value; }
+        public string Name { get => _name; set { AssertWriteEnabled(); _name = value; } }
         public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
-        public List<PropertyDefinition> Definitions => _definitions;
+        public IList<PropertyDefinition> Definitions => _definitions;
         public void SetToStandard(Database db) { }
         public void SubSetDatabaseDefaults(Database db) { }
     }
 
+    /// <summary>The definitions of a database, by name.</summary>
     public class DictionaryPropertySetDefinitions
     {
         private readonly Database _db;
         public DictionaryPropertySetDefinitions(Database db) { _db = db; }
         public ObjectIdCollection Records => CivilDb.Ids<PropertySetDefinition>(_db);
         public bool Has(string name, Transaction ta) => CivilDb.All<PropertySetDefinition>(_db).Any(d => d.Name == name);
+
         public void AddNewRecord(string name, PropertySetDefinition definition)
         {
             definition.Name = name;
@@ -53,46 +54,49 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
         }
     }
 
+    /// <summary>The values of one definition's properties on one object (its owner).</summary>
     public class PropertySet : DBObject
     {
         private ObjectId _definition;
-        private ObjectId _object;
         private Dictionary<string, object> _values = new Dictionary<string, object>();
         public ObjectId PropertySetDefinition => _definition;
-        internal ObjectId ObjectOn => _object;
-        private List<PropertyDefinition> Definitions => ((PropertySetDefinition)_definition.GetObject(OpenMode.ForRead)).Definitions;
-
-        public int PropertyNameToId(string name)
-        {
-            int id = Definitions.FindIndex(d => d.Name == name);
-            if (id < 0) throw new Exception(ErrorStatus.KeyNotFound, name);
-            return id;
-        }
-
-        public object GetAt(int id)
-        {
-            var definition = Definitions[id];
-            return _values.TryGetValue(definition.Name, out var value) ? value : definition.DefaultData;
-        }
+        private PropertySetDefinition Definition => (PropertySetDefinition)_definition.GetObject(OpenMode.ForRead);
+        public int PropertyNameToId(string name) => Definition.Definitions.ToList().FindIndex(d => d.Name == name);
+        public object GetAt(int id) => _values.TryGetValue(Definition.Definitions[id].Name, out var value) ? value : null;
 
         public void SetAt(int id, object value)
         {
             AssertWriteEnabled();
-            _values[Definitions[id].Name] = value;
+            _values[Definition.Definitions[id].Name] = value;
         }
 
-        internal static PropertySet Create(ObjectId definition, ObjectId on) => new PropertySet { _definition = definition, _object = on };
+        internal static PropertySet Create(ObjectId definition, Dictionary<string, object> values) => new PropertySet { _definition = definition, _values = values };
     }
 
     public static class PropertyDataServices
     {
-        public static ObjectIdCollection GetPropertySets(DBObject dbObject)
-            => CivilDb.Ids<PropertySet>(dbObject.Database, s => s.ObjectOn == dbObject.ObjectId);
+        public static ObjectIdCollection GetPropertySets(DBObject dbObject) => CivilDb.Ids<PropertySet>(dbObject.Database, s => s.OwnerId == dbObject.ObjectId);
 
+        /// <summary>Attaches an empty property set of the definition.</summary>
         public static void AddPropertySet(DBObject dbObject, ObjectId propertySetDefinitionId)
         {
             dbObject.AssertWriteEnabled();
-            CivilDb.Add(dbObject.Database, PropertySet.Create(propertySetDefinitionId, dbObject.ObjectId));
+            dbObject.Database.AddObject(PropertySet.Create(propertySetDefinitionId, new Dictionary<string, object>()), dbObject.ObjectId);
+        }
+
+        /// <summary>Attaches a property set of the named definition (made when missing) holding the given values.</summary>
+        internal static void AttachValues(DBObject dbObject, string definitionName, params (string Name, object Value)[] values)
+        {
+            var db = dbObject.Database;
+            var definition = CivilDb.All<PropertySetDefinition>(db).FirstOrDefault(d => d.Name == definitionName);
+            if (definition == null)
+            {
+                definition = new PropertySetDefinition { Name = definitionName };
+                CivilDb.Add(db, definition);
+            }
+            foreach (var value in values.Where(v => definition.Definitions.All(d => d.Name != v.Name)))
+                definition.Definitions.Add(new PropertyDefinition { Name = value.Name });
+            db.AddObject(PropertySet.Create(definition.ObjectId, values.ToDictionary(v => v.Name, v => v.Value)), dbObject.ObjectId);
         }
     }
 }
