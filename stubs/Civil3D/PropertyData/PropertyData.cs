@@ -1,14 +1,11 @@
-// Stand-in for the AEC property data API (Autodesk.Aec.PropertyData.DatabaseServices): property set definitions
-// (named lists of property names) kept in the database, and the property sets that attach their values to drawing
-// objects.
+// Stand-in for the Civil 3D / AEC .NET API (Autodesk.Aec.PropertyData.DatabaseServices): property sets.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.Civil.DatabaseServices;
 
 namespace Autodesk.Aec.PropertyData
 {
-    public enum DataType { Integer = 0, Real = 1, Text = 2, TrueFalse = 3 }
+    public enum DataType { Integer, Real, RealNumber = Real, Text, TrueFalse, AutoIncrement, List, Graphic }
 }
 
 namespace Autodesk.Aec.Runtime
@@ -18,10 +15,29 @@ namespace Autodesk.Aec.Runtime
 
 namespace Autodesk.Aec.PropertyData.DatabaseServices
 {
+    public class PropertySet : DBObject
+    {
+        private ObjectId _definition;
+        private List<string> _names = new List<string>();
+        private List<object> _values = new List<object>();
+
+        internal PropertySet(PropertySetDefinition def)
+        {
+            _definition = def.ObjectId;
+            foreach (var d in def.Definitions) { _names.Add(d.Name); _values.Add(d.DefaultData); }
+        }
+
+        public PropertySet() { }
+        public ObjectId PropertySetDefinition => _definition;
+        public int PropertyNameToId(string name) => _names.IndexOf(name);
+        public object GetAt(int id) => _values[id];
+        public void SetAt(int id, object value) { AssertWriteEnabled(); _values[id] = value; }
+    }
+
     public class PropertyDefinition
     {
         public string Name { get; set; }
-        public DataType DataType { get; set; }
+        public Autodesk.Aec.PropertyData.DataType DataType { get; set; }
         public object DefaultData { get; set; }
         public void SetToStandard(Database db) { }
         public void SubSetDatabaseDefaults(Database db) { }
@@ -29,74 +45,75 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
 
     public class PropertySetDefinition : DBObject
     {
-        private string _name = string.Empty;
-        private string _description = string.Empty;
-        private List<PropertyDefinition> _definitions = new List<PropertyDefinition>();
-        public string Name { get => _name; set { AssertWriteEnabled(); _name = value; } }
-        public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
-        public IList<PropertyDefinition> Definitions => _definitions;
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public List<PropertyDefinition> Definitions { get; set; } = new List<PropertyDefinition>();
         public void SetToStandard(Database db) { }
         public void SubSetDatabaseDefaults(Database db) { }
     }
 
-    /// <summary>The definitions of a database, by name.</summary>
+    /// <summary>The property set definitions: a dictionary under the named objects dictionary.</summary>
     public class DictionaryPropertySetDefinitions
     {
+        private const string Key = "AEC_PROPERTY_SET_DEFS";
         private readonly Database _db;
         public DictionaryPropertySetDefinitions(Database db) { _db = db; }
-        public ObjectIdCollection Records => CivilDb.Ids<PropertySetDefinition>(_db);
-        public bool Has(string name, Transaction ta) => CivilDb.All<PropertySetDefinition>(_db).Any(d => d.Name == name);
 
-        public void AddNewRecord(string name, PropertySetDefinition definition)
+        public ObjectIdCollection Records => new ObjectIdCollection(Dictionary(false)?.Cast<DBDictionaryEntry>().Select(e => e.Value).ToArray() ?? new ObjectId[0]);
+
+        private DBDictionary Dictionary(bool create)
         {
-            definition.Name = name;
-            CivilDb.Add(_db, definition);
+            var nod = (DBDictionary)_db.NamedObjectsDictionaryId.GetObject(OpenMode.ForRead);
+            if (nod.Contains(Key)) return (DBDictionary)nod.GetAt(Key).GetObject(create ? OpenMode.ForWrite : OpenMode.ForRead);
+            if (!create) return null;
+            nod.UpgradeOpen();
+            var dict = new DBDictionary();
+            nod.SetAt(Key, dict);
+            return dict;
+        }
+
+        public bool Has(string name, Transaction tr) => Dictionary(false)?.Contains(name) == true;
+        public ObjectId GetAt(string name) => Dictionary(false).GetAt(name);
+
+        public void AddNewRecord(string name, DBObject obj)
+        {
+            if (obj is PropertySetDefinition def) def.Name = name;
+            Dictionary(true).SetAt(name, obj);
         }
     }
 
-    /// <summary>The values of one definition's properties on one object (its owner).</summary>
-    public class PropertySet : DBObject
-    {
-        private ObjectId _definition;
-        private Dictionary<string, object> _values = new Dictionary<string, object>();
-        public ObjectId PropertySetDefinition => _definition;
-        private PropertySetDefinition Definition => (PropertySetDefinition)_definition.GetObject(OpenMode.ForRead);
-        public int PropertyNameToId(string name) => Definition.Definitions.ToList().FindIndex(d => d.Name == name);
-        public object GetAt(int id) => _values.TryGetValue(Definition.Definitions[id].Name, out var value) ? value : null;
-
-        public void SetAt(int id, object value)
-        {
-            AssertWriteEnabled();
-            _values[Definition.Definitions[id].Name] = value;
-        }
-
-        internal static PropertySet Create(ObjectId definition, Dictionary<string, object> values) => new PropertySet { _definition = definition, _values = values };
-    }
-
+    /// <summary>Property sets attached to an object sit in its extension dictionary.</summary>
     public static class PropertyDataServices
     {
-        public static ObjectIdCollection GetPropertySets(DBObject dbObject) => CivilDb.Ids<PropertySet>(dbObject.Database, s => s.OwnerId == dbObject.ObjectId);
-
-        /// <summary>Attaches an empty property set of the definition.</summary>
-        public static void AddPropertySet(DBObject dbObject, ObjectId propertySetDefinitionId)
+        public static ObjectIdCollection GetPropertySets(DBObject obj)
         {
-            dbObject.AssertWriteEnabled();
-            dbObject.Database.AddObject(PropertySet.Create(propertySetDefinitionId, new Dictionary<string, object>()), dbObject.ObjectId);
+            var ids = new ObjectIdCollection();
+            if (obj.ExtensionDictionary.IsNull) return ids;
+            foreach (var e in (DBDictionary)obj.ExtensionDictionary.GetObject(OpenMode.ForRead))
+                if (e.Value.GetObject(OpenMode.ForRead) is PropertySet) ids.Add(e.Value);
+            return ids;
         }
 
-        /// <summary>Attaches a property set of the named definition (made when missing) holding the given values.</summary>
+        public static void AddPropertySet(DBObject obj, ObjectId propertySetDefinitionId)
+        {
+            var def = (PropertySetDefinition)propertySetDefinitionId.GetObject(OpenMode.ForRead);
+            if (obj.ExtensionDictionary.IsNull) obj.CreateExtensionDictionary();
+            var dict = (DBDictionary)obj.ExtensionDictionary.GetObject(OpenMode.ForWrite);
+            if (!dict.Contains(def.Name)) dict.SetAt(def.Name, new PropertySet(def));
+        }
+
+        /// <summary>Attaches a property set of the named definition (made, or widened, as needed) holding the given values.</summary>
         internal static void AttachValues(DBObject dbObject, string definitionName, params (string Name, object Value)[] values)
         {
-            var db = dbObject.Database;
-            var definition = CivilDb.All<PropertySetDefinition>(db).FirstOrDefault(d => d.Name == definitionName);
-            if (definition == null)
-            {
-                definition = new PropertySetDefinition { Name = definitionName };
-                CivilDb.Add(db, definition);
-            }
+            var definitions = new DictionaryPropertySetDefinitions(dbObject.Database);
+            PropertySetDefinition definition;
+            if (definitions.Has(definitionName, null)) definition = (PropertySetDefinition)definitions.GetAt(definitionName).GetObject(OpenMode.ForWrite);
+            else definitions.AddNewRecord(definitionName, definition = new PropertySetDefinition());
             foreach (var value in values.Where(v => definition.Definitions.All(d => d.Name != v.Name)))
                 definition.Definitions.Add(new PropertyDefinition { Name = value.Name });
-            db.AddObject(PropertySet.Create(definition.ObjectId, values.ToDictionary(v => v.Name, v => v.Value)), dbObject.ObjectId);
+            AddPropertySet(dbObject, definition.ObjectId);
+            var set = (PropertySet)((DBDictionary)dbObject.ExtensionDictionary.GetObject(OpenMode.ForRead)).GetAt(definitionName).GetObject(OpenMode.ForWrite);
+            foreach (var value in values) set.SetAt(set.PropertyNameToId(value.Name), value.Value);
         }
     }
 }
