@@ -1,8 +1,13 @@
 // Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices): 3D solids and bodies. A solid here is a
-// cross-section swept along a straight path; its volume is area times length. An extruded one keeps its outline and height.
+// cross-section swept along a straight path; its volume is area times length. An extruded solid is a prism instead,
+// an outline in a horizontal plane raised by a height: sliced by vertical planes (the outline clipped), its volume is
+// the outline's area times the height.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+using Exception = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -16,8 +21,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private double _area;
         private double _length;
+        private List<Point3d> _outline = new List<Point3d>();
+        private double _height;
 
-        public Solid3dMassProperties MassProperties => new Solid3dMassProperties(_area * _length);
+        public Solid3dMassProperties MassProperties => new Solid3dMassProperties(_outline.Count > 0 ? OutlineArea() * Math.Abs(_height) : _area * _length);
 
 
         /// <summary>Moves and rotates keep the volume; the solid keeps no outline of its own.</summary>
@@ -29,9 +36,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _area = area;
             _length = length;
         }
-
-        private List<Point3d> _outline = new List<Point3d>();
-        private double _height;
 
         internal List<Point3d> Outline => _outline;
         internal double Height => _height;
@@ -75,6 +79,46 @@ namespace Autodesk.AutoCAD.DatabaseServices
             solid._outline = new List<Point3d>();
             solid._height = 0;
         }
+
+        /// <summary>Keeps the part on the plane's normal side; returns the other part when asked (null if empty).</summary>
+        public Solid3d Slice(Plane plane, bool getNegHalfToo)
+        {
+            AssertWriteEnabled();
+            if (_outline.Count == 0 || Math.Abs(plane.Normal.Z) > 1e-9) throw new Exception(ErrorStatus.NotImplementedYet, "Only prisms are sliced, by vertical planes");
+            var negative = Clip(plane, -1);
+            _outline = Clip(plane, 1);
+            if (!getNegHalfToo || negative.Count < 3) return null;
+            var other = (Solid3d)Clone();
+            other._outline = negative;
+            return other;
+        }
+
+        private double OutlineArea()
+        {
+            double area = 0;
+            for (int i = 0; i < _outline.Count; i++)
+            {
+                Point3d a = _outline[i], b = _outline[(i + 1) % _outline.Count];
+                area += a.X * b.Y - b.X * a.Y;
+            }
+            return Math.Abs(area) / 2;
+        }
+
+        private List<Point3d> Clip(Plane plane, int sign)
+        {
+            var result = new List<Point3d>();
+            Func<Point3d, double> side = p => sign * (p - plane.PointOnPlane).DotProduct(plane.Normal);
+            for (int i = 0; i < _outline.Count; i++)
+            {
+                Point3d a = _outline[i], b = _outline[(i + 1) % _outline.Count];
+                double da = side(a), db = side(b);
+                if (da >= 0) result.Add(a);
+                if (da * db < 0) result.Add(a + (b - a) * (da / (da - db)));
+            }
+            return result;
+        }
+
+        protected override IEnumerable<Point3d> BoundingPoints => _outline.Concat(_outline.Select(p => p + new Vector3d(0, 0, _height)));
     }
 
     public class Body : Entity { }

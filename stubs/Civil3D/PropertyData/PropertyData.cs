@@ -8,6 +8,11 @@ namespace Autodesk.Aec.PropertyData
     public enum DataType { Integer, Real, RealNumber = Real, Text, TrueFalse, AutoIncrement, List, Graphic }
 }
 
+namespace Autodesk.Aec.Runtime
+{
+    internal static class RuntimeNamespace { }
+}
+
 namespace Autodesk.Aec.PropertyData.DatabaseServices
 {
     public class PropertySet : DBObject
