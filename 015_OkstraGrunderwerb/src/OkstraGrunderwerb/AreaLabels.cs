@@ -24,7 +24,7 @@ using AutoCAD.Extensions.DatabaseServices;
 namespace OkstraGrunderwerb
 {
 
-    class AreaLabels()
+    partial class AreaLabels()
     {
         /// <summary>
         /// A label name is this prefix plus any of E, V, B, in that order, so "DE_GEW_" alone means
@@ -325,7 +325,7 @@ namespace OkstraGrunderwerb
                     if (attref.Tag == "AX_FLURSTUECK_FID")
                         attref.TextString = parcel.FLURSTUECKSKENNZEICHEN;
                     else if (attref.Tag == "GEW_FLUR")
-                        attref.TextString = parcel.FLURNUMMER;
+                        attref.TextString = String.IsNullOrEmpty(parcel.FLURNUMMER) ? "0" : parcel.FLURNUMMER;
                     else if (attref.Tag == "GEW_FLURSTK" && parcel.NENNER != "")
                         attref.TextString = parcel.ZAEHLER + "/" + parcel.NENNER;
                     else if (attref.Tag == "GEW_FLURSTK")

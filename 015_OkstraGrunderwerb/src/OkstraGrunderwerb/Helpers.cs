@@ -18,7 +18,7 @@ namespace OkstraGrunderwerb
     /// <summary>
     /// Contains methods helping with common tasks done in the plugin
     /// </summary>
-    internal static class Helpers
+    internal static partial class Helpers
     {
 
         /// <summary>

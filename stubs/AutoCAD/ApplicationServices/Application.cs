@@ -153,7 +153,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public void Dispose() { }
     }
 
-    public enum DocumentLockMode { NotLocked = 0, Read = 1, ProtectedAutoWrite = 2, AutoWrite = 4, ExclusiveWrite = 8, Write = 4 }
+    public enum DocumentLockMode { NotLocked = 0, Read = 1, ProtectedAutoWrite = 2, AutoWrite = 4, ExclusiveWrite = 8, Write = 4, ForceWrite = 16 }
 
     public class Document
     {

@@ -1,5 +1,5 @@
 // Stands in for the AutoCAD .NET API's object contexts (annotation scales): Database.ObjectContextManager, its
-// context collections, Autodesk.AutoCAD.Internal.ObjectContexts.AddContext, which records a context on an object, and
+// context collections, Autodesk.AutoCAD.Internal.ObjectContexts.AddContext / HasContext, which record and tell a context on an object, and
 // the LayoutManager (model space is the current layout).
 using System.Collections;
 using System.Collections.Generic;
@@ -50,5 +50,7 @@ namespace Autodesk.AutoCAD.Internal
             var list = contexts.GetOrCreateValue(obj);
             if (!list.Contains(context)) list.Add(context);
         }
+
+        public static bool HasContext(DBObject obj, ObjectContext context) => contexts.TryGetValue(obj, out var list) && list.Contains(context);
     }
 }

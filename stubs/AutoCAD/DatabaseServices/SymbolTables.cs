@@ -164,6 +164,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _order.RemoveAll(ids.Contains);
             _order.InsertRange(0, ids);
         }
+
+        public void MoveToTop(ObjectIdCollection objectIds)
+        {
+            AssertWriteEnabled();
+            var ids = objectIds.Cast<ObjectId>().ToList();
+            _order.RemoveAll(ids.Contains);
+            _order.AddRange(ids);
+        }
     }
 
     public class BlockTableRecordEnumerable : IEnumerable<ObjectId>

@@ -19,6 +19,7 @@ using Grunderwerb.Geospatial.Data;
 using Oklabi.NET;
 
 using OkstraExport.Helper;
+using OKSTRA.Model.OklabiHelper;
 
 using OSGeo.MapGuide;
 
