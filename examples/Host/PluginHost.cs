@@ -23,6 +23,8 @@ namespace Host
         {
             // The host plays Civil 3D: its object model is loaded before a drawing opens.
             Assembly.Load("AeccDbMgd");
+            // ... and Map 3D: its map layers are kept in the drawing too.
+            Assembly.Load("Autodesk.Map.Platform");
             // A plug-in's references (the shared libraries, NuGet packages) are found beside it; an assembly that is
             // already loaded is used again, so every plug-in sees the same stand-in types.
             AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
