@@ -110,5 +110,95 @@ namespace OkstraGrunderwerb.Tests
             Assert.DoesNotContain("091234001000125", html);
             Assert.DoesNotContain("091234001000126", html);
         }
+
+        private void RemoveParts(params string[] fids)
+        {
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var layer = (MapLayer)ta.GetObject(doc.Database.GetObjectId(false, new Handle(0x301), 0), OpenMode.ForWrite);
+                foreach (var part in layer.Features.Where(f => fids.Contains(f.Properties["FID"])).ToList())
+                    layer.Features.Remove(part);
+                ta.Commit();
+            }
+        }
+
+        private void MoveLabel(string parcel, Vector3d by)
+        {
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+                foreach (ObjectId id in ms)
+                    if (ta.GetObject(id, OpenMode.ForWrite) is BlockReference b
+                        && b.AttributeCollection.Cast<ObjectId>().Any(a => ((AttributeReference)ta.GetObject(a, OpenMode.ForRead)).TextString == parcel))
+                        b.TransformBy(Matrix3d.Displacement(by));
+                ta.Commit();
+            }
+        }
+
+        [Fact]
+        public void Rerun_UpdatesLabels_ReplacesOneWhoseKindsChangedInPlace_AndErasesOneWithoutParts()
+        {
+            Grunderwerb(NewSettings());
+            MoveLabel("091234001000123", new Vector3d(10, 5, 0));
+            RemoveParts("T2");
+            Grunderwerb(NewSettings());
+
+            var labels = Labels();
+            Assert.Equal(new[] { "DE_GEW_E", "DE_GEW_EB" }, labels.Select(l => l.Name));
+            Assert.Equal(new Point3d(60, 25, 0), labels[0].Position);
+            Assert.Equal(("1.1.1", "1000"), (labels[0].Attributes["GEW_E_NR"], labels[0].Attributes["GEW_E_FL"]));
+            // updated in place: numbers drawn again, the empty district number still "0"
+            Assert.Equal(("0", "1.2.1", "1.2.2"), (labels[1].Attributes["GEW_FLUR"], labels[1].Attributes["GEW_E_NR"], labels[1].Attributes["GEW_B_NR"]));
+
+            RemoveParts("T3", "T4");
+            Grunderwerb(NewSettings());
+            Assert.Equal(new[] { "DE_GEW_E" }, Labels().Select(l => l.Name));
+        }
+
+        [Fact]
+        public void DeleteGEWBlocks_ErasesTheLabelsOnly()
+        {
+            Grunderwerb(NewSettings());
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)ta.GetObject(doc.Database.BlockTableId, OpenMode.ForWrite);
+                var tree = new BlockTableRecord { Name = "Baum" };
+                bt.Add(tree);
+                ta.AddNewlyCreatedDBObject(tree, true);
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForWrite);
+                var reference = new BlockReference(new Point3d(5, 5, 0), tree.ObjectId);
+                ms.AppendEntity(reference);
+                ta.AddNewlyCreatedDBObject(reference, true);
+                ta.Commit();
+            }
+
+            // what the Yes of grunderwerbblockdelete's message box hands on to
+            plugin.GetType("OkstraGrunderwerb.Helpers").GetMethod("DeleteGEWBlocks").Invoke(null, null);
+
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+                Assert.Equal(new[] { "Baum" }, ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Select(b => b.Name));
+            }
+        }
+
+        [Fact]
+        public void GrunderwerbBlockRefresh_ErasesTheLabelsAndReloadsEveryLabelBlock()
+        {
+            Grunderwerb(NewSettings());
+            Run("grunderwerbblockrefresh");
+            Assert.Empty(Labels());
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)ta.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
+                Assert.All(new[] { "E", "V", "B", "EV", "EB", "VB", "EVB" }, n => Assert.True(bt.Has("DE_GEW_" + n)));
+            }
+        }
+
+        [Fact]
+        public void GrunderwerbHelp_WithoutHelpFile_SaysSo()
+        {
+            Assert.Contains("Es wurde keine Hilfe gefunden.", Run("grunderwerbhelp"));
+        }
     }
 }
