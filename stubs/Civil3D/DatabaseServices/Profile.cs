@@ -96,7 +96,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public class ProfileView : Feature
+    public partial class ProfileView : Feature
     {
         private ObjectId _alignment;
         private ProfileViewBandSet _bands = new ProfileViewBandSet();
@@ -178,7 +178,7 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectIdCollection GetSampleLineIds() => CivilDb.Ids<SampleLine>(Database, s => s.GroupId == ObjectId);
     }
 
-    public class SampleLine : Entity
+    public partial class SampleLine : Entity
     {
         private ObjectId _group;
         private double _station;

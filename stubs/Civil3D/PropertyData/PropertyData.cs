@@ -43,7 +43,7 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
         public void SubSetDatabaseDefaults(Database db) { }
     }
 
-    public class PropertySetDefinition : DBObject
+    public partial class PropertySetDefinition : DBObject
     {
         public string Name { get; set; }
         public string Description { get; set; }

@@ -103,7 +103,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     }
 
 
-    public class LabelStylesRoot
+    public partial class LabelStylesRoot
     {
         private readonly Database _db;
         internal LabelStylesRoot(Database db) { _db = db; }
@@ -347,7 +347,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public ObjectId StructureLabelStyleId { get; set; }
     }
 
-    public class SectionalDataBandStyle : BandStyle
+    public partial class SectionalDataBandStyle : BandStyle
     {
         public override BandType BandType => BandType.SectionView;
         public ObjectId IncrementalSectionDataLabelStyleId { get; set; }

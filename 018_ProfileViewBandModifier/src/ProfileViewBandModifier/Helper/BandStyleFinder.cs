@@ -4,7 +4,6 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.Geometry;
-using ProfileViewBandModifier.Commands;
 using System;
 using Autodesk.AutoCAD.Colors;
 using ApplicationServices = Autodesk.Civil.ApplicationServices;

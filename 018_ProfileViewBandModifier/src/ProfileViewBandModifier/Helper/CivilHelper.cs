@@ -5,7 +5,6 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.Geometry;
-using ProfileViewBandModifier.Models;
 using System;
 using System.Collections.Generic;
 using ApplicationServices = Autodesk.AutoCAD.ApplicationServices;
@@ -34,7 +33,7 @@ namespace ProfileViewBandModifier.Helper
         /// Builds a map from each sample line label style's id to its name. The ids are unique, so
         /// Add does not throw on duplicate keys here.
         /// </summary>
-        public static Dictionary<ObjectId, string> GetLabelStylesFromCivildoc()
+        public static Dictionary<ObjectId, string> GetSampleLineLabelStyles()
         {
             Dictionary<ObjectId, string> result = new Dictionary<ObjectId, string>();
             The.Civildoc.Use(civildoc =>
@@ -55,7 +54,7 @@ namespace ProfileViewBandModifier.Helper
         /// ObjectId.Null on cancel, on a wrong type, or when an exception is logged to the command
         /// line.
         /// </summary>
-        public static ObjectId GetSampleLineGroupFromSectionLabelGroup()
+        public static ObjectId SelectBandLabelGroup()
         {
             ObjectId selectedgroup = ObjectId.Null;
 
@@ -105,7 +104,7 @@ namespace ProfileViewBandModifier.Helper
         /// Accepts either a sample line or a sample line label group and returns the owning sample
         /// line group. Any other pick returns ObjectId.Null.
         /// </summary>
-        public static ObjectId SelectSampleLineGroupAndAlignmentFromSample(ObjectId alignmentId)
+        public static ObjectId SelectSampleLineGroup(ObjectId alignmentId)
         {
             ObjectId selectedgroup = ObjectId.Null;
 

@@ -72,7 +72,7 @@ namespace  ProfileViewBandModifier.Helper
         /// Attaches the property set to the sample line if it does not already have one, then sets
         /// the text value. The document is locked because the entity is changed.
         /// </summary>
-        public void WriteProperty(ObjectId samplelineId, string propertyValue)
+        public void AddPropertyToSampleLine(ObjectId samplelineId, string propertyValue)
         {
             The.Document.Use(doc=>
             doc.LockDocument().Using(d=>doc.TransactionManager.TopTransaction

@@ -9,7 +9,7 @@ namespace ProfileViewBandModifier.Helper
     /// <summary>
     /// Loads the samplelines from sample line group and stores in as list of Datas of SampleLnieData
     /// </summary>
-    public class SampleLineGroupData
+    public partial class SampleLineGroupData
     {
         /// <summary>
         /// Id of the Sample Line group

@@ -5,7 +5,6 @@ namespace ProfileViewBandModifier.Model
     using System.Linq;
     using AutoCAD.Extensions.ApplicationServices;
     using AutoCAD.Extensions.DatabaseServices;
-    using AutoCAD.Extensions.DataExchange;
     using Autodesk.AutoCAD.ApplicationServices.Core;
     using Autodesk.AutoCAD.DatabaseServices;
     using Autodesk.Civil.DatabaseServices;

@@ -217,6 +217,15 @@ namespace ProfileViewBandModifier.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Select sample line or sample line label.
+        /// </summary>
+        public static string SelectSampleOrSampleLable {
+            get {
+                return ResourceManager.GetString("SelectSampleOrSampleLable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Select Section Label Group.
         /// </summary>
         public static string SelectSectionLabelGroup {
