@@ -7,16 +7,12 @@ namespace ProfileViewBandModifier.Helper
     public partial class BandStyleFinder
     {
         /// <summary>
-        /// Writes the profile view's band items back, so the view is drawn again with its bands' current styles.
+        /// Refreshes the profile view, so it is drawn with its bands' current styles: the band items are written back
+        /// (during the search no band has been found on the bottom yet, so the bottom bands).
         /// </summary>
         private void UpdatePV()
         {
-            The.Document.Use(doc => doc.TransactionManager.TopTransaction.Use(ta =>
-            {
-                ProfileView pv = (ProfileView)ta.GetObject(PVId, OpenMode.ForWrite);
-                pv.Bands.SetBottomBandItems(pv.Bands.GetBottomBandItems());
-                pv.Bands.SetTopBandItems(pv.Bands.GetTopBandItems());
-            }));
+            FindActualVisibiltyofBandStyle();
         }
 
         /// <summary>
