@@ -72,7 +72,7 @@ namespace ConstructionSite.BlocksHelpers
             {
                 // Sorted by surface area, largest first, so the outer loop visits big solids
                 // before small ones.
-                var newsolids = AllSolids.OrderBy(s => s.Area);
+                IEnumerable<Solid3d> newsolids = AllSolids.OrderBy(s => s.Area);
                 newsolids = newsolids.Reverse();
                 foreach (var bigsolid in newsolids)
                 {

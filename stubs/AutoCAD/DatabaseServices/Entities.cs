@@ -243,6 +243,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public HatchLoopTypes LoopType { get; set; }
         public BulgeVertexCollection Polyline { get; } = new BulgeVertexCollection();
         public bool IsPolyline => (LoopType & HatchLoopTypes.Polyline) != 0;
+        /// <summary>The edges of a loop that is no polyline; loops here are kept as polylines, so it stays empty.</summary>
+        public Autodesk.AutoCAD.Geometry.Curve2dCollection Curves { get; } = new Autodesk.AutoCAD.Geometry.Curve2dCollection();
     }
 
     public class BulgeVertex

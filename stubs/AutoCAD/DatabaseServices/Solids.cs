@@ -118,6 +118,36 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return result;
         }
 
+        /// <summary>Two prisms interfere when their heights overlap and their outlines share area (an edge crosses the
+        /// other outline or one outline holds a point of the other).</summary>
+        public bool CheckInterference(Solid3d otherSolid)
+        {
+            if (_outline.Count < 3 || otherSolid._outline.Count < 3) return false;
+            double low = Math.Min(_outline[0].Z, _outline[0].Z + _height), high = Math.Max(_outline[0].Z, _outline[0].Z + _height);
+            double otherLow = Math.Min(otherSolid._outline[0].Z, otherSolid._outline[0].Z + otherSolid._height), otherHigh = Math.Max(otherSolid._outline[0].Z, otherSolid._outline[0].Z + otherSolid._height);
+            if (Math.Min(high, otherHigh) - Math.Max(low, otherLow) <= 1e-9) return false;
+            for (int i = 0; i < _outline.Count; i++)
+                for (int j = 0; j < otherSolid._outline.Count; j++)
+                    if (Crosses(_outline[i], _outline[(i + 1) % _outline.Count], otherSolid._outline[j], otherSolid._outline[(j + 1) % otherSolid._outline.Count])) return true;
+            return Inside(_outline, Centre(otherSolid._outline)) || Inside(otherSolid._outline, Centre(_outline));
+        }
+
+        private static double Side(Point3d a, Point3d b, Point3d p) => (b.X - a.X) * (p.Y - a.Y) - (b.Y - a.Y) * (p.X - a.X);
+
+        private static bool Crosses(Point3d a, Point3d b, Point3d c, Point3d d) =>
+            Side(a, b, c) * Side(a, b, d) < -1e-12 && Side(c, d, a) * Side(c, d, b) < -1e-12;
+
+        private static Point3d Centre(List<Point3d> outline) => new Point3d(outline.Average(p => p.X), outline.Average(p => p.Y), 0);
+
+        private static bool Inside(List<Point3d> outline, Point3d p)
+        {
+            bool inside = false;
+            for (int i = 0, j = outline.Count - 1; i < outline.Count; j = i++)
+                if ((outline[i].Y > p.Y) != (outline[j].Y > p.Y) && p.X < (outline[j].X - outline[i].X) * (p.Y - outline[i].Y) / (outline[j].Y - outline[i].Y) + outline[i].X)
+                    inside = !inside;
+            return inside;
+        }
+
         protected override IEnumerable<Point3d> BoundingPoints => _outline.Concat(_outline.Select(p => p + new Vector3d(0, 0, _height)));
     }
 
