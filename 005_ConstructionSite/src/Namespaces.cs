@@ -1,4 +1,4 @@
 // Namespaces the part's files import whose contents are not part of it (nothing from them is used).
 namespace ConstructionSite.FilterExtention { }
 namespace ConstructionSite.Constants { }
-namespace ConstructionSite.Views.Windows { }
+

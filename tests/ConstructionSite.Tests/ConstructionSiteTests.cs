@@ -49,6 +49,22 @@ namespace ConstructionSite.Tests
             return placed;
         }
 
+        // The site record Insert's AddData writes would need the view model (WPF, absent under Mono): its key alone
+        // marks the set.
+        private static void MarkSite(Document doc, ObjectId placed)
+        {
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var site = ta.GetObject(placed, OpenMode.ForWrite);
+                site.CreateExtensionDictionary();
+                var dictionary = (DBDictionary)ta.GetObject(site.ExtensionDictionary, OpenMode.ForWrite);
+                var record = new Xrecord { Data = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Leitbake")) };
+                dictionary.SetAt("ConstructionSite", record);
+                ta.AddNewlyCreatedDBObject(record, true);
+                ta.Commit();
+            }
+        }
+
         [Fact]
         public void InsertPlacesSignsAlongTheCurveInOneBlock()
         {
@@ -76,19 +92,35 @@ namespace ConstructionSite.Tests
             var placed = Insert(doc, Id(doc, "101"));
             Editor.Input = new StringReader(placed.Handle + "\n");
             Assert.True(BlockReader.SelectConstructionSite().IsNull);
-            using (var ta = doc.Database.TransactionManager.StartTransaction())
-            {
-                var site = ta.GetObject(placed, OpenMode.ForWrite);
-                site.CreateExtensionDictionary();
-                var dictionary = (DBDictionary)ta.GetObject(site.ExtensionDictionary, OpenMode.ForWrite);
-                var record = new Xrecord { Data = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Leitbake")) };
-                dictionary.SetAt("ConstructionSite", record);
-                ta.AddNewlyCreatedDBObject(record, true);
-                ta.Commit();
-            }
+            MarkSite(doc, placed);
             Editor.Input = new StringReader(placed.Handle + "\n");
             Assert.Equal(placed, BlockReader.SelectConstructionSite());
             Assert.Contains("Select Construction Site", Editor.Output.ToString());
+        }
+
+        [Fact]
+        public void To3DTurnsEachSignOfThePickedSetIntoSolids()
+        {
+            var doc = Open();
+            var placed = Insert(doc, Id(doc, "101"));
+            MarkSite(doc, placed);
+            Editor.Input = new StringReader(placed.Handle + "\n");
+            host.Run("ConstructionSite3D");
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var blocks = ((BlockTableRecord)ta.GetObject(doc.Database.CurrentSpaceId, OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Where(b => b.Name.StartsWith("Leitbake-3D")).ToList();
+                // One 3D block at each sign, 2 left of the road.
+                Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, blocks.Select(b => System.Math.Round(b.Position.X, 6)));
+                Assert.All(blocks, b => Assert.Equal(2, b.Position.Y, 6));
+                // The beacon's two fills (red panel, white band), each a solid 0.05 deep.
+                var solids = ((BlockTableRecord)ta.GetObject(blocks[0].BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => ta.GetObject(id, OpenMode.ForRead)).ToList();
+                Assert.Equal(2, solids.Count);
+                Assert.All(solids, o => Assert.IsType<Solid3d>(o));
+                Assert.Equal(0.25 * 0.2 * 0.05, ((Solid3d)solids[1]).MassProperties.Volume, 9);
+                Assert.Equal(new Autodesk.AutoCAD.Colors.Color[] { Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 1), Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 7) }, solids.Cast<Entity>().Select(v => v.Color));
+            }
         }
 
         [Fact]

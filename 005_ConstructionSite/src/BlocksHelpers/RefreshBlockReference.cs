@@ -28,7 +28,7 @@ namespace ConstructionSite.BlocksHelpers
             ConstructionSiteID = constructionSite;
         }
 
-        void AssignMaterial(Transaction ta)
+        public void AssignMaterial(Transaction ta)
         {
 
             var ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;

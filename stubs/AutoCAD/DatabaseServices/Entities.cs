@@ -305,6 +305,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var l = _loops[loopIndex];
             var loop = new HatchLoop((HatchLoopTypes)l.Type | HatchLoopTypes.Polyline);
             for (int i = 0; i < l.Points.Count; i++) loop.Polyline.Add(new BulgeVertex(l.Points[i], l.Bulges[i]));
+            // As in AutoCAD, a polyline loop ends on its first vertex, so a polyline built from it is closed.
+            if (l.Points.Count > 0 && !l.Points[0].IsEqualTo(l.Points[l.Points.Count - 1])) loop.Polyline.Add(new BulgeVertex(l.Points[0], 0));
             return loop;
         }
 
