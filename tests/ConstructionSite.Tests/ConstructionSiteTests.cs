@@ -123,6 +123,17 @@ namespace ConstructionSite.Tests
             }
         }
 
+        // Refresh rewrites the curves' records: a curve keeps its ID, so the sets stay linked to it.
+        [Fact]
+        public void RefreshKeepsTheCurvesUniqueId()
+        {
+            var doc = Open();
+            var road = Id(doc, "101");
+            var id = ExtensionDataHelper.AddDataToCurve(road);
+            host.Run("ConstructionSiteRefresh");
+            Assert.Equal(id, road.GetUniqueID());
+        }
+
         [Fact]
         public void SitesFindTheirCurveByItsUniqueId()
         {

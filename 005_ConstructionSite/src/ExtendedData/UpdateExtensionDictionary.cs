@@ -302,8 +302,8 @@ namespace ConstructionSite.ExtendedData
                     int? uniqueID = UpdateExtensionDictionary.GetCurveUniqueid(Id, ta);
                     if (uniqueID != null)
                     {
-                        // After removal, AddDataToCurve finds no id and writes a freshly generated
-                        // one, so the value read here is not kept.
+                        // After removal, AddDataToCurve writes the id read here again, so the sets
+                        // stay linked to their curve.
                         UpdateExtensionDictionary.RemoveExtension(Id);
                         ExtensionDataHelper.AddDataToCurve(Id, uniqueID);
                     }
@@ -322,17 +322,16 @@ namespace ConstructionSite.ExtendedData
 
             using (Transaction tr = AcadApp.DocumentManager.MdiActiveDocument.TransactionManager.StartTransaction())
             {
-                // The id passed in is always replaced by the one stored on the curve, so the
-                // argument has no effect.
-                UniqueID = GetCurveUniqueid(Id, tr);
+                // An id already stored on the curve wins over the one passed in.
+                int? storedID = GetCurveUniqueid(Id, tr);
 
                 // A curve that already has an id is left unchanged; only curves without one get a
                 // record.
-                if (!UniqueID.HasValue)
+                if (!storedID.HasValue)
                 {
-                    // A hash of a new Guid gives a random 32-bit id; it is not checked against ids
-                    // already in the drawing.
-                    UniqueID = Guid.NewGuid().GetHashCode();
+                    // Without an id passed in, a hash of a new Guid gives a random 32-bit id; it is
+                    // not checked against ids already in the drawing.
+                    UniqueID ??= Guid.NewGuid().GetHashCode();
 
                     try
                     {
