@@ -14,8 +14,8 @@ using Xunit;
 
 namespace ConstructionSite.Tests
 {
-    // The part has no command and its window is not in the folder (its view model holds a WPF Visibility, which
-    // Mono cannot load): the tests do what the window's Insert hands on, and pick as its Edit does.
+    // The window's view model holds a WPF Visibility, which Mono cannot load: the tests do what the window's Insert
+    // hands on and pick as Edit does; refresh and 3D run as commands through the host.
     public class ConstructionSiteTests
     {
         // A road line (0,0)-(100,0) and a second line (0,10)-(50,10).
