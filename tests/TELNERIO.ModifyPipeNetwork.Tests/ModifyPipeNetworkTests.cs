@@ -34,8 +34,9 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             var drawingPath = Path.Combine(dir, "network.dwg");
             File.WriteAllText(drawingPath, Drawing);
             Editor.Output = output;
+            // the host's order: the drawing is opened before the plug-in, which is loaded by its path
             host.Open(drawingPath);
-            host.Load(typeof(ModifyPipeNetworkAddin).Assembly.Location);
+            host.Load(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TELNERIO.ModifyPipeNetwork.dll"));
         }
 
         private static Database Db => HostApplicationServices.WorkingDatabase;

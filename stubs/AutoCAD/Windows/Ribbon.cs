@@ -25,8 +25,11 @@ namespace Autodesk.Windows
         public bool ShowText { get; set; }
         public bool ShowImage { get; set; } = true;
         public RibbonItemSize Size { get; set; }
-        public System.Windows.Media.ImageSource Image { get; set; }
-        public System.Windows.Media.ImageSource LargeImage { get; set; }
+        // WPF-typed values are kept in object fields, so that the ribbon types (and an add-in with a ribbon-typed
+        // field) load under Mono, which has no WPF; only code that reads or sets them needs WPF.
+        private object image, largeImage;
+        public System.Windows.Media.ImageSource Image { get => (System.Windows.Media.ImageSource)image; set => image = value; }
+        public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)largeImage; set => largeImage = value; }
         public object Tag { get; set; }
         public bool IsEnabled { get; set; } = true;
         public bool IsVisible { get; set; } = true;
@@ -56,7 +59,8 @@ namespace Autodesk.Windows
     {
         public System.Windows.Input.ICommand CommandHandler { get; set; }
         public object CommandParameter { get; set; }
-        public System.Windows.Controls.Orientation Orientation { get; set; }
+        private object orientation;
+        public System.Windows.Controls.Orientation Orientation { get => (System.Windows.Controls.Orientation)(orientation ?? default(System.Windows.Controls.Orientation)); set => orientation = value; }
         public System.Uri HelpSource { get; set; }
     }
 
