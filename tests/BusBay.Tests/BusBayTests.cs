@@ -37,10 +37,10 @@ namespace BusBay.Tests
 
         private static ObjectId Road(Document doc) => doc.Database.GetObjectId(false, new Handle(0x100), 0);
 
-        private static ObjectId Create(Document doc, Side side = Side.Right, YesNO dynamicLink = YesNO.Yes)
+        private static ObjectId Create(Document doc, Side side = Side.Right, YesNO dynamicLink = YesNO.Yes, Direction direction = Direction.In)
         {
             // as BusBayAddin.CreateBusBay after OK
-            var b = new BusBayMain(Standard, side, 50, Direction.In, Road(doc), dynamicLink);
+            var b = new BusBayMain(Standard, side, 50, direction, Road(doc), dynamicLink);
             doc.RaiseCommandWillStart("CreateBusBay");
             var id = b.CreateBusBay("BusBay", doc.Database.LayerZero, "", "");
             ExtensionDictionaryHelper.SaveTo(id, b);
@@ -121,6 +121,16 @@ namespace BusBay.Tests
             Assert.Equal(10 - 3, Points(linked).Min(p => p.Y), 6);
             Assert.Equal(before, Points(unlinked));
             Assert.DoesNotContain(CivilDocumentIds(doc), id => Read(id, a => a.Name).StartsWith("Dummy"));
+        }
+
+        [Fact]
+        public void LinkedBusBay_OppositeDirection_RebuiltWithItsDirection()
+        {
+            var doc = Open();
+            var id = Create(doc, direction: Direction.OppositeDirection);
+            var before = Points(id);
+            MoveRoad(doc, 10);
+            Assert.All(Points(id).Zip(before, (p, q) => p.DistanceTo(q + new Vector3d(0, 10, 0))), d => Assert.Equal(0, d, 6));
         }
 
         private static ObjectId[] CivilDocumentIds(Document doc)

@@ -128,7 +128,7 @@ namespace BusBay.Model.Common
 
         /// <summary>
         /// Rebuilds a bay from its stored extension dictionary. The keys must match those written
-        /// when the bay was saved. Direction is not read here, so it stays at its default value.
+        /// when the bay was saved.
         /// </summary>
         public BusBayMain(AutoCAD.Extensions.DatabaseServices.ExtensionDictionary busbayData)
         {
@@ -145,6 +145,7 @@ namespace BusBay.Model.Common
             Bay.t = busbayData.Get<double>("t");
 
             Side = (Side)busbayData.Get<int>("Side");
+            Direction = (Direction)busbayData.Get<int>("Direction");
             DynamicLink = (YesNO)busbayData.Get<int>("DynamicLink");
             PickedStation = busbayData.Get<double>("PickedStation");
             AlignmentID = (AutoCAD.Extensions.DatabaseServices.ObjectId<Alignment>)busbayData.Get<ObjectId>("AlignmentID");

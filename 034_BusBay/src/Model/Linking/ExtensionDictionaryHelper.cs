@@ -23,6 +23,7 @@ namespace BusBay.Model.Linking
                     data.Set("b", bay.Bay.b);
                     data.Set("t", bay.Bay.t);
                     data.Set("Side", (int)bay.Side);
+                    data.Set("Direction", (int)bay.Direction);
                     data.Set("DynamicLink", (int)bay.DynamicLink);
                     data.Set("PickedStation", bay.PickedStation);
                     data.SetObjectId("AlignmentID", false, bay.AlignmentID);
