@@ -55,10 +55,11 @@ namespace VerificaNormativa
 
             if (m_ProfiloVel == null)       //vecchia versione che usa DesignSpeeds
             {
-                // Only speeds whose station falls inside the range are counted.
+                // A design speed holds from its station until the next one: the speeds whose station falls inside
+                // the range count, and so does the one in force at the start.
                 for (int i = 0; i <= m_Alignment.DesignSpeeds.Count - 1; i++)
                 {
-                    if (m_Alignment.DesignSpeeds[i].Station >= startStation & m_Alignment.DesignSpeeds[i].Station <= endStation) { if (m_Alignment.DesignSpeeds[i].Value > calcolaVelMax) { calcolaVelMax = m_Alignment.DesignSpeeds[i].Value; } }
+                    if (m_Alignment.DesignSpeeds[i].Station <= endStation & (i == m_Alignment.DesignSpeeds.Count - 1 || m_Alignment.DesignSpeeds[i + 1].Station > startStation)) { if (m_Alignment.DesignSpeeds[i].Value > calcolaVelMax) { calcolaVelMax = m_Alignment.DesignSpeeds[i].Value; } }
                 }
             }
             else    //nuova versione che usa il profilo delle velocità

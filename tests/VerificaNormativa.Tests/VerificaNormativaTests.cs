@@ -31,8 +31,8 @@ namespace VerificaNormativa.Tests
         private string[] prefilled;
 
         /// <summary>Adds an alignment to the active drawing: tangent, arc of the given radius (a quarter turn to the left),
-        /// tangent; the design speed is set at the start of each element.</summary>
-        private static ObjectId Alignment(double tangent, double radius, double speed, string name = "Asse principale", string criteria = null)
+        /// tangent; the design speed is set at the start of each element (or of the first only).</summary>
+        private static ObjectId Alignment(double tangent, double radius, double speed, string name = "Asse principale", string criteria = null, bool speedAtStartOnly = false)
         {
             var db = AcadApplication.DocumentManager.MdiActiveDocument.Database;
             using (var tr = db.TransactionManager.StartTransaction())
@@ -44,16 +44,16 @@ namespace VerificaNormativa.Tests
                 al.Entities.AddFixedLine(new Point3d(0, 0, 0), new Point3d(tangent, 0, 0));
                 al.Entities.AddFixedCurve(new Point3d(tangent, 0, 0), new Point3d(tangent + c, radius - c, 0), new Point3d(tangent + radius, radius, 0));
                 al.Entities.AddFixedLine(new Point3d(tangent + radius, radius, 0), new Point3d(tangent + radius, radius + tangent, 0));
-                foreach (AlignmentCurve e in al.Entities) al.DesignSpeeds.Add(e.StartStation, speed);
+                foreach (AlignmentCurve e in al.Entities.Cast<AlignmentCurve>().Take(speedAtStartOnly ? 1 : 3)) al.DesignSpeeds.Add(e.StartStation, speed);
                 tr.Commit();
                 return id;
             }
         }
 
-        private static ObjectId Drawing(double tangent, double radius, double speed, string criteria = null)
+        private static ObjectId Drawing(double tangent, double radius, double speed, string criteria = null, bool speedAtStartOnly = false)
         {
             AcadApplication.DocumentManager.Add("");
-            return Alignment(tangent, radius, speed, criteria: criteria);
+            return Alignment(tangent, radius, speed, criteria: criteria, speedAtStartOnly: speedAtStartOnly);
         }
 
         /// <summary>Loads the plug-in as the host does and runs the command. The road-type form gets these answers (none:
@@ -126,6 +126,17 @@ namespace VerificaNormativa.Tests
                 var xdata = ((Alignment)tr.GetObject(id, OpenMode.ForRead)).GetXDataForApplication("C3DCKIT").AsArray();
                 Assert.Equal(new object[] { "C3DCKIT", "T=" + CatC, "V=80" }, xdata.Select(v => v.Value).ToArray());
             }
+        }
+
+        [Fact]
+        public void OneDesignSpeedAtTheStart_HoldsForEveryElement()
+        {
+            Drawing(400, 150, 80, speedAtStartOnly: true);
+
+            var report = Run(CatC, "80");
+
+            Assert.Equal(2, report.Split(new[] { "Lunghezza MIN del rettifilo OK (maggiore di 90m a 80Km/h)" }, StringSplitOptions.None).Length - 1);
+            Assert.DoesNotContain("0Km/h)", report.Replace("80Km/h)", ""));
         }
 
         [Fact]
