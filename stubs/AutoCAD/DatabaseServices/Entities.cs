@@ -243,6 +243,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public HatchLoopTypes LoopType { get; set; }
         public BulgeVertexCollection Polyline { get; } = new BulgeVertexCollection();
         public bool IsPolyline => (LoopType & HatchLoopTypes.Polyline) != 0;
+        /// <summary>The edges of a loop that is no polyline; loops here are kept as polylines, so it stays empty.</summary>
+        public Autodesk.AutoCAD.Geometry.Curve2dCollection Curves { get; } = new Autodesk.AutoCAD.Geometry.Curve2dCollection();
     }
 
     public class BulgeVertex
@@ -303,6 +305,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var l = _loops[loopIndex];
             var loop = new HatchLoop((HatchLoopTypes)l.Type | HatchLoopTypes.Polyline);
             for (int i = 0; i < l.Points.Count; i++) loop.Polyline.Add(new BulgeVertex(l.Points[i], l.Bulges[i]));
+            // As in AutoCAD, a polyline loop ends on its first vertex, so a polyline built from it is closed.
+            if (l.Points.Count > 0 && !l.Points[0].IsEqualTo(l.Points[l.Points.Count - 1])) loop.Polyline.Add(new BulgeVertex(l.Points[0], 0));
             return loop;
         }
 
