@@ -63,6 +63,13 @@ namespace C3D.EmbankmentHatches
         }
 
         /// <summary>
+        /// The model on the active document: AutoCAD creates the class this way to run its showColorDlg command.
+        /// </summary>
+        public EditHatchDialogModel() : this(App.DocumentManager.MdiActiveDocument)
+        {
+        }
+
+        /// <summary>
         /// Rebuilds the model from the settings that SaveTo stored on a block reference, so the
         /// keys here must match those written there.
         /// </summary>

@@ -125,5 +125,23 @@ namespace C3D.EmbankmentHatches.Tests
 
             Assert.Equal(hatch, ModelSpace<BlockReference>(doc.Database).Single().ObjectId);
         }
+
+        [Fact]
+        public void ShowColorDlg_RunsInTheHostAndPrintsTheChosenColour()
+        {
+            var doc = Open();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                // the user takes the colour the Windows Forms dialog shows
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Visible).ToList())
+                        form.DialogResult = System.Windows.Forms.DialogResult.OK;
+                };
+                timer.Start();
+                host.Run("showColorDlg");
+            }
+            Assert.Matches(@"\d+--\d+--\d+", Editor.Output.ToString());
+        }
     }
 }
