@@ -91,7 +91,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public UnitsValue Units { get; set; }
         public string PathName { get; set; }
         [NonSerialized] private System.Drawing.Bitmap _previewIcon;
-        public System.Drawing.Bitmap PreviewIcon { get => _previewIcon; set => _previewIcon = value; }
+        /// <summary>No renderer draws the block here: a block's preview is a plain blank bitmap until one is set.</summary>
+        public System.Drawing.Bitmap PreviewIcon { get => _previewIcon ??= new System.Drawing.Bitmap(32, 32); set => _previewIcon = value; }
         /// <summary>Dynamic blocks are not kept by the stand-in, so there are no anonymous copies to bring up to date.</summary>
         public void UpdateAnonymousBlocks() { }
         public bool IsLayout => Name != null && (Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase));
