@@ -23,8 +23,8 @@ namespace C3D.RuleCheck.Tests
     // view; corridor on both, stations 0, 50, 100, lanes falling 1 % left and 2 % right ("Belag").
     // rules.csv: RAL EKL 3 at 70 (two alignment rules on, one off; crest radius; superelevation; inclination), more
     // categories, speeds and a second guideline.
-    // The command GuideLineCheckRoads stops under Mono at its WPF dialog (and its Settings at WPF's Mouse); the tests do
-    // what the dialog's model runs (PerformTests with the chosen category) and what its OK hands on (the HTML report).
+    // The command GuideLineCheckRoads stops under Mono at its WPF dialog; the tests fill its Settings as the dialog binds
+    // them and run what its OK hands on (the HTML report), and the checks the settings run.
     public class RuleCheckTests
     {
         private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -55,31 +55,34 @@ namespace C3D.RuleCheck.Tests
         [Fact]
         public void GuideLineCheckRoads_ChecksAllThreePlansAndWritesTheReport()
         {
-            Assert.ThrowsAny<Exception>(() => host.Run("GuideLineCheckRoads")); // stops at WPF under Mono
-            var category = Category();
-            var alignment = new List<Test>();
-            var profile = new List<Test>();
-            var crossSection = new List<Test>();
-            PerformTests.AlignmentTest(Alignment, category, alignment);
-            PerformTests.ProfileTest(Profile, Alignment, category, profile);
-            PerformTests.CrossSectionTest(Alignment, Corridor, Profile, category, crossSection);
+            // the command reads the shipped guideline table, then stops at its WPF dialog under Mono
+            var e = Assert.ThrowsAny<Exception>(() => host.Run("GuideLineCheckRoads"));
+            Assert.Contains("PresentationFramework", e.Message);
 
+            // the dialog's bindings: objects, the "..." button (another table), guideline, category, speed, a limit switched on
+            var settings = new Settings(null);
+            Assert.Contains("RAL", settings.AllGuidelines.Select(g => g.Name));
+            settings.MainAlignment = Alignment;
+            settings.ProfileID = Profile;
+            settings.Corridor = Corridor;
+            settings.InitializeSettings(Path.Combine(Dir, "rules.csv"));
+            settings.SelectedGuideline = settings.AllGuidelines.Single(g => g.Name == "RAL");
+            settings.CategoryName = "EKL 3";
+            settings.DesignSpeed = "70";
+            settings.AchseRuleSet.Single(r => r.Name == "MaximumArcRadius").Check = true;
+            settings.PerformTest(); // the results page
+
+            // OK: the report of what the dialog chose
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "_report.html");
-            new RuleCheckReport().CreateReport(new ReportContent
-            {
-                PathToSave = path, AlignmentName = CivilExplorer.GetAlignmentName(Alignment), ProfileName = CivilExplorer.GetProfileName(Profile),
-                CorridorName = CivilExplorer.GetCorrridorName(Corridor), SelectedGuideLine = "RAL", SelectedCategory = "EKL 3", SelectedDesignSpeed = "70",
-                AllAlignmentResults = alignment, AllProfileResults = profile, AllCrosssSectionResults = crossSection,
-                AchseRuleSet = category.Rules.Where(r => r.IsAlignmentTest()), GradientenRuleSet = category.Rules.Where(r => r.IsProfileTest()),
-                QuerschnittsRuleSet = category.Rules.Where(r => r.IsCorridorTest()),
-            });
+            settings.ExportPath = path;
+            new RuleCheckReport().CreateReport(settings.GetReportContent());
 
             var html = File.ReadAllText(path);
             foreach (var text in new[] { "<td>Achse 1</td>", "<td>Gradiente 1</td>", "<td>Korridor 1</td>", "<td>ID 1</td><td>0.00</td><td>L= 100m</td>", "<h3>MinimumArcRadius</h3>",
                 "<td>R= 100m</td>", "Abweichung: 66.67 %", "<h3>MinimumCrestRadius</h3>", "<td>HK= 1500m</td>", "<h3>MaximumInclination</h3>",
                 "<td>ID 0</td><td>0.00</td><td>q=1%</td><td>MainLeft</td>", "<td>ID 2</td><td>100.00</td><td>p= 2.83</td><td>MainRight</td><td>s= 2</td><td>q= -2</td>" })
                 Assert.Contains(text, html);
-            Assert.DoesNotContain("MaximumArcRadius</h3>", html);
+            Assert.Contains("MaximumArcRadius</h3>", html);
         }
 
         [Fact]

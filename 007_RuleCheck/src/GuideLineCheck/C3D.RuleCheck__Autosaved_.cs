@@ -109,7 +109,7 @@ namespace GuideLineCheck
             // previous one.
             Settings settings = new Settings(GuideLineCheckPaletteSet);
 
-            var dialogResult = AcApplication.ShowModalWindow(new RoadCheckDialog(settings));
+            var dialogResult = ShowDialog(settings);
             // ShowModalWindow returns bool?; only true leads to the report, while false or null
             // falls through to the palette.
             if (dialogResult == true)
@@ -132,6 +132,10 @@ namespace GuideLineCheck
                 GuideLineCheckPaletteSet = settings.GuideLineCheckPaletteSet;
             }
         }
+
+        // The dialog in a method of its own, so that the settings (objects, guideline table, checks) are read before
+        // the WPF window is named.
+        private static bool? ShowDialog(Settings settings) => AcApplication.ShowModalWindow(new RoadCheckDialog(settings));
 
         [RibbonButtonFromResource(typeof(Properties.Resources), TextKey = "DeleteLabels", ToolTipKey = "DeleteLabels", SmallImageKey = "Label_delete_16", Size = Autodesk.Windows.RibbonItemSize.Standard, Orientation = System.Windows.Controls.Orientation.Horizontal, InSlideOut = true)]
         [CommandMethod("DeleteGuideLineCheckLabels")]

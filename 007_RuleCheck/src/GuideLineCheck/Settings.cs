@@ -445,7 +445,7 @@ namespace GuideLineCheck
             // shows empty results rather than stale ones.
             if (this.MainAlignment.IsNull && this.ProfileID.IsNull && this.Corridor.IsNull) return;
 
-            Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
+            SetCursor(true);
 
             try
             {
@@ -473,12 +473,22 @@ namespace GuideLineCheck
 
             // This line is reached even when a check fails, because every exception is caught
             // above.
-            Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+            SetCursor(false);
             // The choices are saved after every run, so the next session restores the last
             // guideline, category, speed and object names.
             SaveValues();
 
         }
+
+        // WPF's wait cursor, in a method of its own: where WPF cannot be loaded (Mono) the checks run without it.
+        private static void SetCursor(bool wait)
+        {
+            try { SetWpfCursor(wait); }
+            catch (TypeLoadException) { }
+            catch (FileNotFoundException) { }
+        }
+
+        private static void SetWpfCursor(bool wait) => Mouse.OverrideCursor = wait ? System.Windows.Input.Cursors.Wait : System.Windows.Input.Cursors.Arrow;
 
         public void SetRuleSet()
         {
