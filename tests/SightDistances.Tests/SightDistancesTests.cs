@@ -70,7 +70,8 @@ public class SightDistancesTests
         Assert.All(model.SightDistancesForward.Rows, r => Assert.Equal(135, r.StoppingDistance));
         Assert.All(model.SightDistancesBackward.Rows, r => Assert.Equal(150, r.StoppingDistance));
 
-        // OK hands the model on to the band creation.
+        // The dialog's gap box; OK hands the model on to the band creation.
+        model.StyleGap = 10;
         var bands = (SightBands)FormatterServices.GetUninitializedObject(typeof(SightBands));
         typeof(SightBands).GetField("_dialogData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bands, model);
         typeof(SightBands).GetField("_scale", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bands, 1d);
@@ -81,7 +82,7 @@ public class SightDistancesTests
             var pv = (ProfileView)ta.GetObject(Id(db, 0x102), OpenMode.ForRead);
             var band = pv.Bands.GetBottomBandItems().Single();
             Assert.Equal(Id(db, 0x103), band.BandStyleId);
-            Assert.Equal(0.025, band.Gap, 6);
+            Assert.Equal(0.010, band.Gap, 6);
             var bt = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead);
             var btr = (BlockTableRecord)ta.GetObject(bt[model.NameBand], OpenMode.ForRead);
             var entities = btr.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).ToList();
@@ -90,7 +91,7 @@ public class SightDistancesTests
             Assert.Contains(entities.OfType<MText>(), t => t.Contents == "200 m");
             var reference = btr.GetBlockReferenceIds(true, false).Cast<ObjectId>().Select(id => (BlockReference)ta.GetObject(id, OpenMode.ForRead)).Single();
             // Below the view by the band height and its gap.
-            Assert.Equal(-200 - 40.025, reference.Position.Y, 6);
+            Assert.Equal(-200 - 40.010, reference.Position.Y, 6);
         }
     }
 
