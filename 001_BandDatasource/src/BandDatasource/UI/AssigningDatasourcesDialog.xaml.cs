@@ -1,8 +1,10 @@
+using System.Linq;
 using System.Windows.Input;
 
 using AutoCAD.Extensions.UI.Dialogs;
 
 using BandDatasource.Model;
+using BandDatasource.ViewModels;
 
 namespace BandDatasource.UI
 {
@@ -14,6 +16,31 @@ namespace BandDatasource.UI
         {
             InitializeComponent();
             DataContext = model;
+            // The list offers AllProfileViews and marks the model's SelectedProfileViews in it, also picked or restored ones.
+            model.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(model.SelectedProfileViews) || e.PropertyName == nameof(model.AllProfileViews))
+                    MarkSelectedProfileViews();
+            };
+            Loaded += (s, e) => MarkSelectedProfileViews();
+        }
+
+        private bool _marking;
+
+        private void MarkSelectedProfileViews()
+        {
+            _marking = true;
+            ProfileViewList.SelectedItems.Clear();
+            foreach (var item in DialogData.AllProfileViews ?? new object[0])
+                if (DialogData.SelectedProfileViews != null && DialogData.SelectedProfileViews.Contains(item))
+                    ProfileViewList.SelectedItems.Add(item);
+            _marking = false;
+        }
+
+        private void ProfileViewList_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (!_marking)
+                DialogData.SelectedProfileViews = ProfileViewList.SelectedItems.Cast<ProfileViewItem>().ToList();
         }
 
         /// <summary>
