@@ -21,6 +21,11 @@ namespace RoadSegmentation.UI
             InitializeComponent();
             DataContext = settings;
             _setting = settings;
+            // The checked regions are the settings' selected regions; the saved ones start checked.
+            foreach (var region in settings.RegionNames ?? Enumerable.Empty<RegionName>())
+                if (settings.SelectedRegionsNamesList != null && settings.SelectedRegionsNamesList.Contains(region.Name))
+                    _combo.SelectedItems.Add(region);
+            _combo.SelectedItems.CollectionChanged += (s, e) => _setting.SelectedRegionsNames = _combo.SelectedItems.ToList();
         }
 
         private void BrowseVolumeFile(object sender, RoutedEventArgs e)
