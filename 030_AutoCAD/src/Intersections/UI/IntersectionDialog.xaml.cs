@@ -74,6 +74,11 @@ namespace Intersections.UI
         /// SelectionChanged bubbles up from the ComboBoxes inside the pages. The Source type check
         /// lets only the TabControl's own page changes through.
         /// </summary>
+        // The output layer and terrain of the drop islands' feature lines (the settings hold plain ids).
+        private void Layer_SelectionChanged(object sender, SelectionChangedEventArgs e) => _settings.layerID = comboboxlayers.SelectedItem is AutoCAD.Extensions.DatabaseServices.ObjectId<LayerTableRecord> id ? id : ObjectId.Null;
+
+        private void Surface_SelectionChanged(object sender, SelectionChangedEventArgs e) => _settings.SurfaceID = DGM_Auswahl.SelectedItem is AutoCAD.Extensions.DatabaseServices.ObjectId<Autodesk.Civil.DatabaseServices.Surface> id ? id : ObjectId.Null;
+
         private void tabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if ((sender as TabControl).SelectedItem == null || e.Source.GetType() != typeof(TabControl)) return;
