@@ -68,6 +68,14 @@ namespace Intersections.Tests
             var doc = Open();
             Assert.Contains("CreateDropsAndTriangle", host.Commands);
             var s = Selected(widening: true);
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                // the output tab's layer box
+                var layer = new LayerTableRecord { Name = "Inseln" };
+                s.layerID = ((LayerTable)ta.GetObject(doc.Database.LayerTableId, OpenMode.ForWrite)).Add(layer);
+                ta.AddNewlyCreatedDBObject(layer, true);
+                ta.Commit();
+            }
             Assert.Equal(new[] { "100", "103", "101", "102" }, new[] { s.MainAlignment, s.SecondaryAlignment, s.LeftOffsetAlignment, s.RightOffsetAlignment }.Select(i => i.Handle.ToString()));
 
             doc.RaiseCommandWillStart("CreateDropsAndTriangle");
@@ -90,6 +98,7 @@ namespace Intersections.Tests
             Assert.Contains(points, p => p.X < 0);
             Assert.Contains(points, p => p.X > 0);
             Assert.Equal("SmallDrop", doc.Database.Wrap(ta => Intersections.Model.ExtendedData.DropData.Kind(ta, drop)));
+            Assert.Equal(s.layerID, Read(drop, f => f.LayerId));
         }
 
         [Fact]
