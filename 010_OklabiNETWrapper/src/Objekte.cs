@@ -26,9 +26,17 @@ namespace Oklabi.NET.Wrapper
         public HashSet<Boeschungskantenabschnitt> hat_Unterkante { get; set; } = new HashSet<Boeschungskantenabschnitt>();
     }
 
-    public class Baum : OkstraObject
+    /// <summary>The geometry of an object that may be a point, a line or an area.</summary>
+    public class Multigeometrie
     {
         public GeoPunkt Punktgeometrie { get; set; }
+        public GeoLinie Liniengeometrie { get; set; }
+        public GeoFlaeche Flaechengeometrie { get; set; }
+    }
+
+    public class Baum : OkstraObject
+    {
+        public Multigeometrie Multigeometrie { get; set; }
         [KeyTable("Baumgattung")]
         public string Baumgattung { get; set; }
         public double Kronendurchmesser { get; set; }

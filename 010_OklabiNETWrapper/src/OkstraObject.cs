@@ -12,6 +12,21 @@ namespace Oklabi.NET.Wrapper
         internal string Id { get; set; }
     }
 
+    /// <summary>
+    /// A relation whose other side is the named property of the object referred to; both sides are
+    /// kept filled when a data set is written or read.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    internal class InversAttribute : Attribute
+    {
+        public string Property { get; }
+
+        public InversAttribute(string property) => Property = property;
+    }
+}
+
+namespace Oklabi.NET
+{
     /// <summary>Marks a property as an OKSTRA attribute or relation (of every schema version unless named).</summary>
     [AttributeUsage(AttributeTargets.Property)]
     public class OkstraVersionAttribute : Attribute
@@ -28,17 +43,5 @@ namespace Oklabi.NET.Wrapper
         public string Table { get; }
 
         public KeyTableAttribute(string table) => Table = table;
-    }
-
-    /// <summary>
-    /// A relation whose other side is the named property of the object referred to; both sides are
-    /// kept filled when a data set is written or read.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
-    internal class InversAttribute : Attribute
-    {
-        public string Property { get; }
-
-        public InversAttribute(string property) => Property = property;
     }
 }

@@ -83,7 +83,7 @@ namespace Oklabi.NET.Wrapper
             => GetTable("Baumgattung", version).Select(e => new BaumGattung { Key = e.Key, GermanName = e.Value });
     }
 }
-namespace Oklabi.NET
+namespace Oklabi.NET.Wrapper
 {
     public static class OkstraVersion
     {

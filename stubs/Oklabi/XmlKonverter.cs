@@ -54,7 +54,19 @@ namespace Oklabi_NET
             {
                 var element = new XElement(ok + objekt.Klasse, new XAttribute(OkstraXml.Gml + "id", objekt.Id));
                 foreach (var a in objekt.Attribute)
-                    element.Add(new XElement(ok + a.Key, a.Value is Geometrie g ? Gml(g, stellen) : (object)a.Value));
+                {
+                    // "Owner/Name" is the value Name within the value Owner.
+                    var parent = element;
+                    var path = a.Key.Split('/');
+                    for (int i = 0; i < path.Length - 1; i++)
+                    {
+                        var inner = parent.Element(ok + path[i]);
+                        if (inner == null)
+                            parent.Add(inner = new XElement(ok + path[i]));
+                        parent = inner;
+                    }
+                    parent.Add(new XElement(ok + path[path.Length - 1], a.Value is Geometrie g ? Gml(g, stellen) : (object)a.Value));
+                }
                 foreach (var r in objekt.Relationen)
                     element.Add(new XElement(ok + r.Key, new XAttribute(OkstraXml.XLink + "href", "#" + r.Value)));
                 wurzel.Add(new XElement(ok + "Objekt", element));
@@ -121,22 +133,31 @@ namespace Oklabi_NET
             foreach (var element in wurzel.Elements().Where(e => e.Name.LocalName == "Objekt").SelectMany(e => e.Elements()))
             {
                 var objekt = new Objekt { Klasse = element.Name.LocalName, Id = (string)element.Attribute(OkstraXml.Gml + "id") };
-                foreach (var kind in element.Elements())
-                {
-                    var href = (string)kind.Attribute(OkstraXml.XLink + "href");
-                    if (href != null)
-                        objekt.Relationen.Add(new KeyValuePair<string, string>(kind.Name.LocalName, href.TrimStart('#')));
-                    else if (kind.HasElements)
-                        objekt.Attribute.Add(new KeyValuePair<string, object>(kind.Name.LocalName, Geometrie(kind.Elements().First())));
-                    else
-                        objekt.Attribute.Add(new KeyValuePair<string, object>(kind.Name.LocalName, kind.Value));
-                }
+                LiesWerte(objekt, element, "");
                 bestand.FuegeHinzu(objekt);
             }
             return bestand;
         }
 
         public void Vernichte() { }
+
+        /// <summary>The values of an element: references, geometry (GML), texts, and values of values ("Owner/Name").</summary>
+        private static void LiesWerte(Objekt objekt, XElement element, string praefix)
+        {
+            foreach (var kind in element.Elements())
+            {
+                var name = praefix + kind.Name.LocalName;
+                var href = (string)kind.Attribute(OkstraXml.XLink + "href");
+                if (href != null)
+                    objekt.Relationen.Add(new KeyValuePair<string, string>(name, href.TrimStart('#')));
+                else if (kind.HasElements && kind.Elements().First().Name.Namespace == OkstraXml.Gml)
+                    objekt.Attribute.Add(new KeyValuePair<string, object>(name, Geometrie(kind.Elements().First())));
+                else if (kind.HasElements)
+                    LiesWerte(objekt, kind, name + "/");
+                else
+                    objekt.Attribute.Add(new KeyValuePair<string, object>(name, kind.Value));
+            }
+        }
 
         private static List<GeoPunkt> Punkte(XElement liste)
         {

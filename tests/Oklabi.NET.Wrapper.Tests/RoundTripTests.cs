@@ -27,7 +27,7 @@ namespace Oklabi.NET.Wrapper.Tests
         {
             var read = Read(Small, out var service);
             Assert.Equal("Bayern", service.BundesLand);
-            Assert.Equal(4, read.Count); // the unknown class is not read
+            Assert.Equal(5, read.Count); // the unknown class is not read
 
             // Written again with the wrapper's database and read back.
             var db = new Database(OkstraVersion.Parse("2.022"), FblVersion.Erzeuge(1, 2, "Bayern"));
@@ -57,6 +57,10 @@ namespace Oklabi.NET.Wrapper.Tests
                 Assert.Equal(17.071, bogen.GibZentrum().X(), 3); // written with 3 decimals (the default precision)
                 Assert.Equal(0, linie.GibAnfangsPunkt().X());
                 Assert.Equal(10, linie.GibEndPunkt().Y(), 6);
+
+                var baum = objects.OfType<Baum>().Single();
+                Assert.Equal("TILIA", baum.Baumgattung);
+                Assert.Equal(6, baum.Multigeometrie.Punktgeometrie.Y());
             }
         }
 

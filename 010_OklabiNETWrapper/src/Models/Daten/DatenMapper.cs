@@ -29,18 +29,29 @@ namespace Oklabi.NET.Wrapper.Models.Daten
             foreach (var o in objects)
             {
                 var record = new Objekt { Klasse = o.GetType().Name, Id = o.Id };
-                foreach (var property in o.GetType().GetProperties())
+                AddValues(record, o, "", ids);
+                bestand.FuegeHinzu(record);
+            }
+            return bestand;
+        }
+
+        /// <summary>The values of an object (or of a value it holds, e.g. a Multigeometrie, named "Owner/Name").</summary>
+        private static void AddValues(Objekt record, object o, string prefix, HashSet<OkstraObject> ids)
+        {
+                foreach (var p in o.GetType().GetProperties())
                 {
+                    var property = p;
                     var value = property.GetValue(o);
                     if (value == null)
                         continue;
+                    var name = prefix + property.Name;
                     if (value is OkstraObject target)
                     {
                         if (ids.Contains(target))
-                            record.Relationen.Add(new KeyValuePair<string, string>(property.Name, target.Id));
+                            record.Relationen.Add(new KeyValuePair<string, string>(name, target.Id));
                     }
                     else if (value is Geometrie geometrie)
-                        record.Attribute.Add(new KeyValuePair<string, object>(property.Name, geometrie));
+                        record.Attribute.Add(new KeyValuePair<string, object>(name, geometrie));
                     else if (value is IEnumerable list && !(value is string))
                     {
                         foreach (var item in list)
@@ -48,19 +59,22 @@ namespace Oklabi.NET.Wrapper.Models.Daten
                             if (item is OkstraObject t)
                             {
                                 if (ids.Contains(t))
-                                    record.Relationen.Add(new KeyValuePair<string, string>(property.Name, t.Id));
+                                    record.Relationen.Add(new KeyValuePair<string, string>(name, t.Id));
                             }
                             else if (item != null)
-                                record.Attribute.Add(new KeyValuePair<string, object>(property.Name, OkstraValue.ToText(item)));
+                                record.Attribute.Add(new KeyValuePair<string, object>(name, OkstraValue.ToText(item)));
                         }
                     }
+                    else if (IsComposite(property.PropertyType))
+                        AddValues(record, value, name + "/", ids);
                     else
-                        record.Attribute.Add(new KeyValuePair<string, object>(property.Name, OkstraValue.ToText(value)));
+                        record.Attribute.Add(new KeyValuePair<string, object>(name, OkstraValue.ToText(value)));
                 }
-                bestand.FuegeHinzu(record);
-            }
-            return bestand;
         }
+
+        private static bool IsComposite(Type type)
+            => type.IsClass && type != typeof(string) && !typeof(Geometrie).IsAssignableFrom(type) && type != typeof(Datum)
+               && !typeof(OkstraObject).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type);
 
         public static HashSet<OkstraObject> FromDatenbestand(Datenbestand bestand)
         {
@@ -75,18 +89,29 @@ namespace Oklabi.NET.Wrapper.Models.Daten
                 byId[record.Id] = o;
                 foreach (var attribute in record.Attribute)
                 {
-                    var property = type.GetProperty(attribute.Key);
+                    // A value of a value the object holds: "Owner/Name".
+                    object owner = o;
+                    var path = attribute.Key.Split('/');
+                    for (int i = 0; i < path.Length - 1 && owner != null; i++)
+                    {
+                        var holder = owner.GetType().GetProperty(path[i]);
+                        if (holder == null || !IsComposite(holder.PropertyType)) { owner = null; break; }
+                        var inner = holder.GetValue(owner) ?? Activator.CreateInstance(holder.PropertyType);
+                        holder.SetValue(owner, inner);
+                        owner = inner;
+                    }
+                    var property = owner?.GetType().GetProperty(path[path.Length - 1]);
                     if (property == null)
                         continue;
                     if (attribute.Value is Geometrie geometrie)
                     {
                         if (property.PropertyType.IsInstanceOfType(geometrie))
-                            property.SetValue(o, geometrie);
+                            property.SetValue(owner, geometrie);
                     }
                     else if (ElementType(property.PropertyType) is Type element)
-                        Add(Collection(o, property), OkstraValue.FromText((string)attribute.Value, element));
+                        Add(Collection(owner, property), OkstraValue.FromText((string)attribute.Value, element));
                     else
-                        property.SetValue(o, OkstraValue.FromText((string)attribute.Value, property.PropertyType));
+                        property.SetValue(owner, OkstraValue.FromText((string)attribute.Value, property.PropertyType));
                 }
             }
             foreach (var record in bestand.Objekte.Where(r => byId.ContainsKey(r.Id)))
