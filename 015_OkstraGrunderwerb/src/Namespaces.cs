@@ -2,6 +2,5 @@
 namespace Grunderwerb.Datatypes { }
 namespace Grunderwerb.Enums { }
 namespace SharedCode.AutoCAD.RuleChecker { }
-namespace Oklabi.NET { }
 namespace C3D.AutoCAD.EditorInput { }
 namespace C3D.AutoCAD.EditorInput.Selection { }

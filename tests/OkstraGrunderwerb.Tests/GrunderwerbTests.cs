@@ -200,5 +200,27 @@ namespace OkstraGrunderwerb.Tests
         {
             Assert.Contains("Es wurde keine Hilfe gefunden.", Run("grunderwerbhelp"));
         }
+
+        [Fact]
+        public void Grunderwerb_OkstraExport_WritesEachPartWithItsKindParcelAndLabelNumber()
+        {
+            var settings = NewSettings();
+            settings.ExportOkstra = true;
+            var parcels = Grunderwerb(settings);
+            // what CreateGrunderwerb runs when the OKSTRA export is chosen
+            new OkstraExport.Create(settings.SelectedState, new FileInfo(settings.ExportPath), parcels, settings.SelectedFlurstueckLayer, settings.IsSAGis);
+
+            var service = new Oklabi.NET.Wrapper.ImportService();
+            var objects = service.Read(new FileInfo(Path.Combine(dir, "grunderwerb_okstra.xml")), "2.022");
+            service.DisposeOkstraService();
+            Assert.Equal("Bayern", service.BundesLand);
+            var areas = objects.OfType<Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte.allgemeines_Flaechenobjekt>().ToList();
+            Assert.Equal(new[] { "B", "E", "RE", "V" }, areas.Select(a => a.fachliche_Bedeutung).OrderBy(k => k));
+            string Info(Oklabi.NET.Wrapper.OkstraObject o, string name)
+                => objects.OfType<Oklabi.NET.Wrapper.Kommunikationsobjekt>().Single(k => k.zu_OKSTRA_Objekt.Contains(o) && k.Beschreibung == name).Status;
+            var v = areas.Single(a => a.fachliche_Bedeutung == "V");
+            Assert.Equal(("AX_FLURSTUECK (ALKIS): 091234001000123", "1.1.2", "500"), (Info(v, "Flurstueck"), Info(v, "Grunderwerbsnummer"), Info(v, "Flaeche")));
+            Assert.Equal(5, v.Flaechengeometrie.GibKomponenten().OfType<Oklabi_NET.GeoLinie>().Single().GibPunkte().Count);
+        }
     }
 }
