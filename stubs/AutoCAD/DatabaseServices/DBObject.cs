@@ -69,6 +69,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public void DowngradeOpen() { }
+        public void UpgradeFromNotify() => UpgradeOpen();
+        public void DowngradeToNotify(bool wasWritable) { }
         public void Close() { }
         public void Cancel() { }
 

@@ -38,6 +38,7 @@ namespace Autodesk.Civil.ApplicationServices
         public ObjectIdCollection GetPressurePipeNetworkIds() => CivilDb.Ids<PressurePipeNetwork>(Database);
         public CorridorCollection CorridorCollection => new CorridorCollection(Database);
         public AssemblyCollection AssemblyCollection => new AssemblyCollection(Database);
+        public SubassemblyCollection SubassemblyCollection => new SubassemblyCollection(Database);
         public PointGroupCollection PointGroups => new PointGroupCollection(Database);
         public StylesRoot Styles => new StylesRoot(Database);
         public SettingsRoot Settings => new SettingsRoot(Database);

@@ -323,7 +323,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
-    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3 }
+    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3, All = 4 }
 
     /// <summary>One target of a subassembly in a region: the objects it targets.</summary>
     public class SubassemblyTargetInfo
@@ -385,7 +385,7 @@ namespace Autodesk.Civil.DatabaseServices
         private string _description = string.Empty;
         public Assembly() { }
         internal Assembly(AssemblyType type, Point3d location, ObjectId codeSetStyleId) { _assemblyType = type; _location = location; _codeSetStyle = codeSetStyleId; }
-        public Point3d Location => _location;
+        public Point3d Location { get => _location; set { AssertWriteEnabled(); _location = value; } }
         public AssemblyType Type => _assemblyType;
         public ObjectId CodeSetStyleId => _codeSetStyle;
         public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
@@ -587,10 +587,10 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId NetworkId => _network;
         public string NetworkName => ((PressurePipeNetwork)_network.GetObject(OpenMode.ForRead)).Name;
         public PressurePartType PartType => _partType;
-        public IList<PartDataField> PartData => _partData;
+        public PressureNetworkPartData PartData => new PressureNetworkPartData(_partData);
     }
 
-    public class PressurePipe : PressurePart
+    public partial class PressurePipe : PressurePart
     {
         private Point3d _startPoint, _endPoint;
         private double _outerDiameter, _innerDiameter;

@@ -12,7 +12,7 @@ namespace Autodesk.Civil.DatabaseServices
 {
     public enum PartType { Undefined, Pipe, Conduit, Wire, Channel, StructGeneral, StructEquipment, StructNull, StructJunction, StructInletOutlet }
 
-    public enum PartContextType { Undefined, H, OD, ID, L, H1, A, W, B, W1, B1, V, RinF, Di }
+    public enum PartContextType { Undefined, H, OD, ID, L, H1, A, W, B, W1, B1, V, RinF, Di, Material, PipeInnerDiameter, PipeInnerHeight, PipeInnerWidth }
 
     public enum PipeSubEntityType { Straight, Arc }
 

@@ -58,6 +58,7 @@ namespace Autodesk.Civil.DatabaseServices
     {
         internal PressurePartConnection(ObjectId connectedId) { ConnectedId = connectedId; }
         public ObjectId ConnectedId { get; }
+        public Autodesk.AutoCAD.Geometry.Point3d Position { get; internal set; }
     }
 
     public class PressureFitting : PressurePart

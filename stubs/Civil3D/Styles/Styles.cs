@@ -42,6 +42,8 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public string Layer { get; set; } = "0";
         public bool Visible { get; set; } = true;
         public Autodesk.AutoCAD.Colors.Color Color { get; set; } = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByLayer, 256);
+        public string Linetype { get; set; } = "ByLayer";
+        public Autodesk.AutoCAD.DatabaseServices.LineWeight Lineweight { get; set; } = Autodesk.AutoCAD.DatabaseServices.LineWeight.ByLayer;
     }
 
     public enum SuperelevationDataDisplayStyleType { BandBorder = 0, TitleBorder = 1, LeftLabels = 2, RightLabels = 3 }

@@ -974,8 +974,8 @@ namespace TELNERIO.StructureSketch
             Circle kreis1 = CreateCircle(center1, radius1, "0");
             Circle kreis2 = CreateCircle(center2, radius2, "0");
             Point3dCollection points = new Point3dCollection();
-            System.IntPtr iptr = 0;
-            System.IntPtr iptr1 = 0;
+            System.IntPtr iptr = System.IntPtr.Zero;
+            System.IntPtr iptr1 = System.IntPtr.Zero;
             // For two circles, ExtendBoth has no effect. The collection holds zero, one or two
             // points.
             kreis1.IntersectWith(kreis2, Autodesk.AutoCAD.DatabaseServices.Intersect.ExtendBoth, points, iptr, iptr1);
@@ -1372,8 +1372,8 @@ namespace TELNERIO.StructureSketch
             Line pr = AutoCADFunctions.GetParallele(start, point2, radius, target);
 
             Autodesk.AutoCAD.Geometry.Point3dCollection ppt = new Autodesk.AutoCAD.Geometry.Point3dCollection();
-            System.IntPtr iptr = 0;
-            System.IntPtr iptr1 = 0;
+            System.IntPtr iptr = System.IntPtr.Zero;
+            System.IntPtr iptr1 = System.IntPtr.Zero;
 
             // The offset lines are extended both ways, so their crossing is found even beyond
             // their ends. Parallel legs give no crossing.

@@ -1744,8 +1744,8 @@ namespace TELNERIO.StructureSketch
 			}
 
 			Point3dCollection lPoints = new Point3dCollection();
-			IntPtr lpPointer = 0;
-			IntPtr lpPointer1 = 0;
+			IntPtr lpPointer = IntPtr.Zero;
+			IntPtr lpPointer1 = IntPtr.Zero;
 
 			// Only the first intersection point is returned. With ExtendBoth it can lie on an
 			// extension of either entity.
@@ -1790,8 +1790,8 @@ namespace TELNERIO.StructureSketch
 			}
 
 			Point3dCollection lPoints = new Point3dCollection();
-			IntPtr lpPointer = 0;
-			IntPtr lpPointer1 = 0;
+			IntPtr lpPointer = IntPtr.Zero;
+			IntPtr lpPointer1 = IntPtr.Zero;
 			entity1.IntersectWith(line, intersecttyp, lPoints, lpPointer, lpPointer1);
 
 			AutoCADFunctions.Delete_Entity(entity1);
@@ -1827,8 +1827,8 @@ namespace TELNERIO.StructureSketch
 			}
 
 			Point3dCollection lPoints = new Point3dCollection();
-			IntPtr lpPointer = 0;
-			IntPtr lpPointer1 = 0;
+			IntPtr lpPointer = IntPtr.Zero;
+			IntPtr lpPointer1 = IntPtr.Zero;
 			entity1.IntersectWith(line, Intersect.ExtendBoth, lPoints, lpPointer, lpPointer1);
 
 			AutoCADFunctions.Delete_Entity(entity1);
@@ -2025,8 +2025,8 @@ namespace TELNERIO.StructureSketch
 							}
 
 							Point3dCollection lPoints = new Point3dCollection();
-							IntPtr lpPointer = 0;
-							IntPtr lpPointer1 = 0;
+							IntPtr lpPointer = IntPtr.Zero;
+							IntPtr lpPointer1 = IntPtr.Zero;
 							entity11.IntersectWith(entity22, Intersect.ExtendBoth, lPoints, lpPointer, lpPointer1);
 							// The outer helper entity entity11 is deleted here, but it is then
 							// used again in the following inner iterations. The try/catch around

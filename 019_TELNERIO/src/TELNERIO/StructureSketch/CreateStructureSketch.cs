@@ -16,6 +16,7 @@ using Autodesk.Civil.Settings;
 using TELNERIO.StructureSketch.Properties;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
+using Profile = AutoCAD.Extensions.UI.Runtime.Profile;
 
 namespace TELNERIO.StructureSketch
 {
@@ -538,11 +539,11 @@ namespace TELNERIO.StructureSketch
                     if ((Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaLeft) ||
                         (Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaAll))
                         dBugdetT = Settings.Default.TitleBlockVertical;
-                    if ((Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaBottom) ||
+                    if ((Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaTop) ||
                         (Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaAll))
                         dBugdetK = Settings.Default.TitleBlockHorizontal;
                     double      dBugdetLeftB = 0;
-                    if ((Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaBottom) ||
+                    if ((Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaTop) ||
                         (Settings.Default.FlaecheohneZeichnen == AreaWithout.AreaAll))
                         if (Settings.Default.TitleBlockPosition == TitleBlockPosition.LinksUnten)
                             dBugdetLeftB = Settings.Default.TitleBlockHorizontal;
@@ -959,7 +960,7 @@ namespace TELNERIO.StructureSketch
                 foreach (Entity l in lOuterEntityList)
                 {
                     Point3dCollection acPointCol = new Point3dCollection();
-                    l.IntersectWith(acLine, Intersect.ExtendArgument, acPointCol, new nint(0), new nint(0));
+                    l.IntersectWith(acLine, Intersect.ExtendArgument, acPointCol, IntPtr.Zero, IntPtr.Zero);
                     if (acPointCol.Count > 0)
                         foreach (Point3d p in acPointCol)
                         {
@@ -981,7 +982,7 @@ namespace TELNERIO.StructureSketch
         {
             // The angle dimension measures from the reference direction m_dAngleOut to the pipe
             // direction. The arc point sits 0.1 rad to one side of the reference, or to the other
-            // side for the Zickzack angle type.
+            // side for the Gon angle type.
             double angle2 = MathFunctions.NormAngle(dAngle);
             double angle3 = MathFunctions.NormAngle(m_dAngleOut);
             double length = m_dOutLenghtArrow + ((m_iCountDraw + 1) * 0.5);
@@ -992,7 +993,7 @@ namespace TELNERIO.StructureSketch
             Point3d xLine1 = new Point3d(m_oCenter.X + (Math.Cos(angle2) * laenge), m_oCenter.Y + (Math.Sin(angle2) * laenge), 0);
             Point3d xLine2 = new Point3d(m_oCenter.X + (Math.Cos(angle3) * laenge), m_oCenter.Y + (Math.Sin(angle3) * laenge), 0);
             Point3d arcPoint = new Point3d(m_oCenter.X + (Math.Cos(angle3 + 0.1) * length), m_oCenter.Y + (Math.Sin(angle3 + 0.1) * length), 0);
-            if (Settings.Default.AngleTyp == AngleTyp.Zickzack) arcPoint = new Point3d(m_oCenter.X + (Math.Cos(angle3 - 0.1) * length), m_oCenter.Y + (Math.Sin(angle3 - 0.1) * length), 0);
+            if (Settings.Default.AngleTyp == AngleType.Gon) arcPoint = new Point3d(m_oCenter.X + (Math.Cos(angle3 - 0.1) * length), m_oCenter.Y + (Math.Sin(angle3 - 0.1) * length), 0);
             // On the left half, the two extension points are swapped so the dimension text keeps
             // the same reading direction.
             if (arcPoint.X < m_oCenter.X)
@@ -1033,7 +1034,7 @@ namespace TELNERIO.StructureSketch
             dim.Dimaunit = 0;
             // Dimaunit 2 shows angles in grads for Zickzack, and 0 shows decimal degrees
             // otherwise.
-            if (Settings.Default.AngleTyp == AngleTyp.Zickzack) dim.Dimaunit = 2;
+            if (Settings.Default.AngleTyp == AngleType.Gon) dim.Dimaunit = 2;
             dim.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(dim);
             _acttransaction.AddNewlyCreatedDBObject(dim, true);

@@ -14,7 +14,7 @@ using Autodesk.Civil.Settings;
 
 namespace TELNERIO.StructureSketch
 {
-    public class DialogData : INotifyPropertyChanged
+    public partial class DialogData : INotifyPropertyChanged
     {
         private CreateStructureSketch m_oCreateStructureSketch;
         public double m_Unitfactor = 10.0; // m:100

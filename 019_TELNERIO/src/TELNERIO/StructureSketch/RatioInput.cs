@@ -8,7 +8,7 @@ public class RatioInput : NumberBox
     protected override bool TryParse(string text, out double value)
     {
         // A ratio such as "1:50" or "1 : 50" is split on colons and spaces; "1:50" gives 0.02.
-        if (text.Contains(':'))
+        if (text.Contains(":"))
         {
             var parts = text.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length >= 2 &&

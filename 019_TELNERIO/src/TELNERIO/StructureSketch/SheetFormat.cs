@@ -1,4 +1,4 @@
-using TELNERIO.Common.UI.Utilities;
+using JalveTo.WPF.Utilities;
 using System.Resources;
 
 namespace TELNERIO.StructureSketch

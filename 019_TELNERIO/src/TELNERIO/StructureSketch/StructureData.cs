@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.ApplicationServices;
-using TELNERIO.StructureSketch.Resources;
 
 namespace TELNERIO.StructureSketch
 {

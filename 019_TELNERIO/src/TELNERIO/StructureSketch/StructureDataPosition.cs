@@ -8,10 +8,10 @@ namespace TELNERIO.StructureSketch
     public enum StructureDataPosition
     {
         [DescriptionFromResource(typeof(Properties.Resources), nameof(Properties.Resources.LinksOben))]
-        LinksOben,
+        ObenLinks,
         [DescriptionFromResource(typeof(Properties.Resources), nameof(Properties.Resources.ObenMittig))]
         ObenMittig,
         [DescriptionFromResource(typeof(Properties.Resources), nameof(Properties.Resources.RechtsOben))]
-        RechtsOben,
+        ObenRechts,
     }
 }

@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.Runtime;
 using AutoCAD.Extensions.ApplicationServices;
 using AutoCAD.Extensions.UI.Runtime;
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using TELNERIO.StructureSketch.Resources;
 
 namespace TELNERIO.StructureSketch
 {
