@@ -1585,8 +1585,7 @@ namespace TELNERIO.StructureSketch
                         if (m_iActCountRow < m_iCountRow)
                         {
                             m_oPosition = new Point3d(m_oPositionStart.X + _xmove * (m_oRasterHorizontalStructure / m_oDialogData.m_Unitfactor) * _drawingScale, m_oPositionStart.Y, 0);
-                            // This row step adds _ymove, not _xmove, to the X of m_rActPos.
-                            m_rActPos   = new Point3d(m_rActPos.X + _ymove * m_oRasterHorizontalStructure, m_rActPos.Y, 0);
+                            m_rActPos   = new Point3d(m_rActPos.X + _xmove * m_oRasterHorizontalStructure, m_rActPos.Y, 0);
                             m_oPositionStart = new Point3d(m_oPosition.X, m_oPosition.Y, 0);
                             m_iActCountColumn = 0;
                         }

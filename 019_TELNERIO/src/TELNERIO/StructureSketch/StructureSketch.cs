@@ -63,9 +63,9 @@ namespace TELNERIO.StructureSketch
         [CommandMethod("StructureDetailsMoveLabel")]
         public void AttributeVerschieben()
         {
-            // As with the sketch command, constructing MoveStructureText starts the drag session
+            // As with the sketch command, the drag session (MoveStructureText.AllAttributeMove) runs
             // inside the document's exception handling.
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.HandleException(() => new MoveStructureText());
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.HandleException(() => new MoveStructureText().AllAttributeMove());
         }
     }
 
