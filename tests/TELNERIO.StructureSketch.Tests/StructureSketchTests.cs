@@ -158,8 +158,6 @@ namespace TELNERIO.StructureSketch.Tests
         public void StructureDetails_DrawsTheStructureWithItsPipesOnASheetBlock()
         {
             SketchS2(new Point3d(1000, 500, 0));
-            Db.SaveAs(Path.Combine(dir, "out.dwg"), DwgVersion.Current);
-            File.Copy(Path.Combine(dir, "out.dwg"), "/tmp/sketch-out.dwg", true);
             using (var ta = Db.TransactionManager.StartTransaction())
             {
                 BlockReference sheet = Sheet(ta);
@@ -180,6 +178,54 @@ namespace TELNERIO.StructureSketch.Tests
                 var dim = InBlock<Point3AngularDimension>(ta, "Structure_1").Single();
                 Assert.Equal(Math.PI, dim.Measurement, 6);
                 Assert.Equal(2, InBlock<BlockReference>(ta, "Structure_1").Count(b => b.Name == "Arrow"));
+                ta.Commit();
+            }
+        }
+
+        /// <summary>The model-space positions of the sheet's attributes, by tag and text.</summary>
+        private static Dictionary<string, Point3d> Positions()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var result = Sheet(ta).AttributeCollection.Cast<ObjectId>().Select(id => (AttributeReference)ta.GetObject(id, OpenMode.ForRead))
+                    .ToDictionary(a => a.Tag + "|" + a.TextString, a => a.Position);
+                ta.Commit();
+                return result;
+            }
+        }
+
+        private void Run(string command, params string[] answers)
+        {
+            Editor.Input = new StringReader(string.Join("\n", answers) + "\n");
+            host.Run(command);
+        }
+
+        [Fact]
+        public void StructureDetailsMoveLabel_MovesThePickedPipesLabelsOnly()
+        {
+            SketchS2(new Point3d(1000, 500, 0));
+            var before = Positions();
+            // P1's name label lies at (1011, 491.5); picked near it, moved 8.9 to the right
+            Run("StructureDetailsMoveLabel", "1011.1,491.6", "1020,491.6");
+            var after = Positions();
+            foreach (var key in before.Keys)
+            {
+                var shift = key.StartsWith("Property_&&S_S2_&&P_P1_") ? new Vector3d(8.9, 0, 0) : new Vector3d(0, 0, 0);
+                Assert.True(after[key].IsEqualTo(before[key] + shift, new Tolerance(1e-9, 1e-9)), key);
+            }
+        }
+
+        [Fact]
+        public void AllAttributeMove_CancelledAtTheTarget_MovesNothingAndLeavesNoHelperLines()
+        {
+            SketchS2(new Point3d(1000, 500, 0));
+            var before = Positions();
+            Run("ALLATTRIBUTEMOVE", "1011,478.3", "Cancel");
+            Assert.Equal(before, Positions());
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForRead);
+                Assert.Empty(ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<Line>());
                 ta.Commit();
             }
         }

@@ -144,6 +144,8 @@ namespace TELNERIO.StructureSketch
                     // Only X and Y are moved, so attributes keep their elevation.
                     Vector3d offset = new Vector3d(dynamic_movetext.CurrentPoint.X - picked.X, dynamic_movetext.CurrentPoint.Y - picked.Y, 0);
                     MoveAllAttributes(group, blockRefId, offset);
+                    // The move runs in transactions nested in this one, which keeps them only when it commits.
+                    ta.Commit();
                 }
             }
         }
