@@ -229,5 +229,26 @@ namespace TELNERIO.StructureSketch.Tests
                 ta.Commit();
             }
         }
+    
+        [Fact]
+        public void Dialog_CountryFolderGivesItsSheetFormatsAndKeepsTheSavedOne()
+        {
+            // the profile's data folder (under the user's application data) holding the shipped country folder
+            var config = Path.Combine(dir, "config");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            var data = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "StructureDetails", "Deutschland"));
+            var target = Directory.CreateDirectory(Path.Combine(AutoCAD.Extensions.UI.Runtime.Profile.Current.DataDir.FullName, "StructureDetails", "Deutschland"));
+            foreach (var f in data.GetFiles()) f.CopyTo(Path.Combine(target.FullName, f.Name));
+            Settings["SheetFormat"] = "A3";
+            var cs = (CreateStructureSketch)FormatterServices.GetUninitializedObject(typeof(CreateStructureSketch));
+            cs.ListCountryNames = new List<string> { "Deutschland" };
+            cs.CountryName = "Deutschland";
+            Call(cs, "SearchDialogData");
+            var dialog = new DialogData(cs);
+            Assert.Equal(new[] { "A4 hoch", "A3", "A2", "A1", "A0" }, dialog.ListDefiniertesFormat);
+            Assert.Equal("A3", dialog.DefiniertesFormat);
+            Assert.Equal("Deutschland", Settings["RessourcenDirectory"]);
+            Assert.Equal(new[] { "S1", "S2", "S3" }, dialog.StructureList.Select(sd => sd.StructureDataName));
+        }
     }
 }
