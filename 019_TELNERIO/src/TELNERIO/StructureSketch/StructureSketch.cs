@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.Runtime;
 using AutoCAD.Extensions.ApplicationServices;
 using AutoCAD.Extensions.UI.Runtime;
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using TELNERIO.StructureSketch.Resources;
 
 namespace TELNERIO.StructureSketch
 {
@@ -64,9 +63,9 @@ namespace TELNERIO.StructureSketch
         [CommandMethod("StructureDetailsMoveLabel")]
         public void AttributeVerschieben()
         {
-            // As with the sketch command, constructing MoveStructureText starts the drag session
+            // As with the sketch command, the drag session (MoveStructureText.AllAttributeMove) runs
             // inside the document's exception handling.
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.HandleException(() => new MoveStructureText());
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.HandleException(() => new MoveStructureText().AllAttributeMove());
         }
     }
 
