@@ -43,6 +43,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId OwnerId { get => _owner; set => _owner = value; }
         public Database Database => _database;
         public bool IsErased => _erased;
+        /// <summary>The id of the object behind a COM object; there is no COM here.</summary>
+        public static ObjectId FromAcadObject(object acadObject) => throw new System.NotSupportedException("The stand-in has no COM objects.");
         public bool IsNewObject => _isNew || _database == null;
         public bool IsWriteEnabled => _writeEnabled || _database == null;
         public AnnotativeStates Annotative { get; set; } = AnnotativeStates.NotApplicable;

@@ -12,7 +12,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum DwgVersion { Current = 36, AC1800 = 23, AC1015 = 23, AC1024 = 31, AC1027 = 33, AC1032 = 36, Newest = 36 }
     public enum FileOpenMode { OpenForReadAndReadShare = 1, OpenForReadAndWriteNoShare = 2, OpenForReadAndAllShare = 3, OpenTryForReadShare = 4 }
 
-    public sealed class Database : IDisposable
+    public sealed partial class Database : IDisposable
     {
         internal Dictionary<long, DBObject> _objects = new Dictionary<long, DBObject>();
         internal long _nextHandle = 1;

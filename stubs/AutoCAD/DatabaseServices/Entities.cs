@@ -267,6 +267,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double PatternSpace { get; set; } = 1;
         public bool PatternDouble { get; set; }
         public bool Associative { get; set; }
+        private List<ObjectId> _associatedIds = new List<ObjectId>();
+        /// <summary>The boundary objects an associative hatch follows.</summary>
+        public ObjectIdCollection GetAssociatedObjectIds() => new ObjectIdCollection(_associatedIds.ToArray());
         public HatchStyle HatchStyle { get; set; }
         public HatchObjectType HatchObjectType { get; set; }
         public double Elevation { get; set; }

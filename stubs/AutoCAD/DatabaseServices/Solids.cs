@@ -14,7 +14,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public struct Solid3dMassProperties
     {
         internal Solid3dMassProperties(double volume) { Volume = volume; }
+        internal Solid3dMassProperties(double volume, Point3d centroid) { Volume = volume; Centroid = centroid; }
         public double Volume { get; }
+        public Point3d Centroid { get; }
     }
 
     public class Solid3d : Entity
@@ -24,7 +26,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private List<Point3d> _outline = new List<Point3d>();
         private double _height;
 
-        public Solid3dMassProperties MassProperties => new Solid3dMassProperties(_outline.Count > 0 ? OutlineArea() * Math.Abs(_height) : _area * _length);
+        public Solid3dMassProperties MassProperties => new Solid3dMassProperties(_outline.Count > 0 ? OutlineArea() * Math.Abs(_height) : _area * _length, Center());
+
+        /// <summary>The middle of the solid's extents (the centroid of its prism); the origin when it has no extent.</summary>
+        private Point3d Center()
+        {
+            try { var e = GeometricExtents; return e.MinPoint + (e.MaxPoint - e.MinPoint) * 0.5; }
+            catch (Exception) { return Point3d.Origin; }
+        }
 
 
         /// <summary>Moves and rotates keep the volume; the solid keeps no outline of its own.</summary>

@@ -41,6 +41,9 @@ namespace Autodesk.AutoCAD.GraphicsInterface
     {
         public string XDataFilter { get; private set; }
         public void SetXDataFilter(string regAppName) => XDataFilter = regAppName;
+        /// <summary>Limits the overrule to these objects.</summary>
+        public Autodesk.AutoCAD.DatabaseServices.ObjectId[] IdFilter { get; private set; }
+        public void SetIdFilter(Autodesk.AutoCAD.DatabaseServices.ObjectId[] ids) => IdFilter = ids;
         public virtual bool WorldDraw(Drawable drawable, WorldDraw wd) => false;
     }
 }

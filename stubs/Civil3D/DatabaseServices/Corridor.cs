@@ -446,6 +446,9 @@ namespace Autodesk.Civil.DatabaseServices
         private Dictionary<string, double> _shapes = new Dictionary<string, double>();
         public ObjectId AssemblyId => _assembly;
         public Point3d Origin => _origin;
+        private SubassemblySideType _side = SubassemblySideType.None;
+        public SubassemblySideType Side => _side;
+        public bool HasSide => _side != SubassemblySideType.None;
         private List<SubassemblyLink> _links = new List<SubassemblyLink>();
         public IList<SubassemblyLink> Links => _links;
         internal string GroupName { get => _groupName; set { AssertWriteEnabled(); _groupName = value; } }
@@ -476,6 +479,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         internal AppliedAssembly(double station, double elevation, Assembly assembly)
         {
+            AssemblyId = assembly.ObjectId;
             _subassemblies = assembly.GetSubassemblyIds().Cast<ObjectId>()
                 .Select(id => new AppliedSubassembly(id, ((Subassembly)id.GetObject(OpenMode.ForRead)).Links
                     .Select(l => new CalculatedLink(l.Codes, l.Points.Select(p => new CalculatedPoint(new Point3d(station, p.X, elevation + p.Y)))))))
@@ -486,6 +490,7 @@ namespace Autodesk.Civil.DatabaseServices
                 .ToList();
         }
 
+        public ObjectId AssemblyId { get; }
         public CalculatedLinkCollection Links => new CalculatedLinkCollection(_links);
         public IEnumerable<AppliedSubassembly> GetAppliedSubassemblies() => _subassemblies;
         public CalculatedLinkCollection GetLinksByCode(string code) => new CalculatedLinkCollection(_links.Where(l => l.CorridorCodes.Contains(code)));
@@ -520,6 +525,8 @@ namespace Autodesk.Civil.DatabaseServices
     public class CalculatedPoint
     {
         internal CalculatedPoint(Point3d soe) { StationOffsetElevationToBaseline = soe; }
+        /// <summary>The point codes; the stand-in's subassemblies code their links, not their points.</summary>
+        public string[] CorridorCodes { get; } = new string[0];
         public Point3d StationOffsetElevationToBaseline { get; }
     }
 
@@ -579,7 +586,7 @@ namespace Autodesk.Civil.DatabaseServices
         public PressurePipeRunCollection PipeRuns => new PressurePipeRunCollection(_pipeRuns);
     }
 
-    public abstract class PressurePart : Entity
+    public abstract partial class PressurePart : Entity
     {
         private ObjectId _network;
         private PressurePartType _partType;

@@ -11,7 +11,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil
 {
-    public enum TextJustificationType { Left = 1, Center = 2, Right = 3, MiddleCenter = 5 }
+    public enum TextJustificationType { Left = 1, Center = 2, Right = 3, MiddleCenter = 5, BottomLeft = 7 }
 }
 
 namespace Autodesk.Civil.Land
@@ -181,6 +181,7 @@ namespace Autodesk.Civil.DatabaseServices
         private ObjectId _feature;
         private Point3d _location;
         private string _textOverride;
+        private Dictionary<string, string> _componentOverrides = new Dictionary<string, string>();
         public ObjectId FeatureId => _feature;
         public Point3d LabelLocation => _location;
         internal void Place(ObjectId feature, Point3d location, ObjectId style) { _feature = feature; _location = location; StyleId = style; }
@@ -189,7 +190,9 @@ namespace Autodesk.Civil.DatabaseServices
             var style = StyleId.IsNull ? null : StyleId.GetObject(OpenMode.ForRead) as Styles.LabelStyle;
             return style == null ? new ObjectIdCollection() : style.GetComponents(Styles.LabelStyleComponentType.Text);
         }
-        public void SetTextComponentOverride(ObjectId componentId, string textOverride, TextJustificationType justification) { AssertWriteEnabled(); _textOverride = textOverride; }
+        public void SetTextComponentOverride(ObjectId componentId, string textOverride, TextJustificationType justification) { AssertWriteEnabled(); _textOverride = textOverride; _componentOverrides[componentId.Handle.ToString()] = textOverride; }
+        /// <summary>The override of that text component (the last override set when it has none of its own).</summary>
+        public string GetTextComponentOverride(ObjectId componentId) => _componentOverrides.TryGetValue(componentId.Handle.ToString(), out var text) ? text : _textOverride;
         public void SetTextComponentOverride(ObjectId componentId, string textOverride) { AssertWriteEnabled(); _textOverride = textOverride; }
         public string TextOverride => _textOverride;
         protected override IEnumerable<Point3d> BoundingPoints => new[] { _location };
@@ -228,5 +231,8 @@ namespace Autodesk.Civil.DatabaseServices
             label.Place(ObjectId.Null, location, labelStyleId);
             return CivilDb.AppendToModelSpace(database, label);
         }
+
+        public static ObjectId Create(Point3d location, ObjectId labelStyleId, ObjectId markerStyleId)
+            => Create(HostApplicationServices.WorkingDatabase, location, labelStyleId, markerStyleId);
     }
 }

@@ -103,6 +103,23 @@ namespace Autodesk.Aec.PropertyData.DatabaseServices
             return ids;
         }
 
+        /// <summary>The object's property set of that definition; the null id when it has none.</summary>
+        public static ObjectId GetPropertySet(DBObject obj, ObjectId propertySetDefinitionId)
+        {
+            foreach (ObjectId id in GetPropertySets(obj))
+                if (((PropertySet)id.GetObject(OpenMode.ForRead)).PropertySetDefinition == propertySetDefinitionId) return id;
+            return ObjectId.Null;
+        }
+
+        public static void RemovePropertySet(DBObject obj, ObjectId propertySetDefinitionId)
+        {
+            var id = GetPropertySet(obj, propertySetDefinitionId);
+            if (id.IsNull) return;
+            var dict = (DBDictionary)obj.ExtensionDictionary.GetObject(OpenMode.ForWrite);
+            foreach (var entry in dict) if (entry.Value == id) { dict.Remove(entry.Key); break; }
+            id.GetObject(OpenMode.ForWrite).Erase();
+        }
+
         public static void AddPropertySet(DBObject obj, ObjectId propertySetDefinitionId)
         {
             var def = (PropertySetDefinition)propertySetDefinitionId.GetObject(OpenMode.ForRead);

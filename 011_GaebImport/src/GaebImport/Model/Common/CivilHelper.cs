@@ -1,6 +1,4 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Extensions;
-using Autodesk.AutoCAD.DatabaseServices.Extensions;
 using AutoCAD.Extensions.DatabaseServices;
 using System;
 using System.Collections.Generic;
@@ -17,7 +15,7 @@ using Corridor = Autodesk.Civil.DatabaseServices.Corridor;
 
 namespace GaebImport.Model.Common
 {
-    public class CivilHelper
+    public partial class CivilHelper
     {
         #region SlamParcelTools 
 
@@ -41,7 +39,7 @@ namespace GaebImport.Model.Common
                 // FromAcadObject maps the COM segment back to a database ObjectId. Segments shared
                 // by several loops would otherwise be listed more than once, so each id is added
                 // only the first time it appears.
-                ObjectId parcelId = (ObjectId)Autodesk.Civil.DatabaseServices.DBObject.FromAcadObject(loops[i].ParcelSegment);
+                ObjectId parcelId = (ObjectId)Autodesk.AutoCAD.DatabaseServices.DBObject.FromAcadObject(loops[i].ParcelSegment);
                 if (!ids.Contains(parcelId))
                 {
                     ids.Add(parcelId);

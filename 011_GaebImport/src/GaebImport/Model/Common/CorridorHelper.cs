@@ -1,6 +1,5 @@
 // Ignore Spelling: Subassembly , Subassemblies
 
-using AutoCAD.Extensions.Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
@@ -8,8 +7,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Aec.PropertyData.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DataShortcuts;
-using Autodesk.Civil.Land.DatabaseServices;
 using Autodesk.Civil.Settings;
 using GaebImport.Model.ViewModels;
 using GaebNamespace;

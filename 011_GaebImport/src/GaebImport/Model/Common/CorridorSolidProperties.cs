@@ -1,5 +1,4 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using GaebImport.Model.Common.ApiOperations;
 using Autodesk.Aec.PropertyData.DatabaseServices;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,7 @@ namespace GaebImport.Model.Common;
 /// <summary>
 /// Reads the corridor data that was written into property sets on an extracted corridor solid.
 /// </summary>
-public class CorridorSolidProperties()
+public partial class CorridorSolidProperties()
 {
     public string AssemblyName;
     public string BaselineName;

@@ -1,4 +1,3 @@
-using GaebImport.Interface;
 using System;
 using System.Reflection;
 

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using AutoCAD.Extensions.Civil.DatabaseServices;
-using GaebImport.ReportHelper.Extensions;
 using GaebImport.ReportHelper.Model;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using GaebImport.ReportHelper.Extensions;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using GaebImport.ReportHelper.Model;
 using System;

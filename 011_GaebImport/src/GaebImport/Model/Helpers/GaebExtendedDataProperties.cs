@@ -5,9 +5,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Aec.DatabaseServices;
 using Autodesk.Aec.PropertyData;
 using Autodesk.Aec.PropertyData.DatabaseServices;
-using GaebImport.Extensions;
 using GaebImport.Model.Common;
-using GaebImport.Model.UserControls;
 using GaebImport.Model.ViewModels;
 using GaebImport.ReportHelper.Model;
 using Microsoft.Win32;
@@ -16,7 +14,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using DisposableObject = GaebImport.Model.Common.DisposableObject;
 
 namespace GaebImport.Model.Helpers
 {

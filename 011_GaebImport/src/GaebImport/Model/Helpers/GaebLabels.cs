@@ -15,7 +15,7 @@ namespace GaebImport.Model.Helpers
     /// <summary>
     /// Class helper that provides methods for handling labels.
     /// </summary>
-    public static class GaebLabels
+    public static partial class GaebLabels
     {
         /// <summary>
         /// The name of the label

@@ -15,5 +15,22 @@ namespace AutoCAD.Extensions.DatabaseServices
             ta.Commit();
             return result;
         }
+
+        /// <summary>
+        /// Runs the action in the top transaction when one is open (the caller commits it), else in a
+        /// new transaction that is committed afterwards.
+        /// </summary>
+        public static void TopTransaction(this TransactionManager transactionManager, Action<Transaction> action)
+        {
+            var top = transactionManager.TopTransaction;
+            if (top != null)
+            {
+                action(top);
+                return;
+            }
+            using var ta = transactionManager.StartTransaction();
+            action(ta);
+            ta.Commit();
+        }
     }
 }

@@ -1,0 +1,43 @@
+// Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): the members GaebImport reads of feature lines
+// (base curve), pipes (outer size, 3D length) and network parts (description).
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    public partial class FeatureLine
+    {
+        /// <summary>The feature line as a 3D polyline through its points (not in the drawing).</summary>
+        public Curve BaseCurve
+        {
+            get
+            {
+                var polyline = new Polyline3d();
+                polyline._points.AddRange(_points);
+                return polyline;
+            }
+        }
+    }
+
+    public abstract partial class Part
+    {
+        private string _description = string.Empty;
+        public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
+    }
+
+    public partial class Pipe
+    {
+        public double OuterDiameterOrWidth => InnerDiameterOrWidth + 2 * WallThickness;
+        public double Length3DCenterToCenter => StartPoint.DistanceTo(EndPoint);
+    }
+
+    public abstract partial class PressurePart
+    {
+        private string _description = string.Empty;
+        public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
+    }
+}
+
+namespace Autodesk.Civil
+{
+    public enum SubassemblySideType { Left = 0, Right = 1, None = 2 }
+}
