@@ -35,6 +35,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var pair in db._header) header[pair.Key] = pair.Value.IsNull ? null : pair.Value.Handle.ToString();
             header["NextHandle"] = db._nextHandle.ToString("X");
             root["Header"] = header;
+            if (db.SummaryInfo.Custom.Count > 0) root["CustomProperties"] = JObject.FromObject(db.SummaryInfo.Custom);
             var objects = new JArray();
             foreach (var obj in db._objects.Values.Where(o => !o._erased).OrderBy(o => o._handle))
             {
@@ -69,6 +70,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     var obj = db._objects[long.Parse((string)json["Handle"], NumberStyles.HexNumber)];
                     Load(obj, json);
                 }
+                db.SummaryInfo = new DatabaseSummaryInfo(((JObject)root["CustomProperties"])?.ToObject<Dictionary<string, string>>() ?? new Dictionary<string, string>());
                 var header = (JObject)root["Header"] ?? new JObject();
                 foreach (var p in header.Properties())
                     if (p.Name != "NextHandle" && p.Value.Type != JTokenType.Null)

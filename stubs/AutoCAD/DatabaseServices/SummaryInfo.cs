@@ -1,5 +1,5 @@
 // Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices): the drawing properties (DWGPROPS), here
-// only the custom properties, held by the database for the session (the stand-in's drawing file does not keep them).
+// only the custom properties, kept in the drawing file under "CustomProperties".
 using System.Collections;
 using System.Collections.Generic;
 

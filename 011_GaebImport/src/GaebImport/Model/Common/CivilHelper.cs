@@ -234,7 +234,7 @@ namespace GaebImport.Model.Common
                     #region Points
 
                     // 1.- Get the civil Points
-                    var civilPoints = doc.CogoPoints;
+                    var civilPoints = doc.CogoPoints.Where(id => id.GetLayerName() == layer.Name);
                     if (civilPoints.Count() > 0)
                     {
                         // This replaces the empty list with the points. It must run before any

@@ -11,8 +11,8 @@ namespace GaebImport.Model.Helpers
     public static partial class GaebExtendedDataProperties
     {
         /// <summary>
-        /// Attaches the item data to the object as a GAEB property set and updates the object's
-        /// label. Corridor data goes to sets named "GaebProperties-Corridor", which also hold the
+        /// Labels the object with the item's position and attaches the item data to it as a GAEB
+        /// property set. Corridor data goes to sets named "GaebProperties-Corridor", which also hold the
         /// corridor fields; a set holding the same values is reused, else the next free numbered
         /// name is taken.
         /// </summary>
@@ -22,8 +22,9 @@ namespace GaebImport.Model.Helpers
             {
                 string PropertyNamePrefix = typeof(GaebProperties).Name + (IsCorridor ? SuffixCorridor : "");
                 string PropertyName = GetPropertySetName(ta, ID, Properties, PropertyNamePrefix);
-                FillProperties(ta, ID, Properties, PropertyName);
+                // The label is made first: it lists the positions already attached plus the new one.
                 GaebLabels.CreateLabel(ta, ta.GetObject(ID, OpenMode.ForWrite), Properties.ItemPosition);
+                FillProperties(ta, ID, Properties, PropertyName);
                 ta.Commit();
             }
         }

@@ -135,9 +135,9 @@ namespace GaebImport.Model.Helpers
                         {
                             var index = Obj2.PropertyNameToId(pd.Name);
                             var propFromSet = Obj2.GetAt(index);
-                            // Each definition is filled from the first GaebProperties member whose
-                            // name it contains.
-                            PropertyInfo pr = Properties.GetType().GetProperties().FirstOrDefault(p => pd.Name.Contains(p.Name));
+                            // Each definition is filled from the GaebProperties member whose name it
+                            // starts with (the set's number suffix follows it).
+                            PropertyInfo pr = Properties.GetType().GetProperties().FirstOrDefault(p => pd.Name.StartsWith(p.Name));
                             Obj2.SetAt(index, pr.GetValue(Properties));
                         }
                         catch { }
@@ -165,10 +165,10 @@ namespace GaebImport.Model.Helpers
                         PropertyDefinition pd = (PropertyDefinition)PropertyDefinitions.Current; 
                         var index = Obj2.PropertyNameToId(pd.Name);
                         var propFromSet = Obj2.GetAt(index);
-                        // Matches on substring, so a definition name containing a property name
-                        // maps to the first such property; a name matching none leaves pr null and
-                        // the exception skips this set.
-                        PropertyInfo pr = Properties.GetType().GetProperties().FirstOrDefault(p => pd.Name.Contains(p.Name));
+                        // Matches on the name's start, so SubAssemblyName is not taken for
+                        // AssemblyName; a name matching none leaves pr null and the exception skips
+                        // this set.
+                        PropertyInfo pr = Properties.GetType().GetProperties().FirstOrDefault(p => pd.Name.StartsWith(p.Name));
 
                         // Compared as strings, so values that print the same count as equal; the
                         // first difference rejects the set and the next one is tried.
