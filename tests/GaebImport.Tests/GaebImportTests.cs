@@ -27,8 +27,8 @@ namespace GaebImport.Tests
     // The other commands stop at WPF (wait cursor, message boxes); their tests call what they hand on to.
     public class GaebImportTests
     {
-        // The GAEB label style (three text components), two lines, a circle and two COGO points, on "Bord" and "0",
-        // and a note label of another style.
+        // The GAEB label style (three text components), two lines, a circle, two COGO points and a pressure fitting, on
+        // "Bord" and "0", and a note label of another style.
         private const string Drawing = @"{""Objects"": [
  {""Type"": ""LabelStyleTextComponent"", ""Handle"": ""201""},
  {""Type"": ""LabelStyleTextComponent"", ""Handle"": ""202""},
@@ -40,7 +40,9 @@ namespace GaebImport.Tests
  {""Type"": ""Circle"", ""Handle"": ""102"", ""Center"": ""50,50,0"", ""Radius"": 5, ""Layer"": ""Bord""},
  {""Type"": ""Line"", ""Handle"": ""103"", ""StartPoint"": ""0,20,0"", ""EndPoint"": ""40,20,0"", ""Layer"": ""0""},
  {""Type"": ""CogoPoint"", ""Handle"": ""104"", ""Location"": ""10,10,1"", ""PointNumber"": 7, ""RawDescription"": ""BA"", ""Layer"": ""Bord""},
- {""Type"": ""CogoPoint"", ""Handle"": ""105"", ""Location"": ""20,20,2"", ""PointNumber"": 8, ""Layer"": ""0""}]}";
+ {""Type"": ""CogoPoint"", ""Handle"": ""105"", ""Location"": ""20,20,2"", ""PointNumber"": 8, ""Layer"": ""0""},
+ {""Type"": ""PressurePipeNetwork"", ""Handle"": ""110"", ""Name"": ""Wasser""},
+ {""Type"": ""PressureFitting"", ""Handle"": ""111"", ""Location"": ""30,30,0"", ""Network"": ""110"", ""Layer"": ""Bord""}]}";
 
         private static Database Open()
         {
@@ -157,8 +159,9 @@ namespace GaebImport.Tests
             Assert.Empty(Sets(db, 0x105)); // a COGO point on another layer
 
             var labels = Labels(db);
-            Assert.Equal(new[] { "257", "258", "260" }, labels.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "257", "258", "260", "273" }, labels.Keys.OrderBy(k => k));
             Assert.Equal("Linie: 257\\PBord\\P100 m\\P01. .0010", labels["257"]);
+            Assert.Equal("Anschlussstüke: 273\\PWasser\\P1 Stück\\P01. .0010", labels["273"]); // a fitting counts one piece
         }
 
         [Fact]
@@ -249,7 +252,7 @@ namespace GaebImport.Tests
             GaebLabels.CreateLabelsForAllEntities();
 
             var labels = Labels(db);
-            Assert.Equal(new[] { "257", "258", "260" }, labels.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "257", "258", "260", "273" }, labels.Keys.OrderBy(k => k));
             Assert.Equal("Punkt: 260\\PBA\\P7\\P01. .0010", labels["260"]);
         }
 
@@ -279,9 +282,9 @@ namespace GaebImport.Tests
             var db = Assigned();
             long[] Handles(IEnumerable<ObjectId> ids) => ids.Select(id => id.Handle.Value).OrderBy(h => h).ToArray();
 
-            Assert.Equal(new long[] { 0x101, 0x102, 0x104 }, Handles(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("Phase2")));
+            Assert.Equal(new long[] { 0x101, 0x102, 0x104, 0x111 }, Handles(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("Phase2")));
             Assert.Empty(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("Phase1"));
-            Assert.Equal(new long[] { 0x101, 0x102, 0x104 }, Handles(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("")));
+            Assert.Equal(new long[] { 0x101, 0x102, 0x104, 0x111 }, Handles(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("")));
 
             HasGaebProperties.AddOverrule(true, "Phase2");
             try { Assert.Equal(new long[] { 0x103, 0x105 }, Handles(HasGaebProperties.Instance.IdFilter)); }

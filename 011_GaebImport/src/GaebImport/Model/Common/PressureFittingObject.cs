@@ -9,7 +9,7 @@ using System.Collections.Generic;
 namespace GaebImport.Model.Common
 {
     /// <summary>
-    /// A pressure fitting is counted as an item with no measured length, so its value is always 0.
+    /// A pressure fitting is counted as one piece, so its value is 1.
     /// </summary>
     internal class PressureFittingObject : ObjectInformation
     {
@@ -23,7 +23,7 @@ namespace GaebImport.Model.Common
         }
 
         /// <summary>
-        /// There is exactly one row, at the fitting location, with value 0 and no summary row.
+        /// There is exactly one row, at the fitting location, with value 1 and no summary row.
         /// </summary>
         public override List<GeometryInformation> GetGeometryContent(Transaction ta, string type = "", string unit = "", double elevation = double.NaN)
         {
@@ -55,7 +55,7 @@ namespace GaebImport.Model.Common
         {
             // The cast only makes the call throw when Object is not a PressureFitting.
             _ = (PressureFitting)Object;
-            return GetValue().ToString() + " m";
+            return GetValue().ToString() + " Stück";
         }
 
         public override string GetName()
@@ -72,7 +72,7 @@ namespace GaebImport.Model.Common
         public override double GetValue()
         {
             _ = (PressureFitting)Object;
-            return 0;
+            return 1;
         }
     }
 }
