@@ -45,7 +45,7 @@ public static class Extensions
     /// Renders the window, with its title and a 1 px border, to a PNG at ten times 96 DPI in an
     /// off-screen host window.
     /// </summary>
-    public static void ExecuteSaveWindow<T> (T window) where T : Window
+    public static void ExecuteSaveWindow<T> (this T window) where T : Window
     {
         var filename = SavePNGDialog(string.Empty);
         if (string.IsNullOrEmpty(filename))

@@ -1,3 +1,4 @@
+using AutoCAD.Extensions.ApplicationServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;

@@ -168,6 +168,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public string Name => string.IsNullOrEmpty(Database.Filename) ? "Drawing1.dwg" : Database.Filename;
         public bool IsReadOnly => false;
         public bool IsNamedDrawing => !string.IsNullOrEmpty(Database.Filename);
+        /// <summary>No view is rendered here: a blank image of the size.</summary>
+        public System.Drawing.Bitmap CapturePreviewImage(uint width, uint height) => new System.Drawing.Bitmap((int)Math.Max(1, width), (int)Math.Max(1, height));
         public bool IsActive => Application.DocumentManager.MdiActiveDocument == this;
         public Hashtable UserData { get; } = new Hashtable();
         public Autodesk.AutoCAD.DatabaseServices.TransactionManager TransactionManager => Database.TransactionManager;

@@ -105,6 +105,53 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public SegmentType GetSegmentType(int index) => index >= SegmentCount ? SegmentType.Empty : _vertices[index].Bulge == 0 ? SegmentType.Line : SegmentType.Arc;
         public LineSegment2d GetLineSegment2dAt(int index) => new LineSegment2d(_vertices[index].Point, _vertices[(index + 1) % _vertices.Count].Point);
         public LineSegment3d GetLineSegmentAt(int index) => new LineSegment3d(GetPoint3dAt(index), GetPoint3dAt((index + 1) % _vertices.Count));
+        /// <summary>The arc segment in the polyline's running sense (clockwise for a negative bulge).</summary>
+        public CircularArc2d GetArcSegment2dAt(int index)
+        {
+            var a = GetArcSegmentAt(index);
+            Point2d c = new Point2d(a.Center.X, a.Center.Y), s = _vertices[index].Point;
+            bool clockwise = _vertices[index].Bulge < 0;
+            double start = Math.Atan2(s.Y - c.Y, s.X - c.X);
+            if (clockwise) start = -start;
+            if (start < 0) start += 2 * Math.PI;
+            double sweep = 4 * Math.Atan(Math.Abs(_vertices[index].Bulge));
+            return new CircularArc2d(c, a.Radius, start, start + sweep, Vector2d.XAxis, clockwise);
+        }
+
+        /// <summary>Appends a polyline that starts or ends where this one starts or ends (reversed as needed), as one chain.</summary>
+        public void JoinEntity(Entity secondaryEntity)
+        {
+            AssertWriteEnabled();
+            var other = secondaryEntity as Polyline ?? throw new Exception(ErrorStatus.InvalidInput, "Only polylines can be joined here.");
+            if (other.NumberOfVertices == 0) return;
+            var tol = Tolerance.Global.EqualPoint;
+            var verts = other._vertices.Select(v => new Vertex { Point = v.Point, Bulge = v.Bulge }).ToList();
+            Point2d start = _vertices[0].Point, end = _vertices[_vertices.Count - 1].Point;
+            Point2d oStart = verts[0].Point, oEnd = verts[verts.Count - 1].Point;
+            if (end.GetDistanceTo(oEnd) <= tol || start.GetDistanceTo(oStart) <= tol) verts = Reversed(verts);
+            oStart = verts[0].Point; oEnd = verts[verts.Count - 1].Point;
+            if (end.GetDistanceTo(oStart) <= tol)
+            {
+                _vertices[_vertices.Count - 1].Bulge = verts[0].Bulge;
+                _vertices.AddRange(verts.Skip(1));
+            }
+            else if (start.GetDistanceTo(oEnd) <= tol)
+            {
+                verts[verts.Count - 1].Bulge = _vertices[0].Bulge;
+                _vertices.RemoveAt(0);
+                _vertices.InsertRange(0, verts);
+            }
+            else throw new Exception(ErrorStatus.InvalidInput, "The polylines do not meet.");
+        }
+
+        private static List<Vertex> Reversed(List<Vertex> verts)
+        {
+            var result = new List<Vertex>();
+            for (int i = verts.Count - 1; i >= 0; i--)
+                result.Add(new Vertex { Point = verts[i].Point, Bulge = i > 0 ? -verts[i - 1].Bulge : 0 });
+            return result;
+        }
+
         public CircularArc3d GetArcSegmentAt(int index)
         {
             var p = Pieces[index];
@@ -128,10 +175,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override void TransformBy(Matrix3d m)
         {
             AssertWriteEnabled();
+            // a mirroring transform turns every arc the other way round
+            var x = Vector3d.XAxis.TransformBy(m); var y = Vector3d.YAxis.TransformBy(m);
+            bool mirrored = x.X * y.Y - x.Y * y.X < 0;
             foreach (var v in _vertices)
             {
                 var p = new Point3d(v.Point.X, v.Point.Y, Elevation).TransformBy(m);
                 v.Point = new Point2d(p.X, p.Y);
+                if (mirrored) v.Bulge = -v.Bulge;
             }
             if (_vertices.Count > 0) Elevation = new Point3d(0, 0, Elevation).TransformBy(m).Z;
         }

@@ -359,6 +359,9 @@ namespace Autodesk.Civil.DatabaseServices
         /// <summary>Appended at the end; the previous entity is the last one.</summary>
         public AlignmentLine AddFixedLine(int previousEntityId, Point3d startPoint, Point3d endPoint) => AddFixedLine(startPoint, endPoint);
 
+        /// <summary>The arc through the three points, appended at the end.</summary>
+        public AlignmentArc AddFixedCurve(int previousEntityId, Point3d startPoint, Point3d passThroughPoint, Point3d endPoint) => AddFixedCurve(startPoint, passThroughPoint, endPoint);
+
         /// <summary>The arc of that radius from the start to the end point, turning as given.</summary>
         public AlignmentArc AddFixedCurve(int previousEntityId, Point3d startPoint, Point3d endPoint, double radius, bool isClockwise, bool isGreaterThan180)
         {

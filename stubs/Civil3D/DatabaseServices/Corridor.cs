@@ -87,6 +87,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         public void RemoveAt(int index) { _corridor.AssertWriteEnabled(); _baselines.RemoveAt(index); }
         public void Remove(Baseline baseline) { _corridor.AssertWriteEnabled(); _baselines.Remove(baseline); }
+        public void Remove(string baselineName) { _corridor.AssertWriteEnabled(); _baselines.RemoveAll(b => b.Name == baselineName); }
         public IEnumerator<Baseline> GetEnumerator() { foreach (var b in _baselines) b.Corridor = _corridor; return _baselines.ToList().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -239,6 +240,13 @@ namespace Autodesk.Civil.DatabaseServices
             return region;
         }
 
+        /// <summary>A region applying the assembly along the whole baseline alignment.</summary>
+        public BaselineRegion Add(string regionName, ObjectId assemblyId)
+        {
+            var alignment = (Alignment)_baseline.AlignmentId.GetObject(OpenMode.ForRead);
+            return Add(regionName, assemblyId, alignment.StartingStation, alignment.EndingStation);
+        }
+
         /// <summary>A region applying the assembly of that name between the stations.</summary>
         public BaselineRegion Add(string regionName, string assemblyName, double startStation, double endStation)
             => Add(regionName, CivilDb.All<Assembly>(_baseline.Corridor.Database).First(a => a.Name == assemblyName).ObjectId, startStation, endStation);
@@ -323,7 +331,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
-    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3 }
+    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3, BothTracked = 4 }
 
     /// <summary>One target of a subassembly in a region: the objects it targets.</summary>
     public class SubassemblyTargetInfo

@@ -10,7 +10,7 @@ using Autodesk.Civil.DatabaseServices;
 namespace Autodesk.Civil
 {
     public enum CorridorRegionLockType { LockNone = 0, ByFrequency = 1, ByStation = 2 }
-    public enum CorridorAlongCurveOption { Increment = 0, Chord = 1, AtStationAndOneHalfTangentLengthPastCurve = 2, ByCurvatureDependentIncrement = 3, AlsoPlaceAdjacentToCurves = 4 }
+    public enum CorridorAlongCurveOption { Increment = 0, Chord = 1, AtStationAndOneHalfTangentLengthPastCurve = 2, ByCurvatureDependentIncrement = 3, AlsoPlaceAdjacentToCurves = 4, Both = 5 }
     public enum CorridorAlongOffsetTargetCurveOption { Curved = 0, Chord = 1, UseOffsetTargetFrequencyAlong = 2, UseBaselineFrequencyAlong = 3, AddAdjacentToTarget = 4 }
 }
 

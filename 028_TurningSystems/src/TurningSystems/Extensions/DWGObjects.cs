@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TurningSystems;
 using Autodesk.Civil.ApplicationServices;
-using TurningSystems.Classes;
 using Autodesk.AutoCAD.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Surface = Autodesk.Civil.DatabaseServices.Surface;

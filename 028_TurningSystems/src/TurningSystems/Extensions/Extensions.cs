@@ -13,7 +13,7 @@ using SubassemblyTargetInfo = Autodesk.Civil.DatabaseServices.SubassemblyTargetI
 
 namespace TurningSystems.Extensions;
 
-public static class Extensions {
+public static partial class Extensions {
 
     #region Variables
 
@@ -66,6 +66,8 @@ public static class Extensions {
         if (ids.Count == 0) return;
         for (int i = 0; i < ids.Count; i++) {
             var id = ids[i];
+            // A creator that made nothing (no new corridor) leaves a Null id in the collection.
+            if (id.IsNull) continue;
             id.DeleteObject();
         }
         ids.Clear();
@@ -194,8 +196,8 @@ public static class Extensions {
     /// example, -π/2 becomes 3π/2, which gives 300 gon. The result is rounded to 2 decimals.
     /// </summary>
     public static double GetAngleGon(this double radian) {
-        for (; radian < 0; radian += Math.Tau) { }
-        for (; radian >= Math.Tau; radian -= Math.Tau) { }
+        for (; radian < 0; radian += 2 * Math.PI) { }
+        for (; radian >= 2 * Math.PI; radian -= 2 * Math.PI) { }
         return Math.Round(radian * 200 / Math.PI, 2);
     }
 
@@ -205,8 +207,8 @@ public static class Extensions {
     /// </summary>
     public static double GetAngleRadian(this double gon) {
         var rad = gon * Math.PI / 200;
-        for (; rad < 0; rad += Math.Tau) { }
-        for (; rad >= Math.Tau; rad -= Math.Tau) { }
+        for (; rad < 0; rad += 2 * Math.PI) { }
+        for (; rad >= 2 * Math.PI; rad -= 2 * Math.PI) { }
         return Math.Round(rad, 5);
     }
 
@@ -331,7 +333,7 @@ public static class Extensions {
     /// gives 1. NaN is returned for fewer than 3 points or when the bisectors do not meet in
     /// exactly one point.
     /// </summary>
-    public static double GetInternalRadius(Point2d[] triangle) {
+    public static double GetInternalRadius(this Point2d[] triangle) {
         if (triangle.Length < 3) return double.NaN;
         var l1 = new Line2d(
             triangle[0],

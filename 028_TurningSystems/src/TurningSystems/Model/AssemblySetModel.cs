@@ -1,7 +1,7 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using System.Linq;
-using static TurningSystems.TSTypes;
+using TurningSystems.TSTypes;
 using Autodesk.Civil.DatabaseServices;
 using System.ComponentModel;
 using TurningSystems.Extensions;
@@ -15,7 +15,7 @@ namespace TurningSystems.Model {
 	/// 
 	/// Depending on the drawing we need the option to adjust the assemblies.
 	/// </summary>
-	public class AssemblySetModel : INotifyPropertyChanged {
+	public partial class AssemblySetModel : INotifyPropertyChanged {
 
         #region XML
         public event PropertyChangedEventHandler? PropertyChanged;

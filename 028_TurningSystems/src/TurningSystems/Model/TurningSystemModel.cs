@@ -10,6 +10,7 @@ using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Newtonsoft.Json;
 using TSTypes = TurningSystems.TSTypes;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 using DWGObjects = TurningSystems.Extensions.DWGObjects;
 using ExtensionsUI = TurningSystems.UI.Extensions;
 using MessageBoxes = TurningSystems.UI.MessageBoxes;

@@ -129,6 +129,12 @@ namespace TurningSystems.TSTypes
             return;
         }
 
+        public override bool ValidateParameters(out List<ParameterValue> mismatchedParameters)
+        {
+            mismatchedParameters = new List<ParameterValue>();
+            return true;
+        }
+
         /// <summary>
         /// Returns null when the side has no points yet, so SetAlignmentPoints must run first.
         /// </summary>

@@ -264,7 +264,7 @@ namespace TurningSystems.TSTypes
             foreach (var txtBlockName in txtBlocksNames)
             {
                 var txtBlocks = _baseview.FindXAMLElement<TextBlock>(txtBlockName);
-                foreach (var txtBlock in txtBlocks)
+                foreach (TextBlock txtBlock in txtBlocks)
                 {
                     // Inlines are cleared first so the localized text replaces the whole content.
                     txtBlock.Inlines.Clear();
