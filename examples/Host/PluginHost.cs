@@ -65,10 +65,17 @@ namespace Host
 
             var commandClasses = assembly.GetCustomAttributes(typeof(CommandClassAttribute), false).Cast<CommandClassAttribute>().Select(a => a.Type).ToList();
             foreach (var type in commandClasses.Count > 0 ? commandClasses : types)
-                foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                foreach (var method in Methods(type))
                     foreach (CommandMethodAttribute attribute in CommandAttributes(method))
                         _commands[attribute.GlobalName] = method;
             return assembly;
+        }
+
+        /// <summary>A type's own methods; a type whose method signatures name WPF types (absent under Mono) has none here.</summary>
+        private static MethodInfo[] Methods(Type type)
+        {
+            try { return type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly); }
+            catch (TypeLoadException) { return new MethodInfo[0]; }
         }
 
         /// <summary>A method's command attributes; a method whose signature names a WPF type (absent under Mono) is none.</summary>

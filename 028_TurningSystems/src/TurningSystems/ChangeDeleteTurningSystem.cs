@@ -27,10 +27,10 @@ public class ChangeDeleteTurningSystem
         _model = id.GetSavedValue<TurningSystemModel>(0);
         TSTypes.TurningSystem type = id.GetSavedValue<TSTypes.TurningSystem>(1);
 
-        // The saved type replaces the registered entry under the model's name before the
-        // parameters are recomputed from it.
+        // The saved type replaces the registered entry under the model's name and becomes the
+        // model's type before the parameters are given their owner.
         TSTypes.TurningSystem.AllTypes[_model.NameTurningSystem] = type;
-        _model.TurningSystem.UpdateTurningSystemForParameters();
+        (_model.TurningSystem = type).UpdateTurningSystemForParameters();
         // Ids are restored after the type update and before the dialog reads the model.
         _model.RestoreIds();
         Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(new UI.TurningSystemDialog(_model));

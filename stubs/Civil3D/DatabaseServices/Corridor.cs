@@ -235,7 +235,7 @@ namespace Autodesk.Civil.DatabaseServices
             // the assembly's targets become the region's targets, none set yet
             foreach (ObjectId subassemblyId in ((Assembly)assemblyId.GetObject(OpenMode.ForRead)).GetSubassemblyIds())
                 foreach (var target in ((Subassembly)subassemblyId.GetObject(OpenMode.ForRead)).TargetNames)
-                    region._targets.Add(new SubassemblyTargetInfo { DisplayName = target, SubassemblyId = subassemblyId });
+                    region._targets.Add(new SubassemblyTargetInfo { DisplayName = target, LogicalName = target, SubassemblyId = subassemblyId });
             _regions.Add(region);
             return region;
         }

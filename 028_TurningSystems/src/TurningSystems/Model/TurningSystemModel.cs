@@ -671,7 +671,7 @@ namespace TurningSystems.Model
 		{
 			CreateAlignment = null;
 			CreateCorridor = null;
-			CreateCorridor = null;
+			CreateProfile = null;
 		}
 
 		/// <summary>
