@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.DatabaseServices;
+using TurningSystems.Extensions;
+using TurningSystems.Model;
 using TurningSystems.TSTypes;
 using Xunit;
 
@@ -11,6 +17,10 @@ using Xunit;
 
 namespace TurningSystems.Tests
 {
+    // The eight turning-system types hold WPF sketches (Viewbox fields), so Mono cannot load them: the dialog
+    // and everything that calls a type (CreateAlignment.Create, the trim of an existing corridor) do not run here.
+    // The tests fill the model as the dialog does, with the lines of a placed type 1 kept in road.dwg
+    // (handles 500-520, as CreateAlignment names them), and call what the dialog's Preview / OK / Delete hand on to.
     public class TurningSystemsTests
     {
         private static Host.PluginHost host;
@@ -20,18 +30,71 @@ namespace TurningSystems.Tests
             Editor.Output = new StringWriter();
             host = host ?? new Host.PluginHost();
             var doc = host.Open(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "road.dwg"));
-            host.Load(typeof(Addin).Assembly.Location);
+            if (Addin.Instance == null)
+                host.Load(typeof(Addin).Assembly.Location);
+            DWGObjects.Dispose();
             return doc;
         }
 
-        [Fact]
-        public void Probe()
+        private static ObjectId Id(Document doc, long handle) => doc.Database.GetObjectId(false, new Handle(handle), 0);
+
+        private static T Read<T, TObj>(ObjectId id, Func<TObj, T> read) where TObj : DBObject
         {
-            Open();
-            var m = new TurningSystems.Model.TurningSystemModel();
-            var c = new CreateCorridor();
-            var a = new CreateAlignment();
-            Assert.NotNull(m);
+            using (var ta = id.Database.TransactionManager.StartTransaction())
+                return read((TObj)ta.GetObject(id, OpenMode.ForRead));
+        }
+
+        // The model as the dialog leaves it: road, its profile, station at the road's end, a layer, a surface,
+        // the default assembly set imported, and the lines of the placed type found by their names.
+        private static TurningSystemModel Model(Document doc)
+        {
+            AssemblySetModel.Reset();
+            AssemblySetModel.GetAssemblySet(AssemblySetModel.DefaultFile, out var assemblySet);
+            Assert.True(assemblySet.ImportAssembly(out var notImported), "import");
+            Assert.Equal(new[] { "Wendeanlagen Fahrbahn" }, notImported);
+            var model = new TurningSystemModel
+            {
+                IdAlignment = Id(doc, 0x100),
+                IdProfile = Id(doc, 0x200),
+                Station = 200,
+                NameLayerTurningSystem = "0",
+                NameProfileStyle = "Standard",
+                NameProfileLabelStyle = "Standard",
+                AssemblySet = assemblySet,
+            };
+            model.NameSite = "DGM";
+            model.CreateAlignment = new CreateAlignment();
+            foreach (TSAlignmentSide side in new[] { TSAlignmentSide.AlignmentRightSide, TSAlignmentSide.Left, TSAlignmentSide.Right })
+                model.CreateAlignment.TempAlignments[side] = "TurningSystem_Road_200_" + side;
+            model.CreateAlignment.RestoreIds();
+            return model;
+        }
+
+        [Fact]
+        public void CreateTurningSystem_PreviewInNewCorridor_BaselinePerLineWithAssemblyTargetsAndProfiles()
+        {
+            var doc = Open();
+            var model = Model(doc);
+            Assert.Equal("Road", model.NameOldCorridor);
+            model.IsCreateNewCorridor = true;
+
+            model.CreateCorridor = new CreateCorridor();
+            var corridorId = model.CreateCorridor.Create(model);
+
+            Assert.Equal("_TurningSystem_Road_200", Read<string, Corridor>(corridorId, c => c.Name));
+            var regions = Read<List<(string, string, BaselineRegion)>, Corridor>(corridorId, c => c.Baselines.Select(b =>
+                (b.Name, ((Assembly)b.BaselineRegions[0].AssemblyId.GetObject(OpenMode.ForRead)).Name, b.BaselineRegions[0])).ToList());
+            Assert.Equal(new[] { "Wendeanlagen Fahrbahn", "Wendeanlagen linksseitig", "Wendeanlagen rechtsseitig" }, regions.Select(r => r.Item2));
+            var carriageway = regions[0].Item3.GetTargets().Cast<SubassemblyTargetInfo>().ToDictionary(t => t.LogicalName);
+            Assert.Equal(new[] { Id(doc, 0x510), Id(doc, 0x520) }, carriageway["TargetHA"].TargetIds.Cast<ObjectId>());
+            Assert.Equal(SubassemblyTargetToOption.BothTracked, carriageway["TargetHA"].TargetToOption);
+            Assert.Equal(Id(doc, 0x210), carriageway["TargetDTM"].TargetIds[0]);
+            // the profile of the left edge follows the road's profile (100 at 0, 102 at 200)
+            var profileId = carriageway["TargetVA"].TargetIds[0];
+            Assert.Equal(101.8825, Read<double, Profile>(profileId, p => p.ElevationAt(p.StartingStation)), 3);
+            // the old corridor is untouched, the new one and the profiles are temporary objects
+            Assert.Equal(200, Read<double, Corridor>(Id(doc, 0x400), c => c.Baselines[0].BaselineRegions[0].EndStation));
+            Assert.Equal(3, model.TempObjects.Cast<ObjectId>().Count(id => Read<bool, DBObject>(id, o => o is Profile)));
         }
     }
 }

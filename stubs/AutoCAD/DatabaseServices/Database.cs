@@ -207,7 +207,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Save() => SaveAs(Filename, DwgVersion.Current);
 
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
-            => Cloning.CloneBlocks(id.Database, identifiers, mapping, cloning);
+        {
+            // block records go into the block table; entities into the model space named
+            if (identifiers.Count > 0 && !(identifiers[0].Database.Find(identifiers[0].OldId) is BlockTableRecord))
+                Cloning.CloneEntities(id.Database, identifiers, mapping, cloning);
+            else
+                Cloning.CloneBlocks(id.Database, identifiers, mapping, cloning);
+        }
 
         /// <summary>Writes the entities (with the blocks they use) into the output drawing's model space (the stand-in does not move them by the base point).</summary>
         public void Wblock(Database outputDatabase, ObjectIdCollection outObjIds, Autodesk.AutoCAD.Geometry.Point3d basePoint, DuplicateRecordCloning cloning)

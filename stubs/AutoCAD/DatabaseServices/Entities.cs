@@ -220,22 +220,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public override DBObjectCollection GetOffsetCurves(double offsetDist)
         {
-            if (HasBulges) throw new Exception(ErrorStatus.NotImplementedYet, "offset of arcs");
-            // Straight segments only: each segment moves to its right by the distance, corners are mitred.
+            // Each segment moves to its right by the distance (an arc keeps its centre and sweep, so its bulge); corners are mitred.
             int n = _vertices.Count;
             var pts = _vertices.Select(v => v.Point).ToList();
             var result = new Polyline { Elevation = Elevation, Closed = _closed };
             result.SetPropertiesFrom(this);
+            // tangent of segment k at its start (end = false) or end, from the chord turned by half the arc's sweep
+            Vector2d Tangent(int k, bool end)
+            {
+                var c = (pts[(k + 1) % n] - pts[k]).GetNormal();
+                double half = 2 * Math.Atan(_vertices[k].Bulge);
+                return c.RotateBy(end ? half : -half);
+            }
             for (int i = 0; i < n; i++)
             {
-                Vector2d? prev = i > 0 || _closed ? (pts[i] - pts[(i - 1 + n) % n]).GetNormal() : (Vector2d?)null;
-                Vector2d? next = i < n - 1 || _closed ? (pts[(i + 1) % n] - pts[i]).GetNormal() : (Vector2d?)null;
+                Vector2d? prev = i > 0 || _closed ? Tangent((i - 1 + n) % n, true) : (Vector2d?)null;
+                Vector2d? next = i < n - 1 || _closed ? Tangent(i, false) : (Vector2d?)null;
                 Vector2d np = prev.HasValue ? new Vector2d(prev.Value.Y, -prev.Value.X) : new Vector2d(next.Value.Y, -next.Value.X);
                 Vector2d nn = next.HasValue ? new Vector2d(next.Value.Y, -next.Value.X) : np;
                 var bis = np + nn;
                 double scale = bis.Length < 1e-12 ? 1 : 2 / (bis.Length * bis.Length);
                 var off = new Vector2d(bis.X * scale * offsetDist, bis.Y * scale * offsetDist);
-                result.AddVertexAt(i, pts[i] + off, 0, 0, 0);
+                result.AddVertexAt(i, pts[i] + off, _vertices[i].Bulge, 0, 0);
             }
             return new DBObjectCollection { result };
         }

@@ -105,21 +105,21 @@ public static class Fillet
     }
 
     /// <summary>
-    /// Rounds the joint between the arc segment at the index and the line after it.
+    /// Rounds the joint at the vertex where an arc (the segment before it) runs into a line.
     /// </summary>
     public static bool ApplyRFilletBetweenArcAndLine(this Polyline polyline, int index, double radius)
     {
-        if (polyline.GetSegmentType(index) != SegmentType.Arc || polyline.GetSegmentType(index + 1) != SegmentType.Line) return false;
-        return polyline.FilletAt(index + 1, radius);
+        if (index < 1 || polyline.GetSegmentType(index - 1) != SegmentType.Arc || polyline.GetSegmentType(index) != SegmentType.Line) return false;
+        return polyline.FilletAt(index, radius);
     }
 
     /// <summary>
-    /// Rounds the joint between the line segment at the index and the arc after it.
+    /// Rounds the joint at the vertex where a line (the segment before it) runs into an arc.
     /// </summary>
     public static bool ApplyRFilletBetweenLineAndArc(this Polyline polyline, int index, double radius)
     {
-        if (polyline.GetSegmentType(index) != SegmentType.Line || polyline.GetSegmentType(index + 1) != SegmentType.Arc) return false;
-        return polyline.FilletAt(index + 1, radius);
+        if (index < 1 || polyline.GetSegmentType(index - 1) != SegmentType.Line || polyline.GetSegmentType(index) != SegmentType.Arc) return false;
+        return polyline.FilletAt(index, radius);
     }
 
     /// <summary>

@@ -1,14 +1,15 @@
 namespace TurningSystems.TSTypes;
 
 /// <summary>
-/// The lines of a turning system: its two edges, the two sides of the carriageway axis through it
-/// and the central island. The carriageway sides and the island exist only for some types.
+/// The lines of a turning system: the two sides of the carriageway axis through it, its two edges
+/// and the central island. The default (first) side is a carriageway side: CreateCorridor gives
+/// the carriageway baselines the edges as targets.
 /// </summary>
 public enum TSAlignmentSide
 {
-    Left,
-    Right,
     AlignmentLeftSide,
     AlignmentRightSide,
+    Left,
+    Right,
     CentralIsland
 }
