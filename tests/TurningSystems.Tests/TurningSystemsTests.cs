@@ -96,5 +96,66 @@ namespace TurningSystems.Tests
             Assert.Equal(200, Read<double, Corridor>(Id(doc, 0x400), c => c.Baselines[0].BaselineRegions[0].EndStation));
             Assert.Equal(3, model.TempObjects.Cast<ObjectId>().Count(id => Read<bool, DBObject>(id, o => o is Profile)));
         }
+
+        [Fact]
+        public void ChangeTurningSystem_ModelSavedOnOk_ReadBackFromPickedAlignmentFindsItsObjects()
+        {
+            var doc = Open();
+            var model = Model(doc);
+            model.IsCreateNewCorridor = true;
+            model.CreateCorridor = new CreateCorridor();
+            var corridorId = model.CreateCorridor.Create(model);
+            LinkTurningSystem.SaveTurningSystemSettings(model);   // OK
+
+            // ChangeDeleteTurningSystem: the model from the right side of the picked system, its ids found again
+            DWGObjects.Dispose();
+            var saved = ((ObjectId<Alignment>)Id(doc, 0x500)).GetSavedValue<TurningSystemModel>(0);
+            saved.RestoreIds();
+
+            Assert.Equal(Id(doc, 0x100), saved.IdAlignment.OId);
+            Assert.Equal(Id(doc, 0x200), saved.IdProfile.OId);
+            Assert.Equal(200, saved.Station.Value);
+            Assert.Equal("Wendeanlagen linksseitig", saved.AssemblySet.AssemblyLeftEdge);
+            Assert.Equal(corridorId, saved.CreateCorridor.TempObject);
+            Assert.Equal(model.TempObjects.Cast<ObjectId>().Concat(new[] { Id(doc, 0x500), Id(doc, 0x510), Id(doc, 0x520), corridorId }).OrderBy(i => i.Handle.Value),
+                saved.TempObjects.Cast<ObjectId>().OrderBy(i => i.Handle.Value));
+            Assert.Null(((ObjectId<Alignment>)Id(doc, 0x510)).GetSavedValue<TurningSystemModel>(0));
+        }
+
+        [Fact]
+        public void DeleteTurningSystem_InExistingCorridor_ObjectsErasedAndCutRegionGivenBack()
+        {
+            var doc = Open();
+            var model = Model(doc);
+            // what OK left in the road's corridor: its region cut back to the system's start, a baseline of the system
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var corridor = (Corridor)ta.GetObject(Id(doc, 0x400), OpenMode.ForWrite);
+                corridor.Baselines[0].BaselineRegions[0].EndStation = 188.25;
+                corridor.Baselines.Add("Baseline_AlignmentRightSide_200", Id(doc, 0x500), ObjectId.Null);
+                ta.Commit();
+            }
+            model.CreateCorridor = new CreateCorridor
+            {
+                OldCorridorName = "Road",
+                TempBaselines = new List<string> { "Baseline_AlignmentRightSide_200" },
+                TempStations = new List<(double, double, string)> { (188.25, 200, "Wendeanlagen Fahrbahn") },
+            };
+            model.RestoreIds();
+
+            // the dialog's Delete: ResetPreview, then close without undo
+            TurningSystems.Extensions.Extensions.DeleteObject(ref model.TempObjects);
+            model.ResetOriginalCorridor();
+            model.SetCorridorPageParameters();
+            model.ClearPreviewIds();
+
+            Assert.All(new long[] { 0x500, 0x510, 0x520 }, h => Assert.True(Id(doc, h).IsErased));
+            var regions = Read<List<BaselineRegion>, Corridor>(Id(doc, 0x400), c => c.Baselines.SelectMany(b => b.BaselineRegions).ToList());
+            Assert.Equal(1, Read<int, Corridor>(Id(doc, 0x400), c => c.Baselines.Count));
+            Assert.Equal("R 1", Assert.Single(regions).Name);
+            Assert.Equal(0, regions[0].StartStation);
+            Assert.Equal(200, regions[0].EndStation, 3);
+            Assert.Empty(model.CreateCorridor.TempStations);
+        }
     }
 }

@@ -45,10 +45,13 @@ public static class LinkTurningSystem
     public static void SaveValue<T>(this IObjectId<DBObject> id, int index, T value)
     {
         string json = JsonConvert.SerializeObject(value, typeof(T), Settings);
-        using (var dictionary = ExtensionDictionary.Get(id.OId, AppName, OpenMode.ForWrite))
+        id.OId.Database.Wrap(ta =>
         {
-            dictionary.Set(index.ToString(), json);
-        }
+            using (var dictionary = ExtensionDictionary.Get(id.OId, AppName, OpenMode.ForWrite))
+            {
+                dictionary.Set(index.ToString(), json);
+            }
+        });
     }
 
     /// <summary>
@@ -56,11 +59,13 @@ public static class LinkTurningSystem
     /// </summary>
     public static T GetSavedValue<T>(this IObjectId<DBObject> id, int index)
     {
-        string json;
-        using (var dictionary = ExtensionDictionary.Get(id.OId, AppName, OpenMode.ForRead))
+        string json = id.OId.Database.Wrap(ta =>
         {
-            json = dictionary.Get<string>(index.ToString());
-        }
+            using (var dictionary = ExtensionDictionary.Get(id.OId, AppName, OpenMode.ForRead))
+            {
+                return dictionary.Get<string>(index.ToString());
+            }
+        });
 
         return string.IsNullOrEmpty(json) ? default : JsonConvert.DeserializeObject<T>(json, Settings);
     }

@@ -86,7 +86,7 @@ namespace TurningSystems.Extensions
                     foreach (var alignment in Alignments)
                     {
                         var profiles = new Dictionary<string, ObjectId<Profile>>();
-                        foreach (ObjectId id in alignment.Value.GetObject(OpenMode.ForRead).GetProfileIds())
+                        foreach (ObjectId id in alignment.Value.TransactWith(ta => alignment.Value.GetObject(ta).GetProfileIds()))
                             profiles[GetEntityName((ObjectId<Profile>)id)] = id;
                         _profiles.Add(alignment.Key, profiles);
                     }

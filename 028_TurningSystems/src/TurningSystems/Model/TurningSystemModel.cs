@@ -408,6 +408,7 @@ namespace TurningSystems.Model
 		}
 
 
+		[JsonConverter(typeof(TurningSystems.Extensions.StationJsonConverter))]
 		public Station Station
 		{
 			get => _station;
