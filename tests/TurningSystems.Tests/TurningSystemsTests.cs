@@ -157,5 +157,23 @@ namespace TurningSystems.Tests
             Assert.Equal(200, regions[0].EndStation, 3);
             Assert.Empty(model.CreateCorridor.TempStations);
         }
+
+        [Fact]
+        public void AlignmentOfAnEdge_TangentsAndRightTurningArc_FollowThePolylineFromItsStart()
+        {
+            var doc = Open();
+            var edge = new Polyline();
+            edge.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
+            edge.AddVertexAt(1, new Point2d(10, 0), -Math.Tan(Math.PI / 8), 0, 0);   // quarter circle turning right
+            edge.AddVertexAt(2, new Point2d(15, -5), 0, 0, 0);
+            edge.AddVertexAt(3, new Point2d(15, -20), 0, 0, 0);
+            var id = Autodesk.Civil.DatabaseServices.Alignment.Create(Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument, "Edge", "", "0", "Standard", "Standard");
+
+            TurningSystems.Extensions.Extensions.AddAlignmentEntities(id, edge);
+
+            Assert.Equal(10 + Math.PI * 5 / 2 + 15, Read<double, Alignment>(id, a => a.Length), 6);
+            Assert.Equal(0, Read<double, Alignment>(id, a => a.EndPoint.DistanceTo(new Point3d(15, -20, 0))), 6);
+            Assert.Equal(0, Read<double, Alignment>(id, a => a.GetPointAtDist(10 + Math.PI * 5 / 4).DistanceTo(new Point3d(10 + 5 * Math.Sqrt(0.5), -5 + 5 * Math.Sqrt(0.5), 0))), 6);
+        }
     }
 }

@@ -155,7 +155,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public CircularArc3d GetArcSegmentAt(int index)
         {
             var p = Pieces[index];
-            return new CircularArc3d(p.Center, Vector3d.ZAxis, Vector3d.XAxis, p.Radius, p.Sweep >= 0 ? p.StartAngle : p.StartAngle + p.Sweep, p.Sweep >= 0 ? p.StartAngle + p.Sweep : p.StartAngle);
+            // a clockwise segment is an arc about -Z, so that it still starts at the segment's first vertex
+            if (p.Sweep < 0) return new CircularArc3d(p.Center, Vector3d.ZAxis.Negate(), Vector3d.XAxis, p.Radius, -p.StartAngle, -p.StartAngle - p.Sweep);
+            return new CircularArc3d(p.Center, Vector3d.ZAxis, Vector3d.XAxis, p.Radius, p.StartAngle, p.StartAngle + p.Sweep);
         }
 
         private int SegmentCount => _vertices.Count < 2 ? 0 : _closed ? _vertices.Count : _vertices.Count - 1;
