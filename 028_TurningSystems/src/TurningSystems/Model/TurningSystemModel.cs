@@ -10,6 +10,7 @@ using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using Newtonsoft.Json;
 using TSTypes = TurningSystems.TSTypes;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 using DWGObjects = TurningSystems.Extensions.DWGObjects;
 using ExtensionsUI = TurningSystems.UI.Extensions;
 using MessageBoxes = TurningSystems.UI.MessageBoxes;
@@ -407,6 +408,7 @@ namespace TurningSystems.Model
 		}
 
 
+		[JsonConverter(typeof(TurningSystems.Extensions.StationJsonConverter))]
 		public Station Station
 		{
 			get => _station;
@@ -670,7 +672,7 @@ namespace TurningSystems.Model
 		{
 			CreateAlignment = null;
 			CreateCorridor = null;
-			CreateCorridor = null;
+			CreateProfile = null;
 		}
 
 		/// <summary>
