@@ -3,6 +3,7 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.DatabaseServices;
 using Host;
 using TELNERIO.ModifyPipeNetwork;
 using TELNERIO.ModifyPipeNetwork.Helpers;
@@ -22,7 +23,10 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             {""Type"": ""Structure"", ""Handle"": ""41"", ""Name"": ""S2"", ""Network"": ""30"", ""Position"": ""50,0,99""},
             {""Type"": ""Structure"", ""Handle"": ""42"", ""Name"": ""S3"", ""Network"": ""30"", ""Position"": ""100,0,98""},
             {""Type"": ""Pipe"", ""Handle"": ""50"", ""Name"": ""P1"", ""Network"": ""30"", ""StartStructure"": ""40"", ""EndStructure"": ""41"", ""StartPoint"": ""0,0,100"", ""EndPoint"": ""50,0,99""},
-            {""Type"": ""Pipe"", ""Handle"": ""51"", ""Name"": ""P2"", ""Network"": ""30"", ""StartStructure"": ""41"", ""EndStructure"": ""42"", ""StartPoint"": ""50,0,99"", ""EndPoint"": ""100,0,98""}]}";
+            {""Type"": ""Pipe"", ""Handle"": ""51"", ""Name"": ""P2"", ""Network"": ""30"", ""StartStructure"": ""41"", ""EndStructure"": ""42"", ""StartPoint"": ""50,0,99"", ""EndPoint"": ""100,0,98""},
+            {""Type"": ""PartsList"", ""Handle"": ""60"", ""Name"": ""Kanal""},
+            {""Type"": ""PartFamily"", ""Handle"": ""61"", ""Owner"": ""60"", ""Name"": ""Beton"", ""PartType"": ""Pipe""},
+            {""Type"": ""PartSize"", ""Handle"": ""62"", ""Owner"": ""61"", ""Name"": ""DN 500""}]}";
 
         private readonly StringWriter output = new StringWriter();
         private readonly PluginHost host = new PluginHost();
@@ -105,6 +109,106 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Assert.False(NetworkHelper.IsValidStructure(Id("42"), Id("30"), area));
             Assert.True(NetworkHelper.IsValidStructure(Id("42"), Id("30"), null));
             Assert.False(NetworkHelper.IsValidStructure(Id("41"), Id("31"), null));
+        }
+    
+        // The dialogs' model as its constructor leaves it (the constructor names WPF's MessageBox, so Mono cannot run
+        // it): network N1 chosen, the chain S1 to S3 picked as the dialog's start and end.
+        private static NetWorkData Model(ModifyDialogType type)
+        {
+            var data = (NetWorkData)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NetWorkData));
+            data.ModifyDialogType = type;
+            data.StructureList = new System.Collections.ObjectModel.ObservableCollection<StructureData>();
+            data.Save_StructureList = new System.Collections.ObjectModel.ObservableCollection<StructureData>();
+            data.Schachtanpassen = Properties.Resources.immer;
+            data.AllNetworks = NetworkHelper.GetAllNetworks();
+            data.SelectedNetworkId = data.AllNetworks[0];
+            data.AlleDatenGesammelt = true;
+            if (type != ModifyDialogType.Hoehe)
+            {
+                data.StartStructureId = data.AllStructures[0];
+                data.EndStructureId = data.AllStructures[2];
+            }
+            return data;
+        }
+
+        private static Database SaveAndReopen()
+        {
+            var saved = Path.GetTempFileName();
+            Db.SaveAs(saved, DwgVersion.Current);
+            var back = new Database(false, true);
+            back.ReadDwgFile(saved, FileShare.Read, false, null);
+            return back;
+        }
+
+        private static T Read<T>(Database db, string handle) where T : DBObject
+        {
+            using var ta = db.TransactionManager.StartTransaction();
+            return (T)ta.GetObject(db.GetObjectId(false, new Handle(System.Convert.ToInt64(handle, 16)), 0), OpenMode.ForRead);
+        }
+
+        // ChangePipeSlopeDialog's OK: 1 % for every pipe of the chain, each over its 50 m.
+        [Fact]
+        public void Slope_Ok_GivesEveryPipeOfTheChainTheSlope()
+        {
+            var data = Model(ModifyDialogType.Gefaelle);
+            data.AlleAendern = true;
+            foreach (var row in data.StructureList) row.Slopeunit = "%";
+            data.StructureList[1].Slope = 1;
+
+            data.SetActSlope();
+            data.SaveProperties();
+
+            var back = SaveAndReopen();
+            Pipe p1 = Read<Pipe>(back, "50"), p2 = Read<Pipe>(back, "51");
+            Assert.Equal(0.5, p2.StartPoint.Z - p2.EndPoint.Z, 6);
+            Assert.Equal(0.5, p1.StartPoint.Z - p1.EndPoint.Z, 6);
+        }
+    
+        // ChangeMaterialDialog's OK: family and size chosen in the rows of the pipes.
+        [Fact]
+        public void Material_Ok_SwapsThePipesToTheChosenSize()
+        {
+            var data = Model(ModifyDialogType.Material);
+            foreach (var row in data.StructureList.Where(r => !r.PrevPipeId.IsNull))
+                (row.ChangeSlope, row.Katalog, row.Material, row.Dimension) = (true, "Kanal", "Beton", "DN 500");
+
+            data.ExecuteChangeMaterial();
+            data.SaveProperties();
+
+            var back = SaveAndReopen();
+            Assert.Equal("DN 500", Read<Pipe>(back, "50").PartSizeName);
+            Assert.Equal("DN 500", Read<Pipe>(back, "51").PartSizeName);
+        }
+
+        // ChangeHeightDialog: pipe P1 picked near S1; OK writes the height entered for the pipe's far end.
+        [Fact]
+        public void Height_Ok_WritesTheEnteredPipeHeight()
+        {
+            var data = Model(ModifyDialogType.Hoehe);
+            data.SelectedPipeId = data.AllPipes.First(p => p.Value == "P1");
+            using (var ta = Db.TransactionManager.StartTransaction())
+                data.SetNearestStructure((Pipe)ta.GetObject(Id("50"), OpenMode.ForRead), new Point3d(1, 0, 0));
+            data.StructureList.First(r => !r.PrevPipeId.IsNull).PrePipeH = 98.5;
+
+            data.SetActHeight();
+            data.SaveProperties();
+
+            var p1 = Read<Pipe>(SaveAndReopen(), "50");
+            Assert.Equal(new[] { 100.0, 98.5 }, new[] { p1.StartPoint.Z, p1.EndPoint.Z });
+        }
+
+        // ChangeCoverDialog's OK: the covers of the chain turned to 90°.
+        [Fact]
+        public void Cover_Ok_TurnsTheChangedCovers()
+        {
+            var data = Model(ModifyDialogType.Deckel);
+            foreach (var row in data.StructureList) (row.Change_Schacht, row.Newrotation) = (true, 90);
+
+            data.SetRotateCover();
+            data.SaveProperties();
+
+            var back = SaveAndReopen();
+            Assert.All(new[] { "40", "41", "42" }, h => Assert.Equal(System.Math.PI / 2, Read<Structure>(back, h).Rotation, 6));
         }
     }
 }
