@@ -255,7 +255,7 @@ namespace RoadMarkings
                     {
                         // Reached only when neither a forward nor a backward sample point can be
                         // located; the user is told and the outputs stay unchanged.
-                        MessageBox.Show(Resources.Konstruktionnicht);
+                        ShowMessage(Resources.Konstruktionnicht);
                         tr.Commit();
                         return;
                     }

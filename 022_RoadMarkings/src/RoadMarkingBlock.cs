@@ -442,7 +442,7 @@ namespace RoadMarkings
                 }
                 catch
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.SchraffurNo, Properties.Resources.CreateText);
+                    Autocad_Functions.ShowMessage(Properties.Resources.SchraffurNo, Properties.Resources.CreateText);
                 }
 
                 // The first collected line is the cross line from the first right point to the
