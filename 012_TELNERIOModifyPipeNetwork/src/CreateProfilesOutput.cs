@@ -52,7 +52,7 @@ namespace TELNERIO.ModifyPipeNetwork
             }
             catch (System.Exception ex)
             {
-                System.Windows.MessageBox.Show("The file is currently opne---\n" + ex.Message);
+                ShowMessage("The file is currently opne---\n" + ex.Message);
             }
         }
 
@@ -318,7 +318,7 @@ namespace TELNERIO.ModifyPipeNetwork
                     }
                     catch (System.Exception ex)
                     {
-                        System.Windows.MessageBox.Show(ex.Message);
+                        ShowMessage(ex.Message);
                     }
                 }
 

@@ -210,5 +210,25 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             var back = SaveAndReopen();
             Assert.All(new[] { "40", "41", "42" }, h => Assert.Equal(System.Math.PI / 2, Read<Structure>(back, h).Rotation, 6));
         }
+    
+        // ProfilesOutput through the host: a solid of the settings "S1-S2" picked; the volumes of its pipes and structures
+        // go to one workbook beside the drawing, a sheet per part kind.
+        [Fact]
+        public void ProfilesOutput_WritesTheVolumesOfThePickedSettingsBesideTheDrawing()
+        {
+            ObjectId picked = AddSolid(NetworkType.Pipe, 3, "C1", "P1", "S1-S2");
+            AddSolid(NetworkType.Pipe, 4, "C1", "P2", "S1-S2");
+            AddSolid(NetworkType.Structure, 2, "", "S2", "S1-S2");
+            AddSolid(NetworkType.Pipe, 9, "C1", "P1", "other");
+            Editor.Input = new StringReader(picked.Handle + "\n");
+            host.Run("ModifyPipeNetworkProfilesOutput");
+
+            var dir = Path.GetDirectoryName(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Name);
+            using var book = new ClosedXML.Excel.XLWorkbook(Path.Combine(dir, "network_Report VolumenS1-S2.xlsx"));
+            Assert.Equal(new[] { "Schacht", "Pipe" }, book.Worksheets.Select(w => w.Name));
+            Assert.Equal("2", book.Worksheet("Schacht").Cell(2, 2).GetString());
+            var pipes = book.Worksheet("Pipe");
+            Assert.Equal(new[] { "P1", "3", "P2", "4", "Total (m³)", "7" }, new[] { "A2", "B2", "A3", "B3", "A5", "B5" }.Select(a => pipes.Cell(a).GetString()));
+        }
     }
 }
