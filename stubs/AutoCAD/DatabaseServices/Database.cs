@@ -12,7 +12,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum DwgVersion { Current = 36, AC1800 = 23, AC1015 = 23, AC1024 = 31, AC1027 = 33, AC1032 = 36, Newest = 36 }
     public enum FileOpenMode { OpenForReadAndReadShare = 1, OpenForReadAndWriteNoShare = 2, OpenForReadAndAllShare = 3, OpenTryForReadShare = 4 }
 
-    public sealed class Database : IDisposable
+    public sealed partial class Database : IDisposable
     {
         internal Dictionary<long, DBObject> _objects = new Dictionary<long, DBObject>();
         internal long _nextHandle = 1;
@@ -207,7 +207,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Save() => SaveAs(Filename, DwgVersion.Current);
 
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
-            => Cloning.CloneBlocks(id.Database, identifiers, mapping, cloning);
+        {
+            // block records go into the block table; entities into the model space named
+            if (identifiers.Count > 0 && !(identifiers[0].Database.Find(identifiers[0].OldId) is BlockTableRecord))
+                Cloning.CloneEntities(id.Database, identifiers, mapping, cloning);
+            else
+                Cloning.CloneBlocks(id.Database, identifiers, mapping, cloning);
+        }
 
         /// <summary>Writes the entities (with the blocks they use) into the output drawing's model space (the stand-in does not move them by the base point).</summary>
         public void Wblock(Database outputDatabase, ObjectIdCollection outObjIds, Autodesk.AutoCAD.Geometry.Point3d basePoint, DuplicateRecordCloning cloning)

@@ -105,10 +105,59 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public SegmentType GetSegmentType(int index) => index >= SegmentCount ? SegmentType.Empty : _vertices[index].Bulge == 0 ? SegmentType.Line : SegmentType.Arc;
         public LineSegment2d GetLineSegment2dAt(int index) => new LineSegment2d(_vertices[index].Point, _vertices[(index + 1) % _vertices.Count].Point);
         public LineSegment3d GetLineSegmentAt(int index) => new LineSegment3d(GetPoint3dAt(index), GetPoint3dAt((index + 1) % _vertices.Count));
+        /// <summary>The arc segment in the polyline's running sense (clockwise for a negative bulge).</summary>
+        public CircularArc2d GetArcSegment2dAt(int index)
+        {
+            var a = GetArcSegmentAt(index);
+            Point2d c = new Point2d(a.Center.X, a.Center.Y), s = _vertices[index].Point;
+            bool clockwise = _vertices[index].Bulge < 0;
+            double start = Math.Atan2(s.Y - c.Y, s.X - c.X);
+            if (clockwise) start = -start;
+            if (start < 0) start += 2 * Math.PI;
+            double sweep = 4 * Math.Atan(Math.Abs(_vertices[index].Bulge));
+            return new CircularArc2d(c, a.Radius, start, start + sweep, Vector2d.XAxis, clockwise);
+        }
+
+        /// <summary>Appends a polyline that starts or ends where this one starts or ends (reversed as needed), as one chain.</summary>
+        public void JoinEntity(Entity secondaryEntity)
+        {
+            AssertWriteEnabled();
+            var other = secondaryEntity as Polyline ?? throw new Exception(ErrorStatus.InvalidInput, "Only polylines can be joined here.");
+            if (other.NumberOfVertices == 0) return;
+            var tol = Tolerance.Global.EqualPoint;
+            var verts = other._vertices.Select(v => new Vertex { Point = v.Point, Bulge = v.Bulge }).ToList();
+            Point2d start = _vertices[0].Point, end = _vertices[_vertices.Count - 1].Point;
+            Point2d oStart = verts[0].Point, oEnd = verts[verts.Count - 1].Point;
+            if (end.GetDistanceTo(oEnd) <= tol || start.GetDistanceTo(oStart) <= tol) verts = Reversed(verts);
+            oStart = verts[0].Point; oEnd = verts[verts.Count - 1].Point;
+            if (end.GetDistanceTo(oStart) <= tol)
+            {
+                _vertices[_vertices.Count - 1].Bulge = verts[0].Bulge;
+                _vertices.AddRange(verts.Skip(1));
+            }
+            else if (start.GetDistanceTo(oEnd) <= tol)
+            {
+                verts[verts.Count - 1].Bulge = _vertices[0].Bulge;
+                _vertices.RemoveAt(0);
+                _vertices.InsertRange(0, verts);
+            }
+            else throw new Exception(ErrorStatus.InvalidInput, "The polylines do not meet.");
+        }
+
+        private static List<Vertex> Reversed(List<Vertex> verts)
+        {
+            var result = new List<Vertex>();
+            for (int i = verts.Count - 1; i >= 0; i--)
+                result.Add(new Vertex { Point = verts[i].Point, Bulge = i > 0 ? -verts[i - 1].Bulge : 0 });
+            return result;
+        }
+
         public CircularArc3d GetArcSegmentAt(int index)
         {
             var p = Pieces[index];
-            return new CircularArc3d(p.Center, Vector3d.ZAxis, Vector3d.XAxis, p.Radius, p.Sweep >= 0 ? p.StartAngle : p.StartAngle + p.Sweep, p.Sweep >= 0 ? p.StartAngle + p.Sweep : p.StartAngle);
+            // a clockwise segment is an arc about -Z, so that it still starts at the segment's first vertex
+            if (p.Sweep < 0) return new CircularArc3d(p.Center, Vector3d.ZAxis.Negate(), Vector3d.XAxis, p.Radius, -p.StartAngle, -p.StartAngle - p.Sweep);
+            return new CircularArc3d(p.Center, Vector3d.ZAxis, Vector3d.XAxis, p.Radius, p.StartAngle, p.StartAngle + p.Sweep);
         }
 
         private int SegmentCount => _vertices.Count < 2 ? 0 : _closed ? _vertices.Count : _vertices.Count - 1;
@@ -128,10 +177,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override void TransformBy(Matrix3d m)
         {
             AssertWriteEnabled();
+            // a mirroring transform turns every arc the other way round
+            var x = Vector3d.XAxis.TransformBy(m); var y = Vector3d.YAxis.TransformBy(m);
+            bool mirrored = x.X * y.Y - x.Y * y.X < 0;
             foreach (var v in _vertices)
             {
                 var p = new Point3d(v.Point.X, v.Point.Y, Elevation).TransformBy(m);
                 v.Point = new Point2d(p.X, p.Y);
+                if (mirrored) v.Bulge = -v.Bulge;
             }
             if (_vertices.Count > 0) Elevation = new Point3d(0, 0, Elevation).TransformBy(m).Z;
         }
@@ -169,22 +222,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public override DBObjectCollection GetOffsetCurves(double offsetDist)
         {
-            if (HasBulges) throw new Exception(ErrorStatus.NotImplementedYet, "offset of arcs");
-            // Straight segments only: each segment moves to its right by the distance, corners are mitred.
+            // Each segment moves to its right by the distance (an arc keeps its centre and sweep, so its bulge); corners are mitred.
             int n = _vertices.Count;
             var pts = _vertices.Select(v => v.Point).ToList();
             var result = new Polyline { Elevation = Elevation, Closed = _closed };
             result.SetPropertiesFrom(this);
+            // tangent of segment k at its start (end = false) or end, from the chord turned by half the arc's sweep
+            Vector2d Tangent(int k, bool end)
+            {
+                var c = (pts[(k + 1) % n] - pts[k]).GetNormal();
+                double half = 2 * Math.Atan(_vertices[k].Bulge);
+                return c.RotateBy(end ? half : -half);
+            }
             for (int i = 0; i < n; i++)
             {
-                Vector2d? prev = i > 0 || _closed ? (pts[i] - pts[(i - 1 + n) % n]).GetNormal() : (Vector2d?)null;
-                Vector2d? next = i < n - 1 || _closed ? (pts[(i + 1) % n] - pts[i]).GetNormal() : (Vector2d?)null;
+                Vector2d? prev = i > 0 || _closed ? Tangent((i - 1 + n) % n, true) : (Vector2d?)null;
+                Vector2d? next = i < n - 1 || _closed ? Tangent(i, false) : (Vector2d?)null;
                 Vector2d np = prev.HasValue ? new Vector2d(prev.Value.Y, -prev.Value.X) : new Vector2d(next.Value.Y, -next.Value.X);
                 Vector2d nn = next.HasValue ? new Vector2d(next.Value.Y, -next.Value.X) : np;
                 var bis = np + nn;
                 double scale = bis.Length < 1e-12 ? 1 : 2 / (bis.Length * bis.Length);
                 var off = new Vector2d(bis.X * scale * offsetDist, bis.Y * scale * offsetDist);
-                result.AddVertexAt(i, pts[i] + off, 0, 0, 0);
+                result.AddVertexAt(i, pts[i] + off, _vertices[i].Bulge, 0, 0);
             }
             return new DBObjectCollection { result };
         }
@@ -269,6 +328,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double PatternSpace { get; set; } = 1;
         public bool PatternDouble { get; set; }
         public bool Associative { get; set; }
+        private List<ObjectId> _associatedIds = new List<ObjectId>();
+        /// <summary>The boundary objects an associative hatch follows.</summary>
+        public ObjectIdCollection GetAssociatedObjectIds() => new ObjectIdCollection(_associatedIds.ToArray());
         public HatchStyle HatchStyle { get; set; }
         public HatchObjectType HatchObjectType { get; set; }
         public double Elevation { get; set; }

@@ -23,7 +23,7 @@ namespace Autodesk.Civil.ApplicationServices
         public static CivilDocument ActiveDocument => CivilDocument.GetCivilDocument(Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database);
     }
 
-    public class CivilDocument : Autodesk.AutoCAD.Runtime.DisposableWrapper
+    public partial class CivilDocument : Autodesk.AutoCAD.Runtime.DisposableWrapper
     {
         private CivilDocument(Database db) { Database = db; }
 
@@ -38,6 +38,7 @@ namespace Autodesk.Civil.ApplicationServices
         public ObjectIdCollection GetPressurePipeNetworkIds() => CivilDb.Ids<PressurePipeNetwork>(Database);
         public CorridorCollection CorridorCollection => new CorridorCollection(Database);
         public AssemblyCollection AssemblyCollection => new AssemblyCollection(Database);
+        public SubassemblyCollection SubassemblyCollection => new SubassemblyCollection(Database);
         public PointGroupCollection PointGroups => new PointGroupCollection(Database);
         public StylesRoot Styles => new StylesRoot(Database);
         public SettingsRoot Settings => new SettingsRoot(Database);

@@ -87,6 +87,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         public void RemoveAt(int index) { _corridor.AssertWriteEnabled(); _baselines.RemoveAt(index); }
         public void Remove(Baseline baseline) { _corridor.AssertWriteEnabled(); _baselines.Remove(baseline); }
+        public void Remove(string baselineName) { _corridor.AssertWriteEnabled(); _baselines.RemoveAll(b => b.Name == baselineName); }
         public IEnumerator<Baseline> GetEnumerator() { foreach (var b in _baselines) b.Corridor = _corridor; return _baselines.ToList().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -234,9 +235,16 @@ namespace Autodesk.Civil.DatabaseServices
             // the assembly's targets become the region's targets, none set yet
             foreach (ObjectId subassemblyId in ((Assembly)assemblyId.GetObject(OpenMode.ForRead)).GetSubassemblyIds())
                 foreach (var target in ((Subassembly)subassemblyId.GetObject(OpenMode.ForRead)).TargetNames)
-                    region._targets.Add(new SubassemblyTargetInfo { DisplayName = target, SubassemblyId = subassemblyId });
+                    region._targets.Add(new SubassemblyTargetInfo { DisplayName = target, LogicalName = target, SubassemblyId = subassemblyId });
             _regions.Add(region);
             return region;
+        }
+
+        /// <summary>A region applying the assembly along the whole baseline alignment.</summary>
+        public BaselineRegion Add(string regionName, ObjectId assemblyId)
+        {
+            var alignment = (Alignment)_baseline.AlignmentId.GetObject(OpenMode.ForRead);
+            return Add(regionName, assemblyId, alignment.StartingStation, alignment.EndingStation);
         }
 
         /// <summary>A region applying the assembly of that name between the stations.</summary>
@@ -323,7 +331,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum SubassemblyLogicalNameType { Surface = 0, Alignment = 1, Profile = 2, Elevation = 3, Offset = 4 }
 
-    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3 }
+    public enum SubassemblyTargetToOption { Nearest = 0, FirstTwo = 1, HonorEachTarget = 2, AnyTarget = 3, All = 4, BothTracked = 5 }
 
     /// <summary>One target of a subassembly in a region: the objects it targets.</summary>
     public class SubassemblyTargetInfo
@@ -385,7 +393,7 @@ namespace Autodesk.Civil.DatabaseServices
         private string _description = string.Empty;
         public Assembly() { }
         internal Assembly(AssemblyType type, Point3d location, ObjectId codeSetStyleId) { _assemblyType = type; _location = location; _codeSetStyle = codeSetStyleId; }
-        public Point3d Location => _location;
+        public Point3d Location { get => _location; set { AssertWriteEnabled(); _location = value; } }
         public AssemblyType Type => _assemblyType;
         public ObjectId CodeSetStyleId => _codeSetStyle;
         public string Description { get => _description; set { AssertWriteEnabled(); _description = value; } }
@@ -446,6 +454,9 @@ namespace Autodesk.Civil.DatabaseServices
         private Dictionary<string, double> _shapes = new Dictionary<string, double>();
         public ObjectId AssemblyId => _assembly;
         public Point3d Origin => _origin;
+        private SubassemblySideType _side = SubassemblySideType.None;
+        public SubassemblySideType Side => _side;
+        public bool HasSide => _side != SubassemblySideType.None;
         private List<SubassemblyLink> _links = new List<SubassemblyLink>();
         public IList<SubassemblyLink> Links => _links;
         internal string GroupName { get => _groupName; set { AssertWriteEnabled(); _groupName = value; } }
@@ -476,6 +487,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         internal AppliedAssembly(double station, double elevation, Assembly assembly)
         {
+            AssemblyId = assembly.ObjectId;
             _subassemblies = assembly.GetSubassemblyIds().Cast<ObjectId>()
                 .Select(id => new AppliedSubassembly(id, ((Subassembly)id.GetObject(OpenMode.ForRead)).Links
                     .Select(l => new CalculatedLink(l.Codes, l.Points.Select(p => new CalculatedPoint(new Point3d(station, p.X, elevation + p.Y)))))))
@@ -486,6 +498,7 @@ namespace Autodesk.Civil.DatabaseServices
                 .ToList();
         }
 
+        public ObjectId AssemblyId { get; }
         public CalculatedLinkCollection Links => new CalculatedLinkCollection(_links);
         public IEnumerable<AppliedSubassembly> GetAppliedSubassemblies() => _subassemblies;
         public CalculatedLinkCollection GetLinksByCode(string code) => new CalculatedLinkCollection(_links.Where(l => l.CorridorCodes.Contains(code)));
@@ -520,6 +533,8 @@ namespace Autodesk.Civil.DatabaseServices
     public class CalculatedPoint
     {
         internal CalculatedPoint(Point3d soe) { StationOffsetElevationToBaseline = soe; }
+        /// <summary>The point codes; the stand-in's subassemblies code their links, not their points.</summary>
+        public string[] CorridorCodes { get; } = new string[0];
         public Point3d StationOffsetElevationToBaseline { get; }
     }
 
@@ -579,7 +594,7 @@ namespace Autodesk.Civil.DatabaseServices
         public PressurePipeRunCollection PipeRuns => new PressurePipeRunCollection(_pipeRuns);
     }
 
-    public abstract class PressurePart : Entity
+    public abstract partial class PressurePart : Entity
     {
         private ObjectId _network;
         private PressurePartType _partType;
@@ -587,10 +602,10 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId NetworkId => _network;
         public string NetworkName => ((PressurePipeNetwork)_network.GetObject(OpenMode.ForRead)).Name;
         public PressurePartType PartType => _partType;
-        public IList<PartDataField> PartData => _partData;
+        public PressureNetworkPartData PartData => new PressureNetworkPartData(_partData);
     }
 
-    public class PressurePipe : PressurePart
+    public partial class PressurePipe : PressurePart
     {
         private Point3d _startPoint, _endPoint;
         private double _outerDiameter, _innerDiameter;
