@@ -222,5 +222,20 @@ namespace OkstraGrunderwerb.Tests
             Assert.Equal(("AX_FLURSTUECK (ALKIS): 091234001000123", "1.1.2", "500"), (Info(v, "Flurstueck"), Info(v, "Grunderwerbsnummer"), Info(v, "Flaeche")));
             Assert.Equal(5, v.Flaechengeometrie.GibKomponenten().OfType<Oklabi_NET.GeoLinie>().Single().GibPunkte().Count);
         }
+
+        [Fact]
+        public void SaGisParcelLayer_IsNoAlkisLayer_SoNoOwnersAreRead()
+        {
+            var path = Path.Combine(dir, "sagis.dwg");
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(dir, "grunderwerb.dwg")).Replace("ALKIS:AX_Flurstueck", "ALKIS:Flurstueck_SAGIS"));
+            host.Open(path);
+            var settings = NewSettings();
+            Assert.True(settings.IsSAGis);
+
+            var parcels = Grunderwerb(settings).ToList();
+            Assert.Equal(3, parcels.Count);
+            Assert.All(parcels, p => Assert.Empty(p.Owners));
+            Assert.Equal(2, parcels.Count(p => p.LaParts.Count > 0));
+        }
     }
 }
