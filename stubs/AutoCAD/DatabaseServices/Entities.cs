@@ -194,7 +194,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9, BaseLeft = 10, BaseCenter = 11, BaseRight = 12, BaseAlign = 13, BottomAlign = 14, MiddleAlign = 15, TopAlign = 16, BaseFit = 17, BottomFit = 18, MiddleFit = 19, TopFit = 20, BaseMid = 21, BottomMid = 22, MiddleMid = 23, TopMid = 24 }
 
-    public class MText : Entity
+    public partial class MText : Entity
     {
         private string _contents = string.Empty;
         public Point3d Location { get; set; }
@@ -236,7 +236,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum HatchStyle { Normal = 0, Outer = 1, Ignore = 2 }
     public enum HatchObjectType { HatchObject = 0, GradientObject = 1 }
 
-    public class HatchLoop
+    public partial class HatchLoop
     {
         public HatchLoop() { }
         public HatchLoop(HatchLoopTypes type) { LoopType = type; }

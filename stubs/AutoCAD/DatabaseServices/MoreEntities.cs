@@ -142,7 +142,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     /// <summary>A 3D face of four corners.</summary>
-    public class Face : Entity
+    public partial class Face : Entity
     {
         private Point3d[] _vertices = new Point3d[4];
         public Face() { }

@@ -11,14 +11,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Spline : Curve { protected internal override IList<Piece> Pieces => new Piece[0]; }
     public class Xline : Curve { protected internal override IList<Piece> Pieces => new Piece[0]; }
 
-    public class Polyline2d : Curve
+    public partial class Polyline2d : Curve
     {
         internal List<Point3d> _points = new List<Point3d>();
         protected internal override IList<Piece> Pieces => PolylinePieces.Through(_points);
         public double Length => CurveLength;
     }
 
-    public class Polyline3d : Curve
+    public partial class Polyline3d : Curve
     {
         internal List<Point3d> _points = new List<Point3d>();
         protected internal override IList<Piece> Pieces => PolylinePieces.Through(_points);

@@ -23,7 +23,7 @@ namespace Autodesk.Civil.ApplicationServices
         public static CivilDocument ActiveDocument => CivilDocument.GetCivilDocument(Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database);
     }
 
-    public class CivilDocument : Autodesk.AutoCAD.Runtime.DisposableWrapper
+    public partial class CivilDocument : Autodesk.AutoCAD.Runtime.DisposableWrapper
     {
         private CivilDocument(Database db) { Database = db; }
 

@@ -15,7 +15,7 @@ namespace Autodesk.Civil
 {
     public enum SpiralType { Clothoid = 1, SineHalfWavelengthDiminishTangent = 2, CubicParabola = 3, Bloss = 4, Sinusoidal = 5, JapaneseCubic = 6, Cubic = 7 }
 
-    public enum SpiralDirectionType { DirectionLeft = 1, DirectionRight = 2 }
+    public enum SpiralDirectionType { DirectionLeft = 1, DirectionRight = 2, ClockWise = DirectionRight }
 
     public enum SuperelevationCrossSegmentType
     {
@@ -45,7 +45,7 @@ namespace Autodesk.Civil.DatabaseServices
         public StationTypes StationType { get; }
     }
 
-    public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5 }
+    public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5, Miscellaneous = 6 }
 
     public enum AlignmentEntityType
     {
@@ -320,7 +320,7 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class AlignmentEntityCollection : IEnumerable<AlignmentEntity>
+    public partial class AlignmentEntityCollection : IEnumerable<AlignmentEntity>
     {
         private readonly Alignment _alignment;
         private readonly List<AlignmentEntity> _entities;
@@ -525,12 +525,15 @@ namespace Autodesk.Civil.DatabaseServices
     public class AlignmentLine : AlignmentCurve
     {
         internal AlignmentLine() { }
+        /// <summary>The line's direction (radians from the X axis, counter-clockwise).</summary>
+        public double Direction => ((AlignmentSubEntityLine)this[0]).Direction;
     }
 
     public class AlignmentArc : AlignmentCurve
     {
         internal AlignmentArc() { }
         private AlignmentSubEntityArc Arc => (AlignmentSubEntityArc)this[0];
+        public double StartDirection => Arc.StartDirection;
         public Point2d CenterPoint => Arc.CenterPoint;
         public double Radius => Arc.Radius;
         public bool Clockwise => Arc.Clockwise;
@@ -540,6 +543,7 @@ namespace Autodesk.Civil.DatabaseServices
     {
         internal AlignmentSpiral() { }
         private AlignmentSubEntitySpiral Spiral => (AlignmentSubEntitySpiral)this[0];
+        public double StartDirection => Spiral.StartDirection;
         public double A => Spiral.A;
         public double RadiusIn => Spiral.RadiusIn;
         public double RadiusOut => Spiral.RadiusOut;
@@ -582,6 +586,7 @@ namespace Autodesk.Civil.DatabaseServices
     {
         internal AlignmentSubEntityLine(Point3d start, Point3d end, double startStation, double length) : base(start, end, startStation, length) { }
         public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Line;
+        public double Direction => Math.Atan2(EndPoint.Y - StartPoint.Y, EndPoint.X - StartPoint.X);
     }
 
     public class AlignmentSubEntityArc : AlignmentSubEntity
@@ -592,6 +597,8 @@ namespace Autodesk.Civil.DatabaseServices
         public Point2d CenterPoint { get; }
         public double Radius { get; }
         public bool Clockwise { get; }
+        /// <summary>The tangent's direction at the start: square to the radius, turning as the arc turns.</summary>
+        public double StartDirection => Math.Atan2(StartPoint.Y - CenterPoint.Y, StartPoint.X - CenterPoint.X) + (Clockwise ? -Math.PI / 2 : Math.PI / 2);
     }
 
     public class AlignmentSubEntitySpiral : AlignmentSubEntity
@@ -599,6 +606,10 @@ namespace Autodesk.Civil.DatabaseServices
         private readonly AlignmentSpiralData _data;
         internal AlignmentSubEntitySpiral(Point3d start, Point3d end, double startStation, AlignmentSpiralData data) : base(start, end, startStation, data.Length) { _data = data; }
         public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Spiral;
+        /// <summary>The tangent's direction at the start: the chord's direction less the clothoid's deviation
+        /// from its start tangent, L·(2/Rin + 1/Rout)/6, toward the side it turns.</summary>
+        public double StartDirection => Math.Atan2(EndPoint.Y - StartPoint.Y, EndPoint.X - StartPoint.X)
+            + (Direction == SpiralDirectionType.DirectionLeft ? -1 : 1) * Length * (2 / RadiusIn + 1 / RadiusOut) / 6;
         /// <summary>Radius at the start and the end (infinite where the spiral meets a tangent).</summary>
         public double RadiusIn => _data.RadiusIn == 0 ? double.PositiveInfinity : _data.RadiusIn;
         public double RadiusOut => _data.RadiusOut == 0 ? double.PositiveInfinity : _data.RadiusOut;

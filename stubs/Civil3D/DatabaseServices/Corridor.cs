@@ -517,7 +517,7 @@ namespace Autodesk.Civil.DatabaseServices
         public CalculatedPointCollection CalculatedPoints { get; }
     }
 
-    public class CalculatedPoint
+    public partial class CalculatedPoint
     {
         internal CalculatedPoint(Point3d soe) { StationOffsetElevationToBaseline = soe; }
         public Point3d StationOffsetElevationToBaseline { get; }
@@ -601,13 +601,13 @@ namespace Autodesk.Civil.DatabaseServices
         public double WallThickness => (_outerDiameter - _innerDiameter) / 2;
     }
 
-    public class PointGroup : DBObject
+    public partial class PointGroup : DBObject
     {
         private string _name = string.Empty;
         public string Name => _name;
     }
 
-    public class PointGroupCollection : IEnumerable<ObjectId>
+    public partial class PointGroupCollection : IEnumerable<ObjectId>
     {
         private readonly Database _db;
         internal PointGroupCollection(Database db) { _db = db; }
@@ -619,10 +619,10 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private string _name = string.Empty;
         public string Name => _name;
-        public ObjectIdCollection GetPointDescriptionKeyIds() => CivilDb.Ids<PointDescriptionKey>(Database, k => k.OwnerId == ObjectId);
+        public ObjectId[] GetPointDescriptionKeyIds() => CivilDb.Ids<PointDescriptionKey>(Database, k => k.OwnerId == ObjectId).Cast<ObjectId>().ToArray();
     }
 
-    public class PointDescriptionKey : DBObject
+    public partial class PointDescriptionKey : DBObject
     {
         private string _name = string.Empty;
         public string Name => _name;
@@ -631,6 +631,6 @@ namespace Autodesk.Civil.DatabaseServices
 
     public static class PointDescriptionKeySetCollection
     {
-        public static ObjectIdCollection GetPointDescriptionKeySets(Database database) => CivilDb.Ids<PointDescriptionKeySet>(database);
+        public static ObjectId[] GetPointDescriptionKeySets(Database database) => CivilDb.Ids<PointDescriptionKeySet>(database).Cast<ObjectId>().ToArray();
     }
 }

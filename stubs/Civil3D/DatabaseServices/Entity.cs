@@ -28,7 +28,7 @@ namespace Autodesk.Civil
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public abstract class Entity : Autodesk.Aec.DatabaseServices.Entity
+    public abstract partial class Entity : Autodesk.Aec.DatabaseServices.Entity
     {
         private string _name = string.Empty;
 

@@ -29,7 +29,7 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>The PVIs of a profile in station order; AddPVI adds to the profile.</summary>
-    public class ProfilePVICollection : List<ProfilePVI>
+    public partial class ProfilePVICollection : List<ProfilePVI>
     {
         private readonly Profile _profile;
         internal ProfilePVICollection(Profile profile, IEnumerable<ProfilePVI> pvis) : base(pvis) { _profile = profile; }

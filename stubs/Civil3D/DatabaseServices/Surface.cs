@@ -54,7 +54,7 @@ namespace Autodesk.Civil.DatabaseServices
         public Color Scheme { get; set; }
     }
 
-    public class TinSurface : Surface
+    public partial class TinSurface : Surface
     {
         private List<Point3d> _points = new List<Point3d>();
 
@@ -133,7 +133,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public class TinSurfaceVertex
+    public partial class TinSurfaceVertex
     {
         internal TinSurfaceVertex(Point3d location) { Location = location; }
         public Point3d Location { get; }
@@ -146,7 +146,7 @@ namespace Autodesk.Civil.DatabaseServices
         public TinSurfaceVertex Vertex2 { get; }
     }
 
-    public class TinSurfaceTriangle
+    public partial class TinSurfaceTriangle
     {
         internal TinSurfaceTriangle(TinSurfaceVertex v1, TinSurfaceVertex v2, TinSurfaceVertex v3) { Vertex1 = v1; Vertex2 = v2; Vertex3 = v3; }
         public TinSurfaceVertex Vertex1 { get; }

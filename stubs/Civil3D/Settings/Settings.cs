@@ -31,7 +31,7 @@ namespace Autodesk.Civil.Settings
             => CivilDb.All<SettingsDrawing>(_db).FirstOrDefault() ?? (SettingsDrawing)CivilDb.Add(_db, new SettingsDrawing()).GetObject(OpenMode.ForRead);
     }
 
-    public class SettingsDrawing : DBObject
+    public partial class SettingsDrawing : DBObject
     {
         private SettingsAmbient _ambientSettings = new SettingsAmbient();
         private SettingsAbbreviation _abbreviationsSettings = new SettingsAbbreviation();

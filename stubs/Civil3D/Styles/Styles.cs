@@ -103,7 +103,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     }
 
 
-    public class LabelStylesRoot
+    public partial class LabelStylesRoot
     {
         private readonly Database _db;
         internal LabelStylesRoot(Database db) { _db = db; }

@@ -12,10 +12,11 @@ using Oklabi.NET.Wrapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 
 namespace OKSTRA.Model.CivilHelper
 {
-    public class AlignmentHelper
+    public partial class AlignmentHelper
     {
         private static GeometryInfo GetAlignmentGeometry(Alignment alignment)
         {

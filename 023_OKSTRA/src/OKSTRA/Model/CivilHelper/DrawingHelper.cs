@@ -1,9 +1,9 @@
 namespace OKSTRA.Model.CivilHelper
 {
     /// <summary>
-    /// Has no members beyond an empty constructor.
+    /// Layers of the drawing (by name, by id, from an OKSTRA communication object).
     /// </summary>
-    public class DrawingHelper
+    public partial class DrawingHelper
     {
         #region Public Constructors
         public DrawingHelper() {

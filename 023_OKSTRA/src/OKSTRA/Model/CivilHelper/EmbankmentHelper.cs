@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace OKSTRA.Model.CivilHelper
 {
-    public class EmbankmentHelper
+    public partial class EmbankmentHelper
     {
         public const string ExtensionName = "EmbankmentHatches";
 

@@ -18,7 +18,7 @@ namespace OKSTRA.Model.CivilHelper
     /// Reads the hatches of the working drawing, both for the layer mapping grid and for export
     /// with their geometry.
     /// </summary>
-    public class HatchesHelper
+    public partial class HatchesHelper
     {
         /// <summary>
         /// Lädt die Geometrischen Elemente eines <see cref="Hatch"/>-Objektes in ein <see cref="GeometryInfo"/>-Objekt. 

@@ -15,7 +15,7 @@ namespace OKSTRA.Model.CivilHelper;
 /// <summary>
 /// Builds layer mapping rows for line-like drawing objects.
 /// </summary>
-public class LinesHelper
+public partial class LinesHelper
 {
     /// <summary>
     /// Alle Zeichnungslayer werden ausgelesen und erhalten einen Fachparameter. Damit kann der Anwender die Legenden etc. zuweisen, die er im Export benötigt.

@@ -8,7 +8,7 @@ public static class ObjectIDExtension
     public static string GetName(this Autodesk.AutoCAD.DatabaseServices.ObjectId id)
     {
         // Only Civil objects carry this name; any other object type yields an empty string.
-        if (id.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) is Autodesk.Civil.DatabaseServices.DBObject dBObject)
+        if (id.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) is Autodesk.Civil.DatabaseServices.Styles.StyleBase dBObject)
         {
             return dBObject.Name;
         }

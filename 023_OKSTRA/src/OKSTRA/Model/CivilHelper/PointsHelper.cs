@@ -10,7 +10,7 @@ using AutoCAD.Extensions.UI.Utilities;
 
 namespace OKSTRA.Model.CivilHelper;
 
-public class PointsHelper
+public partial class PointsHelper
 {
     public PointsHelper()
     {

@@ -1,20 +1,15 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
-using Autodesk.Civil.BuildingSite;
-using Autodesk.Civil.CAD;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
-using Autodesk.Civil.DynamicsAssembler;
 using Autodesk.Civil.Settings;
 using Oklabi.NET.Wrapper;
-using OKSTRA.Helpers;
 using AutoCAD.Extensions.DatabaseServices;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.Import;
 using System.Collections.Generic;
 using System.Linq;
-using Autodesk.Aec.ProjectData.DatabaseServices;
 
 namespace OKSTRA.Model.CivilHelper
 {

@@ -6,7 +6,7 @@ namespace OKSTRA.Model.Export
     /// <summary>
     /// Alignment export entry with no data beyond the base.
     /// </summary>
-    public class ExportableAlignment : Exportable<Alignment>
+    public partial class ExportableAlignment : Exportable<Alignment>
     {
         public ExportableAlignment(ObjectId<Alignment> ObjectId)
             : base(ObjectId)

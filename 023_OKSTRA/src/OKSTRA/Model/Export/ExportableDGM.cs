@@ -8,7 +8,7 @@ namespace OKSTRA.Model.Export;
 /// <summary>
 /// TIN surface entry; AllPoints stays null until something fills it.
 /// </summary>
-public class ExportableDGM(ObjectId<TinSurface> ObjectId) : Exportable<TinSurface>(ObjectId)
+public partial class ExportableDGM(ObjectId<TinSurface> ObjectId) : Exportable<TinSurface>(ObjectId)
 {
        public List<Point3d>? AllPoints { get; set; }
 }

@@ -4,7 +4,7 @@ using AutoCAD.Extensions.DatabaseServices;
 
 namespace OKSTRA.Model.Export
 {
-    public class ExportablePoint : Exportable<CogoPoint>
+    public partial class ExportablePoint : Exportable<CogoPoint>
     {
 		/// <summary>
 		/// The location is a separate value set by the caller, not read from the point object.

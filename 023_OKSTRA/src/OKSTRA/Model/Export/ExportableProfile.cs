@@ -4,7 +4,7 @@ using OKSTRA.Model.CivilHelper;
 
 namespace OKSTRA.Model.Export
 {
-    public class ExportableProfile : Exportable<Profile>
+    public partial class ExportableProfile : Exportable<Profile>
     {
         /// <summary>
         /// Profile export entry with no data beyond the base.

@@ -11,6 +11,8 @@ public enum SpurMapping
 	LeftInShoulderCrossSlope = -2,
 	LeftInLaneCrossSlope = -1,
 	Achselage = 0,
+	/// <summary>A cross segment without an OKSTRA lane.</summary>
+	Keine = 99,
 	RightOutShoulderCrossSlope = 4,
 	RightOutLaneCrossSlope = 3,
 	RightInShoulderCrossSlope = 2,

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.Geometry;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Export;
-using OKSTRA.Properties;
 using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using Oklabi_NET;
 using System;

@@ -1,5 +1,4 @@
 using OKSTRA.Model.Export;
-using OKSTRA.Properties;
 using Oklabi.NET.Wrapper;
 using System;
 using System.Linq;

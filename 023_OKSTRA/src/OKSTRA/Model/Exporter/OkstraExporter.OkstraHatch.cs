@@ -1,9 +1,7 @@
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.LayerManager;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.SettingsDataBase;
-using OKSTRA.Properties;
 using Oklabi.NET.Wrapper;
 using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using Oklabi_NET;
@@ -73,7 +71,7 @@ namespace OKSTRA.Model.Exporter
                     {
                         //Gerade
                         GeoLinie straightline = GeoLinie.Erzeuge();
-                        Point3dCollection Vertices = ((StraightLine)item).Vertices;
+                        List<Point3d> Vertices = ((StraightLine)item).Vertices;
 
                         foreach (Point3d pointitem in Vertices)
                         {

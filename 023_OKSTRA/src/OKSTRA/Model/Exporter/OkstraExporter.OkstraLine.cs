@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.Geometry;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.SettingsDataBase;
-using OKSTRA.Properties;
 using Oklabi.NET.Wrapper;
 using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using Oklabi_NET;
@@ -63,7 +62,7 @@ namespace OKSTRA.Model.Exporter
                     //Gerade
                     GeoLinie straightline = GeoLinie.Erzeuge();
                     // Each straight run becomes its own nested line, keeping its vertex order.
-                    Point3dCollection Vertices = ((StraightLine)item).Vertices;
+                    List<Point3d> Vertices = ((StraightLine)item).Vertices;
 
                     foreach (Point3d pointitem in Vertices)
                     {

@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.Geometry;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.SettingsDataBase;
-using OKSTRA.Properties;
 using Oklabi.NET.Wrapper;
 using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using Oklabi_NET;

@@ -1,11 +1,11 @@
 using Autodesk.Civil.DatabaseServices;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Export;
-using OKSTRA.Properties;
 using Oklabi.NET.Wrapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ProfileEntity = OKSTRA.Model.CivilHelper.ProfileEntity;
 
 namespace OKSTRA.Model.Exporter
 {

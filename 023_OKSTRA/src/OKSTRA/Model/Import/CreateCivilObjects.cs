@@ -10,6 +10,11 @@ namespace OKSTRA.Model.Import
 {
     public class CreateCivilObjects
     {
+        /// <summary>Creates the drawing objects of the import model (as the import command hands it on).</summary>
+        public CreateCivilObjects(ImportModel model)
+        {
+            CreateCivilObject(model);
+        }
 
         /// <summary>
         /// A failing step is logged and swallowed, so the remaining steps still run and everything

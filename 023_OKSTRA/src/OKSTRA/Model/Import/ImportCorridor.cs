@@ -2,6 +2,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
 using OKSTRA.Model.CivilHelper;
+using Oklabi.NET.Wrapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

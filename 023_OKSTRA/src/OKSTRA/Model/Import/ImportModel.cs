@@ -16,6 +16,7 @@ using System.Configuration;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using SettingsContext = OKSTRA.Model.SettingsDataBase.SettingsContext;
 
 namespace OKSTRA.Model.Import
 {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 
 namespace OKSTRA.Model.Import
 {

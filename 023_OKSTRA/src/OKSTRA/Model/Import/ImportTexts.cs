@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using OKSTRA.Model.CivilHelper;
-using OKSTRA.Model.Gui.Helper;
 using OKSTRA.Model.Mapper;
 using Oklabi.NET.Wrapper;
 using OKSTRA.Model.OklabiHelper;

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Messaging;
-using OKSTRA.Model.ImportMessages;
 using OKSTRA.Model.OklabiHelper;
 using OKSTRA.Model.SettingsDataBase;
 using System.Collections.Generic;

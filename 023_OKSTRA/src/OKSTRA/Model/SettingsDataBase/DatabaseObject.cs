@@ -144,9 +144,9 @@ namespace OKSTRA.Model.SettingsDataBase
                 // Stored Comparer is matched against the text after the first "-" of each option
                 // label, so a label such as "A-B" matches Comparer "B"; a label with no "-" throws
                 // IndexOutOfRangeException here.
-                if (comparerOptions.Any(k => { return k.Value.Split("-")[1] == settingData.Comparer; }))
+                if (comparerOptions.Any(k => { return k.Value.Split('-')[1] == settingData.Comparer; }))
                 {
-                    this.SelectedComparer = comparerOptions.First(k => { return k.Value.Split("-")[1] == settingData.Comparer; }).Key;
+                    this.SelectedComparer = comparerOptions.First(k => { return k.Value.Split('-')[1] == settingData.Comparer; }).Key;
                 }
                 else
                 {

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.ApplicationServices;
 using TELNERIO.OKSTRA.UI.UI;
 using NLog;
-using OKSTRA.Model.Diagnostics;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.Exporter;
 using OKSTRA.Model.Import;

@@ -35,7 +35,7 @@ namespace TELNERIO.OKSTRA.UI.UI
 
             // Cancelling or an empty or whitespace-only path leaves the current DBdirectory
             // unchanged.
-            if (dialog.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(dialog.SelectedPath))
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && !string.IsNullOrWhiteSpace(dialog.SelectedPath))
                 _model.DBdirectory = dialog.SelectedPath;
         }
         void CheckAllPoints(object sender, RoutedEventArgs e)
@@ -73,11 +73,12 @@ namespace TELNERIO.OKSTRA.UI.UI
             foreach (var point in _model.MappingText) point.IsChecked = false;
         }
         /// <summary>
-        /// The override only saves settings; nothing else in this class closes the dialog.
+        /// Saves the settings, then closes the dialog as OK.
         /// </summary>
         public override void OnOk(object sender, ExecutedRoutedEventArgs e)
         {
             _model.SaveSettings();
+            base.OnOk(sender, e);
         }
         void Reset_DBFolder(object sender, RoutedEventArgs e)
         {

@@ -17,7 +17,6 @@ using System.Windows.Input;
 using Autodesk.AutoCAD.Geometry;
 using HWND = System.IntPtr;
 using System.IO;
-using TELNERIO.OKSTRA.UI.UI.Datasources;
 using Autodesk.AutoCAD.Runtime;
 
 namespace TELNERIO.OKSTRA.UI.UI
@@ -141,7 +140,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                     Visibility2 = System.Windows.Visibility.Hidden,
                     Visibility3 = System.Windows.Visibility.Hidden,
                     IsExpanded = true,
-                    Icon = Resources.alignmenthell.ToImageSource()
+                    Icon = Properties.Resources.alignmenthell.ToImageSource()
                 };
                 foreach (var a in alg)
                 {
@@ -158,7 +157,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                         SelectedOkstraType1 = _exportModel.OkstraNetzCollection.First(),
                         OkstraTypes2 = _exportModel.StreetCatgryCollection.ToList(),
                         SelectedOkstraType2 = _exportModel.StreetCatgryCollection.First(),
-                        Icon = Resources.alignmenthell.ToImageSource(),
+                        Icon = Properties.Resources.alignmenthell.ToImageSource(),
                         IsExpanded = a.Profiles.Count > 0
                     };
                     foreach (var p in a.Profiles)
@@ -172,7 +171,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                             Description = p.Description,
                             OkstraTypes = _exportModel.OkstraProfileTypesCollection.ToList(),
                             SelectedOkstraType = _exportModel.OkstraProfileTypesCollection.First(),
-                            Icon = p.ProfileType == ProfileType.FG ? Resources.profile.ToImageSource() : Resources.gelaende.ToImageSource(),
+                            Icon = p.ProfileType == ProfileType.FG ? Properties.Resources.profile.ToImageSource() : Properties.Resources.gelaende.ToImageSource(),
                             IsExpanded = true,
                             Visibility2 = System.Windows.Visibility.Hidden,
                             Visibility3 = System.Windows.Visibility.Hidden
@@ -194,7 +193,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                     Name = c.Name,
                     Visibility1 = System.Windows.Visibility.Hidden,
                     IsExpanded = true,
-                    Icon = Resources.corridor.ToImageSource(),
+                    Icon = Properties.Resources.corridor.ToImageSource(),
                 };
                 foreach (var b in c.Baselines)
                 {
@@ -203,7 +202,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                         Name = b.BaseLineName,
                         Visibility1 = System.Windows.Visibility.Hidden,
                         IsExpanded = true,
-                        Icon = Resources.alignmenthell.ToImageSource()
+                        Icon = Properties.Resources.alignmenthell.ToImageSource()
                     };
                     // The code names come from the corridor, not from the baseline. Every baseline
                     // under the same corridor therefore gets the same set of code-name rows, each
@@ -215,7 +214,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                         {
                             Name = cn,
                             IsExpanded = true,
-                            Icon = Resources.querschnitt.ToImageSource(),
+                            Icon = Properties.Resources.querschnitt.ToImageSource(),
                             OkstraTypes = _exportModel.CrossSectionTypsCollection.ToList(),
                             SelectedOkstraType = _exportModel.CrossSectionTypsCollection.First()
                         };
@@ -234,7 +233,7 @@ namespace TELNERIO.OKSTRA.UI.UI
                     Visibility1 = System.Windows.Visibility.Hidden,
                     Visibility2 = System.Windows.Visibility.Hidden,
                     IsExpanded = true,
-                    Icon = Resources.alignmenthell.ToImageSource(),
+                    Icon = Properties.Resources.alignmenthell.ToImageSource(),
                 };
                 // Each lane (Spur) of the alignment becomes one child row. Its type choices are
                 // the keys of AllAlignments, sorted, and the first key is selected. FirstOrDefault

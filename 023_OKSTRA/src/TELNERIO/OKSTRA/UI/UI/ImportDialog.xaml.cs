@@ -7,7 +7,6 @@ using TELNERIO.OKSTRA.UI.Properties;
 
 using System.Collections.ObjectModel;
 using System.Windows.Data;
-using OKSTRA.Model.Realisationsversion;
 using System.IO;
 using Microsoft.Win32;
 using Oklabi.NET.Wrapper;
