@@ -154,9 +154,6 @@ namespace OKSTRA.Model.Import
                         }
 
                         File.Delete(sPath);
-                        // Returns after the first processed alignment, so later checked alignments
-                        // are not imported.
-                        return;
                     }
                 }
             }

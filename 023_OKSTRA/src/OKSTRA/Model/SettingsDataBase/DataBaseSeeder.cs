@@ -1,5 +1,8 @@
 using OKSTRA.Model.OklabiHelper;
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -27,8 +30,8 @@ namespace OKSTRA.Model.SettingsDataBase
                 var state = context.States.FirstOrDefault(s => s.StateName == land.StateName && s.VersionHigh == land.VersionHigh && s.VersionLow == land.VersionLow);
                 if (type != DBCreatorType.New && selectedState != null && state?.Id != selectedState.Id)
                     continue;
-                CSVDATA.ReadData(land);
-                if (land.PointsData == null)
+                var rows = ReadCatalogue(file);
+                if (rows.Count == 0)
                     continue;
                 if (state == null)
                 {
@@ -41,7 +44,7 @@ namespace OKSTRA.Model.SettingsDataBase
                     context.FachData.RemoveRange(existing);
                     existing.Clear();
                 }
-                foreach (var row in land.PointsData.Concat(land.LineData).Concat(land.TextData).Concat(land.HatchData))
+                foreach (var row in rows)
                 {
                     if (existing.Any(f => f.Fachbedeutung == row.Fachbedeutung && f.DataType == row.GetFachDataType()))
                         continue;
@@ -49,6 +52,19 @@ namespace OKSTRA.Model.SettingsDataBase
                 }
             }
             context.SaveChanges();
+        }
+
+        /// <summary>The rows of a catalogue file (ISO-8859-1, ";"-separated, columns Fachbedeutung, Bezeichnung, Symbolart).</summary>
+        private static List<CSVDATA> ReadCatalogue(string file)
+        {
+            var lines = File.ReadAllLines(file, Encoding.GetEncoding("ISO-8859-1"));
+            if (lines.Length == 0)
+                return new List<CSVDATA>();
+            var header = lines[0].Split(';').ToList();
+            int fach = header.FindIndex(h => h.Contains("Fachbedeutung")), bez = header.FindIndex(h => h.Contains("Bezeichnung")), art = header.FindIndex(h => h.Contains("Symbolart"));
+            return lines.Skip(1).Select(l => l.Split(';')).Where(f => f.Length > Math.Max(fach, Math.Max(bez, art)))
+                .Select(f => new CSVDATA { Fachbedeutung = f[fach], Bezeichnung = f[bez], Symbolart = f[art], Name = f[bez] + "; " + f[fach] })
+                .ToList();
         }
     }
 }
