@@ -28,10 +28,10 @@ namespace TELNERIO.OKSTRA.Tests
 
         static ExportTests() => SettingsDataBaseTests.ClearSavedSettings();
 
-        private static Document OpenDrawing()
+        private static Document OpenDrawing(string objects = "")
         {
             var path = Path.GetTempFileName();
-            File.WriteAllText(path, @"{""Objects"": []}");
+            File.WriteAllText(path, @"{""Objects"": [" + objects + "]}");
             if (host == null)
             {
                 host = new Host.PluginHost();
@@ -93,6 +93,11 @@ namespace TELNERIO.OKSTRA.Tests
             model.SEToExport = new List<ExportableSuperelevation>();
             model.EmbankmentToExport = new List<ExportableEmbankment>();
             model._progressMeter = new Autodesk.AutoCAD.Runtime.ProgressMeter();
+            model.SelectedOkstraVersion = OkstraVersion.Parse("2.022");
+            model.OkstraAlignmentTypes = Schluesseltabelle.GetTable("Art_Achse", model.SelectedOkstraVersion);
+            model.OkstraProfileTypes = Schluesseltabelle.GetTable("Art_Gradiente", model.SelectedOkstraVersion);
+            model.OkstraNetzTypes = Schluesseltabelle.GetTable("Netzfunktion_Achse", model.SelectedOkstraVersion);
+            model.OkstraStreetCatgry = Schluesseltabelle.GetTable("Strassenkategorie_RAS_N_RIN", model.SelectedOkstraVersion);
 
             // ... and as the dialog lists the objects and the user picks the meanings and checks the rows.
             foreach (var point in model.PointsToExport.Where(p => !model.PointsObjects.Any(o => o.Name == p.CodeName)))
@@ -106,20 +111,22 @@ namespace TELNERIO.OKSTRA.Tests
             return model;
         }
 
+        /// <summary>What CreateFile does: the database for the state's catalogue, its AddData, the write; then the file read back.</summary>
+        private static HashSet<OkstraObject> ExportAndRead(ExportModel model, out ImportService service)
+        {
+            var db = new Oklabi.NET.Wrapper.Database(OkstraVersion.Parse("2.022"), Oklabi_NET.FblVersion.Erzeuge((short)model.SelectedState.VersionHigh, (short)model.SelectedState.VersionLow, model.SelectedState.StateName));
+            typeof(CreateFile).GetMethod("AddData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FormatterServices.GetUninitializedObject(typeof(CreateFile)), new object[] { db, model });
+            new ExportService(db.Datenbestand).Write(new FileInfo(model.ExportPath), new Dictionary<Oklabi_NET.eMetadaten, string> { { Oklabi_NET.eMetadaten.ANWENDUNGSPROGRAMM, "test" } });
+            service = new ImportService();
+            return service.Read(new FileInfo(model.ExportPath), "2.017", "2.022");
+        }
+
         [Fact]
         public void Export_WritesPointsLinesAndTexts_WithTheirMeaningsAndLayers()
         {
             OpenDrawing();
-            var file = Path.Combine(SettingsDataBaseTests.NewFolder(), "export_okstra.xml");
-            var model = FillModel(file);
-
-            // What CreateFile does: the database for the state's catalogue, its AddData, the write.
-            var db = new Oklabi.NET.Wrapper.Database(OkstraVersion.Parse("2.022"), Oklabi_NET.FblVersion.Erzeuge((short)model.SelectedState.VersionHigh, (short)model.SelectedState.VersionLow, model.SelectedState.StateName));
-            typeof(CreateFile).GetMethod("AddData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FormatterServices.GetUninitializedObject(typeof(CreateFile)), new object[] { db, model });
-            new ExportService(db.Datenbestand).Write(new FileInfo(model.ExportPath), new Dictionary<Oklabi_NET.eMetadaten, string> { { Oklabi_NET.eMetadaten.ANWENDUNGSPROGRAMM, "test" } });
-
-            var service = new ImportService();
-            var objects = service.Read(new FileInfo(file), "2.017", "2.022");
+            var model = FillModel(Path.Combine(SettingsDataBaseTests.NewFolder(), "export_okstra.xml"));
+            var objects = ExportAndRead(model, out var service);
             Assert.Equal("Bayern", service.BundesLand);
 
             var lines = objects.OfType<allgemeines_Linienobjekt>().ToList();
@@ -138,6 +145,37 @@ namespace TELNERIO.OKSTRA.Tests
             Assert.Contains("Hauptstra", text.Text);
             Assert.Equal(1.5, text.Textausgestaltung.Schrifthoehe);
             Assert.Contains(layerInfo, k => k.Status == "Texte" && k.zu_OKSTRA_Objekt.Single() == text);
+        }
+
+        [Fact]
+        public void Export_WritesAlignmentWithElementsAndGradient()
+        {
+            OpenDrawing(@"{""Type"": ""Alignment"", ""Handle"": ""201"", ""Name"": ""Achse 1"", ""StartingStation"": 1000, ""Vertices"": [""0,0"", ""100,0"", ""200,100""], ""Bulges"": [0, 0.41421356]},
+ {""Type"": ""Profile"", ""Handle"": ""202"", ""Name"": ""Gradiente 1"", ""Alignment"": ""201"", ""PVIs"": [{""Station"": 1000, ""Elevation"": 50}, {""Station"": 1100, ""Elevation"": 52}, {""Station"": 1257.08, ""Elevation"": 50}]}");
+            var model = FillModel(Path.Combine(SettingsDataBaseTests.NewFolder(), "export_okstra.xml"));
+            model.AlignmentToExport = AlignmentHelper.GetAlignments(CivilApplication.ActiveDocument);
+            // the dialog's rows: a root per alignment type, the alignment with its types, its profiles with theirs
+            var root = new ExportableObject { Name = "Mittellinienachsen" };
+            var alignment = model.AlignmentToExport.Single();
+            var row = new ExportableObject(root) { Name = alignment.Name, SelectedOkstraType = "Mittellinienachse;1", SelectedOkstraType1 = "Hauptachse;1", SelectedOkstraType2 = "AS I;11" };
+            foreach (var profile in alignment.Profiles)
+                row.ChildObjects.Add(new ExportableObject(row) { Name = profile.Name, SelectedOkstraType = "Gradiente;1" });
+            root.ChildObjects.Add(row);
+            model.AlignmentObjects.Add(root);
+            root.IsChecked = true;
+
+            var objects = ExportAndRead(model, out _);
+
+            var achse = objects.OfType<Achse>().Single();
+            Assert.Equal("Achse 1", achse.Bezeichnung);
+            Assert.Equal("11", achse.Strassenkategorie);
+            var elements = achse.hat_Achselement.OrderBy(e => e.Anfangsstation_rechnerisch).ToList();
+            Assert.Equal(2, elements.Count);
+            Assert.Equal(1000, elements[0].Anfangsstation_rechnerisch, 3);
+            Assert.Equal(100, elements[0].Laenge, 3);
+            Assert.Equal(100, Math.Abs(elements[1].Radius_zu_Beginn), 3);
+            var gradiente = Assert.Single(achse.hat_Gradiente);
+            Assert.Equal(new[] { 50.0, 52, 50 }, gradiente.hat_Grad_Koor.OrderBy(k => k.Station).Select(k => k.Hoehe));
         }
     }
 }
