@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 
 namespace OKSTRA.Model.Import
 {
@@ -153,9 +154,6 @@ namespace OKSTRA.Model.Import
                         }
 
                         File.Delete(sPath);
-                        // Returns after the first processed alignment, so later checked alignments
-                        // are not imported.
-                        return;
                     }
                 }
             }
