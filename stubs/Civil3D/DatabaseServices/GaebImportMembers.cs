@@ -1,23 +1,9 @@
-// Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): the members GaebImport reads of feature lines
-// (base curve), pipes (outer size, 3D length) and network parts (description).
+// Stand-in for the Civil 3D .NET API (Autodesk.Civil.DatabaseServices): the members GaebImport reads of
+// pipes (outer size, 3D length) and network parts (description).
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public partial class FeatureLine
-    {
-        /// <summary>The feature line as a 3D polyline through its points (not in the drawing).</summary>
-        public Curve BaseCurve
-        {
-            get
-            {
-                var polyline = new Polyline3d();
-                polyline._points.AddRange(_points);
-                return polyline;
-            }
-        }
-    }
-
     public abstract partial class Part
     {
         private string _description = string.Empty;
