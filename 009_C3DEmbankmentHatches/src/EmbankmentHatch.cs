@@ -1,3 +1,5 @@
+using EmbankmentHatches.Core;
+
 namespace C3D.EmbankmentHatches
 {
     using AutoCAD.Extensions.DatabaseServices;

@@ -1,4 +1,5 @@
 using AutoCAD.Extensions.DatabaseServices;
+using EmbankmentHatches.Core;
 using AutoCAD.Extensions.Runtime;
 
 using acdb = Autodesk.AutoCAD.DatabaseServices;
@@ -19,7 +20,7 @@ public class EmbankmentHatchesLinkManager : LinkManager {
         foreach (acdb.ObjectId hatchId in tos) {
             this.Document.Database.Wrap(ta => {
                 ExtensionDictionary dictionary = ExtensionDictionary.Get(hatchId, "EmbankmentHatches", acdb.OpenMode.ForRead);
-                var model = new EditHatchDialogModel(dictionary, null);
+                var model = new EditHatchDialogModel(dictionary, this.Document);
 
                 if (!model.HasErrors) {
                     // The old hatch is erased before the new one is drawn from the same model, so

@@ -1,11 +1,12 @@
 using AutoCAD.Extensions.DatabaseServices;
+using EmbankmentHatches.Core;
 
 using ADS = Autodesk.AutoCAD.Geometry;
 using CDS = Autodesk.Civil.DatabaseServices;
 
 namespace C3D.EmbankmentHatches;
 
-public class HatchBoundary {
+public class HatchBoundary : IDisposable {
     private readonly ObjectId<ACDS.Line> _frontlineId;
     private readonly ObjectId<ACDS.Line> _backlineId;
     public ACDS.ObjectIdCollection BoundaryIds { get; }
@@ -209,5 +210,14 @@ public class HatchBoundary {
     public void DeleteFrontAndBacklines() {
         this._frontlineId.DeleteObject();
         this._backlineId.DeleteObject();
+    }
+
+    /// <summary>
+    /// Removes the front and back lines from the drawing unless the hatch already did: they only close the boundary.
+    /// </summary>
+    public void Dispose() {
+        if (!this._frontlineId.TheId.IsErased) {
+            this.DeleteFrontAndBacklines();
+        }
     }
 }

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
+using EmbankmentHatches.Core;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,10 +41,9 @@ namespace C3D.EmbankmentHatches.Tests
 
         private static void Draw(Document doc)
         {
-            Editor.Input = new StringReader("101\n102\n");
             var model = new EditHatchDialogModel(doc) { HatchLayer = doc.Database.LayerZero };
-            model.PickUpperCurve();
-            model.PickLowerCurve();
+            // the edges as the picks leave them (the picks name WPF's MessageBox, which Mono cannot compile)
+            model.Boundary = HatchBoundary.FromUpperAndLowerCurve(new[] { new ObjectId<Curve>(Id(doc, "101")) }, new[] { new ObjectId<Curve>(Id(doc, "102")) });
             new EmbankmentHatch(model, DocumentEventHandlers.Get<EmbankmentHatchesLinkManager>(doc)).Draw();
         }
 
@@ -95,6 +96,32 @@ namespace C3D.EmbankmentHatches.Tests
             var lines = SlopeLines(redrawn);
             Assert.Contains(lines, l => l.StartPoint.Y > 15);
             Assert.All(lines, l => Assert.Equal(10 + l.StartPoint.X / 10, l.StartPoint.Y, 6));
+        }
+
+        [Fact]
+        public void CutSide_DrawnOnTheCutLayerWithTheSavedSettings_KeptWhenRedrawn()
+        {
+            var doc = Open();
+            // the dialog starts from the saved settings (density 5, short lines 50 %) and the user picks the cut side
+            var model = new EditHatchDialogModel(doc) { IsCut = true };
+            model.Boundary = HatchBoundary.FromUpperAndLowerCurve(new[] { new ObjectId<Curve>(Id(doc, "101")) }, new[] { new ObjectId<Curve>(Id(doc, "102")) });
+            new EmbankmentHatch(model, DocumentEventHandlers.Get<EmbankmentHatchesLinkManager>(doc)).Draw();
+
+            var reference = ModelSpace<BlockReference>(doc.Database).Single();
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var block = (BlockTableRecord)ta.GetObject(reference.BlockTableRecord, OpenMode.ForRead);
+                var hatch = block.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<Hatch>().Single();
+                Assert.Equal("C-Einschnitt", hatch.Layer);
+                Assert.Equal(System.Drawing.Color.FromArgb(205, 173, 137).ToArgb(), hatch.Color.ColorValue.ToArgb());
+            }
+            var lines = SlopeLines(reference).OrderBy(l => l.StartPoint.X).ToList();
+            Assert.All(lines, l => Assert.Equal("C-Einschnitt", l.Layer));
+            Assert.Equal(20, lines.Count);
+            Assert.Equal(new[] { 10.0, 5.0 }, lines.Take(2).Select(l => System.Math.Round(l.Length, 6)));
+
+            Edit(doc, "101", l => l.EndPoint = new Point3d(100, 20, 0));
+            Assert.All(SlopeLines(ModelSpace<BlockReference>(doc.Database).Single()), l => Assert.Equal("C-Einschnitt", l.Layer));
         }
 
         [Fact]

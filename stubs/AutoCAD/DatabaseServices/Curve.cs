@@ -9,7 +9,7 @@ using Exception = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public abstract class Curve : Entity
+    public abstract partial class Curve : Entity
     {
         /// <summary>One straight or circular piece; for an arc, Sweep is signed (positive = counter-clockwise).</summary>
         protected internal struct Piece

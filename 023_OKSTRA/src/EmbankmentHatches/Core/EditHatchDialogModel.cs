@@ -1,4 +1,5 @@
 using AutoCAD.Extensions.DatabaseServices;
+using C3D.EmbankmentHatches;
 using AutoCAD.Extensions.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -120,7 +121,9 @@ namespace EmbankmentHatches.Core
         public EditHatchDialogModel(Document doc)
         {
             _doc = doc;
-            CreateLayers();
+            // In a transaction of its own when none runs (AutoCAD creates the model so for showColorDlg):
+            // new layers are opened for write to colour them.
+            doc?.Database.Wrap(ta => CreateLayers(ta));
             LoadSettings();
         }
 

@@ -10,7 +10,7 @@ namespace EmbankmentHatches.Core
     /// <summary>
     /// Ordered List of connected lines
     /// </summary>
-    public class LineChain : LinkedList<ObjectId<Curve>>
+    public partial class LineChain : LinkedList<ObjectId<Curve>>
     {
         /// <summary>
         /// The Point where the Chain starts, this is always either

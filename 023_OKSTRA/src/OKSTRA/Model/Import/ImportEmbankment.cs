@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.Runtime;
+using EmbankmentHatches.Core;
 using C3D.EmbankmentHatches;
 using OKSTRA.Model.CivilHelper;
 using Oklabi.NET.Wrapper;
