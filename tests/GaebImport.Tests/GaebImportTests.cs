@@ -47,7 +47,7 @@ namespace GaebImport.Tests
         private static Database Open()
         {
             GC.KeepAlive(typeof(NoteLabel)); // the Civil stand-in is loaded before the drawing opens, as the host does
-            var path = Path.GetTempFileName();
+            var path = Path.ChangeExtension(Path.GetTempFileName(), ".dwg");
             File.WriteAllText(path, Drawing);
             var host = new Host.PluginHost();
             var db = host.Open(path).Database;
@@ -205,12 +205,17 @@ namespace GaebImport.Tests
             GaebExtendedDataProperties.AssignProperties(model);
             var first = Choose(model, "01. .0010", "Bord", "Phase2");
 
+            // The steps of "Entfernen" (Picker_DeleteClick) on two picked objects: one transaction, committed. The handler
+            // itself cannot run here (ImportDialog is a WPF window, its argument a WPF type), so whether it commits is
+            // checked by reading it; this test cannot see it.
             using (var ta = db.TransactionManager.StartTransaction())
             {
-                GaebExtendedDataProperties.RemoveSepecificItem(ta, Id(db, 0x101), first);
+                foreach (var id in new[] { Id(db, 0x101), Id(db, 0x104) })
+                    GaebExtendedDataProperties.RemoveSepecificItem(ta, id, first);
                 ta.Commit();
             }
             Assert.Equal("01.02.0020", Sets(db, 0x101).Values.Single().First(p => p.Key.StartsWith("ItemPosition")).Value);
+            Assert.Equal("01.02.0020", Sets(db, 0x104).Values.Single().First(p => p.Key.StartsWith("ItemPosition")).Value);
             Assert.EndsWith("100 m\\P01.02.0020", Labels(db)["257"]);
 
             GaebExtendedDataProperties.DeleteProperties(model);
@@ -274,6 +279,7 @@ namespace GaebImport.Tests
             ((IHtmlContent)reporterType.GetMethod("toReport", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(reporter, null)).WriteTo(html, HtmlEncoder.Default);
             Assert.Contains("Gesamtsumme Position:01. .0010[ m ]", html.ToString());
             Assert.Contains(">131.416<", html.ToString());
+            Assert.Contains(">" + Path.GetFileName(db.Filename) + "<", html.ToString()); // the header names the drawing
         }
 
         [Fact]

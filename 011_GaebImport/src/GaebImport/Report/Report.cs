@@ -10,7 +10,7 @@ namespace GaebImport.Report
 {
     /// <summary>
     /// The quantity report: the drawing's objects grouped by GAEB project and position, written as
-    /// HTML beside the drawing (drawing name + "_GAEB.html").
+    /// HTML beside the drawing (drawing name + ".html"), whose name the report's header shows.
     /// </summary>
     public static class Report
     {
@@ -25,7 +25,7 @@ namespace GaebImport.Report
         public static FileInfo GetReportPath(Database db)
         {
             string drawing = string.IsNullOrEmpty(db.Filename) ? Path.Combine(Path.GetTempPath(), "Drawing") : db.Filename;
-            return new FileInfo(Path.Combine(Path.GetDirectoryName(drawing), Path.GetFileNameWithoutExtension(drawing) + "_GAEB.html"));
+            return new FileInfo(Path.ChangeExtension(drawing, ".html"));
         }
 
         /// <summary>

@@ -378,7 +378,7 @@ namespace GaebImport.UI
                         }
                     }
                     catch { }
-
+                    ta.Commit();
                 }
             }
         }
@@ -394,6 +394,7 @@ namespace GaebImport.UI
             {
                 foreach (var item in IDS)
                     GaebExtendedDataProperties.RemoveSepecificItem(ta, item, itemViewModel);
+                ta.Commit();
             }
         }
 
