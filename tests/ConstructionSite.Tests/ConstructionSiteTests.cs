@@ -41,10 +41,10 @@ namespace ConstructionSite.Tests
         private static ObjectId Id(Document doc, string handle) => doc.Database.GetObjectId(false, new Handle(System.Convert.ToInt64(handle, 16)), 0);
 
         // Insert: one "Leitbake" every 25 units, 2 units left of the road, grouped into block "Baustelle"; the road
-        // gets its unique ID.
-        private static ObjectId Insert(Document doc, ObjectId road)
+        // gets its unique ID. The range is the window's CurveH: the whole road, or what its start / end picks set.
+        private static ObjectId Insert(Document doc, ObjectId road, CurveHelper range = null)
         {
-            var placed = new BlocksOnEntity().AddBlocksOnEntity(new CurveHelper(road), 25, 0, 2, false, true, 0, "Leitbake", ReferencePointType.BottomMiddle, 0, 0, 0, 0, "Baustelle", ObjectId.Null, false, false);
+            var placed = new BlocksOnEntity().AddBlocksOnEntity(range ?? new CurveHelper(road), 25, 0, 2, false, true, 0, "Leitbake", ReferencePointType.BottomMiddle, 0, 0, 0, 0, "Baustelle", ObjectId.Null, false, false);
             ExtensionDataHelper.AddDataToCurve(road);
             return placed;
         }
@@ -83,6 +83,34 @@ namespace ConstructionSite.Tests
                 Assert.True(((BlockTable)ta.GetObject(doc.Database.BlockTableId, OpenMode.ForRead)).Has("Leitbake"));
             }
             Assert.NotNull(Id(doc, "101").GetUniqueID());
+        }
+
+        // "Complete length" off: the window's "Select Start Point" / "Select End Point" picks set the range, snapped
+        // onto the road; an end before the start is refused.
+        [Fact]
+        public void InsertPlacesSignsOnThePickedRange()
+        {
+            var doc = Open();
+            var road = Id(doc, "101");
+            var range = new CurveHelper(road);
+            Editor.Input = new StringReader("10,3\n5,-1\n60,-1\n");
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                range.PickStartPoint(ta, doc.Editor);
+                range.PickEndPoint(ta, doc.Editor);
+                Assert.Equal(100, range.EndDistance, 6);
+                range.PickEndPoint(ta, doc.Editor);
+            }
+            Assert.Equal(new Point3d(10, 0, 0), range.StartPoint);
+            Assert.Equal(60, range.EndDistance, 6);
+            var placed = Insert(doc, road, range);
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var site = (BlockReference)ta.GetObject(placed, OpenMode.ForRead);
+                var signs = ((BlockTableRecord)ta.GetObject(site.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => ((BlockReference)ta.GetObject(id, OpenMode.ForRead)).Position.X);
+                Assert.Equal(new[] { 10.0, 35, 60 }, signs.Select(x => System.Math.Round(x, 6)));
+            }
         }
 
         [Fact]

@@ -419,7 +419,7 @@ namespace ConstructionSite.Helpers
         /// prompt succeeds and the preview line was not collapsed, meaning the last cursor position
         /// was valid. The stored point is the snapped curve point, not the raw click.
         /// </summary>
-        void PickStartPoint(Transaction ta, Editor ed)
+        public void PickStartPoint(Transaction ta, Editor ed)
         {
 
             try
@@ -451,7 +451,7 @@ namespace ConstructionSite.Helpers
 
         }
 
-        void PickEndPoint(Transaction ta, Editor ed)
+        public void PickEndPoint(Transaction ta, Editor ed)
         {
 
 

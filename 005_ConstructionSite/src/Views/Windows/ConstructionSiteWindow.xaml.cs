@@ -33,6 +33,28 @@ namespace ConstructionSite.Views.Windows
                 Model.PickEntity();
         }
 
+        // The range picks of "complete length" off: each sets CurveH.StartPoint / EndPoint, then the preview follows.
+        private void PickStart_Click(object sender, RoutedEventArgs e) => PickRange(true);
+
+        private void PickEnd_Click(object sender, RoutedEventArgs e) => PickRange(false);
+
+        private void PickRange(bool start)
+        {
+            if (Model.CurveH == null)
+                return;
+            var doc = AcadApp.DocumentManager.MdiActiveDocument;
+            using (doc.Editor.StartUserInteraction(new WindowInteropHelper(this).Handle))
+            using (var ta = doc.TransactionManager.StartTransaction())
+            {
+                if (start)
+                    Model.CurveH.PickStartPoint(ta, doc.Editor);
+                else
+                    Model.CurveH.PickEndPoint(ta, doc.Editor);
+                ta.Commit();
+            }
+            Model.AddTransiantGraphics();
+        }
+
         private void Ok_Click(object sender, RoutedEventArgs e)
         {
             // The preview is a placed block of its own: it goes before the set is placed.
