@@ -1141,7 +1141,7 @@ public partial class CentralIsland
         Double USP = 0;
         if (SettingsData.IsUeberweg && SettingsData.Querungsbreite > 0 && !SettingsData.IsCentrally)
         {
-            point = SettingsData.UebergangPickPoint;
+            point = OriginAlignment.GetPointAtDist(SettingsData.UebergangPickAsDouble - OriginAlignment.StartingStation);
             GetNearestPointPickelement(point, ref USP, ref m_oUebergangPoint);
         }
         else

@@ -192,7 +192,7 @@ namespace GaebImport.UI
         private void CorridorHandler(ItemViewModel itemViewModel, ObjectId CorridorID)
         {
             string label = itemViewModel.LabelText + " - " + itemViewModel.Position;
-            CorridorViewModel Model = new CorridorViewModel(CorridorID, label);
+            CorridorViewModel Model = new CorridorViewModel(CorridorID, label, itemViewModel.CorridorSortBy);
 
             var dlg = new CorridorDialog(Model);
             Application.ShowModalWindow(dlg);

@@ -10,10 +10,10 @@ namespace GaebImport.Model.ViewModels
     /// </summary>
     public class CorridorViewModel
     {
-        public CorridorViewModel(ObjectId corridorId, string label)
+        public CorridorViewModel(ObjectId corridorId, string label, CorridorSortBy? sortBy)
         {
             Label = label;
-            var item = new ItemViewModel { HostingObjects = new List<ObjectId> { corridorId } };
+            var item = new ItemViewModel { HostingObjects = new List<ObjectId> { corridorId }, CorridorSortBy = sortBy };
             new CorridorHelper().GetCorridorItemCategories(item);
             AllObjects = item.CorridorTreeOutlines;
         }
