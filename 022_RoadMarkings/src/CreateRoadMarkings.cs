@@ -545,7 +545,7 @@ namespace RoadMarkings
                     if (station2 >= end)
                     {
                         double angle = MathFunctions.GetAngle(ll.StartPoint, ll.EndPoint);
-                        endpoint = new Point3d(ll.StartPoint.X + Math.Cos(angle) * (end - station1), ll.StartPoint.Y + Math.Sin(angle) * (end - station1), 0);
+                        endpoint = new Point3d(startpoint.X + Math.Cos(angle) * (end - station1), startpoint.Y + Math.Sin(angle) * (end - station1), 0);
                         o_startp = new Point3d(endpoint.X + Math.Cos(angle + Math.PI / 2) * breitel, endpoint.Y + Math.Sin(angle + Math.PI / 2) * breitel, 0);
                         o_endp = new Point3d(endpoint.X + Math.Cos(angle + Math.PI / 2) * breiter, endpoint.Y + Math.Sin(angle + Math.PI / 2) * breiter, 0);
 
