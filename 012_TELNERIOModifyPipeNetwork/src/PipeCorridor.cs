@@ -52,7 +52,7 @@ namespace TELNERIO.ModifyPipeNetwork
             }
             catch (Exception e)
             {
-                System.Windows.MessageBox.Show(e.Message);
+                ShowMessage(e.Message);
             }
         }
 

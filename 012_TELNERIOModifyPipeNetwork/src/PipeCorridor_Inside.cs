@@ -6,6 +6,11 @@ namespace TELNERIO.ModifyPipeNetwork
 {
     public partial class PipeCorridor
     {
+        /// <summary>Shows the WPF message box. Kept in its own method so that the constructor, which shows it only on
+        /// failure, compiles where WPF is absent (Mono).</summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ShowMessage(string text) => System.Windows.MessageBox.Show(text);
+
         /// <summary>
         /// True when the drawing already holds an object made for this structure of the network (its solid), so it is
         /// not made twice.

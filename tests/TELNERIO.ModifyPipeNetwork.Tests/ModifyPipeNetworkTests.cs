@@ -26,7 +26,12 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             {""Type"": ""Pipe"", ""Handle"": ""51"", ""Name"": ""P2"", ""Network"": ""30"", ""StartStructure"": ""41"", ""EndStructure"": ""42"", ""StartPoint"": ""50,0,99"", ""EndPoint"": ""100,0,98""},
             {""Type"": ""PartsList"", ""Handle"": ""60"", ""Name"": ""Kanal""},
             {""Type"": ""PartFamily"", ""Handle"": ""61"", ""Owner"": ""60"", ""Name"": ""Beton"", ""PartType"": ""Pipe""},
-            {""Type"": ""PartSize"", ""Handle"": ""62"", ""Owner"": ""61"", ""Name"": ""DN 500""}]}";
+            {""Type"": ""PartSize"", ""Handle"": ""62"", ""Owner"": ""61"", ""Name"": ""DN 500""},
+            {""Type"": ""Assembly"", ""Handle"": ""70"", ""Name"": ""Graben"", ""Location"": ""0,50,0""},
+            {""Type"": ""AlignmentStyle"", ""Handle"": ""71"", ""Name"": ""Standard"", ""Collection"": ""AlignmentStyles""},
+            {""Type"": ""AlignmentStyle"", ""Handle"": ""72"", ""Name"": ""Kanalachse"", ""Collection"": ""AlignmentStyles""},
+            {""Type"": ""ProfileStyle"", ""Handle"": ""73"", ""Name"": ""Standard"", ""Collection"": ""ProfileStyles""},
+            {""Type"": ""ProfileStyle"", ""Handle"": ""74"", ""Name"": ""Sohle"", ""Collection"": ""ProfileStyles""}]}";
 
         private readonly StringWriter output = new StringWriter();
         private readonly PluginHost host = new PluginHost();
@@ -119,6 +124,8 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             data.ModifyDialogType = type;
             data.StructureList = new System.Collections.ObjectModel.ObservableCollection<StructureData>();
             data.Save_StructureList = new System.Collections.ObjectModel.ObservableCollection<StructureData>();
+            data.List_Assembly = new System.Collections.ObjectModel.ObservableCollection<string>();
+            data.ListAnschlussnetz = new System.Collections.ObjectModel.ObservableCollection<string>();
             data.Schachtanpassen = Properties.Resources.immer;
             data.AllNetworks = NetworkHelper.GetAllNetworks();
             data.SelectedNetworkId = data.AllNetworks[0];
@@ -211,6 +218,48 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Assert.All(new[] { "40", "41", "42" }, h => Assert.Equal(System.Math.PI / 2, Read<Structure>(back, h).Rotation, 6));
         }
     
+        // CreateProfilesDialog's OK (GenerateProfiles): layer, styles and working space chosen from the model's lists;
+        // the alignment and profile of each pipe carry them, the structures' solids lie on the chosen solid layer.
+        [Fact]
+        public void Profiles_Ok_BuildsEachPipesAlignmentAndProfileWithTheChosenLayerAndStyles()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var layers = (LayerTable)ta.GetObject(Db.LayerTableId, OpenMode.ForWrite);
+                foreach (var name in new[] { "Kanal", "Graben" })
+                {
+                    var layer = new LayerTableRecord { Name = name };
+                    layers.Add(layer);
+                    ta.AddNewlyCreatedDBObject(layer, true);
+                }
+                ta.Commit();
+            }
+            var data = Model(ModifyDialogType.Profiles);
+            data.GetListForProfile();
+            data.Layer = data.List_Layer.Single(l => l == "Kanal");
+            data.SolidLayer = data.List_Layer.Single(l => l == "Graben");
+            data.AlignmentStyle = data.List_AlignmentStyles.Single(s => s == "Kanalachse");
+            data.ProfileStyle = data.List_ProfileStyles.Single(s => s == "Sohle");
+            (data.Arbeitsraumbreite, data.Arbeitsraumhoehe, data.Intervalle_Tangente, data.Intervalle_Bogen) = (0.5, 0.3, 5, 2);
+            foreach (var row in data.StructureList) row.Name_Querschnitt = "Graben";
+            var job = (CreateProfilesPipe)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(CreateProfilesPipe));
+            job.DialogData = data;
+
+            job.GenerateProfiles();
+
+            var back = SaveAndReopen();
+            using var ta2 = back.TransactionManager.StartTransaction();
+            var modelSpace = (BlockTableRecord)ta2.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(back), OpenMode.ForRead);
+            var made = modelSpace.Cast<ObjectId>().Select(id => ta2.GetObject(id, OpenMode.ForRead)).ToList();
+            var alignments = made.OfType<Alignment>().ToList();
+            var profiles = made.OfType<Profile>().ToList();
+            Assert.Equal(2, alignments.Count);
+            Assert.All(alignments, a => Assert.Equal(("Kanal", "Kanalachse"), (a.Layer, a.StyleName)));
+            Assert.Equal(2, profiles.Count);
+            Assert.All(profiles, p => Assert.Equal(("Kanal", "Sohle"), (p.Layer, ((Autodesk.Civil.DatabaseServices.Styles.StyleBase)ta2.GetObject(p.StyleId, OpenMode.ForRead)).Name)));
+            Assert.Contains(made.OfType<Solid3d>(), s => s.Layer == "Graben");
+        }
+
         // ProfilesOutput through the host: a solid of the settings "S1-S2" picked; the volumes of its pipes and structures
         // go to one workbook beside the drawing, a sheet per part kind.
         [Fact]

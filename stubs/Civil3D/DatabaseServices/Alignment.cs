@@ -87,6 +87,9 @@ namespace Autodesk.Civil.DatabaseServices
             var alignment = new Alignment();
             alignment.SetDatabaseDefaults(document.Database);
             alignment.Name = alignmentName;
+            if (!string.IsNullOrEmpty(layerName)) alignment.Layer = layerName;
+            var styles = document.Styles.AlignmentStyles;
+            if (styles.Contains(styleName)) alignment.StyleId = styles[styleName];
             return CivilDb.AppendToModelSpace(document.Database, alignment);
         }
 
