@@ -15,7 +15,8 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
 {
     public class ModifyPipeNetworkTests
     {
-        // Network N1: structures S1 (0,0), S2 (50,0), S3 (100,0); pipes P1 S1-S2, P2 S2-S3. Network N2 elsewhere.
+        // Network N1: structures S1 (0,0), S2 (50,0), S3 (100,0); pipes P1 S1-S2, P2 S2-S3; a branch P3 from S2 to S4 (50,30).
+        // Network N2 elsewhere.
         private const string Drawing = @"{""Objects"": [
             {""Type"": ""Network"", ""Handle"": ""30"", ""Name"": ""N1""},
             {""Type"": ""Network"", ""Handle"": ""31"", ""Name"": ""N2""},
@@ -24,6 +25,8 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             {""Type"": ""Structure"", ""Handle"": ""42"", ""Name"": ""S3"", ""Network"": ""30"", ""Position"": ""100,0,98""},
             {""Type"": ""Pipe"", ""Handle"": ""50"", ""Name"": ""P1"", ""Network"": ""30"", ""StartStructure"": ""40"", ""EndStructure"": ""41"", ""StartPoint"": ""0,0,100"", ""EndPoint"": ""50,0,99""},
             {""Type"": ""Pipe"", ""Handle"": ""51"", ""Name"": ""P2"", ""Network"": ""30"", ""StartStructure"": ""41"", ""EndStructure"": ""42"", ""StartPoint"": ""50,0,99"", ""EndPoint"": ""100,0,98""},
+            {""Type"": ""Structure"", ""Handle"": ""43"", ""Name"": ""S4"", ""Network"": ""30"", ""Position"": ""50,30,99.5""},
+            {""Type"": ""Pipe"", ""Handle"": ""52"", ""Name"": ""P3"", ""Network"": ""30"", ""StartStructure"": ""43"", ""EndStructure"": ""41"", ""StartPoint"": ""50,30,99.5"", ""EndPoint"": ""50,0,99""},
             {""Type"": ""PartsList"", ""Handle"": ""60"", ""Name"": ""Kanal""},
             {""Type"": ""PartFamily"", ""Handle"": ""61"", ""Owner"": ""60"", ""Name"": ""Beton"", ""PartType"": ""Pipe""},
             {""Type"": ""PartSize"", ""Handle"": ""62"", ""Owner"": ""61"", ""Name"": ""DN 500""},
@@ -100,8 +103,8 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
         public void NetworkHelper_ListsPartsAndChecksStructuresAgainstNetworkAndArea()
         {
             Assert.Equal(new[] { "N1", "N2" }, NetworkHelper.GetAllNetworks().Select(n => n.Value));
-            Assert.Equal(new[] { "S1", "S2", "S3" }, NetworkHelper.GetListOfStructures(Id("30")).Select(s => s.Value));
-            Assert.Equal(new[] { "P1", "P2" }, NetworkHelper.GetListOfPipes(Id("30")).Select(s => s.Value));
+            Assert.Equal(new[] { "S1", "S2", "S3", "S4" }, NetworkHelper.GetListOfStructures(Id("30")).Select(s => s.Value));
+            Assert.Equal(new[] { "P1", "P2", "P3" }, NetworkHelper.GetListOfPipes(Id("30")).Select(s => s.Value));
             Assert.Equal(new[] { "S2", "S3" }, NetworkHelper.GetListOfStructuresConnectedToPipe(Id("51")).Select(s => s.Value));
             Assert.Empty(NetworkHelper.GetListOfStructures(ObjectId.Null));
             var area = new Polyline();
@@ -117,8 +120,8 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
         }
     
         // The dialogs' model as its constructor leaves it (the constructor names WPF's MessageBox, so Mono cannot run
-        // it): network N1 chosen, the chain S1 to S3 picked as the dialog's start and end.
-        private static NetWorkData Model(ModifyDialogType type)
+        // it): network N1 chosen, the branch check box as given, the chain S1 to S3 picked as the dialog's start and end.
+        private static NetWorkData Model(ModifyDialogType type, bool branches = false)
         {
             var data = (NetWorkData)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NetWorkData));
             data.ModifyDialogType = type;
@@ -130,6 +133,7 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             data.AllNetworks = NetworkHelper.GetAllNetworks();
             data.SelectedNetworkId = data.AllNetworks[0];
             data.AlleDatenGesammelt = true;
+            data.Abzweigeeinbeziehen = branches;
             if (type != ModifyDialogType.Hoehe)
             {
                 data.StartStructureId = data.AllStructures[0];
@@ -153,11 +157,11 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             return (T)ta.GetObject(db.GetObjectId(false, new Handle(System.Convert.ToInt64(handle, 16)), 0), OpenMode.ForRead);
         }
 
-        // ChangePipeSlopeDialog's OK: 1 % for every pipe of the chain, each over its 50 m.
+        // ChangePipeSlopeDialog's OK, branches ticked: 1 % for every pipe of the chain, each over its 50 m.
         [Fact]
         public void Slope_Ok_GivesEveryPipeOfTheChainTheSlope()
         {
-            var data = Model(ModifyDialogType.Gefaelle);
+            var data = Model(ModifyDialogType.Gefaelle, branches: true);
             data.AlleAendern = true;
             foreach (var row in data.StructureList) row.Slopeunit = "%";
             data.StructureList[1].Slope = 1;
@@ -169,13 +173,17 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Pipe p1 = Read<Pipe>(back, "50"), p2 = Read<Pipe>(back, "51");
             Assert.Equal(0.5, p2.StartPoint.Z - p2.EndPoint.Z, 6);
             Assert.Equal(0.5, p1.StartPoint.Z - p1.EndPoint.Z, 6);
+            // the branch P3 is listed (branches ticked) but keeps its slope
+            Assert.Contains(data.StructureList, r => r.PipeName == "P3" && r.IsAbzweig);
+            Pipe p3 = Read<Pipe>(back, "52");
+            Assert.Equal(new[] { 99.5, 99.0 }, new[] { p3.StartPoint.Z, p3.EndPoint.Z });
         }
     
-        // ChangeMaterialDialog's OK: family and size chosen in the rows of the pipes.
+        // ChangeMaterialDialog's OK, branches ticked: family and size chosen in the rows of the pipes, the branch's too.
         [Fact]
         public void Material_Ok_SwapsThePipesToTheChosenSize()
         {
-            var data = Model(ModifyDialogType.Material);
+            var data = Model(ModifyDialogType.Material, branches: true);
             foreach (var row in data.StructureList.Where(r => !r.PrevPipeId.IsNull))
                 (row.ChangeSlope, row.Katalog, row.Material, row.Dimension) = (true, "Kanal", "Beton", "DN 500");
 
@@ -185,6 +193,7 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             var back = SaveAndReopen();
             Assert.Equal("DN 500", Read<Pipe>(back, "50").PartSizeName);
             Assert.Equal("DN 500", Read<Pipe>(back, "51").PartSizeName);
+            Assert.Equal("DN 500", Read<Pipe>(back, "52").PartSizeName);
         }
 
         // ChangeHeightDialog: pipe P1 picked near S1; OK writes the height entered for the pipe's far end.
@@ -204,18 +213,18 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Assert.Equal(new[] { 100.0, 98.5 }, new[] { p1.StartPoint.Z, p1.EndPoint.Z });
         }
 
-        // ChangeCoverDialog's OK: the covers of the chain turned to 90°.
+        // ChangeCoverDialog's OK, branches ticked: the covers of the chain and of its branch turned to 90°.
         [Fact]
         public void Cover_Ok_TurnsTheChangedCovers()
         {
-            var data = Model(ModifyDialogType.Deckel);
+            var data = Model(ModifyDialogType.Deckel, branches: true);
             foreach (var row in data.StructureList) (row.Change_Schacht, row.Newrotation) = (true, 90);
 
             data.SetRotateCover();
             data.SaveProperties();
 
             var back = SaveAndReopen();
-            Assert.All(new[] { "40", "41", "42" }, h => Assert.Equal(System.Math.PI / 2, Read<Structure>(back, h).Rotation, 6));
+            Assert.All(new[] { "40", "41", "42", "43" }, h => Assert.Equal(System.Math.PI / 2, Read<Structure>(back, h).Rotation, 6));
         }
     
         // CreateProfilesDialog's OK (GenerateProfiles): layer, styles and working space chosen from the model's lists;
