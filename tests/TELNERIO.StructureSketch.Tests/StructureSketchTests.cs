@@ -90,12 +90,28 @@ namespace TELNERIO.StructureSketch.Tests
             cs.SetSettingsUnit();                                // what the constructor does before the dialog
             CreateStructureSketch.SetSettings(false);
             Call(cs, "SearchDialogData");
-            var dialog = new DialogData(cs);                    // the dialog's model, left as it opens
+            AutoCADFunctions.ImportBlocks("Arrow", BlockDrawing);  // the constructor's imports, before the dialog
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                // the drawing's own arrow block and line type
+                var pfeil = new BlockTableRecord { Name = "Pfeil" };
+                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
+                ta.AddNewlyCreatedDBObject(pfeil, true);
+                var stroke = new Line(Point3d.Origin, new Point3d(1, 0, 0));
+                pfeil.AppendEntity(stroke);
+                ta.AddNewlyCreatedDBObject(stroke, true);
+                var strich = new LinetypeTableRecord { Name = "Strichlinie" };
+                ((LinetypeTable)ta.GetObject(Db.LinetypeTableId, OpenMode.ForWrite)).Add(strich);
+                ta.AddNewlyCreatedDBObject(strich, true);
+                ta.Commit();
+            }
+            var dialog = new DialogData(cs);                    // the dialog's model as it opens, and the user's choices from its lists
+            Settings["ArrowName"] = dialog.AllBlockDefinitions.Single(n => n == "Pfeil");
+            Settings["BoundLineType"] = dialog.AllLineTypes.Single(n => n == "Strichlinie");
             Set(cs, "m_oDialogData", dialog);
             PipeTextDefinition.SetSettings(dialog);              // what OK saves
             StructureTextDefinition.SetSettings(dialog);
             Assert.True((bool)Call(cs, "SetNetWork"));
-            AutoCADFunctions.ImportBlocks("Arrow", BlockDrawing);
             using (var ta = Db.TransactionManager.StartTransaction())
             {
                 Set(cs, "_db", Db);
@@ -104,7 +120,7 @@ namespace TELNERIO.StructureSketch.Tests
                 Set(cs, "m_lOuterEntityList", new List<Autodesk.AutoCAD.DatabaseServices.Entity>());
                 Set(cs, "_structurescale", 0.05 * 100);
                 Set(cs, "_drawingScale", 1.0);
-                Set(cs, "m_iCountRow", 1); Set(cs, "m_iCountColumn", 1);
+                Set(cs, "m_iCountRow", 1); Set(cs, "m_iCountColumn", 2);   // two cells a row: DrawStructure borders the cell
                 Set(cs, "m_oRasterHorizontalStructure", 180.0); Set(cs, "m_oRasterVerticalStructure", 250.0);
                 Set(cs, "m_oPositionDWG", at);
                 // Create's choice of the reference outlet: P2 flows out of S2 towards S3 (angle 0), the sketch turns by 1.5π.
@@ -128,6 +144,7 @@ namespace TELNERIO.StructureSketch.Tests
                 // DrawStructure for a cylinder (it names MessageBox): header, then the walls below it.
                 var rPos = new Point3d(20, -5, 0);
                 double dHeadL = StructureTextDefinition.WriteStructureAttribut(s2, rPos, 180, dialog, "Standard", btr, ta, 0);
+                Call(cs, "CreateBoundSketch", new Point3d(2.25, -0.75, 0), new Point3d(2.25, -25.25, 0));   // the cell border's left side
                 Set(cs, "m_oCenter", new Point3d((rPos.X + 90) / 10, (rPos.Y - dHeadL / 10 - (250 + dHeadL) / 2) / 10, 0));
                 Call(cs, "CreateStructureCircle", true, s2, 3.0);
                 Call(cs, "CreateStructureCircle", false, s2, 2.5);
@@ -177,7 +194,8 @@ namespace TELNERIO.StructureSketch.Tests
                 // one angle, from the outlet P2 (down) to the inlet P1 (turned to point up)
                 var dim = InBlock<Point3AngularDimension>(ta, "Structure_1").Single();
                 Assert.Equal(Math.PI, dim.Measurement, 6);
-                Assert.Equal(2, InBlock<BlockReference>(ta, "Structure_1").Count(b => b.Name == "Arrow"));
+                Assert.Equal(2, InBlock<BlockReference>(ta, "Structure_1").Count(b => b.Name == "Pfeil"));   // the chosen arrow block
+                Assert.Single(InBlock<Line>(ta, "Structure_1"), l => l.Linetype == "Strichlinie");          // the border in the chosen line type
                 ta.Commit();
             }
         }
