@@ -108,6 +108,8 @@ namespace TELNERIO.OKSTRA.Tests
                 model.TextsObjects.Add(new ExportableObject(state.TextData, text.Fachbedeutung) { Name = text.LayerName, IsChecked = true });
             model.LinesObjects.Single().SelectedFachbedeutung = state.LineData.Single(d => d.Description == "Bordstein");
             model.PointsObjects.Single().SelectedFachbedeutung = state.PointData.Single(d => d.Description == "Vermessungspunkt");
+            model.PointSymbol.WidthLeft = 1.5; model.PointSymbol.WidthRight = 1.25;     // the point symbol's inputs
+            model.PointSymbol.HeightAbove = 0.75; model.PointSymbol.HeightDown = 0.25;
             return model;
         }
 
@@ -139,7 +141,8 @@ namespace TELNERIO.OKSTRA.Tests
             var point = objects.OfType<allgemeines_Punktobjekt>().Single();
             Assert.Equal("1001", point.fachliche_Bedeutung);
             Assert.Equal(5, point.Punktgeometrie.Z());
-            Assert.Single(point.hat_Symbol);
+            var symbol = Assert.Single(point.hat_Symbol);
+            Assert.Equal(new[] { 1.5, 1.25, 0.75, 0.25 }, new[] { symbol.Breite_links, symbol.Breite_rechts, symbol.Hoehe_oben, symbol.Hoehe_unten });
 
             var text = objects.OfType<Beschriftung>().Single();
             Assert.Contains("Hauptstra", text.Text);
