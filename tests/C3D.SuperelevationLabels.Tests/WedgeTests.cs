@@ -58,10 +58,11 @@ namespace C3D.SuperelevationLabels.Tests
         private static void Call(CreateWedge cw, string method) => typeof(CreateWedge).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cw, new object[0]);
 
         /// <summary>SuperelevationLabels after OK: the dialog's model, the chosen codes saved, CreateAll, CreateWedgeToStations.</summary>
-        private static CreateWedge CreateAllLabels(Database db)
+        private static CreateWedge CreateAllLabels(Database db, Action<DialogData> fill = null)
         {
             var cw = NewCreateWedge(db);
             var dialog = new DialogData(cw.StationDataList) { Alignment = (ObjectId<Alignment>)Id(db, "100") };
+            fill?.Invoke(dialog);
             typeof(CreateWedge).GetField("_dialogdata", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cw, dialog);
             Settings["CodesList"] = string.Concat(dialog.CodesList.Where(c => c.Select).Select(c => c.CodeName + ","));
             Call(cw, "CreateAll");
@@ -91,10 +92,35 @@ namespace C3D.SuperelevationLabels.Tests
             host.Run("SuperelevationLabels");
             Assert.Contains("PresentationFramework", Editor.Output.ToString());
 
-            CreateAllLabels(db);
+            // the dialog's choices: the range in its two NumberBoxes (double, turned into Station by Station's TypeConverter
+            // as WPF does), layer and text style as the combo boxes' SelectedValuePath "Object.Name" reads them off their items
+            db.CreateLayer("Keile");
+            using (var ta = db.TransactionManager.StartTransaction())
+            {
+                var styles = (TextStyleTable)ta.GetObject(db.TextStyleTableId, OpenMode.ForWrite);
+                var style = new TextStyleTableRecord { Name = "Schrift" };
+                styles.Add(style);
+                ta.AddNewlyCreatedDBObject(style, true);
+                ta.Commit();
+            }
+            var station = System.ComponentModel.TypeDescriptor.GetConverter(typeof(AutoCAD.Extensions.Civil.DatabaseServices.Station));
+            Settings["Layer"] = db.GetAllLayerIds().Select(id => id.Object.Name).Single(n => n == "Keile");
+            Settings["TextStyle"] = db.GetAllTextStyleIds().Select(id => id.Object.Name).Single(n => n == "Schrift");
+            CreateAllLabels(db, dialog =>
+            {
+                dialog.StartStation = (AutoCAD.Extensions.Civil.DatabaseServices.Station)station.ConvertFrom(30.0);
+                dialog.EndStation = (AutoCAD.Extensions.Civil.DatabaseServices.Station)station.ConvertFrom(70.0);
+            });
 
-            Assert.Equal(new[] { "WedgeR_1 50 FIX Gehweg", "WedgeR_1 10 FIXSTART Gehweg", "WedgeR_1 80 FIXEND Gehweg",
-                "Wedge_1 50 FIX Belag", "Wedge_1 10 FIXSTART Belag", "Wedge_1 80 FIXEND Belag" }.OrderBy(s => s), Labels(db));
+            Assert.Equal(new[] { "WedgeR_1 50 FIX Gehweg", "WedgeR_1 30 FIX Gehweg", "WedgeR_1 70 FIX Gehweg",
+                "Wedge_1 50 FIX Belag", "Wedge_1 30 FIX Belag", "Wedge_1 70 FIX Belag" }.OrderBy(s => s), Labels(db));
+            using (var ta = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+                var labels = ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().ToList();
+                Assert.All(labels, br => Assert.Equal("Keile", br.Layer));
+                Assert.All(labels.SelectMany(br => br.AttributeCollection.Cast<ObjectId>()), a => Assert.Equal("Schrift", ((AttributeReference)ta.GetObject(a, OpenMode.ForRead)).TextStyleName));
+            }
             // one definition per shape: Belag falls 2.5 % left and 2 % right, Gehweg rises 2 % (right only)
             Assert.Equal(new[] { "2.50%", "2.00%" }, Attributes(db, "Wedge_1", "CROSSL", "CROSSR"));
             Assert.Equal(new[] { "2.00%" }, Attributes(db, "WedgeR_1", "CROSSL", "CROSSR"));

@@ -126,6 +126,7 @@ namespace TELNERIO.Wedge
                 // from the Rotation property on the next line.
                 acBlkRef.TransformBy(Matrix3d.Rotation(0.0, Vector3d.ZAxis, rPosition));
                 acBlkRef.Rotation = dAngle;
+                acBlkRef.SetDatabaseDefaults();
                 // The layer setting may name a layer that does not exist in the drawing. A failed
                 // assignment is ignored and the reference keeps its default layer.
                 try
@@ -133,7 +134,6 @@ namespace TELNERIO.Wedge
                     acBlkRef.Layer = Properties.Settings.Default.Layer;
                 }
                 catch { }
-                acBlkRef.SetDatabaseDefaults();
                 _modelTableRecord.AppendEntity(acBlkRef);
                 m_Act_Trans.AddNewlyCreatedDBObject(acBlkRef, true);
 
