@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
+using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using ModifyPressurePipeNetwork;
 using ModifyPressurePipeNetwork.Helpers;
@@ -36,9 +37,10 @@ namespace ModifyPressurePipeNetwork.Tests
  {""Type"": ""PressurePipe"", ""Handle"": ""305"", ""Name"": ""Pipe-2"", ""Network"": ""300"", ""StartPoint"": ""0,0,100"", ""EndPoint"": ""0,20,100"", ""OuterDiameter"": 0.2, ""InnerDiameter"": 0.18},
  {""Type"": ""PressureFitting"", ""Handle"": ""306"", ""Name"": ""F2"", ""Network"": ""300"", ""PartType"": ""Reducer"", ""Location"": ""0,0,100"", ""Connections"": [""301"", ""305""]},
  {""Type"": ""TinSurface"", ""Handle"": ""400"", ""Name"": ""EG"", ""Points"": [""0,-10,101"", ""100,-10,101"", ""100,10,101"", ""0,10,101""]},
+ {""Type"": ""TinSurface"", ""Handle"": ""401"", ""Name"": ""FG"", ""Points"": [""0,-10,101.5"", ""100,-10,101.5"", ""100,10,101.5"", ""0,10,101.5""]},
  {""Type"": ""Assembly"", ""Handle"": ""500"", ""Name"": ""Pipe"", ""Location"": ""0,50,0""},
  {""Type"": ""Subassembly"", ""Handle"": ""501"", ""Name"": ""Trench"", ""Assembly"": ""500"", ""GroupName"": ""Main"",
-  ""ParamsDouble"": {""DN"": 100, ""WS"": 5}, ""TargetNames"": [""Bestandsgelände""], ""Shapes"": {""Rohr"": 0.5}},
+  ""ParamsDouble"": {""DN"": 100, ""WS"": 5}, ""TargetNames"": [""Bestandsgelände"", ""Planungsgelände""], ""Shapes"": {""Rohr"": 0.5}},
  {""Type"": ""CodeSetStyle"", ""Handle"": ""600"", ""Name"": ""Standard"", ""Collection"": ""CodeSetStyles""},
  {""Type"": ""ProfileLabelSetStyle"", ""Handle"": ""601"", ""Name"": ""Standard"", ""Collection"": ""ProfileLabelSetStyles""}]}";
 
@@ -74,8 +76,14 @@ namespace ModifyPressurePipeNetwork.Tests
 
         private static SolidPressureNetworkModel VolumeModel(Database db)
         {
-            var model = new SolidPressureNetworkModel { SelectedPressurePipeNetwork = Id(db, 0x300), SelectedAssembly = Id(db, 0x500), ExistingSurface = Id(db, 0x400) };
+            var model = new SolidPressureNetworkModel { SelectedPressurePipeNetwork = Id(db, 0x300), SelectedAssembly = Id(db, 0x500) };
             model.SelectedPressureRun = model.PipeRuns.Single();
+            // layer and surfaces as the dialog's LayerComboBox / SurfaceComboBox (TinSurface) set them: SelectedItem, an item they list
+            db.CreateLayer("Rohrgraben");
+            model.CorridorLayerId = db.GetAllLayerIds().Single(id => id.Object.Name == "Rohrgraben");
+            var surfaces = CivilApplication.ActiveDocument.GetSurfaceIds(FlaggedSurfaceType.TinSurface);
+            model.ExistingSurface = surfaces.Single(id => id.Object.Name == "EG");
+            model.PlanningSurface = surfaces.Single(id => id.Object.Name == "FG");
             return model;
         }
 
@@ -125,7 +133,8 @@ namespace ModifyPressurePipeNetwork.Tests
                 var regions = corridor.Baselines.Single().BaselineRegions.ToList();
                 Assert.Equal(new[] { "Region_0.00_50.00", "Region_50.00_100.00" }, regions.Select(r => r.Name));
                 Assert.Equal(new[] { "Pipe_180.00_10.00", "Pipe_280.00_10.00" }, regions.Select(r => ((Assembly)ta.GetObject(r.AssemblyId, OpenMode.ForRead)).Name));
-                Assert.All(regions, r => Assert.Equal(Id(db, 0x400), r.GetTargets().Single().TargetIds[0]));
+                Assert.All(regions, r => Assert.Equal(new[] { Id(db, 0x400), Id(db, 0x401) }, r.GetTargets().Cast<SubassemblyTargetInfo>().Select(t => t.TargetIds[0])));
+                Assert.Equal("Rohrgraben", ((LayerTableRecord)ta.GetObject(corridor.LayerId, OpenMode.ForRead)).Name);
                 var copy = (Subassembly)ta.GetObject(((Assembly)ta.GetObject(regions[1].AssemblyId, OpenMode.ForRead)).GetSubassemblyIds()[0], OpenMode.ForRead);
                 Assert.Equal(new[] { 280.0, 10.0 }, copy.ParamsDouble.Select(p => p.Value));
                 var profile = (Profile)ta.GetObject(corridor.Baselines.Single().ProfileId, OpenMode.ForRead);
