@@ -3,7 +3,9 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
+using AutoCAD.Extensions.Civil.DatabaseServices;
 using Host;
 using TELNERIO.ModifyPipeNetwork;
 using TELNERIO.ModifyPipeNetwork.Helpers;
@@ -16,7 +18,7 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
     public class ModifyPipeNetworkTests
     {
         // Network N1: structures S1 (0,0), S2 (50,0), S3 (100,0); pipes P1 S1-S2, P2 S2-S3; a branch P3 from S2 to S4 (50,30).
-        // Network N2 elsewhere.
+        // Network N2 elsewhere. The trench assembly targets the existing and the design ground, two TIN surfaces.
         private const string Drawing = @"{""Objects"": [
             {""Type"": ""Network"", ""Handle"": ""30"", ""Name"": ""N1""},
             {""Type"": ""Network"", ""Handle"": ""31"", ""Name"": ""N2""},
@@ -31,6 +33,9 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             {""Type"": ""PartFamily"", ""Handle"": ""61"", ""Owner"": ""60"", ""Name"": ""Beton"", ""PartType"": ""Pipe""},
             {""Type"": ""PartSize"", ""Handle"": ""62"", ""Owner"": ""61"", ""Name"": ""DN 500""},
             {""Type"": ""Assembly"", ""Handle"": ""70"", ""Name"": ""Graben"", ""Location"": ""0,50,0""},
+            {""Type"": ""Subassembly"", ""Handle"": ""75"", ""Name"": ""Graben"", ""Assembly"": ""70"", ""GroupName"": ""Main"", ""TargetNames"": [""Bestandsgelände"", ""Planungsgelände""]},
+            {""Type"": ""TinSurface"", ""Handle"": ""80"", ""Name"": ""Bestand"", ""Points"": [""-10,-10,101"", ""110,-10,101"", ""110,40,101"", ""-10,40,101""]},
+            {""Type"": ""TinSurface"", ""Handle"": ""81"", ""Name"": ""Planung"", ""Points"": [""-10,-10,101.5"", ""110,-10,101.5"", ""110,40,101.5"", ""-10,40,101.5""]},
             {""Type"": ""AlignmentStyle"", ""Handle"": ""71"", ""Name"": ""Standard"", ""Collection"": ""AlignmentStyles""},
             {""Type"": ""AlignmentStyle"", ""Handle"": ""72"", ""Name"": ""Kanalachse"", ""Collection"": ""AlignmentStyles""},
             {""Type"": ""ProfileStyle"", ""Handle"": ""73"", ""Name"": ""Standard"", ""Collection"": ""ProfileStyles""},
@@ -227,11 +232,14 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Assert.All(new[] { "40", "41", "42", "43" }, h => Assert.Equal(System.Math.PI / 2, Read<Structure>(back, h).Rotation, 6));
         }
     
-        // CreateProfilesDialog's OK (GenerateProfiles): layer, styles and working space chosen from the model's lists;
-        // the alignment and profile of each pipe carry them, the structures' solids lie on the chosen solid layer.
+        // CreateProfilesDialog's OK (SaveProperties, GenerateProfiles): layer, styles and working space chosen from the model's
+        // lists, the two grounds from the TIN surfaces the SurfaceComboBoxes offer; the alignment and profile of each pipe
+        // carry them, the structures' solids lie on the chosen solid layer, each trench corridor targets the chosen grounds.
         [Fact]
         public void Profiles_Ok_BuildsEachPipesAlignmentAndProfileWithTheChosenLayerAndStyles()
         {
+            // the target names to match are settings; Mono may have saved them empty (see DESIGN.md)
+            ((System.Configuration.ApplicationSettingsBase)typeof(NetWorkData).Assembly.GetType("TELNERIO.ModifyPipeNetwork.Properties.Settings").GetProperty("Default").GetValue(null)).Reset();
             using (var ta = Db.TransactionManager.StartTransaction())
             {
                 var layers = (LayerTable)ta.GetObject(Db.LayerTableId, OpenMode.ForWrite);
@@ -251,9 +259,12 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             data.ProfileStyle = data.List_ProfileStyles.Single(s => s == "Sohle");
             (data.Arbeitsraumbreite, data.Arbeitsraumhoehe, data.Intervalle_Tangente, data.Intervalle_Bogen) = (0.5, 0.3, 5, 2);
             foreach (var row in data.StructureList) row.Name_Querschnitt = "Graben";
+            var tins = CivilApplication.ActiveDocument.GetSurfaceIds(FlaggedSurfaceType.TinSurface); // the combos' items: Bestand, Planung
+            (data.DGM_BestandID, data.DGM_PlanungID) = (tins[0], tins[1]);
             var job = (CreateProfilesPipe)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(CreateProfilesPipe));
             job.DialogData = data;
 
+            data.SaveProperties();
             job.GenerateProfiles();
 
             var back = SaveAndReopen();
@@ -267,6 +278,10 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Assert.Equal(2, profiles.Count);
             Assert.All(profiles, p => Assert.Equal(("Kanal", "Sohle"), (p.Layer, ((Autodesk.Civil.DatabaseServices.Styles.StyleBase)ta2.GetObject(p.StyleId, OpenMode.ForRead)).Name)));
             Assert.Contains(made.OfType<Solid3d>(), s => s.Layer == "Graben");
+            var regions = made.OfType<Corridor>().SelectMany(c => c.Baselines.SelectMany(b => b.BaselineRegions)).ToList();
+            Assert.Equal(2, regions.Count);
+            Assert.All(regions, r => Assert.Equal(new[] { ("Bestandsgelände", "80"), ("Planungsgelände", "81") },
+                r.GetTargets().Select(t => (t.DisplayName, t.TargetIds.Cast<ObjectId>().Single().Handle.ToString()))));
         }
 
         // ProfilesOutput through the host: a solid of the settings "S1-S2" picked; the volumes of its pipes and structures
