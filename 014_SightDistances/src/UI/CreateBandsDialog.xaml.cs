@@ -59,8 +59,8 @@ public partial class CreateBandsDialog : AddinBaseDialog
         if (DialogData.SightDistancesBackward == null) return;
         if (DialogData.SightDistancesForward == null) return;
 
-        if (DialogData.SightDistancesForward.Equals(Properties.Resources.TxtNoFileSelected)) return;
-        if (DialogData.SightDistancesBackward.Equals(Properties.Resources.TxtNoFileSelected)) return;
+        if (DialogData.SightDistancesForward.FileName.Equals(Properties.Resources.TxtNoFileSelected)) return;
+        if (DialogData.SightDistancesBackward.FileName.Equals(Properties.Resources.TxtNoFileSelected)) return;
         e.CanExecute = true;
     }
 
