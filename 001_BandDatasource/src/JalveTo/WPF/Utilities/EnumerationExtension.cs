@@ -37,7 +37,8 @@ namespace JalveTo.WPF.Utilities
         /// </summary>
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            return Enum.GetValues(EnumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, EnumType));
+            Type type = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return Enum.GetValues(type).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, type));
         }
 
 
