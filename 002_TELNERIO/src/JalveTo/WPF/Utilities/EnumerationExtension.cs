@@ -20,14 +20,14 @@ namespace JalveTo.WPF.Utilities
 			{
 				if (_enumType != value)
 				{
-					// Nullable enum types are accepted; the stored type keeps the Nullable
-					// wrapper, which Enum.GetValues rejects when values are listed.
+					// Nullable enum types are accepted; the stored type is the underlying
+					// enum type, so Enum.GetValues can list its values.
 					Type type = Nullable.GetUnderlyingType(value) ?? value;
 					if (!type.IsEnum)
 					{
 						throw new ArgumentException("Type must be an Enum.");
 					}
-					_enumType = value;
+					_enumType = type;
 				}
 			}
 		}
