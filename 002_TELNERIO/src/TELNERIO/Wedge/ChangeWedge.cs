@@ -105,7 +105,7 @@ namespace TELNERIO.Wedge
 
                         foreach (ObjectId objectIdAttribut in blockReference.AttributeCollection)
                         {
-                            var attRefsub = (AttributeReference)tm.GetObject(objectIdAttribut, OpenMode.ForWrite);
+                            var attRefsub = (AttributeReference)tm.GetObject(objectIdAttribut, OpenMode.ForRead);
 
                             attRefsub.UpgradeOpen();
                             // Annotative is switched off first so the fixed height set next is not
@@ -167,9 +167,12 @@ namespace TELNERIO.Wedge
                                     AlignmentPoint = attRefto_delete.AlignmentPoint
                                 };
 
-                                // SetDatabaseDefaults runs after the initializer, so the layer set
-                                // above may be reset to the database default.
+                                // SetDatabaseDefaults runs after the initializer, so the layer, style
+                                // and height are set again afterwards.
                                 newBookMark.SetDatabaseDefaults();
+                                newBookMark.Layer = attRefto_delete.Layer;
+                                newBookMark.TextStyleId = attRefto_delete.TextStyleId;
+                                newBookMark.Height = dHeight;
                                 blockReference.AttributeCollection.AppendAttribute(newBookMark);
                                 tm.AddNewlyCreatedDBObject(newBookMark, true);
 
