@@ -116,7 +116,15 @@ namespace TELNERIO.Wedge
                 {
                     foreach (ObjectId objectId in Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.CorridorCollection)
                     {
-                        Corridor corridor = trans.GetObject(objectId, OpenMode.ForWrite) as Corridor;
+                        Corridor corridor;
+                        try
+                        {
+                            corridor = trans.GetObject(objectId, OpenMode.ForWrite) as Corridor;
+                        }
+                        catch
+                        {
+                            corridor = trans.GetObject(objectId, OpenMode.ForRead) as Corridor;
+                        }
                         {
                             foreach (Baseline baseline in corridor.Baselines)
                             {
