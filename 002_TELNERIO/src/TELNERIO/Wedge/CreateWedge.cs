@@ -517,8 +517,11 @@ namespace TELNERIO.Wedge
                     StationDataList.listBaseline = _civildata.ListBaseline;
                     double dStationtmp = pickProfileStation.PickStation;
                                         
-                    CorridorHelper.AddStation(dStationtmp, oBaselinetmp);
-                    StationDataList.AddStation(dStationtmp, oBaselinetmp, "MANUALLY");
+                    if (oBaselinetmp != null)
+                    {
+                        CorridorHelper.AddStation(dStationtmp, oBaselinetmp);
+                        StationDataList.AddStation(dStationtmp, oBaselinetmp, "MANUALLY");
+                    }
                 }
                 else
                 {
@@ -1337,6 +1340,8 @@ namespace TELNERIO.Wedge
                         // matches it within 0.001 at both ends, or overlaps its X range and lies
                         // higher at either end.
                         list_Save.RemoveAt(ii);
+                        ii--;
+                        break;
                     }
                     else
                     {
@@ -1348,7 +1353,11 @@ namespace TELNERIO.Wedge
                         else
                         {
                             if (mpointtmp2[1] > mpointtmp[1] || m_oAssemblyPoint2[1] > m_oAssemblyPoint[1])
+                            {
                                 list_Save.RemoveAt(ii);
+                                ii--;
+                                break;
+                            }
                         }
                     }
                 }
