@@ -388,7 +388,7 @@ namespace TELNERIO.Wedge
                 m_oNewPositionL = new Point3d(m_rPosition.X, m_rPosition.Y, m_rPosition.Z);
                 // Slope is the height change over the first segment's width. For example (-3, 0.1)
                 // to (0, 0.16) gives Atan(-0.06 / -3) = Atan(0.02).
-                m_dAngleL = Math.Atan((m_lPointList_L[0][0].Y - m_lPointList_L[0][1].Y) / (m_lPointList_L[0][0].X - Math.Abs(m_lPointList_L[0][1].X)));
+                m_dAngleL = Math.Atan((m_lPointList_L[0][0].Y - m_lPointList_L[0][1].Y) / (m_lPointList_L[0][0].X - m_lPointList_L[0][1].X));
                 m_dWL = Math.Abs(m_lPointList_L[0][0].X - m_lPointList_L[0][1].X);
 
                 m_dAngleR = Math.Atan((m_lPointList_R[0][0].Y - m_lPointList_R[0][1].Y) / (m_lPointList_R[0][0].X - Math.Abs(m_lPointList_R[0][1].X)));
