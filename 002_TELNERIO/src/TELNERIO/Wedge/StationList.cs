@@ -27,7 +27,7 @@ namespace TELNERIO.Wedge
 
     /// <summary>
     /// Stations kept in ascending order, where no two lie closer than the equal distance. The
-    /// baseline list given to the constructor is not kept, so listBaseline starts empty.
+    /// baseline list given to the constructor is kept as listBaseline (empty when none is given).
     /// </summary>
     public class StationList
     {
@@ -43,7 +43,7 @@ namespace TELNERIO.Wedge
         {
             m_StationList = new List<StationData>();
             m_EqualDistance = dEqualDistance;
-            listBaseline = new List<Baseline>();
+            listBaseline = oBaseline ?? new List<Baseline>();
         }
 
         /// <summary>
