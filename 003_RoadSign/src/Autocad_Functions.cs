@@ -82,9 +82,9 @@ namespace RoadSign
                         Array.Reverse(array);
                     }
 
-                    Red_Val = array[0];
+                    Red_Val = array[2];
                     Green_Val = array[1];
-                    Blue_Val = array[2];
+                    Blue_Val = array[0];
                 }
             }
             catch
@@ -446,6 +446,7 @@ namespace RoadSign
                                 BlockTableRecord;
 
                         res = new Arc(pCenter, dRadius, dStartAngle, dEndAngle);
+                        res.SetDatabaseDefaults();
                         res.Layer = sLayer;
                         // A colour of 0 or less keeps the default colour of the entity.
                         if (iColor > 0)
@@ -458,7 +459,6 @@ namespace RoadSign
                             res.Linetype = sLinetyp;
                         }
 
-                        res.SetDatabaseDefaults();
                         acBlkTblRec.AppendEntity(res);
                         tr1.AddNewlyCreatedDBObject(res, true);
                         tr1.Commit();
@@ -492,13 +492,13 @@ namespace RoadSign
                                 BlockTableRecord;
 
                         res = new Circle(pCenter, new Vector3d(0, 0, 1), dRadius);
+                        res.SetDatabaseDefaults();
                         res.Layer = sLayer;
                         if (iColor > 0)
                         {
                             res.Color = Color.FromColorIndex(ColorMethod.ByAci, iColor);
                         }
 
-                        res.SetDatabaseDefaults();
                         acBlkTblRec.AppendEntity(res);
                         tr1.AddNewlyCreatedDBObject(res, true);
                         tr1.Commit();
@@ -532,6 +532,7 @@ namespace RoadSign
                                 BlockTableRecord;
 
                         res = new Line(p1, p2);
+                        res.SetDatabaseDefaults();
                         res.Layer = sLayer;
                         if (iColor > 0)
                         {
@@ -558,7 +559,6 @@ namespace RoadSign
                             res.LineWeight = lineweight;
                         }
 
-                        res.SetDatabaseDefaults();
                         acBlkTblRec.AppendEntity(res);
                         tr1.AddNewlyCreatedDBObject(res, true);
                         tr1.Commit();
@@ -639,7 +639,7 @@ namespace RoadSign
 
                                 if (Entity.ToString().Contains("Polyline"))
                                 {
-                                    var polyline = Entity as Polyline;
+                                    var polyline = Entity as Curve;
 
                                     minx = Math.Min(polyline.GeometricExtents.MinPoint.X, minx);
                                 }
@@ -689,6 +689,7 @@ namespace RoadSign
                                     Layer = Properties.Settings.Default.Layer
                                 };
                                 attdef.SetDatabaseDefaults();
+                                attdef.Layer = Properties.Settings.Default.Layer;
                                 hatchlist_motiv.Add(attdef);
                             }
                             else
