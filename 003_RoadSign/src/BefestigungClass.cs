@@ -261,7 +261,7 @@ namespace RoadSign
 
 			s = s + ";" + Material;
 
-            s = s + ";" + Einlasstiefe.ToString();
+            s = s + ";" + (Einlasstiefe * dChangeToUnit).ToString();
 
             s = s + ";";
             return s;
