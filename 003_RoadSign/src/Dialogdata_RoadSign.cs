@@ -3653,11 +3653,11 @@ namespace RoadSign
                             string imgFile = Path.GetDirectoryName(this.RoadSignFile.RoadSigndatei) + Path.DirectorySeparatorChar + "Images" + Path.DirectorySeparatorChar + data.Darstellung;
                             if (System.IO.File.Exists(imgFile) == false)
                             {
-                                imgFile = imgFile + Path.DirectorySeparatorChar + ".." + Path.DirectorySeparatorChar + "de" + Path.DirectorySeparatorChar + "Images" + Path.DirectorySeparatorChar + data.Darstellung;
+                                imgFile = Path.GetDirectoryName(this.RoadSignFile.RoadSigndatei) + Path.DirectorySeparatorChar + ".." + Path.DirectorySeparatorChar + "de" + Path.DirectorySeparatorChar + "Images" + Path.DirectorySeparatorChar + data.Darstellung;
                             }
                             if (System.IO.File.Exists(imgFile) == false)
                             {
-                                imgFile = imgFile + Path.DirectorySeparatorChar + ".." + Path.DirectorySeparatorChar + ".." + Path.DirectorySeparatorChar + "DE" + Path.DirectorySeparatorChar + "de" + Path.DirectorySeparatorChar + "Images" + Path.DirectorySeparatorChar + data.Darstellung;
+                                imgFile = Path.GetDirectoryName(this.RoadSignFile.RoadSigndatei) + Path.DirectorySeparatorChar + ".." + Path.DirectorySeparatorChar + ".." + Path.DirectorySeparatorChar + "DE" + Path.DirectorySeparatorChar + "de" + Path.DirectorySeparatorChar + "Images" + Path.DirectorySeparatorChar + data.Darstellung;
                             }
                             image = RoadSignFile.GetBlockImage(imgFile);
                             data.BlockImage = image;
