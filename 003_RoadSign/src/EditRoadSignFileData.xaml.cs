@@ -212,7 +212,7 @@ namespace RoadSign
 						// In layout 1, Wert1 names a companion file in the same folder. If that
 						// file is missing, it is created holding only a dated header line.
 						string text = $"{TrafficSignFile.RoadSignDirectory}{Path.DirectorySeparatorChar}{listStringDatum.Wert1}";
-						if (!File.Exists(text))
+						if (!string.IsNullOrEmpty(listStringDatum.Wert1) && !File.Exists(text))
 						{
 							using StreamWriter streamWriter2 = new StreamWriter(text, append: true, Encoding.UTF8);
 							streamWriter2.WriteLine(DateTime.Today.ToString("D") + ":" + listStringDatum.Name);
