@@ -669,7 +669,7 @@ namespace RoadSign
                                 datanew = data;
 
                                 if (data.Pfostenanzahl.Equals(RoadSignFile.Selection_doppelt))
-                                    anz ++;
+                                    anz += 2;
                             }
                         }
                 }
@@ -1047,7 +1047,7 @@ namespace RoadSign
                                         w.WriteLine(line);
                                     }
 
-                                    if (!data.BefestigungClass.Typ.Equals(Properties.Resources.existiert))
+                                    if (data.BefestigungClass.Typ != 0)
                                     {
                                         line = "";
 
@@ -1744,7 +1744,7 @@ namespace RoadSign
                                         w.WriteLine(CreateHTMLString(line));
                                     }
 
-                                    if (!data.BefestigungClass.Typ.Equals(Properties.Resources.existiert))
+                                    if (data.BefestigungClass.Typ != 0)
                                     {
                                         line = "";
 
