@@ -179,10 +179,10 @@ namespace RoadSign
 				{
 					l = Autocad_Functions.ToDouble(array2[0]) / dChangeToUnit;
 				}
-				// Reads the second cross-section value only when the material part holds an 'x'.
-				// If array2 has one element, the IndexOutOfRange is swallowed and l2 stays 0,
+				// Reads the second cross-section value only when the cross-section part holds one.
+				// If array2 has one element, l2 stays 0,
 				// which makes it a wildcard in the match below.
-				if (array[2].Contains("x"))
+				if (array2.Length > 1)
 				{
 					l2 = Autocad_Functions.ToDouble(array2[1]) / dChangeToUnit;
 				}
@@ -282,7 +282,7 @@ namespace RoadSign
 			// The angle prompt is measured from a fixed base. ANGBASE is set to 0, or to a quarter
 			// turn for Gon, so that gon angles are read clockwise from north. The user's value is
 			// restored afterwards, even when the prompt throws.
-			int num = Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("ANGBASE"));
+			double num = Convert.ToDouble(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("ANGBASE"));
 			Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("ANGBASE", 0);
 			if (CreateRoadSign.CivilAngleTyp == CreateRoadSign.AngleTyp.Gon)
 			{
