@@ -42,49 +42,49 @@ namespace RoadSign
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
         /// <summary>
-        /// Returns the four sign entries in a fixed order. Labels come from PartsList_Data, and the
-        /// switch, description and decimal count come from the user settings.
+        /// Returns the four sign entries in a fixed order. Descriptions come from PartsList_Data, and
+        /// the switch, label and decimal count come from the user settings.
         /// </summary>
         public List<STLDefinition_VKZ> GetTextDefinitionList()
         {
             List<STLDefinition_VKZ> list = new List<STLDefinition_VKZ>();
 
             STLDefinition_VKZ stl = new STLDefinition_VKZ(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_ImgName;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Verkehrszeichen;
             // The key ImgName reads and writes the Attribut_Verkehrszeichen settings, here and in
             // SetSettings.
             stl.InternalName = "ImgName";
             stl.Drawing = Properties.Settings.Default.Attribut_Verkehrszeichen_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Verkehrszeichen;
+            stl.DescriptionName = PartsList_Data.Attribut_ImgName;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Verkehrszeichen_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_VKZ(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Bauform;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Bauform;
             stl.InternalName = "Bauform";
             stl.Drawing = Properties.Settings.Default.Attribut_Bauform_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Bauform;
+            stl.DescriptionName = PartsList_Data.Attribut_Bauform;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Bauform_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_VKZ(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Oberflaeche;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Oberflaeche;
             // This key contains an umlaut and must match the case label in SetSettings character
             // for character. The settings it maps to are the Attribut_Oberflaeche ones.
             stl.InternalName = "Oberfläche";
             stl.Drawing = Properties.Settings.Default.Attribut_Oberflaeche_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Oberflaeche;
+            stl.DescriptionName = PartsList_Data.Attribut_Oberflaeche;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Oberflaeche_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_VKZ(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_ZeichenGroesse;
+            stl.DisplayName = Properties.Settings.Default.Attribut_ZeichenGroesse;
             stl.InternalName = "ZeichenGroesse";
             stl.Drawing = Properties.Settings.Default.Attribut_ZeichenGroesse_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_ZeichenGroesse;
+            stl.DescriptionName = PartsList_Data.Attribut_ZeichenGroesse;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_ZeichenGroesse_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
