@@ -48,10 +48,10 @@ namespace RoadSign
             List<STLDefinition_Zubehoer> list = new List<STLDefinition_Zubehoer>();
 
             STLDefinition_Zubehoer stl = new STLDefinition_Zubehoer(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Zubehoer;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Zubehoer;
             stl.InternalName = "Zubehoer";
             stl.Drawing = Properties.Settings.Default.Attribut_Zubehoer_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Zubehoer;
+            stl.DescriptionName = PartsList_Data.Attribut_Zubehoer;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Zubehoer_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
