@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Media3D;
 
 namespace JalveTo.WPF.Utilities;
 
@@ -35,9 +36,9 @@ public static class DependencyObjectExtensions
 
       if (parent == null)
       {
-        // Only FrameworkElement is asked for a visual parent, which keeps Run and
+        // Only Visual and Visual3D are asked for a visual parent, which keeps Run and
         // InlineUIContainer away from VisualTreeHelper.
-        if (child is FrameworkElement)
+        if (child is Visual || child is Visual3D)
           parent = VisualTreeHelper.GetParent(child);
 
         if (parent == null && child is ContentElement)
