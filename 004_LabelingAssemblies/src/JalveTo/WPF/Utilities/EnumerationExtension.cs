@@ -39,8 +39,8 @@ public class EnumerationExtension : MarkupExtension
         return;
       }
 
-      // Nullable enums such as MyEnum? are accepted: the check runs on the underlying type, but
-      // the nullable type itself is what gets stored.
+      // Nullable enums such as MyEnum? are accepted: the check runs on the underlying type, and
+      // the underlying type is what gets stored.
       var enumType = Nullable.GetUnderlyingType(value) ?? value;
 
       if (!enumType.IsEnum)
@@ -48,7 +48,7 @@ public class EnumerationExtension : MarkupExtension
         throw new ArgumentException("Type must be an Enum.");
       }
 
-      _enumType = value;
+      _enumType = enumType;
     }
   }
 
