@@ -24,7 +24,7 @@ public partial class GenerateAssemblyLabelsModel : INotifyPropertyChanged
 
   public string SelectedStyleName
   {
-    get => Extensions.GetStyleName(SelectedStyleId);
+    get => SelectedStyleId.IsNull ? null : SelectedStyleId.Object.Name;
     // An init accessor lets XmlSerializer restore the selection by name; a name missing from the
     // drawing keeps the constructor's default.
     init => SelectStyleByName(value);
