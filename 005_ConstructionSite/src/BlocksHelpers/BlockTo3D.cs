@@ -577,9 +577,10 @@ class BlockTo3D
         CircularArc3d arcTestChord = new CircularArc3d(intpoint, normal, radius);
         double p1ParamVal = arcTestChord.GetParameterOf(point1);
         double p2ParamVal = arcTestChord.GetParameterOf(point2);
+        if (p2ParamVal < p1ParamVal) p2ParamVal += 2.0 * Math.PI;
         // The middle parameter gives a third point on the chosen arc, so the three-point
         // constructor rebuilds that same arc and not its complement.
-        double parameterMidway = (p1ParamVal + p2ParamVal) / 2.0;
+        double parameterMidway = (p1ParamVal + p2ParamVal) / 2.0 % (2.0 * Math.PI);
         Point3d midPoint = arcTestChord.EvaluatePoint(parameterMidway);
         arcTestChord.Dispose();
         CircularArc3d arcToDraw = new CircularArc3d(point1, midPoint, point2);
@@ -612,10 +613,11 @@ class BlockTo3D
     List<Solid3d> PerfomBolleanOperationOnSolids(List<Solid3d> Solids, bool KeepTheSubtracted)
     {
        var resultSolids = new List<Solid3d>(); 
+       Solid3d? solidToPerformOn = null;
        try
        {
            var maxArea = Solids.Max(x => x.Area);
-           var solidToPerformOn = Solids.First(x => x.Area == maxArea);
+           solidToPerformOn = Solids.First(x => x.Area == maxArea);
            Solids.Remove(solidToPerformOn);
         
            foreach (var s in Solids)
@@ -644,6 +646,7 @@ class BlockTo3D
        catch
        {
            resultSolids = Solids;
+           if (solidToPerformOn != null) resultSolids.Add(solidToPerformOn);
        }
 
        return resultSolids;
@@ -669,14 +672,16 @@ class BlockTo3D
                     if (solidToPerformOn.Area > s.Area && solidToPerformOn.CheckInterference(s))
                     {
                         var solidToPerformOnCopy1 = s.Clone() as Solid3d;
-                        // When layer and colour match, the smaller solid itself is subtracted and
-                        // so merges into the larger one. Otherwise only a clone is used, so the
+                        // When layer and colour match, the smaller solid itself is united with
+                        // and so merges into the larger one. Otherwise only a clone is used, so the
                         // smaller solid stays as a separate part with its own layer and colour.
+                        var operation = BooleanOperationType.BoolSubtract;
                         if (s.Layer == solidToPerformOn.Layer && s.Color == solidToPerformOn.Color)
                         {
                             solidToPerformOnCopy1 = s;
+                            operation = BooleanOperationType.BoolUnite;
                         }
-                        solidToPerformOn.BooleanOperation(BooleanOperationType.BoolSubtract, solidToPerformOnCopy1);
+                        solidToPerformOn.BooleanOperation(operation, solidToPerformOnCopy1);
                     }
                 }
                 resultSolids.Add(solidToPerformOn);
