@@ -64,17 +64,17 @@ namespace ConstructionSite.BlocksHelpers
             var s = new Point3d();
             if (this.referencePointType == ReferencePointType.TopLeft || this.referencePointType == ReferencePointType.TopMiddle || this.referencePointType == ReferencePointType.TopRight)
             {
-                // Throws if the list lacks this row's middle point, because FirstOrDefault then
-                // returns null.
-                s = AllReferencePoints.FirstOrDefault(r => r.referencePointType == ReferencePointType.TopMiddle).Location;
+                // Falls back to Location if the list lacks this row's middle point, because
+                // FirstOrDefault then returns null.
+                s = AllReferencePoints.FirstOrDefault(r => r.referencePointType == ReferencePointType.TopMiddle)?.Location ?? Location;
             }
             else if (this.referencePointType == ReferencePointType.MiddleLeft || this.referencePointType == ReferencePointType.MiddleMiddle  || this.referencePointType == ReferencePointType.MiddleRight)
             {
-                s = AllReferencePoints.FirstOrDefault(r => r.referencePointType == ReferencePointType.MiddleMiddle).Location;
+                s = AllReferencePoints.FirstOrDefault(r => r.referencePointType == ReferencePointType.MiddleMiddle)?.Location ?? Location;
             }
             else if (this.referencePointType == ReferencePointType.BottomLeft || this.referencePointType == ReferencePointType.BottomMiddle || this.referencePointType == ReferencePointType.BottomRight)
             {
-                s = AllReferencePoints.FirstOrDefault(r => r.referencePointType == ReferencePointType.BottomMiddle).Location;
+                s = AllReferencePoints.FirstOrDefault(r => r.referencePointType == ReferencePointType.BottomMiddle)?.Location ?? Location;
             }
 
             // Any other point type returns the default point at the origin.
