@@ -116,7 +116,8 @@ namespace ConstructionSite.ExtendedData
                     {
                         // When IsRemoveOld is false and an entry already exists, this block is
                         // skipped and the old record stays unchanged.
-                        extensionDic.UpgradeOpen();
+                        if (!extensionDic.IsWriteEnabled)
+                            extensionDic.UpgradeOpen();
 
                         // Create the Xrecord
                         Xrecord xRec = new Xrecord();
@@ -134,8 +135,8 @@ namespace ConstructionSite.ExtendedData
                         // be found again after the drawing is reopened.
                         rb.Add(new TypedValue((int)DxfCode.Int64, _Model.SelectedObjectid.Handle.Value));
                         rb.Add(new TypedValue((int)DxfCode.Real, _Model.YOffset));
-                        // The nullable id is boxed as given; a null id leaves no long in slot 9.
-                        rb.Add(new TypedValue((int)DxfCode.Int64, uniqueID));
+                        // The nullable id is stored as a long; a null id is stored as the default value.
+                        rb.Add(new TypedValue((int)DxfCode.Int64, (long)uniqueID.GetValueOrDefault()));
                         rb.Add(new TypedValue((int)DxfCode.Int32, _Model.SkipInterval));
                         rb.Add(new TypedValue((int)DxfCode.Int32, _Model.SkipInStart));
                         rb.Add(new TypedValue((int)DxfCode.Int32, _Model.SkipInEnd));
