@@ -66,8 +66,6 @@ namespace ConstructionSite.Helpers
             try
             {
                 // A distance past the end is clamped to the end point rather than left to throw.
-                // GetLength returns 0 for curve types it does not list, so for those any positive
-                // distance is clamped here.
                 if (EndDistance > GetLength())
                 {
                     EndPoint = _Curve.EndPoint;
@@ -151,8 +149,8 @@ namespace ConstructionSite.Helpers
         }
 
         /// <summary>
-        /// Length along the curve for the listed types, 3D length for feature lines, and 0 for any
-        /// other type.
+        /// Length along the curve for the listed types, 3D length for feature lines, and the
+        /// distance at the end parameter for any other type.
         /// </summary>
         private double GetLength()
         {
@@ -188,6 +186,10 @@ namespace ConstructionSite.Helpers
             else if (_Curve is FeatureLine featureLine)
             {
                 length = featureLine.Length3D;
+            }
+            else
+            {
+                length = _Curve.GetDistanceAtParameter(_Curve.EndParam);
             }
 
             return length;
