@@ -437,6 +437,7 @@ namespace GuideLineCheck
 
         public void PerformTest()
         {
+            DisposeResults();
             AllAlignmentResults = new ObservableCollection<Test>();
             AllProfileResults = new ObservableCollection<Test>();
             AllCrosssSectionResults = new ObservableCollection<Test>();
@@ -614,6 +615,7 @@ namespace GuideLineCheck
 
             // The handler named for document creation is attached to deactivation, so switching
             // drawings hides the palette, and hiding then detaches all handlers.
+            this.docMan.DocumentToBeDeactivated -= docMan_DocumentCreated;
             this.docMan.DocumentToBeDeactivated += docMan_DocumentCreated;
             if (!this.MainAlignment.IsNull)
             {
@@ -621,7 +623,9 @@ namespace GuideLineCheck
                 {
                     // Subscribing to Modified needs the object opened for write, which is why each
                     // subscription uses its own transaction.
-                    MainAlignment.GetObject(myTrans, OpenMode.ForWrite).Modified += Alignment_Modified;
+                    var alignment = MainAlignment.GetObject(myTrans, OpenMode.ForWrite);
+                    alignment.Modified -= Alignment_Modified;
+                    alignment.Modified += Alignment_Modified;
                     myTrans.Commit();
                 }
             }
@@ -629,7 +633,9 @@ namespace GuideLineCheck
             { 
                 using (var myTrans = HostApplicationServices.WorkingDatabase.TransactionManager.StartOpenCloseTransaction())
                 {
-                    ProfileID.GetObject(myTrans, OpenMode.ForWrite).Modified += Profile_Modified;
+                    var profile = ProfileID.GetObject(myTrans, OpenMode.ForWrite);
+                    profile.Modified -= Profile_Modified;
+                    profile.Modified += Profile_Modified;
                     myTrans.Commit();
                 }
             }
@@ -638,7 +644,9 @@ namespace GuideLineCheck
             {
                 using (var myTrans = HostApplicationServices.WorkingDatabase.TransactionManager.StartOpenCloseTransaction())
                 {
-                    Corridor.GetObject(myTrans, OpenMode.ForWrite).Modified += Corridor_Modified;
+                    var corridor = Corridor.GetObject(myTrans, OpenMode.ForWrite);
+                    corridor.Modified -= Corridor_Modified;
+                    corridor.Modified += Corridor_Modified;
                     myTrans.Commit();
                 }
             }
@@ -658,7 +666,7 @@ namespace GuideLineCheck
                 this.docMan.DocumentToBeDeactivated -= this.docMan_DocumentCreated;
                 // The document is locked because objects are opened for write from a palette
                 // event, outside a command context.
-                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.LockDocument();
+                using (Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
                 if (HostApplicationServices.WorkingDatabase != null)
                 {
                     if (!this.MainAlignment.IsNull)
@@ -701,9 +709,10 @@ namespace GuideLineCheck
                         }
                     }
                 }
-                // After disposal the reference is kept, so a later ActivatePalletSet sets Visible
-                // on the disposed palette; the outer catch hides any resulting error.
+                // After disposal the reference is cleared, so a later ActivatePalletSet builds a
+                // new palette; the outer catch hides any resulting error.
                 GuideLineCheckPaletteSet.Dispose();
+                GuideLineCheckPaletteSet = null;
                 // Results hold disposable items, presumably graphics, and are disposed before the
                 // lists are cleared so nothing stays behind in the drawing.
                 DisposeResults();
