@@ -1892,9 +1892,9 @@ namespace RuleCheck.Model.Checker
 
                     Autodesk.AutoCAD.Geometry.Vector2d p1 = Line1.StartPoint.GetVectorTo(Line1.EndPoint);
                     Autodesk.AutoCAD.Geometry.Vector2d p2 = Line2.StartPoint.GetVectorTo(Line2.EndPoint);
-                    // GetAngleTo returns radians between 0 and π, and the factor 180/π scales it
-                    // to degrees. π/4 becomes 45.
-                    double angle = (180.0 / System.Math.PI) * p1.GetAngleTo(p2);
+                    // GetAngleTo returns radians between 0 and π, and the factor 200/π scales it
+                    // to gon. π/4 becomes 50.
+                    double angle = (200.0 / System.Math.PI) * p1.GetAngleTo(p2);
 
                     if (angle > amin)
                     {
