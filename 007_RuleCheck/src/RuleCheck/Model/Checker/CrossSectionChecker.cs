@@ -440,6 +440,7 @@ namespace RuleCheck.Model.Checker
             // The list is created outside the try, so rows gathered before a failure are still
             // attached to the Test below.
             var results = new List<Result>();
+            bool checkFailed = false;
 
             if (SelectedCorridor.IsNull)
             {
@@ -573,7 +574,7 @@ namespace RuleCheck.Model.Checker
                 }
                 catch
                 {
-
+                    checkFailed = true;
                 }
 
                 // Commit runs after any caught failure. All access is read-only.
@@ -583,8 +584,8 @@ namespace RuleCheck.Model.Checker
             // Return the test with the results.
             test.Results = results;
             // This is decided outside the transaction, from whatever rows were collected. A
-            // failure before any "ID" row therefore reports no deviation.
-            if (results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
+            // caught failure of the whole check never reports no deviation.
+            if (!checkFailed && results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
             {
                 test.Heading2 = Properties.Resources.NoDeviation;
                 test.Heading2Colour = "Green";
@@ -602,6 +603,7 @@ namespace RuleCheck.Model.Checker
             var test = new Test();
             // Created before the guard, so rows survive an exception in the outer try.
             var results = new List<Result>();
+            bool checkFailed = false;
 
             if (SelectedCorridor.IsNull)
             {
@@ -678,14 +680,14 @@ namespace RuleCheck.Model.Checker
                                     double horizontalDistance = x2 - x1;
 
                                     // Calculate the slope change between the two stations
-                                    double slopeLeft = (slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance;
+                                    double slopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance);
 
                                     // Ramp slope Δs = (q2 - q1) * a / L. For example, q1 2.5, q2
-                                    // 4.5, a 3.5 and L 20 give 2 * 3.5 / 20 = 0.35. The sign
-                                    // follows the slope change, so a falling slope gives a
-                                    // negative Δs.
+                                    // 4.5, a 3.5 and L 20 give 2 * 3.5 / 20 = 0.35. The size of
+                                    // the slope change is used, so a falling slope gives a
+                                    // positive Δs.
                                     double slopeRight =
-                                        (slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance;
+                                        Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance);
 
                                     // The threshold scales with the side's distance. A factor of
                                     // 0.1 with a 3.5 gives 0.35.
@@ -775,11 +777,11 @@ namespace RuleCheck.Model.Checker
                                     // Calculate the horizontal distance between the two stations
                                     double horizontalDistance = x2 - x1;
                                     // Calculate the slope left change between the two stations
-                                    double slopeLeft = (slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance;
+                                    double slopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance);
 
                                     // Calculate the slope right change between the two stations
                                     double slopeRight =
-                                        (slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance;
+                                        Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance);
 
                                     // The threshold is absolute here and does not depend on the
                                     // distance to the edge.
@@ -845,7 +847,7 @@ namespace RuleCheck.Model.Checker
                 }
                 catch
                 {
-
+                    checkFailed = true;
                 }
 
                 // Commit runs even after a caught exception. Only reads are made.
@@ -854,7 +856,7 @@ namespace RuleCheck.Model.Checker
             // Set outside the try, so all rows found before any failure are reported.
             test.Results = results;
             // Check if there are any results
-            if (results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
+            if (!checkFailed && results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
             {
                 test.Heading2 = Properties.Resources.NoDeviation;
                 test.Heading2Colour = "Green";
@@ -871,6 +873,7 @@ namespace RuleCheck.Model.Checker
         {
             var test = new Test();
             var results = new List<Result>();
+            bool checkFailed = false;
 
             if (SelectedCorridor.IsNull)
             {
@@ -939,10 +942,10 @@ namespace RuleCheck.Model.Checker
                                     double horizontalDistance = x2 - x1;
 
                                     // Calculate the slope change between the two stations
-                                    double slopeLeft = (slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance;
+                                    double slopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance);
                                     // Same formula as the left side, using the right-side slopes
                                     // and distance.
-                                    double slopeRight = (slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance;
+                                    double slopeRight = Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance);
 
                                     // With a factor of 0.4 and a 3.5, the left limit is 1.4.
                                     double maxRampSlopeLeft = (maxRampSlope * slope1.DistanceToLeft);
@@ -1026,8 +1029,8 @@ namespace RuleCheck.Model.Checker
 
                                     // Δs = (q2 - q1) * a / L. For example, q1 -2.5, q2 2.5, a 3
                                     // and L 30 give 5 * 3 / 30 = 0.5.
-                                    double slopeLeft = (slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance;
-                                    double slopeRight = (slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance;
+                                    double slopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft / horizontalDistance);
+                                    double slopeRight = Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight / horizontalDistance);
 
                                     // Define the maximum ramp slopes
                                     double maxRampSlopeLeft = maxRampSlope;
@@ -1089,7 +1092,7 @@ namespace RuleCheck.Model.Checker
                 }
                 catch
                 {
-
+                    checkFailed = true;
                 }
 
                 // Commit runs regardless of a caught failure. All objects were opened for read.
@@ -1098,7 +1101,7 @@ namespace RuleCheck.Model.Checker
             // Attached after the transaction, so partial rows are kept.
             test.Results = results;
             // Check if there are any results
-            if (results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
+            if (!checkFailed && results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
             {
                 test.Heading2 = Properties.Resources.NoDeviation;
                 test.Heading2Colour = "Green";
@@ -1120,6 +1123,7 @@ namespace RuleCheck.Model.Checker
         {
             var test = new Test();
             var results = new List<Result>();
+            bool checkFailed = false;
 
             // Check if there is a selected corridor
             if (SelectedCorridor.IsNull)
@@ -1251,7 +1255,7 @@ namespace RuleCheck.Model.Checker
                 }
                 catch
                 {
-
+                    checkFailed = true;
                 }
 
                 // Commit happens even if an exception was caught above.
@@ -1260,7 +1264,7 @@ namespace RuleCheck.Model.Checker
             test.Results = results;
             
             // Check if there are any results
-            if (results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
+            if (!checkFailed && results.Where(r => r.ID.StartsWith("ID")).ToList().Count() == 0)
             {
                 // Only the "ID" rows count. The header rows added for every baseline are ignored.
                 test.Heading2 = Properties.Resources.NoDeviation;
