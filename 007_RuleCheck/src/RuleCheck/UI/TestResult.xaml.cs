@@ -294,20 +294,19 @@ namespace RuleCheck.UI
                 }
 
                 var ed = AcAp.DocumentManager.CurrentDocument.Editor;
-                // The wait cursor is reset on normal completion and on the origin check below; an
-                // exception caught by the outer catch leaves it set.
+                // The wait cursor is reset on normal completion and when no result has a location;
+                // an exception caught by the outer catch leaves it set.
                 Mouse.OverrideCursor = Cursors.Wait;
 
                 var boundaryObjects = new Autodesk.AutoCAD.DatabaseServices.ObjectIdCollection();
                 foreach (var result in results)
                 {
-                    // A single result without a location ends the entire group operation, not just
-                    // that item; labels already placed for earlier results remain in the drawing.
+                    // A result without a location is skipped; the remaining results are still
+                    // labelled.
                     if (result.MaxPoint == Autodesk.AutoCAD.Geometry.Point3d.Origin &&
                             result.MinPoint == Autodesk.AutoCAD.Geometry.Point3d.Origin)
                     {
-                        Mouse.OverrideCursor = Cursors.Arrow;
-                        return;
+                        continue;
                     }
                     List<Autodesk.AutoCAD.DatabaseServices.Entity> toAdd = new List<Autodesk.AutoCAD.DatabaseServices.Entity>{ };
 
@@ -375,6 +374,11 @@ namespace RuleCheck.UI
                     boundaryObjects.Add(blockref.ObjectId);
                 }
 
+                if (boundaryObjects.Count == 0)
+                {
+                    Mouse.OverrideCursor = Cursors.Arrow;
+                    return;
+                }
                 var ext = CivilExplorer.GetGeometricExtents(boundaryObjects);
                 ZoomWin(ed, ext.MinPoint, ext.MaxPoint);
                 // The cursor is restored before the prompt, so the user is not shown the wait
