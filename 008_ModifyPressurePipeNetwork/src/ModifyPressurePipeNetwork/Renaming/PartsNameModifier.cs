@@ -61,19 +61,22 @@ namespace ModifyPressurePipeNetwork.Renaming
         {
             var nextName = GetNameFromTemplate(template, counter, currentPart, pipeRunName);
             // The name is checked against the whole network, not just the selected runs.
-            if (!PressurePipeNetworkHelper.NameExists(ta, NetworkId, nextName, out ObjectId conflictingPart))
+            if (!PressurePipeNetworkHelper.NameExists(ta, NetworkId, nextName, out ObjectId conflictingPart)
+                || conflictingPart == currentPart.ObjectId)
             {
                 counter += increment;
                 return nextName;
             }
             if (option == NameConflictOption.Skip)
             {
-                while (PressurePipeNetworkHelper.NameExists(ta, NetworkId, nextName, out _))
+                while (PressurePipeNetworkHelper.NameExists(ta, NetworkId, nextName, out ObjectId takenBy)
+                    && takenBy != currentPart.ObjectId)
                 {
                     counter += increment;
                     nextName = GetNameFromTemplate(template, counter, currentPart, pipeRunName);
                 }
-                // The loop stops on the first free number, which is now in use, so step past it.
+                // The loop stops on the first number that is free or already the part's own name,
+                // which is now in use, so step past it.
                 counter += increment;
             }
             else if (option == NameConflictOption.RenameExisting && !conflictingPart.IsNull)
