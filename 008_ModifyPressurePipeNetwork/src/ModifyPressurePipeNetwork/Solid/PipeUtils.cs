@@ -14,7 +14,7 @@ namespace ModifyPressurePipeNetwork.Solid
             foreach (var pipe in pipes)
             {
                 // Bounds are inclusive, so at a joint station the pipe listed first wins.
-                if (station >= pipe.StartStation && station <= pipe.EndStation)
+                if (station >= System.Math.Min(pipe.StartStation, pipe.EndStation) && station <= System.Math.Max(pipe.StartStation, pipe.EndStation))
                 {
                     return pipe;
                 }
@@ -28,11 +28,13 @@ namespace ModifyPressurePipeNetwork.Solid
             foreach (var pipe in pipes)
             {
                 double distance = 0;
+                double low = System.Math.Min(pipe.StartStation, pipe.EndStation);
+                double high = System.Math.Max(pipe.StartStation, pipe.EndStation);
 
-                if (station < pipe.StartStation)
-                    distance = pipe.StartStation - station;
-                else if (station > pipe.EndStation)
-                    distance = station - pipe.EndStation;
+                if (station < low)
+                    distance = low - station;
+                else if (station > high)
+                    distance = station - high;
                 else
                     distance = 0;
 
