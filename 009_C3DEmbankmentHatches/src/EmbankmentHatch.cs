@@ -200,11 +200,12 @@ namespace C3D.EmbankmentHatches
                     // In variable mode the first line sets the ratio, so later steps grow with
                     // line length, for example density 5 on a first line 10 long gives steps of
                     // half each line length.
-                    if (i == 0)
+                    if (i == 0 && line.Length > 0)
                     {
                         variMaxValue = _distance / line.Length;
                     }
-                    distMaj += line.Length * variMaxValue;
+                    var step = line.Length * variMaxValue;
+                    distMaj += step > 0 ? step : _distance;
                 }
                 else
                 {
