@@ -97,26 +97,33 @@ public class LineChain : LinkedList<ObjectId<ACDS.Curve>> {
     }
 
     /// <summary>
-    /// Walks the pieces in chain order, so distance runs from StartPoint, but each piece is
-    /// measured along its own direction. For example, with pieces of 10 and 5, a distance of 12
+    /// Walks the pieces in chain order, so distance runs from StartPoint, and each piece is
+    /// measured in chain direction. For example, with pieces of 10 and 5, a distance of 12
     /// gives 2 along the second piece.
     /// </summary>
     public (ADS.Point3d, ADS.Vector3d) GetPointAndDirectionAtDistance(double distance) {
         var d = 0.0;
+        var current = this.StartPoint;
         foreach (ObjectId<ACDS.Curve> piece in this) {
+            var reversed = piece.Object.StartPoint != current;
+            var along = reversed ? this.GetPartialLength(piece) - (distance - d) : distance - d;
             if (this.GetPartialLength(piece) + d >= distance) {
-                ADS.Point3d point = piece.Object.GetPointAtDist(distance - d);
+                ADS.Point3d point = piece.Object.GetPointAtDist(along);
                 ADS.Vector3d normal;
                 try {
                     // Uses the derivative at the point, and falls back to the distance overload
                     // when that call throws.
                     normal = piece.Object.GetFirstDerivative(point);
                 } catch {
-                    normal = piece.Object.GetFirstDerivative(distance - d);
+                    normal = piece.Object.GetFirstDerivative(along);
+                }
+                if (reversed) {
+                    normal = normal.Negate();
                 }
                 return (point, normal);
             }
             d += this.GetPartialLength(piece);
+            current = reversed ? piece.Object.StartPoint : piece.Object.EndPoint;
         }
 
         throw new InvalidOperationException("Punkt liegt außerhalb der ausgewählten Kante!");
