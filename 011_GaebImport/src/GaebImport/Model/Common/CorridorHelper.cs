@@ -48,7 +48,7 @@ public partial class CorridorHelper
         foreach (var corridorId in ParentItem.HostingObjects)
         {
             // The document is locked once per corridor before reading it in a transaction.
-            LocalDoc.LockDocument();
+            using (LocalDoc.LockDocument())
             using (var ta = LocalDb.TransactionManager.StartTransaction())
             {
                 var corridor = (Corridor)ta.GetObject(corridorId, OpenMode.ForRead);
