@@ -51,7 +51,7 @@ internal class HatchObject : ObjectInformation
             var helperList = new List<GeometryInformation>();
             helperList = ObjectInformation.GetObjectInformation(ta.GetObject(id, OpenMode.ForRead))
                 .GetGeometryContent(ta, GetGaebType(), "Fläche[m²]", h.Elevation);
-            if (helperList != null) ret[0].SegmentInformation.AddRange(helperList[0].SegmentInformation);
+            if (helperList != null && helperList.Count > 0) ret[0].SegmentInformation.AddRange(helperList[0].SegmentInformation);
 
             // Three empty rows separate one boundary from the next, but none come after the last.
             if (i != ids.Count)
