@@ -36,10 +36,13 @@ class GaebImport
             if (result == true)
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                // Failures while assigning properties are swallowed here, so no error box appears
-                // for them; the cursor is still reset in the finally block.
+                // Failures while assigning properties are reported in their own error box;
+                // the cursor is still reset in the finally block.
                 try { GaebExtendedDataProperties.AssignProperties(importViewModel); }
-                catch { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, "Execute: Fehler beim Zuweisen der GAEB-ErweiterteDaten", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
         }
         catch (Exception ex)
