@@ -100,7 +100,7 @@ public class GaebImportAddin : AutoCADAddin
         try
         {
             Autodesk.AutoCAD.ApplicationServices.Document Doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Database DB = Doc.Database;
+            Database DB = Doc?.Database;
             // Only AutoCAD runtime exceptions are caught here; an invalid cast or missing index is
             // not.
             RibbonRowPanel rowPanel = (RibbonRowPanel)Ribbon.AddinPanel.Source.Items[1];
@@ -255,9 +255,9 @@ public class GaebImportAddin : AutoCADAddin
                 else if (IsShowGaebItems)
                 {
                     HasGaebProperties.RemoveOverrule();
-                    // The current phase is passed along; this reads the combo's Current, so it
-                    // expects a selection to exist.
-                    HasGaebProperties.AddOverrule(IsShowGaebItems, GaebImportAddin.ribbonCombo.Current.ToString());
+                    // The current phase is passed along; with no phase selected yet, an empty
+                    // phase is passed.
+                    HasGaebProperties.AddOverrule(IsShowGaebItems, GaebImportAddin.ribbonCombo.Current?.ToString() ?? "");
                     ribbonToggleButton.Image = Resources.Switch_Right.ToImageSource();
                     docMan.DocumentToBeDeactivated += docMan_DocumentCreated;
                     IsShowGaebItems = false;
@@ -265,7 +265,7 @@ public class GaebImportAddin : AutoCADAddin
                 else
                 {
                     HasGaebProperties.RemoveOverrule();
-                    HasGaebProperties.AddOverrule(IsShowGaebItems, GaebImportAddin.ribbonCombo.Current.ToString());
+                    HasGaebProperties.AddOverrule(IsShowGaebItems, GaebImportAddin.ribbonCombo.Current?.ToString() ?? "");
                     ribbonToggleButton.Image = Resources.Switch_Right.ToImageSource();
                     docMan.DocumentToBeDeactivated += docMan_DocumentCreated;
                     IsShowGaebItems = true;
