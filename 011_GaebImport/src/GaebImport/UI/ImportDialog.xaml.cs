@@ -243,6 +243,8 @@ namespace GaebImport.UI
                                         if (shapeCode.IsChecked)
                                         {
                                             gaebPro.ShapeCode = shapeCode.Name;
+                                            gaebPro.LinkCode = "";
+                                            gaebPro.PointCode = "";
                                             // At shape level the solids are further narrowed to
                                             // those whose CodeName equals the shape code.
                                             var solidsForDefault = solids
@@ -262,6 +264,7 @@ namespace GaebImport.UI
                                             {
                                                 gaebPro.ShapeCode = shapeCode.Name;
                                                 gaebPro.LinkCode = linkCode.Name;
+                                                gaebPro.PointCode = "";
 
                                                 // Link codes still filter solids by the shape code
                                                 // name, so the same solids as the parent shape are
