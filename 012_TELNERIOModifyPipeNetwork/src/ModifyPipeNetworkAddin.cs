@@ -223,10 +223,10 @@ namespace TELNERIO.ModifyPipeNetwork
             {
                 Document doc = Acap.DocumentManager.MdiActiveDocument;
                 var value = ((RibbonToggleButton)s).CheckState;
-                // CheckState is a nullable bool here, so only an explicit false selects the area
-                // mode; true or null both fall through to the branch that applies changes to all
+                // CheckState is a nullable bool here, so only an explicit true selects the area
+                // mode; false or null both fall through to the branch that applies changes to all
                 // structures.
-                if (value == false)
+                if (value == true)
                 //ob die Funktion nur für ausgewählten Leitungen oder für alle gilt
                 {
                     button.Image = Resources.Switch_Left.ToImageSource();
