@@ -75,7 +75,7 @@ namespace TELNERIO.ModifyPipeNetwork
                                 seccontstructure = ta.GetObject(ancessid, OpenMode.ForRead) as Structure;
                             }
 
-                            if (seccontstructure != null)
+                            if (seccontstructure != null && !list.Exists(s => s.StructureId.Equals(seccontstructure.ObjectId)))
                             {
                                 this.SetDataPipe(sd, desc, actualpipe, seccontstructure);
                                 sd.StructureId = seccontstructure.ObjectId;
@@ -186,12 +186,26 @@ namespace TELNERIO.ModifyPipeNetwork
         /// <returns><c>true</c> if the end structure is reached.</returns>
         public bool SearchConnection(Transaction ta, Structure startstructure, Structure oldstructure, Structure endstructure)
         {
+            return this.SearchConnection(ta, startstructure, endstructure, new HashSet<string> { oldstructure.Name });
+        }
+
+        /// <summary>
+        /// Checks whether the end structure can be reached from the start structure without visiting a structure twice.
+        /// </summary>
+        /// <param name="ta">The ta.</param>
+        /// <param name="startstructure">The startstructure.</param>
+        /// <param name="endstructure">The endstructure.</param>
+        /// <param name="visited">The names of the structures already visited.</param>
+        /// <returns><c>true</c> if the end structure is reached.</returns>
+        private bool SearchConnection(Transaction ta, Structure startstructure, Structure endstructure, HashSet<string> visited)
+        {
+            visited.Add(startstructure.Name);
             foreach (string pipename in startstructure.GetConnectedPipeNames())
             {
                 foreach (ObjectId id in this.ListNetworkStructureIds)
                 {
                     Structure structure = ta.GetObject(id, OpenMode.ForRead) as Structure;
-                    if (structure.Name.Equals(oldstructure.Name) || structure.Name.Equals(startstructure.Name))
+                    if (visited.Contains(structure.Name))
                     {
                         continue;
                     }
@@ -208,7 +222,7 @@ namespace TELNERIO.ModifyPipeNetwork
                             return true;
                         }
 
-                        if (this.SearchConnection(ta, structure, startstructure, endstructure))
+                        if (this.SearchConnection(ta, structure, endstructure, visited))
                         {
                             return true;
                         }
