@@ -1245,11 +1245,13 @@ namespace TELNERIO.ModifyPipeNetwork
                 {
                     this.AllStructures = NetworkHelper.GetListOfStructures(value.Key);
                     this.StartStructureId =
-                        this.AllStructures.FirstOrDefault(
-                            n => n.Value == Settings.Default.StructureStart);
+                        this.AllStructures.Where(
+                            n => n.Value == Settings.Default.StructureStart)
+                            .Select(n => (KeyValuePair<ObjectId, string>?)n).FirstOrDefault();
                     this.Startschacht = this.StartStructureId?.Value ?? string.Empty;
                     this.EndStructureId =
-                        this.AllStructures.FirstOrDefault(n => n.Value == Settings.Default.StructureEnd);
+                        this.AllStructures.Where(n => n.Value == Settings.Default.StructureEnd)
+                            .Select(n => (KeyValuePair<ObjectId, string>?)n).FirstOrDefault();
                     this.Endschacht = this.EndStructureId?.Value ?? string.Empty;
                 }
                 else
