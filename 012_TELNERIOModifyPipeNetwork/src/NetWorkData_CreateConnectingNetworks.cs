@@ -81,12 +81,12 @@ namespace TELNERIO.ModifyPipeNetwork
                             {
                                 // If both ends lie within the tolerance, the end test runs second
                                 // and its result wins.
-                                if (point.Distance2dTo(pipe.StartPoint) < 0.010)
+                                if (point.Distance2dTo(pipe.StartPoint) < 0.010 && !pipe.EndStructureId.IsNull)
                                 {
                                     newStructure = ta.GetObject(pipe.EndStructureId, OpenMode.ForRead) as Structure;
                                 }
 
-                                if (point.Distance2dTo(pipe.EndPoint) < 0.010)
+                                if (point.Distance2dTo(pipe.EndPoint) < 0.010 && !pipe.StartStructureId.IsNull)
                                 {
                                     newStructure = ta.GetObject(pipe.StartStructureId, OpenMode.ForRead) as Structure;
                                 }
