@@ -63,7 +63,7 @@ namespace TELNERIO.ModifyPipeNetwork
                 {
                     // lasth holds the invert of the last main-line manhole, so branch rows are
                     // checked against the chain and not against each other.
-                    double lasth = 0;
+                    double lasth = this.StructureList[0].Sohlhoehe;
                     this.StructureList[0].Description = Resources.Ausgangsschacht;
                     this.StructureList[0].VisibleSohlhoehe = "Visible";
 
@@ -78,7 +78,7 @@ namespace TELNERIO.ModifyPipeNetwork
 
                             // The 0.001 tolerance keeps rounding noise from being reported as a
                             // lower invert. For example, 100.0005 below 100.001 is not flagged.
-                            if (item.SohlhoehePipe + 0.001 < this.StructureList[i - 1].Sohlhoehe)
+                            if (item.SohlhoehePipe + 0.001 < lasth)
                             {
                                 item.Description = Resources.Abzweig + ", " + Resources.Sohlhoehekleiner;
                             }
