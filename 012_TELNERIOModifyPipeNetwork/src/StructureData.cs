@@ -1138,11 +1138,12 @@ namespace TELNERIO.ModifyPipeNetwork
                                             PartSize pS = tr.GetObject(pF[f], OpenMode.ForRead) as PartSize;
                                             if (!foundfam)
                                             {
-                                                // Sizes are matched by substring in either
-                                                // direction, not by equality, so the first size
+                                                // A size with exactly the pipe's size name wins.
+                                                // Only if the family has none are sizes matched by
+                                                // substring in either direction, so the first size
                                                 // whose name contains the pipe's size name, or is
                                                 // contained in it, wins.
-                                                if (pS.Name.Contains(prevPipe.PartSizeName) || prevPipe.PartSizeName.Contains(pS.Name))
+                                                if (pS.Name.Equals(prevPipe.PartSizeName) || (!HasExactSize(tr, pF, prevPipe.PartSizeName) && (pS.Name.Contains(prevPipe.PartSizeName) || prevPipe.PartSizeName.Contains(pS.Name))))
                                                 {
                                                     Dimension = pS.Name;
                                                     Katalog = pList.Name;
@@ -1229,6 +1230,18 @@ namespace TELNERIO.ModifyPipeNetwork
                 catch { }
             }
         }
+        private static bool HasExactSize(Transaction tr, PartFamily pF, string sizeName)
+        {
+            for (int f = 0; f < pF.PartSizeCount; f++)
+            {
+                PartSize pS = tr.GetObject(pF[f], OpenMode.ForRead) as PartSize;
+                if (pS != null && pS.Name.Equals(sizeName))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
         /// <summary>
         /// Erstellt eine Kopie des aktuell ausgewählten Objektes
         /// </summary>
@@ -1246,18 +1259,18 @@ namespace TELNERIO.ModifyPipeNetwork
             structureData.PrevPipeId = PrevPipeId;
             structureData.PipeName = PipeName;
             structureData.PartDescription = PartDescription;
-            structureData.Dimensions = Dimensions;
+            structureData.Dimensions = Dimensions == null ? null : new ObservableCollection<string>(Dimensions);
             structureData.Katalogs = Katalogs;
-            structureData.Materials = Materials;
+            structureData.Materials = Materials == null ? null : new ObservableCollection<string>(Materials);
             structureData.Material = Material;
             structureData.Dimension = Dimension;
             structureData.DimVisible = DimVisible;
             structureData.VisibleSchacht = VisibleSchacht;
             structureData.VisibleSohlhoehe = VisibleSohlhoehe;
             structureData.Katalog_Schacht = Katalog_Schacht;
-            structureData.Dimensions_Schacht = Dimensions_Schacht;
+            structureData.Dimensions_Schacht = Dimensions_Schacht == null ? null : new ObservableCollection<string>(Dimensions_Schacht);
             structureData.Katalogs_Schacht = Katalogs_Schacht;
-            structureData.Materials_Schacht = Materials_Schacht;
+            structureData.Materials_Schacht = Materials_Schacht == null ? null : new ObservableCollection<string>(Materials_Schacht);
             structureData.Material_Schacht = Material_Schacht;
             structureData.Dimension_Schacht = Dimension_Schacht;
             structureData.DimVisible_Schacht = DimVisible_Schacht;
@@ -1281,7 +1294,7 @@ namespace TELNERIO.ModifyPipeNetwork
             structureData.Bodenverbesserungsschicht = Bodenverbesserungsschicht;
             structureData.Name_Querschnitt = Name_Querschnitt;
             structureData.Dicke_Abdeckung = Dicke_Abdeckung;
-            structureData.Bodenverbesserungsschicht = Bodenverbesserungsschicht;
+            structureData.Dicke_Bodenverbesserungsschicht = Dicke_Bodenverbesserungsschicht;
             structureData.Dicke_Obere_Bettungsschicht = Dicke_Obere_Bettungsschicht;
             structureData.Dicke_Untere_Bettungsschicht = Dicke_Untere_Bettungsschicht;
             structureData.Hoehe_Stassenaufbau = Hoehe_Stassenaufbau;
