@@ -118,6 +118,7 @@ namespace TELNERIO.ModifyPipeNetwork.UI
             yMinPoint = yMinPoint + 20;
             xMinPoint = xMinPoint + 20;
             Set_Assembly_Dwg(nameDefinition, pathDefinition);
+            using (Az.DocumentLock dlock = AcApp.DocumentManager.MdiActiveDocument.LockDocument())
             using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = AcApp.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
             {
                 foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId aid in CivilApplication.ActiveDocument.AssemblyCollection)
@@ -302,7 +303,8 @@ namespace TELNERIO.ModifyPipeNetwork.UI
             if (File.Exists(DWG))
             {
                 double Scale = 1.0;
-                Database DocFile = new Database(false, true);
+                using (Database DocFile = new Database(false, true))
+                {
                 DocFile.ReadDwgFile(DWG, System.IO.FileShare.Read, true, "");
                 Matrix3d mat = Matrix3d.Identity;
                 mat = mat * Matrix3d.Scaling(Scale, Point3d.Origin);
@@ -310,6 +312,7 @@ namespace TELNERIO.ModifyPipeNetwork.UI
                 // the identity matrix scaled by 1.0 keeps the source geometry at its original size
                 // and position.
                 NewDWG.Insert(mat, DocFile, true);
+                }
             }
         }
     }
