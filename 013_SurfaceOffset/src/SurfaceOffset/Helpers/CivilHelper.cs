@@ -79,7 +79,13 @@ namespace SurfaceOffset.Helpers
             // returned value.
             pdo.AllowNone = true;
 
-            value = doc.Editor.GetDouble(pdo).Value;
+            PromptDoubleResult pdr = doc.Editor.GetDouble(pdo);
+            if (pdr.Status == PromptStatus.None)
+                value = pdo.DefaultValue;
+            else if (pdr.Status == PromptStatus.OK)
+                value = pdr.Value;
+            else
+                return value;
 
             // The entered value is stored in user settings so it becomes the default next time.
             Properties.Settings.Default.OffsetValue = value;
@@ -92,7 +98,7 @@ namespace SurfaceOffset.Helpers
         {
             var doc = Application.DocumentManager.MdiActiveDocument;
             var db = doc.Database;
-            doc.SendStringToExecute($"{MethodName}: {Message}", true, false, false);
+            doc.Editor.WriteMessage("\n{0}: {1}", MethodName, Message);
         }
     }
 }
