@@ -300,7 +300,7 @@ namespace SightDistances
                 return lowValue;
             }
 
-            return lowValue + (((high - required) * (highValue - lowValue)) / (high - low));
+            return lowValue + (((required - low) * (highValue - lowValue)) / (high - low));
         }
 
         public static bool IsPointOnCurve(Curve curve, Point2d point)
