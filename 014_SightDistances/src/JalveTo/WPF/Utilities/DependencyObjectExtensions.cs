@@ -269,6 +269,9 @@ namespace JalveTo.WPF.Utilities
                         group = childCanvas.ToDrawingGroup();
                         break;
 
+                    case Path path:
+                        return new DrawingImage(path.ToDrawing());
+
                     case Shape shape:
                         return new DrawingImage(shape.ToDrawing());
 
