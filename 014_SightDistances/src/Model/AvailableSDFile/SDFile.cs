@@ -106,7 +106,7 @@ namespace SightDistances.Model.AvailableSDFile
         protected static double GetStation(string station)
         {
             var result = 0.0;
-            var colonIndex = -1;
+            var colonIndex = 0;
             var sign = 1;
             var plus = station.IndexOf("+");
             if (plus >= 0)
