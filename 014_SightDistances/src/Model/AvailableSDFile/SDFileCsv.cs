@@ -54,13 +54,13 @@ namespace SightDistances.Model.AvailableSDFile
                         }
                         while (!String.IsNullOrWhiteSpace(csvLine = reader.ReadLine()))
                         {
-                            var fields = csvLine.Split(Comma, StringSplitOptions.RemoveEmptyEntries);
+                            var fields = csvLine.Split(Comma);
                             var station = GetStation(fields[0]);
                             // A repeated station throws here, since Add rejects duplicate keys.
                             dic.Add(
                                     station,
                                     Double.NaN);
-                            var s = fields[1];
+                            var s = fields.Length > 1 ? fields[1] : null;
                             if (!String.IsNullOrEmpty(s))
                             {
                                 // A station without a distance field keeps NaN.
