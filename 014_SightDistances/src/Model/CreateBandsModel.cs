@@ -649,11 +649,16 @@ public partial class CreateBandsModel : INotifyPropertyChanged
     private void SetStations()
     {
         using var ta = new OpenCloseTransaction();
-        // Assigns a new list rather than clearing, so bound views get a change notification; the
-        // two private lists are cleared in place because nothing binds to them.
-        Stations = new List<string>();
+        // Builds a new list and assigns it when filled, so bound views get a change notification;
+        // the two private lists are cleared in place because nothing binds to them.
+        var stations = new List<string>();
         _startStations.Clear();
         _endStations.Clear();
+        if (AlignmentId.Equals(ObjectId<Alignment>.Null))
+        {
+            Stations = stations;
+            return;
+        }
 
         // Rebuilds the three parallel lists in step: index i of Stations, _startStations and
         // _endStations all describe the same profile view, which ProfileStartStation and
@@ -670,7 +675,9 @@ public partial class CreateBandsModel : INotifyPropertyChanged
             _endStations.Add(profileView.StationEnd);
             // The label is rounded to whole units, e.g. a view from 120.4 to 1480.6 shows as "120
             // - 1481", while the exact values stay in the start and end lists.
-            Stations.Add($"{Math.Round(profileView.StationStart)} - {Math.Round(profileView.StationEnd)}");
+            stations.Add($"{Math.Round(profileView.StationStart)} - {Math.Round(profileView.StationEnd)}");
         }
+
+        Stations = stations;
     }
 }
