@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -115,7 +116,7 @@ namespace SightDistances.Model
 					{
 						var category = row[0];
 						// A value that does not parse is stored as 0 rather than skipping the row.
-						double.TryParse(row[1], out var intersectionSD);
+						double.TryParse(row[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var intersectionSD);
 						var intersection = new IntersectionSDRow(category, intersectionSD);
 						intersectionSDRows.Add(intersection);
 					}
