@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 namespace SightDistances.Model
@@ -83,9 +84,9 @@ namespace SightDistances.Model
             return string.Join(
                                StoppingDistanceRow.Comma,
                                this.Category,
-                               this.Speed,
-                               this.Gradient,
-                               this.StoppingDistance);
+                               this.Speed.ToString(CultureInfo.InvariantCulture),
+                               this.Gradient.ToString(CultureInfo.InvariantCulture),
+                               this.StoppingDistance.ToString(CultureInfo.InvariantCulture));
         }
 
         #region IPropertyNotify
