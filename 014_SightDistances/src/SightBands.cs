@@ -182,6 +182,7 @@ public class SightBands
         // converted from the dialog's value by dividing by 1000, are then added to the offset.
         if (!bFind)
         {
+            pv.UpgradeOpen();
             bottonBandItems = bandSet.GetBottomBandItems();
             bottonBandItems.Add(_bandStyleData.BandObjectId);
             bandSet.SetBottomBandItems(bottonBandItems);
