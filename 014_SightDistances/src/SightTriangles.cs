@@ -65,6 +65,7 @@ public partial class SightTriangles
     {
         if (!SetIntersectionSightDistance()) return false;
         if (!GetIntersection(out var intersectionPoint)) return false;
+        if (!SetDriverStation(_dialogData.SecondaryAlignmentId.GetStation(intersectionPoint))) return false;
         SetOffsetsAndDriverPosition(intersectionPoint);
         if (!SetLeftRightIntersectionPoints()) return false;
         DrawTriangles();
@@ -103,7 +104,11 @@ public partial class SightTriangles
 
         // A driver station within Tolerance (0.0001) of the intersection station only raises a
         // warning. Processing still continues and returns true.
-        if (Math.Abs(_dialogData.SecondaryAlignmentId.GetStation(intersectionPoint) - _dialogData.Station.Value) <
+        var intersectionStation = _dialogData.SecondaryAlignmentId.GetStation(intersectionPoint);
+        var driverStation = _dialogData.IsAtStation
+            ? _dialogData.Station.Value
+            : intersectionStation - _dialogData.DistanceToIntersection;
+        if (Math.Abs(intersectionStation - driverStation) <
             Tolerance)
         {
             MessageBox.Show(
@@ -325,7 +330,10 @@ public partial class SightTriangles
                 MessageBox.Show(Resources.ErrorBlockExists, Resources.TitleSD, MessageBoxButton.YesNo,
                     MessageBoxImage.Question);
             if (result == MessageBoxResult.No) return false;
-            bockTable[blockName].GetObject(OpenMode.ForWrite).Erase();
+            var existingRecord = (BlockTableRecord)bockTable[blockName].GetObject(OpenMode.ForWrite);
+            foreach (ObjectId blockReferenceId in existingRecord.GetBlockReferenceIds(true, true))
+                blockReferenceId.GetObject(OpenMode.ForWrite).Erase();
+            existingRecord.Erase();
         }
 
         blockTableRecord.Name = blockName;
