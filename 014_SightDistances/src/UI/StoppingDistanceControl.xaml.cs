@@ -52,10 +52,10 @@ public partial class StoppingDistanceControl
     {
         var dialog = new StoppingDistanceDialog();
 
-        Application.ShowModalWindow((Window)dialog);
+        if (Application.ShowModalWindow((Window)dialog) != true)
+            return;
 
-        // The control takes the dialog's model whatever the dialog result was, so Cancel also
-        // replaces the data.
+        // The control takes the dialog's model only when the dialog was confirmed.
         DataContext = dialog.DialogData;
     }
 }
