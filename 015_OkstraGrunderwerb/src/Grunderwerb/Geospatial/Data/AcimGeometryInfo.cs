@@ -374,7 +374,7 @@ namespace Grunderwerb.Geospatial.Data
             int aSegmentCount = curveRing.Count;
             Point3d aStartPoint = new Point3d();
             Point3d aEndPoint = new Point3d();
-            Polyline aPolyline = new Polyline();
+            using Polyline aPolyline = new Polyline();
             try
             {
                 for (int i = 0; i < aSegmentCount; i++)
@@ -385,7 +385,7 @@ namespace Grunderwerb.Geospatial.Data
                     {
                         MgArcSegment aArcSegment = (MgArcSegment)aSegment;
                         CircularArc3d aCircularArc3D = new(ConvertToPoint3D(aArcSegment.StartCoordinate), ConvertToPoint3D(aArcSegment.ControlCoordinate), ConvertToPoint3D(aArcSegment.EndCoordinate));
-                        Autodesk.AutoCAD.DatabaseServices.Arc aArc = ConvertCircularArcToArc(aCircularArc3D);
+                        using Autodesk.AutoCAD.DatabaseServices.Arc aArc = ConvertCircularArcToArc(aCircularArc3D);
                         CirclePoints = GetVertices(aArc);
                         // The first arc adds its own start point; later arcs rely on the previous
                         // segment's end point already being in the list.
