@@ -28,6 +28,7 @@ namespace Grunderwerb.Geospatial
             }
 
             List<Data.Parcel> parcels = [];
+            MgFeatureReader featureReader = null;
             try
             {
                 // The land-use lookups must be built before the usage records, since each usage
@@ -55,7 +56,6 @@ namespace Grunderwerb.Geospatial
 
                 MgFeatureService featureService = AcMapServiceFactory.GetService(MgServiceType.FeatureService) as MgFeatureService;
 
-                MgFeatureReader featureReader;
                 MgResourceIdentifier layerKey = new(FlurstueckLayer.GetFeatureSourceId());
                 featureReader = featureService.SelectFeatures(layerKey, mapPath, options);
 
@@ -147,6 +147,10 @@ namespace Grunderwerb.Geospatial
                 }
             }
             catch { /* DO NOTHING */ }
+            finally
+            {
+                try { featureReader?.Close(); } catch { /* DO NOTHING */ }
+            }
             return parcels;
 
         }//function
@@ -165,6 +169,7 @@ namespace Grunderwerb.Geospatial
             }
 
             List<Data.LaPart> LaPartAttributes = [];
+            MgFeatureReader featureReader = null;
             try
             {
                 MgAgfReaderWriter agfReader = new();
@@ -176,7 +181,6 @@ namespace Grunderwerb.Geospatial
 
                 MgFeatureService featureService = AcMapServiceFactory.GetService(MgServiceType.FeatureService) as MgFeatureService;
 
-                MgFeatureReader featureReader;
                 MgResourceIdentifier layerKey = new(IntersectedLayerName.GetFeatureSourceId());
                 featureReader = featureService.SelectFeatures(layerKey, mapPath, options);
                 List<string> allProperties = [.. IntersectedLayerName.GetClassDefinition().GetProperties().Select(p => p.Name)];
@@ -248,6 +252,10 @@ namespace Grunderwerb.Geospatial
 
             }
             catch { /* DO NOTHING */ }
+            finally
+            {
+                try { featureReader?.Close(); } catch { /* DO NOTHING */ }
+            }
             return LaPartAttributes;
         }//function
     }//class
