@@ -135,7 +135,7 @@ namespace OkstraGrunderwerb
 
                     // Each annotation scale of the drawing is added, so the label shows at every
                     // scale.
-                    if (block.Annotative is AnnotativeStates.False)
+                    if (block.Annotative is AnnotativeStates.True)
                     {
                         foreach (ObjectContext OC in occ)
                         {
