@@ -161,9 +161,10 @@ namespace OkstraGrunderwerb
                             {
                                 if (result.TextString.StartsWith("DE_GEW_"))
                                 {
-                                    // Erase is called again if more than one NAME attribute
-                                    // matches on the same block.
+                                    // Scanning stops once the block is erased, so it is erased
+                                    // only once.
                                     obj.Erase();
+                                    break;
                                 }
                             }
                         }
@@ -208,6 +209,7 @@ namespace OkstraGrunderwerb
                                 if (result.TextString.StartsWith("DE_GEW_"))
                                 {
                                     obj.Erase();
+                                    break;
                                 }
                             }
                         }
