@@ -26,5 +26,7 @@ public static partial class DatabaseExtensions
 	/// </returns> 
 	public static IEnumerable<ObjectId<T>> GetObjectIds<T>(this Database database)
 		where T : Entity
-		=> from ObjectId id in database.GetObjectIds() select new ObjectId<T>(id);
+		=> from ObjectId id in database.GetObjectIds()
+		   where id.ObjectClass.IsDerivedFrom(RXObject.GetClass(typeof(T)))
+		   select new ObjectId<T>(id);
 }
