@@ -22,9 +22,9 @@ public static partial class EntityExtensions
 	/// </returns>
 	public static ObjectId<T> AppendTo<T>(this T entity, ObjectId<BlockTableRecord> blockId) where T : Entity
 	{
-		// The entity must already belong to a database, since that database's transaction manager
-		// is used to append it.
-		return entity.Database.TransactionManager.PerformTransaction(ta =>
+		// The block table record's database supplies the transaction manager used to append
+		// the entity.
+		return ((ObjectId)blockId).Database.TransactionManager.PerformTransaction(ta =>
 		{
 			// The block table record has to be opened for write, or the append fails.
 			using var cad = ta.GetObject((ObjectId)blockId, OpenMode.ForWrite) as BlockTableRecord;
