@@ -89,10 +89,15 @@ public partial class BIMElementWorkItem : IBIMElementPricing
     /// <param name="scalar">The scalar.</param>
     /// <param name="bimElementWorkItem">The <see cref="BIMElementWorkItem"/>.</param>
     /// <returns>A clone of the given <see cref="BIMElementWorkItem"/>, the quantity multiplied by the scalar.</returns>
-    public static BIMElementWorkItem operator *(decimal scalar, BIMElementWorkItem bimElementWorkItem) => new BIMElementWorkItem(bimElementWorkItem.BIMElement, bimElementWorkItem.Pricing, scalar * bimElementWorkItem.Quantity)
-    {
-        Group = bimElementWorkItem.Group
-    };
+    public static BIMElementWorkItem operator *(decimal scalar, BIMElementWorkItem bimElementWorkItem) => bimElementWorkItem.BIMElement is null
+        ? new BIMElementWorkItem(bimElementWorkItem.DIN276, bimElementWorkItem.Pricing, scalar * bimElementWorkItem.Quantity)
+        {
+            Group = bimElementWorkItem.Group
+        }
+        : new BIMElementWorkItem(bimElementWorkItem.BIMElement, bimElementWorkItem.Pricing, scalar * bimElementWorkItem.Quantity)
+        {
+            Group = bimElementWorkItem.Group
+        };
 
     /// <summary>
     /// Used for display only. It shows the total price at the current quantity, not the unit price.
