@@ -68,7 +68,10 @@ public partial class BIMElement : AbstractBIMElement, IBIMElementPricing
 											 select BimSubElement.CreateAsync(zenretiaService, code, bimKeys[code]));
 		}
 
-		return new BIMElement(objectId, mainBimKey, zenretiaService, bimInformation, dinspecMappings, quantityMappings, subElements);
+		return new BIMElement(objectId, mainBimKey, zenretiaService, bimInformation, dinspecMappings, quantityMappings, subElements)
+		{
+			_customQuantityMappings = quantityMappings
+		};
 	}
 
 	/// <summary>
@@ -76,6 +79,11 @@ public partial class BIMElement : AbstractBIMElement, IBIMElementPricing
 	/// stays default until pricing is first updated.
 	/// </summary>
 	private (Quantity, IEnumerable<BIMElementWorkItem>) _detailPricing;
+
+	/// <summary>
+	/// Holds the quantity mappings given at creation, or <c>null</c> to use the default mappings.
+	/// </summary>
+	private QuantityMappingFile _customQuantityMappings;
 
 	/// <summary>
 	/// Gets the short description of the BIM element.
@@ -155,7 +163,7 @@ public partial class BIMElement : AbstractBIMElement, IBIMElementPricing
 		// stores the key that is now in effect.
 		StoreBimKeys();
 		// Pricing is recomputed from the information loaded for the new key.
-		UpdateDetailPricing(Information.DetailPricing);
+		UpdateDetailPricing(Information.DetailPricing, _customQuantityMappings);
 	}
 
 	private void UpdateDetailPricing(BIMElementDetailPricing detailPricing, QuantityMappingFile quantityMappings = null)
