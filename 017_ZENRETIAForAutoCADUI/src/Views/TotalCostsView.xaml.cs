@@ -45,6 +45,10 @@ namespace ZENRETIA.ForAutoCAD.UI.Views
             {
                 totalCostsView.UnregisterElements(e.OldValue as INotifyCollectionChanged);
                 totalCostsView.RegisterElements(e.NewValue as INotifyCollectionChanged);
+                if (e.NewValue is ObservableCollection<BIMElement> newElements)
+                {
+                    totalCostsView.TotalCosts = new TotalCostViewModel(newElements);
+                }
             }
         }
 
@@ -66,8 +70,7 @@ namespace ZENRETIA.ForAutoCAD.UI.Views
 
         /// <summary>
         /// Rebuilds the totals on every add, remove or reset. Replacing the Elements collection
-        /// itself only moves the subscription and leaves TotalCosts unchanged until the new
-        /// collection changes.
+        /// itself moves the subscription and rebuilds TotalCosts for the new collection.
         /// </summary>
         private void ElementsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
