@@ -45,9 +45,10 @@ namespace JalveTo.WPF.Utilities
       
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            // For a nullable enum type this passes the Nullable type to Enum.GetValues, which
-            // throws because it requires an enum type.
-            return Enum.GetValues(EnumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, EnumType));
+            // Enum.GetValues requires an enum type, so a nullable enum type is read through its
+            // underlying type.
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return Enum.GetValues(enumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, enumType));
         }
       
         public override object ProvideValue(IServiceProvider serviceProvider)
