@@ -36,6 +36,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
             // Inserts all model-space content of the file into the active drawing; the final
             // argument makes the insert keep the source database unchanged.
             Application.DocumentManager.MdiActiveDocument.Database.Insert(matrix3D, sourceDb, true);
+            sourceDb.Dispose();
         }
 
         public static void ImportBlocks(List<string> listblknames, string sourceFileName)
@@ -129,6 +130,10 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
                         Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nError during copy: " + ex.Message);
+                    }
+                    finally
+                    {
+                        sourceDb.Dispose();
                     }
                 }
 
@@ -248,6 +253,10 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         {
                             Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nError during copy: " + ex.Message);
                         }
+                        finally
+                        {
+                            sourceDb.Dispose();
+                        }
                     }
                     oTrActive.Commit();
                 }
@@ -298,6 +307,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         BlockTableRecord ableRecord = trTransaction.GetObject(btTabel[BlockTableRecord.ModelSpace],
                         OpenMode.ForWrite) as BlockTableRecord;
                         mtTekst = new MText();
+                        mtTekst.SetDatabaseDefaults();
                         mtTekst.Contents = sText;
                         // Heights below 0.01, including zero and negatives, are replaced with 1.0
                         // so the text stays visible.
@@ -314,10 +324,8 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         mtTekst.Rotation = dRotation;
                         mtTekst.ShowBorders = showborder;
                         mtTekst.Layer = sLayer;
-                        // SetDatabaseDefaults is called after the layer and color are assigned;
-                        // the explicit values are set first, and callers relying on them should
-                        // check that order if defaults change.
-                        mtTekst.SetDatabaseDefaults();
+                        // SetDatabaseDefaults is called before the layer and color are assigned,
+                        // so the explicit values are kept.
                         ableRecord.AppendEntity(mtTekst);
                         trTransaction.AddNewlyCreatedDBObject(mtTekst, true);
                         trTransaction.Commit();
@@ -342,6 +350,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                     BlockTableRecord btr = tr.GetObject(bt[BlockTableRecord.ModelSpace],
                     OpenMode.ForWrite) as BlockTableRecord;
                     mtTekst = new DBText();
+                    mtTekst.SetDatabaseDefaults();
                     mtTekst.TextString = sText;
                     if (dHeight < 0.01)
                     { dHeight = 1.0; }
@@ -354,7 +363,6 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
 
                     mtTekst.Rotation = dRotation;
                     mtTekst.Layer = sLayer;
-                    mtTekst.SetDatabaseDefaults();
                     btr.AppendEntity(mtTekst);
                     tr.AddNewlyCreatedDBObject(mtTekst, true);
                     tr.Commit();
@@ -530,6 +538,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         BlockTable btTabel = trTransaction.GetObject(dbDatabase.BlockTableId, OpenMode.ForRead) as BlockTable;
                         BlockTableRecord ableRecord = trTransaction.GetObject(btTabel[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
                         arc = new Arc(pCenter, dRadius, dStartAngle, dEndAngle);
+                        arc.SetDatabaseDefaults();
                         arc.Layer = sLayer;
                         // Index 0 or less keeps the layer color.
                         if (iColor > 0)
@@ -544,7 +553,6 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                             arc.Linetype = sLinetyp;
                         }
 
-                        arc.SetDatabaseDefaults();
                         ableRecord.AppendEntity(arc);
                         trTransaction.AddNewlyCreatedDBObject(arc, true);
                         trTransaction.Commit();
@@ -571,13 +579,13 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         BlockTable btTabel = trTransaction.GetObject(dbDatabase.BlockTableId, OpenMode.ForRead) as BlockTable;
                         BlockTableRecord ableRecord = trTransaction.GetObject(btTabel[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
                         circle = new Circle(pCenter, new Vector3d(0, 0, 1), dRadius);
+                        circle.SetDatabaseDefaults();
                         circle.Layer = sLayer;
                         if (iColor > 0)
                         {
                             circle.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, iColor);
                         }
 
-                        circle.SetDatabaseDefaults();
                         ableRecord.AppendEntity(circle);
                         trTransaction.AddNewlyCreatedDBObject(circle, true);
                         trTransaction.Commit();
@@ -604,6 +612,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         BlockTable btTabel = trTransaction.GetObject(dbDatabase.BlockTableId, OpenMode.ForRead) as BlockTable;
                         BlockTableRecord ableRecord = trTransaction.GetObject(btTabel[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
                         line = new Line(p1, p2);
+                        line.SetDatabaseDefaults();
                         line.Layer = sLayer;
                         if (iColor > 0)
                         {
@@ -632,7 +641,6 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                             line.LineWeight = lineweight;
                         }
 
-                        line.SetDatabaseDefaults();
                         ableRecord.AppendEntity(line);
                         trTransaction.AddNewlyCreatedDBObject(line, true);
                         trTransaction.Commit();
@@ -926,7 +934,13 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
             Circle c1 = CreateCircle(center1, radius1, "0", 0);
             Circle c2 = CreateCircle(center2, radius2, "0", 0);
             Point3dCollection p = new Point3dCollection();
-            c1.IntersectWith(c2, Intersect.OnBothOperands, p, (IntPtr)0, (IntPtr)0);
+            using (Transaction tr = Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                Circle oc1 = (Circle)tr.GetObject(c1.ObjectId, OpenMode.ForRead);
+                Circle oc2 = (Circle)tr.GetObject(c2.ObjectId, OpenMode.ForRead);
+                oc1.IntersectWith(oc2, Intersect.OnBothOperands, p, (IntPtr)0, (IntPtr)0);
+                tr.Commit();
+            }
             // Starting distance far beyond any drawing size so the first intersection always
             // replaces it. With no intersection, the origin is returned, which callers cannot tell
             // apart from a real hit at the origin.
@@ -1155,7 +1169,10 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
             {
                 doubleOptions.UseDefaultValue = true;
                 doubleOptions.DefaultValue = defaultValue;
-                doubleOptions.Keywords.Add(keyword);
+                if (!string.IsNullOrEmpty(keyword))
+                {
+                    doubleOptions.Keywords.Add(keyword);
+                }
             }
 
             PromptDoubleResult doubleResult = editor.GetDouble(doubleOptions);
