@@ -268,7 +268,18 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
 
                                             }
                                             br.Erase();
-                                            anonBr.Erase();
+                                            bool bInUse = false;
+                                            foreach (ObjectId refId in anonBr.GetBlockReferenceIds(true, true))
+                                            {
+                                                if (!refId.IsErased)
+                                                {
+                                                    bInUse = true;
+                                                }
+                                            }
+                                            if (!bInUse)
+                                            {
+                                                anonBr.Erase();
+                                            }
                                         }
                                     }
                                 }
@@ -703,7 +714,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         Line oLine = GetLineEntity(oAligmentEntityL);
                         if (oLine != null)
                         {
-                            double dDistanceC = oLine.GetDistAtPoint(rPickPoint);
+                            double dDistanceC = MathFunctions.Distance2D(oLine.GetClosestPointTo(rPickPoint, false), rPickPoint);
                             if ((dDistanceA > dDistanceC))
                             {
                                 dDistanceA = dDistanceC;
@@ -717,7 +728,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         Arc oArc = GetArcEntity(oAligmentEntityL);
                         if (oArc != null)
                         {
-                            double dDistanceC = oArc.GetDistAtPoint(rPickPoint);
+                            double dDistanceC = MathFunctions.Distance2D(oArc.GetClosestPointTo(rPickPoint, false), rPickPoint);
                             if ((dDistanceA > dDistanceC))
                             {
                                 dDistanceA = dDistanceC;
@@ -1993,7 +2004,6 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
 
                             if (line1 == null || line2 == null)
                             {
-                                AutoCADFunctions.Delete_Entity(line1);
                                 AutoCADFunctions.Delete_Entity(line2);
                                 continue;
                             }
@@ -2005,10 +2015,9 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                             // entities, or one within 0.01 of any of their end points.
                             line1.IntersectWith(line2, Intersect.ExtendBoth, intersections, pPtr1, new IntPtr());
 
-                            // The temporary AutoCAD copies are deleted straight after the
-                            // intersection test, so no drawing entities are left behind for this
-                            // pair.
-                            AutoCADFunctions.Delete_Entity(line1);
+                            // The temporary copy of the second entity is deleted straight after the
+                            // intersection test; the first is deleted once all pairs for it are
+                            // tested.
                             AutoCADFunctions.Delete_Entity(line2);
 
                             if (intersections.Count <= 0)
@@ -2027,6 +2036,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                                 {
                                     oAligmentEntity1 = entity1;
                                     oAligmentEntity2 = entity2;
+                                    AutoCADFunctions.Delete_Entity(line1);
                                     return pIntersection;
                                 }
                             }
@@ -2035,6 +2045,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                         {
                         }
                     }
+                    AutoCADFunctions.Delete_Entity(line1);
                 }
                 catch
                 {
