@@ -85,7 +85,11 @@ namespace TELNERIO.StructureSketch
 
                                             // Die Maßlinie neu zeichnen
 
-                                            LineAngularDimension2 oldDim = new LineAngularDimension2 { DimensionStyle = ldim.DimensionStyle };
+                                            LineAngularDimension2 oldDim = new LineAngularDimension2();
+                                            // Database defaults are applied first, so the style
+                                            // and the values assigned below are kept.
+                                            oldDim.SetDatabaseDefaults();
+                                            oldDim.DimensionStyle = ldim.DimensionStyle;
 
                                             // Dimscale holds the target height, and the factor
                                             // Dimtxt is hTxt/dtst, which is always 1. Together
@@ -118,11 +122,6 @@ namespace TELNERIO.StructureSketch
                                                 oldDim.Dimaunit = 2;
                                             }
 
-
-                                            // This runs after the properties are assigned. Whether
-                                            // database defaults override Dimtxt, Dimscale or
-                                            // Dimaunit is not checked here.
-                                            oldDim.SetDatabaseDefaults();
 
                                             m_rc.AppendEntity(oldDim);
                                             m_tm.AddNewlyCreatedDBObject(oldDim, true);
