@@ -184,8 +184,8 @@ namespace TELNERIO.StructureSketch
 						else
 						{
 							// Dynamic blocks are stored as anonymous records. Each record's
-							// references are checked, and when a match is erased, the anonymous
-							// record that held it is erased too.
+							// references are checked, and when all of a record's references are
+							// erased, the anonymous record is erased too.
 							ObjectIdCollection idCol = abtr.GetAnonymousBlockIds();
 							ObjectIdCollection ic2 = new ObjectIdCollection();
 
@@ -193,6 +193,7 @@ namespace TELNERIO.StructureSketch
 							{
 								BlockTableRecord attBlock = tm.GetObject(id, OpenMode.ForWrite) as BlockTableRecord;
 								ObjectIdCollection ic1 = attBlock.GetBlockReferenceIds(true, true);
+								int erasedCount = 0;
 
 								foreach (ObjectId dbefrau in ic1)
 								{
@@ -254,7 +255,11 @@ namespace TELNERIO.StructureSketch
 											{
 											}
 											acBlkRef1.Erase();
-											attBlock.Erase();
+											erasedCount++;
+											if (erasedCount == ic1.Count)
+											{
+												attBlock.Erase();
+											}
 										}
 									}
 								}
@@ -718,7 +723,7 @@ namespace TELNERIO.StructureSketch
 							// through AutoCADFunctions and deleted after the measurement.
 							// dDistanceA carries the best value between calls, so the caller must
 							// seed it with a large value.
-							double distance = line.GetDistAtPoint(rPickPoint);
+							double distance = MathFunctions.Distance2D(line.GetClosestPointTo(rPickPoint, false), rPickPoint);
 							if (dDistanceA > distance)
 							{
 								dDistanceA = distance;
@@ -734,7 +739,7 @@ namespace TELNERIO.StructureSketch
 							// The arc that GetArcEntity builds has its start and end swapped for
 							// clockwise alignment arcs. This keeps it counterclockwise, which is
 							// how AutoCAD arcs run.
-							double distance = arc.GetDistAtPoint(rPickPoint);
+							double distance = MathFunctions.Distance2D(arc.GetClosestPointTo(rPickPoint, false), rPickPoint);
 							if (dDistanceA > distance)
 							{
 								dDistanceA = distance;
@@ -2661,16 +2666,14 @@ namespace TELNERIO.StructureSketch
 									if (baselineRegion != null)
 									{
 										// The region test uses the station from the nearest-point
-										// search on that baseline's alignment. Only the first
-										// non-null region of each baseline is checked before the
-										// break at 2513.
+										// search on that baseline's alignment. Every non-null
+										// region of each baseline is checked.
 										if (baselineRegion.StartStation <= station && (baselineRegion.EndStation) >= station)
 										{
 											sCorridorname = corridorzw.Name;
 											corridor = corridorzw;
 											break;
 										}
-										break;
 									}
 								}
 							}
@@ -2730,9 +2733,7 @@ namespace TELNERIO.StructureSketch
 										// It is cut at stationA, and a new region with the next
 										// free name and the same assembly continues from stationE
 										// to the old end, which leaves a gap between the two
-										// stations. The checks at 2513, 2582 and 2643 stop after
-										// the first region of each baseline, so later regions are
-										// never tested.
+										// stations. Every region of each baseline is tested.
 										if (baselineRegion.StartStation <= stationA && (baselineRegion.EndStation) >= stationE)
 										{
 											double endstat1 = baselineRegion.EndStation;
@@ -2746,7 +2747,6 @@ namespace TELNERIO.StructureSketch
 											tmav.Commit();
 											return;
 										}
-										break;
 									}
 								}
 							}
@@ -2810,7 +2810,6 @@ namespace TELNERIO.StructureSketch
 											tmav.Commit();
 											return;
 										}
-										break;
 									}
 								}
 							}
