@@ -336,18 +336,18 @@ namespace TELNERIO.StructureSketch
                     if (!s.Contains(","))
                         number = Double.Parse(s, CultureInfo.InvariantCulture);
                     else
-                        number = ConvertToDouble(s.Replace(".", decChar.ToString()).Replace(",", decChar.ToString()));
+                        number = Double.Parse(s.Replace(",", "."), CultureInfo.InvariantCulture);
                 }
             }
             catch
             {
-                // If parsing fails, ConvertToDouble is called again with the same string. A second
+                // If parsing fails, the same string is parsed again with the current culture. A second
                 // failure falls through to the '.'-to-',' attempt, and only that attempt's failure
                 // becomes the "Wrong string-to-double format" exception.
-                try { number = ConvertToDouble(s); }
+                try { number = Double.Parse(s, CultureInfo.CurrentCulture); }
                 catch
                 {
-                    try { number = ConvertToDouble(s.Replace(".", ",")); }
+                    try { number = Double.Parse(s.Replace(".", ","), CultureInfo.CurrentCulture); }
                     catch { throw new Exception("Wrong string-to-double format"); }
                 }
             }
@@ -764,7 +764,8 @@ namespace TELNERIO.StructureSketch
                             m_iCountDraw      = 0;
                             // A structure with an unsupported shape makes DrawStructure return
                             // false. It is then skipped without CloseStructure, so its grid cell
-                            // is used by the next structure.
+                            // is used by the next structure. After the last structure the open
+                            // sheet is still closed.
                             if (DrawStructure(oStructure, m_rActPos, ref dAngle))
                             {
                                 SetNetAttributs("Structure_Name", oStructure.Name);
@@ -796,10 +797,11 @@ namespace TELNERIO.StructureSketch
                                                     bool isOut = false;
                                                     if (MathFunctions.Distance2D(m_StructurePosition, pipe.StartPoint) < 0.01)
                                                     {
-                                                        // k indexes the connection structure's pipe list,
-                                                        // not oStructure's. An index out of range throws,
-                                                        // and the catch below keeps isOut false.
-                                                        try { isOut = oStructure.IsConnectedPipeFlowingOut(k); }
+                                                        // k indexes the connection structure's pipe list, so
+                                                        // the direction is read at s and turned round when s
+                                                        // lies at the pipe's other end. If that call throws,
+                                                        // the catch below keeps isOut false.
+                                                        try { isOut = s.IsConnectedPipeFlowingOut(k) == (MathFunctions.Distance2D(m_StructurePosition, s.Position) < 0.01); }
                                                         catch { }
 
                                                         DrawPipe(pipe, isOut, oStructure, dAngle, s);
@@ -808,7 +810,7 @@ namespace TELNERIO.StructureSketch
                                                     }
                                                     if (MathFunctions.Distance2D(m_StructurePosition, pipe.EndPoint) < 0.01)
                                                     {
-                                                        try { isOut = oStructure.IsConnectedPipeFlowingOut(k); }
+                                                        try { isOut = s.IsConnectedPipeFlowingOut(k) == (MathFunctions.Distance2D(m_StructurePosition, s.Position) < 0.01); }
                                                         catch { }
 
                                                         DrawPipe(pipe, isOut, oStructure, dAngle, s);
@@ -860,6 +862,11 @@ namespace TELNERIO.StructureSketch
                                 // CloseStructure always inserts the unfinished sheet into model
                                 // space.
                                 if (i == lStructure.Count - 1) bIsNewBlock = false;
+                                CloseStructure();
+                            }
+                            else if (i == lStructure.Count - 1)
+                            {
+                                bIsNewBlock = false;
                                 CloseStructure();
                             }
                         }
