@@ -56,9 +56,8 @@ namespace TELNERIO.StructureSketch
                     // absolute path would resolve outside that folder.
                     string fname = new DirectoryInfo(new DirectoryInfo(AutoCAD.Extensions.UI.Runtime.Profile.Current.DataDir.FullName + Path.DirectorySeparatorChar + "StructureDetails" + Path.DirectorySeparatorChar).FullName
                                                      + Path.DirectorySeparatorChar + value + Path.DirectorySeparatorChar).FullName + "Attributenames.txt";
-                    // The list is cleared before the file is checked, so a missing file leaves it
-                    // empty and the ListDefiniertesFormat[0] lookup below throws
-                    // ArgumentOutOfRangeException.
+                    // The list is cleared before the file is checked; when the file is missing or
+                    // yields no known format, the default formats are added back below.
                     ListDefiniertesFormat.Clear();
                     Properties.Settings.Default.RessourcenDirectory = value;
 
@@ -130,6 +129,14 @@ namespace TELNERIO.StructureSketch
                                 {
                                 }
                             }
+                        }
+                    }
+
+                    if (ListDefiniertesFormat.Count == 0)
+                    {
+                        foreach (string defaultFormat in new[] { m_oCreateStructureSketch.Attributname_A4h, m_oCreateStructureSketch.Attributname_A3, m_oCreateStructureSketch.Attributname_A2, m_oCreateStructureSketch.Attributname_A1, m_oCreateStructureSketch.Attributname_A0 })
+                        {
+                            ListDefiniertesFormat.Add(defaultFormat);
                         }
                     }
 
