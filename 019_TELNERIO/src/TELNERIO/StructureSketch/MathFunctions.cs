@@ -214,7 +214,7 @@ namespace TELNERIO.StructureSketch
             // Law of cosines on the isosceles triangle rInt, pp1, pp2. With chord c and radius r,
             // cos θ = (c² − 2r²)/(−2r²), which yields the angle between 0 and π. For perpendicular
             // connections, c² = 0.02 and the result is π/2.
-            var dRet = NormAngle(Math.Acos((dLen * dLen - 2 * dRadius * dRadius) / (-2 * dRadius * dRadius)));
+            var dRet = NormAngle(Math.Acos(Math.Max(-1.0, Math.Min(1.0, (dLen * dLen - 2 * dRadius * dRadius) / (-2 * dRadius * dRadius)))));
 
             // Acos never returns more than π, so this branch is not reached for finite input.
             if (dRet > Math.PI) // Größer als 180Grad
