@@ -401,11 +401,13 @@ public partial class CentralIsland
                     // target type and assembly group name.
                     CopyTargetsAll(OriginRegion, regionnew);
                     // A false result from the island step deletes everything created under
-                    // InselName. The corridor split above has already happened.
+                    // InselName and rolls back the transaction, including the corridor split above.
                     if (!blocking)
                     {                        
                         DeleteIsland.DeleteAllAlignmentProfile(SettingsData.InselName, OriginTransaction, this);
                         ReturnFalseAction(Properties.Resources.Nichterzeugt);
+                        ts.Abort();
+                        return;
                     }
                     else
                     {
@@ -1209,10 +1211,10 @@ public partial class CentralIsland
         }
         Alignment align = OriginAlignment;
         // For a one-sided oval with lowered kerbs, the crossing runs along the one-sided offset
-        // axis instead of the original alignment.
+        // axis, when one was created, instead of the original alignment.
         if (SettingsData.ISBordsteinabgesenkt)
         {
-            if (SettingsData.InselTyp.Equals(Properties.Resources.ovalrechts) || SettingsData.InselTyp.Equals(Properties.Resources.ovallinks))
+            if ((SettingsData.InselTyp.Equals(Properties.Resources.ovalrechts) || SettingsData.InselTyp.Equals(Properties.Resources.ovallinks)) && AchseVersatzeinseitig is not null)
             {
                 align = AchseVersatzeinseitig;
             }
@@ -2429,8 +2431,8 @@ public partial class CentralIsland
                     DeleteIsland.Create_Extenteddata(oProfile_Target1.ObjectId, Name_Extenteddata_Projekt, this, true); // Hatchebenen erstellen
                     Baseline oBaseline2 = OriginCorridor.Baselines.Add(SettingsData.InselName + Properties.Resources._Basislinie_Insel_Bogenfüllung_Anfang, m_oAlignment_Bogen1.Name, oProfile_Target.Name);
                     Baseline oBaseline3 = OriginCorridor.Baselines.Add(SettingsData.InselName + Properties.Resources._Basislinie_Insel_Bogenfüllung_Ende, m_oAlignment_Bogen2.Name, oProfile_Target1.Name);
-                    oBaselineRegion = oBaseline2.BaselineRegions.Add(SettingsData.InselName + Properties.Resources._Bereich_Insel_Bogenfüllung_Anfang, SettingsData.NameInselLinks, 0, m_oAlignment_Bogen1.Length);
-                    oBaselineRegion1 = oBaseline3.BaselineRegions.Add(SettingsData.InselName + Properties.Resources._Bereich_Insel_Bogenfüllung_Ende, SettingsData.NameInselLinks, 0, m_oAlignment_Bogen2.Length);
+                    oBaselineRegion = oBaseline2.BaselineRegions.Add(SettingsData.InselName + Properties.Resources._Bereich_Insel_Bogenfüllung_Anfang, name, 0, m_oAlignment_Bogen1.Length);
+                    oBaselineRegion1 = oBaseline3.BaselineRegions.Add(SettingsData.InselName + Properties.Resources._Bereich_Insel_Bogenfüllung_Ende, name, 0, m_oAlignment_Bogen2.Length);
                     SetAppliedFrequency(oBaselineRegion);
                     SetAppliedFrequency(oBaselineRegion1);
                     if (m_oAlignment_InselA_Versatz_einseitig is not null && m_oProfile_A_Versatz_einseitig is not null && m_oAlignment_InselE_Versatz_einseitig is not null && m_oProfile_E_Versatz_einseitig is not null)
