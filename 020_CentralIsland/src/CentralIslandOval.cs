@@ -477,7 +477,7 @@ namespace CentralIsland
                 AddTargets_Breite(m_oBaselineRegionCrossingL, Resources.RECHTS, OriginAlignment,
                     OriginProfile);
                 AddTargets_Breite(m_oBaselineRegionCrossingL, Resources.RECHTS, m_oAlignment_R,
-                    m_oProfile_GradienteL);
+                    m_oProfile_GradienteR);
 
                 // Baseline und Regionen(= PaO BEREICHE) , Fahrbahnfüllung,
                 var m_oBaseLine_Fahrbahnfuellung2 = OriginCorridor.Baselines.Add(
@@ -493,7 +493,7 @@ namespace CentralIsland
                 AddTargets_Breite(m_oBaselineRegionCrossingL, Resources.LINKS, OriginAlignment,
                        OriginProfile);
                 AddTargets_Breite(m_oBaselineRegionCrossingL, Resources.LINKS, m_oAlignment_R,
-                        m_oProfile_GradienteL);
+                        m_oProfile_GradienteR);
 
             }
             if (SettingsData.InselTyp.Equals(Resources.ovallinks) && !SettingsData.NameFahrbahnLinks.Equals(Resources.keinQuerschnitt))
