@@ -287,13 +287,14 @@ namespace CentralIsland
             double station = 0;
             double offset = 0;
             double x1 = 0, x2 = 0;
-            // The transition start is projected onto the left widening, and that same station is
-            // then evaluated on both widenings. This gives the two run-out points opposite each
+            // The transition start is projected onto each widening, and each station is then
+            // evaluated on its own widening. This gives the two run-out points opposite each
             // other.
             m_oAlignment_L.StationOffset(_uebergangstartpoint.X, _uebergangstartpoint.Y, ref station, ref offset);
             m_oAlignment_L.PointLocation(station, 0, ref x1, ref x2);
             ueberstartright = new Point3d(x1, x2, _uebergangstartpoint.Z);
 
+            m_oAlignment_R.StationOffset(_uebergangstartpoint.X, _uebergangstartpoint.Y, ref station, ref offset);
             m_oAlignment_R.PointLocation(station, 0, ref x1, ref x2);
             ueberstartleft = new Point3d(x1, x2, _uebergangstartpoint.Z);
 
