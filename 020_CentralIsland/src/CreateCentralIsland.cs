@@ -58,14 +58,6 @@ namespace CentralIsland
                     return;
                 }
                 SettingsData.SettingProperties();
-                // The old island is deleted only after the dialog is confirmed and the corridor
-                // and road section checks pass, so cancelling or failing a check leaves it in
-                // place. deleteIsland is non-null here because oldEntity is only set when create
-                // is false.
-                if (!oldEntity.IsNull)
-                {
-                    deleteIsland.DeleteEntities();
-                }
 
                 // With the arc-straight-arc widening type, the straight road length is forced to
                 // the island length, so the length check further down always passes for that type.
@@ -74,8 +66,8 @@ namespace CentralIsland
                     SettingsData.LaengeGeradestrasse = SettingsData.InsellaengeGerade; // Gerade Laenge = Insellaenge
                 }
 
-                // An arc-straight-arc island end with arc-arc widening is rejected, but the old
-                // island has already been deleted by this point.
+                // An arc-straight-arc island end with arc-arc widening is rejected before the old
+                // island is deleted.
                 if (SettingsData.InselEndeForm.Equals(InselendeForm.BogenGeradeBogen))
                 {
                     if (SettingsData.AufweitungsTyp.Equals(AufweitungsTyp.BogenBogen))
@@ -83,6 +75,20 @@ namespace CentralIsland
                         MessageBox.Show(Properties.Resources.Typenkonstellation);
                         return;
                     }
+                }
+
+                if (SettingsData.Gerade && SettingsData.LaengeGeradestrasse < SettingsData.InsellaengeGerade)
+                {
+                    MessageBox.Show(Properties.Resources.keineErzeugung);
+                    return;
+                }
+
+                // The old island is deleted only after the dialog is confirmed and all checks
+                // pass, so cancelling or failing a check leaves it in place. deleteIsland is
+                // non-null here because oldEntity is only set when create is false.
+                if (!oldEntity.IsNull)
+                {
+                    deleteIsland.DeleteEntities();
                 }
 
                 SettingsData.GetObjectId();
