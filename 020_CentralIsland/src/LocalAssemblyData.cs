@@ -153,6 +153,10 @@ namespace CentralIsland
                         // moved into it.
                         i--;
                     }
+                    else
+                    {
+                        initialAngle = MathHelper.AngleToX(nextAngle);
+                    }
                     p1 = p2;
                 }
             }
@@ -178,6 +182,10 @@ namespace CentralIsland
                             m_lPointList_R.RemoveAt(i + 1);
                         }
                         i--;
+                    }
+                    else
+                    {
+                        initialAngle = MathHelper.AngleToX(nextAngle);
                     }
                     p1 = p2;
                 }
