@@ -1525,7 +1525,8 @@ namespace CentralIsland
         /// <summary>
         /// Lists the corridors that have a baseline on the current alignment and profile whose
         /// station range contains the station, inclusive at both ends. An empty result lists and
-        /// selects only the "no corridor" entry; otherwise the first corridor found is selected.
+        /// selects only the "no corridor" entry; otherwise the current or stored corridor is kept
+        /// if listed, else the first corridor found is selected.
         /// </summary>
         public void GetCorridor(double station)
         {
@@ -1535,9 +1536,8 @@ namespace CentralIsland
             {
                 foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId id in Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.CorridorCollection)
                 {
-                    // Corridors and baseline objects are opened for write, although they are only
-                    // read here.
-                    if (id.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) is Autodesk.Civil.DatabaseServices.Corridor corridor)
+                    // Corridors and baseline objects are only read here.
+                    if (ts.GetObject(id, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) is Autodesk.Civil.DatabaseServices.Corridor corridor)
                     {
                         foreach (var baseline in corridor.Baselines)
                         {
@@ -1545,8 +1545,8 @@ namespace CentralIsland
                             Autodesk.Civil.DatabaseServices.Profile profile;
                             try
                             {
-                                align = ts.GetObject(baseline.AlignmentId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.Alignment;
-                                profile = ts.GetObject(baseline.ProfileId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.Profile;
+                                align = ts.GetObject(baseline.AlignmentId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Alignment;
+                                profile = ts.GetObject(baseline.ProfileId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Profile;
                             }
                             catch { continue; }
                             if (align != null && profile != null)
@@ -1566,9 +1566,9 @@ namespace CentralIsland
                     ListCorridorName.Add(Resources.keinProfilkoerper);
                     CorridorName = Resources.keinProfilkoerper;
                 }
-                else
+                else if (!ListCorridorName.Contains(CorridorName))
                 {
-                    CorridorName = ListCorridorName[0];
+                    CorridorName = ListCorridorName.Contains(Settings.Default.CorridorName) ? Settings.Default.CorridorName : ListCorridorName[0];
                 }
             }
             finally { ts.Dispose(); }
