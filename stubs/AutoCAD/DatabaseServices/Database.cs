@@ -219,6 +219,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Wblock(Database outputDatabase, ObjectIdCollection outObjIds, Autodesk.AutoCAD.Geometry.Point3d basePoint, DuplicateRecordCloning cloning)
             => Cloning.CloneEntities(outputDatabase, outObjIds, new IdMapping(), cloning);
 
+        /// <summary>A new drawing holding a copy of the whole drawing (through the stand-in's format); this drawing keeps its file name.</summary>
+        public Database Wblock()
+        {
+            var copy = new Database(false, true);
+            DrawingFormat.Read(copy, DrawingFormat.Write(this));
+            return copy;
+        }
+
         /// <summary>Defines (or redefines) the block <paramref name="blockName"/> from the source database's model space.</summary>
         public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
         {
