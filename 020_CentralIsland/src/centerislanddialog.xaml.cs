@@ -250,7 +250,10 @@ namespace CentralIsland
 						// The active drawing is saved to the temp copy again for each assembly, so
 						// every output starts from the full drawing and not from one already
 						// stripped of other assemblies.
-						doc.Database.SaveAs(tempfile, DwgVersion.Current);
+						using (Database copy = doc.Database.Wblock())
+						{
+							copy.SaveAs(tempfile, DwgVersion.Current);
+						}
 						// A missing template only shows a message. The export goes on without it.
 						if (!File.Exists(CentralIslandCommands.InstallDir + @"\..\Assemblies\Template.dwg"))
 						{
