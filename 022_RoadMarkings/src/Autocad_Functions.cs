@@ -46,12 +46,12 @@ namespace RoadMarkings
                             BlockTableRecord btr = acTrans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 
                             hObj = new Circle(pCenter, new Vector3d(0, 0, 1), dRadius);
+                            hObj.SetDatabaseDefaults();
                             hObj.Layer = sLayer;
                             if (iColor > 0)
                             {
                                 hObj.Color = Color.FromColorIndex(ColorMethod.ByAci, iColor);
                             }
-                            hObj.SetDatabaseDefaults();
                             btr.AppendEntity(hObj);
                             acTrans.AddNewlyCreatedDBObject(hObj, true);
                             acTrans.Commit();
@@ -83,6 +83,7 @@ namespace RoadMarkings
                             BlockTableRecord btr = acTrans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 
                             hObj = new Autodesk.AutoCAD.DatabaseServices.Line(p1, p2);
+                            hObj.SetDatabaseDefaults();
                             hObj.Layer = sLayer;
                             if (iColor > 0)
                             {
@@ -101,7 +102,6 @@ namespace RoadMarkings
                             {
                                 hObj.LineWeight = lineweight;
                             }
-                            hObj.SetDatabaseDefaults();
                             btr.AppendEntity(hObj);
                             acTrans.AddNewlyCreatedDBObject(hObj, true);
                             acTrans.Commit();
@@ -720,6 +720,10 @@ namespace RoadMarkings
                                 if (rec.Name.Equals(blockident))
                                 {
                                     IdBlock.Add(rec.ObjectId);
+                                    foreach (ObjectId refId in rec.GetBlockReferenceIds(true, true))
+                                    {
+                                        iDs.Add(refId);
+                                    }
                                     break;
                                 }
                                 // Looks through the references of each block definition that comes
@@ -1080,6 +1084,10 @@ namespace RoadMarkings
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
                             Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage(("\nError during copy: " + ex.Message));
+                        }
+                        finally
+                        {
+                            sourceDb.Dispose();
                         }
                     }
                     tr.Commit();
