@@ -225,9 +225,10 @@ namespace RoadMarkings
 
                     if (dialogdata_RoadCrossmark.BreiteUebergang <= 0 && dialogdata_RoadCrossmark.Laenge > 0)
                     {
-                        // The stripe count is the number of whole pitches plus one. Example:
-                        // distance 5.0 with pitch 1.0 gives 6 stripes.
-                        Abst = (int)Math.Floor(distance / AbstEinzel) + 1;
+                        // The stripe count is the number of stripes whose row, one gap shorter
+                        // than the pitches, fits in the distance. Example: distance 5.0 with
+                        // pitch 1.0 and gap 0.5 gives 5 stripes.
+                        Abst = (int)Math.Floor((distance + dialogdata_RoadCrossmark.Abstand) / AbstEinzel);
                     }
 
                     if (dialogdata_RoadCrossmark.BreiteUebergang > 0 && dialogdata_RoadCrossmark.Breite <= 0)
@@ -521,6 +522,7 @@ namespace RoadMarkings
 
                         // Create a circle
                         acCir = new Circle(pCenter, new Autodesk.AutoCAD.Geometry.Vector3d(0, 0, 1), dRadius);
+                        acCir.SetDatabaseDefaults();
                         acCir.Layer = sLayer;
 
                         // A color is set only for indexes above 0.
@@ -529,8 +531,6 @@ namespace RoadMarkings
                             acCir.Color = AutocadColor.FromColorIndex(
                                 Autodesk.AutoCAD.Colors.ColorMethod.ByAci, iColor);
                         }
-
-                        acCir.SetDatabaseDefaults();
 
                         // Add the new object to Model space and the transaction
                         acBlkTblRec.AppendEntity(acCir);
