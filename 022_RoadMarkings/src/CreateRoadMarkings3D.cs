@@ -180,9 +180,9 @@ namespace RoadMarkings
                                     else
                                     {
                                         // A tag that matches none of the known names is copied
-                                        // into every entry of the file's ListZusatzdateien that
+                                        // into every entry of this item's ListZusatzdateien that
                                         // has the same name.
-                                        foreach (Zusatzdateien d in RoadMarkingsFile.ListZusatzdateien)
+                                        foreach (Zusatzdateien d in data.ListZusatzdateien)
                                         {
                                             if (attRef.Tag.Equals(d.Name))
                                             {
@@ -262,7 +262,7 @@ namespace RoadMarkings
             using (m_Act_Trans_Block = HostApplicationServices.WorkingDatabase.TransactionManager.StartTransaction())
             {
                 BlockTable bt = HostApplicationServices.WorkingDatabase.BlockTableId.GetObject(OpenMode.ForWrite) as BlockTable;
-                BlockTableRecord ms = bt[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForWrite) as BlockTableRecord;
+                BlockTableRecord ms = bt[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForRead) as BlockTableRecord;
                 _newBlockTableRecord = new BlockTableRecord();
                 _newBlockTableRecord.Name = (blockname);
                 ms.UpgradeOpen();
