@@ -339,7 +339,7 @@ namespace RoadMarkings
                     double rechtswert = 0;
                     double hochwert = 0;
                     Autocad_Functions.SetRechtsHochwert(RoadMarkingsAlignment, StartStation.Value, ref rechtswert, ref hochwert, AbstandAchseLinie2.Value);
-                    HoeheGelaende = SetDGMHeight(HoeheGelaende, rechtswert, hochwert, StartStation.Value);
+                    HoeheGelaende2 = SetDGMHeight(HoeheGelaende2, rechtswert, hochwert, StartStation.Value);
                     OnPropertyChanged("AbstandAchseLinie2");
                 }
             }
@@ -380,7 +380,7 @@ namespace RoadMarkings
                 if (value != _Rechtswert2)
                 {
                     _Rechtswert2 = value;
-                    HoeheGelaende2 = SetDGMHeight(HoeheGelaende, Rechtswert2, Hochwert2, -1);
+                    HoeheGelaende2 = SetDGMHeight(HoeheGelaende2, Rechtswert2, Hochwert2, -1);
                     GetPosition(false);
                     OnPropertyChanged("Rechtswert2");
                 }
@@ -410,7 +410,7 @@ namespace RoadMarkings
                 if (value != _Hochwert2)
                 {
                     _Hochwert2 = value;
-                    HoeheGelaende2 = SetDGMHeight(HoeheGelaende, Rechtswert2, Hochwert2, -1);
+                    HoeheGelaende2 = SetDGMHeight(HoeheGelaende2, Rechtswert2, Hochwert2, -1);
                     GetPosition(false);
                     OnPropertyChanged("Hochwert2");
                 }
@@ -943,8 +943,7 @@ namespace RoadMarkings
                                         {
                                             ActStringQuermarkierung = ListQuermarkierungNamen[(int)MathFunctions.ToDouble(attRef.TextString) - 1];
                                         }
-                                        catch { }
-                                        ActStringQuermarkierung = attRef.TextString;
+                                        catch { ActStringQuermarkierung = attRef.TextString; }
                                         continue;
                                     }
                                     if (attRef.Tag.Equals(RoadSignFile.Attribut_HoeheGelaende2))
