@@ -1381,9 +1381,8 @@ namespace RoadMarkings
                                         // folder next to the RoadMarkings file.
                                         var imagefile = System.IO.Path.GetDirectoryName(RoadSignFile.RoadMarkingsdatei) + System.IO.Path.DirectorySeparatorChar + "Images" + System.IO.Path.DirectorySeparatorChar + ImageBlock.Block + ".bmp";
 
-                                        BitmapImage image = new BitmapImage(new Uri(imagefile));
-                                        if (ImageBlock != null)
-                                            ImageBlock.Img = image;
+                                        if (ImageBlock != null && File.Exists(imagefile))
+                                            ImageBlock.Img = new BitmapImage(new Uri(imagefile));
 
 
                                     }
@@ -1443,7 +1442,7 @@ namespace RoadMarkings
                                     else if (ar.Tag.Equals(RoadSignFile.Attribut_Anzahl))
                                         Anzahl = (int)MathFunctions.ToDouble(ar.TextString);
                                     else if (ar.Tag.Equals(RoadSignFile.Attribut_AbstandStart))
-                                        AbstandStart = (int)MathFunctions.ToDouble(ar.TextString);
+                                        AbstandStart = MathFunctions.ToDouble(ar.TextString);
                                    
                                     else if (ar.Tag.Equals(RoadSignFile.Attribut_Motivgroesse))
                                         MotivGroesse = ar.TextString;
@@ -1823,7 +1822,7 @@ namespace RoadMarkings
                     }
                 }
             }
-            if (sActImage == null)
+            if (sActImage == null && aListImages.Count > 0)
             {
                 sActImage = aListImages[0];
             }
@@ -1913,13 +1912,13 @@ namespace RoadMarkings
             // Any non-null value other than Elementkante is treated as axis mode for visibility.
             if ((pos != null) && (!pos.Equals(RoadSignFile.Selection_Elementkante)))
             {
-                VisibilityAchse = "Visibility";
+                VisibilityAchse = "Visible";
                 VisibilityFrei = "Collapsed";
             }
             else
             {
                 VisibilityAchse = "Collapsed";
-                VisibilityFrei = "Visibility";
+                VisibilityFrei = "Visible";
             }
         }
         /// <summary>
