@@ -252,9 +252,9 @@ namespace RoadMarkings
                             schreiber.WriteLine(sinhalt.Name + "," + sinhalt.Wert1);
                             // Wert1 names a supplementary file in RoadMarkingsDirectory; an
                             // existing file is never overwritten, only a missing one is created
-                            // with a dated header line.
+                            // with a dated header line when Wert1 is filled.
                             var dateiname = TrafficSignFile.RoadMarkingsDirectory + System.IO.Path.DirectorySeparatorChar + sinhalt.Wert1;
-                            if (!System.IO.File.Exists(dateiname))
+                            if (!string.IsNullOrWhiteSpace(sinhalt.Wert1) && !System.IO.File.Exists(dateiname))
                             {
                                 using (var schreiber1 = new System.IO.StreamWriter(dateiname, true, Encoding.UTF8))//append
                                 {
