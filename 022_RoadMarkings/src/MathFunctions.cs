@@ -157,7 +157,7 @@ namespace RoadMarkings
             double d = Distance2D(pClose1, pClose2);
             // Law of cosines with two sides R: d² = 2R² − 2R²·cos γ. Example: perpendicular
             // directions give d² = 2R², so cos γ = 0 and γ = π/2.
-            double gamma = MathFunctions.NormAngle(Math.Acos((d * d - 2 * R * R) / (-2 * R * R)));
+            double gamma = MathFunctions.NormAngle(Math.Acos(Math.Max(-1.0, Math.Min(1.0, (d * d - 2 * R * R) / (-2 * R * R)))));
 
             if (gamma > Math.PI)
             {
