@@ -675,12 +675,12 @@ namespace RoadMarkings {
     public void CreateTXTStrukturListe(List<PartsCount> listpictogram, List<PartsCount> listlaengs, List<PartsCount> listquer) {
       // Nothing is written or deleted when the text output is off.
       if (TXTStrukturStueckliste) {
+        try {
         if (File.Exists(TXTStrukturStueckliste_Datei)) {
           // The writer below appends. Without this delete, each run would add its rows after the
           // previous ones.
           File.Delete(TXTStrukturStueckliste_Datei);
         }
-        try {
           string exportfileline;
 
           using (StreamWriter filestream = new StreamWriter(TXTStrukturStueckliste_Datei, true, Encoding.UTF8)) {
@@ -713,10 +713,11 @@ namespace RoadMarkings {
                   filestream.WriteLine(exportfileline);
                   foreach (PartsCount pc in listpictogram) {
                     exportfileline = "";
+                    bool firstcolumn = true;
                     foreach (STLDefinition_Pictogram def in STLDefinition_PictogramList) {
                       String itscomma1 = "";
-                      // A separator is placed only after some text is already on the line.
-                      if (exportfileline.Length > 0) {
+                      // A separator is placed only after an earlier column has been written.
+                      if (!firstcolumn) {
                         itscomma1 = separator;
                       }
 
@@ -747,6 +748,7 @@ namespace RoadMarkings {
                           default:
                             continue;
                         }
+                        firstcolumn = false;
                       }
                     }
 
@@ -776,9 +778,10 @@ namespace RoadMarkings {
                   filestream.WriteLine(exportfileline);
                   foreach (PartsCount pc in listlaengs) {
                     exportfileline = "";
+                    bool firstcolumn = true;
                     foreach (STLDefinition_Laengsmarkierung def in STLDefinition_LaengsmarkierungList) {
                       String itscomma1 = "";
-                      if (exportfileline.Length > 0) {
+                      if (!firstcolumn) {
                         itscomma1 = separator;
                       }
 
@@ -807,6 +810,7 @@ namespace RoadMarkings {
                           default:
                             continue;
                         }
+                        firstcolumn = false;
                       }
                     }
 
@@ -836,9 +840,10 @@ namespace RoadMarkings {
                   filestream.WriteLine(exportfileline);
                   foreach (PartsCount pc in listquer) {
                     exportfileline = "";
+                    bool firstcolumn = true;
                     foreach (STLDefinition_Quermarkierung def in STLDefinition_QuermarkierungList) {
                       String itscomma1 = "";
-                      if (exportfileline.Length > 0) {
+                      if (!firstcolumn) {
                         itscomma1 = separator;
                       }
 
@@ -867,6 +872,7 @@ namespace RoadMarkings {
                           default:
                             continue;
                         }
+                        firstcolumn = false;
                       }
                     }
 
@@ -929,9 +935,10 @@ namespace RoadMarkings {
                   foreach (PartsCount pc in listpictogram) {
                     exportfileline = "";
                     filestream.WriteLine(CreateHTMLString(exportfileline));
+                    bool firstcolumn = true;
                     foreach (STLDefinition_Pictogram def in STLDefinition_PictogramList) {
                       String itscomma1 = "";
-                      if (exportfileline.Length > 0) {
+                      if (!firstcolumn) {
                         itscomma1 = separator;
                       }
 
@@ -960,6 +967,7 @@ namespace RoadMarkings {
                           default:
                             continue;
                         }
+                        firstcolumn = false;
                       }
                     }
 
@@ -978,9 +986,10 @@ namespace RoadMarkings {
                   foreach (PartsCount pc in listlaengs) {
                     exportfileline = "";
                     filestream.WriteLine(CreateHTMLString(exportfileline));
+                    bool firstcolumn = true;
                     foreach (STLDefinition_Laengsmarkierung def in STLDefinition_LaengsmarkierungList) {
                       String itscomma1 = "";
-                      if (exportfileline.Length > 0) {
+                      if (!firstcolumn) {
                         itscomma1 = separator;
                       }
 
@@ -1009,6 +1018,7 @@ namespace RoadMarkings {
                           default:
                             continue;
                         }
+                        firstcolumn = false;
                       }
                     }
 
@@ -1027,9 +1037,10 @@ namespace RoadMarkings {
                   foreach (PartsCount pc in listquer) {
                     exportfileline = "";
                     filestream.WriteLine(CreateHTMLString(exportfileline));
+                    bool firstcolumn = true;
                     foreach (STLDefinition_Quermarkierung def in STLDefinition_QuermarkierungList) {
                       String itscomma1 = "";
-                      if (exportfileline.Length > 0) {
+                      if (!firstcolumn) {
                         itscomma1 = separator;
                       }
 
@@ -1058,6 +1069,7 @@ namespace RoadMarkings {
                           default:
                             continue;
                         }
+                        firstcolumn = false;
                       }
                     }
 
