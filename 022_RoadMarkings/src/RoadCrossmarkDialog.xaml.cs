@@ -74,7 +74,7 @@ namespace RoadMarkings
         {
             e.CanExecute = true;
         }
-        public static CommandBinding CancelBinding = new CommandBinding(ApplicationCommands.Stop, (sender, _) => ((RoadMarkingsDialog)sender).DialogResult = false);
+        public static CommandBinding CancelBinding = new CommandBinding(ApplicationCommands.Stop, (sender, _) => ((RoadCrossmarkDialog)sender).DialogResult = false);
         public override void OnOk(object sender, ExecutedRoutedEventArgs e)
         {
             // Erstellen der Straßenmarkierungen:
