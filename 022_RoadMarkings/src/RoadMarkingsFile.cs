@@ -1889,13 +1889,13 @@ namespace RoadMarkings
 		}
 
 		/// <summary>
-		/// The file is opened in append mode, so the new header and rows are written after whatever
-		/// the file already holds. Fields are joined without quoting; a comma inside a value
+		/// The file is overwritten, so it holds only the new header and rows afterwards.
+		/// Fields are joined without quoting; a comma inside a value
 		/// therefore shifts all later columns when the file is read back.
 		/// </summary>
 		public void Write()
 		{
-			using StreamWriter streamWriter = new StreamWriter(RoadMarkingsdatei, append: true, Encoding.UTF8);
+			using StreamWriter streamWriter = new StreamWriter(RoadMarkingsdatei, append: false, Encoding.UTF8);
 			// header1 is rebuilt with today's long date and the Verkehrszeichen resource. header2
 			// is written as last set by CreateListData or CreateDataFromDWG.
 			header1 = DateTime.Today.ToString("D") + "," + global::RoadMarkings.Properties.Resources.Verkehrszeichen;
