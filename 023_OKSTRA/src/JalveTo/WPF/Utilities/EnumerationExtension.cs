@@ -27,13 +27,13 @@ namespace JalveTo.WPF.Utilities
                     return;
 
                 // Nullable enums are accepted: Color? passes because its underlying type is
-                // checked, while the nullable type itself is stored.
+                // checked, and that underlying type is stored.
                 var enumType = Nullable.GetUnderlyingType(value) ?? value;
 
                 if (!enumType.IsEnum)
                     throw new ArgumentException("Type must be an Enum.");
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 
