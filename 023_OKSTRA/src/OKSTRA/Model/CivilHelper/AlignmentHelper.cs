@@ -523,13 +523,14 @@ namespace OKSTRA.Model.CivilHelper
                         double endRadius = Math.Abs(entityHlp.OkEntity.Radius_am_Ende) <= 0.01 ? Double.PositiveInfinity : Math.Abs(entityHlp.OkEntity.Radius_am_Ende);
                         if (nextEntityHlp != null)
                         {
-                            var StartAngle = entityHlp.OkEntity.Richtung;
-                            var EndAngle = nextEntityHlp.OkEntity.Richtung;
+                            var StartAngle = GetOkstraRichtung(entityHlp.OkEntity.Richtung);
+                            var EndAngle = GetOkstraRichtung(nextEntityHlp.OkEntity.Richtung);
                             var spiralPI = GetPIPoint(startPoint, StartAngle, startRadius, endPoint, EndAngle, endRadius);
                             // This throws when no entity has been added yet, because
                             // lastAddedEntity is still null. The outer catch then skips the
                             // clothoid without marking it as added, so AddSpiralFirst picks it up
                             // later.
+                            entityHlp.IsAdded = alignment.Entities.Count != 0;
                             lastAddedEntity = alignment.Entities.AddFixedSpiral(lastAddedEntity.EntityId, startPoint, spiralPI, startRadius, endRadius, entityHlp.OkEntity.Laenge, clockwise, SpiralType.Clothoid);
                             entityHlp.IsAdded = true;
                         }
@@ -632,8 +633,8 @@ namespace OKSTRA.Model.CivilHelper
             double line1Radius = double.IsInfinity(StartRadius) ? 100 : StartRadius;
             double line2Radius = double.IsInfinity(EndRadius) ? 100 : EndRadius;
 
-            // The Richtung values are rotated directly from +X, counter-clockwise, with no
-            // conversion through GetOkstraRichtung.
+            // The angles are expected as drawing angles and are rotated directly from +X,
+            // counter-clockwise.
             Vector3d searchVector = Vector3d.XAxis;
             Vector3d vector = searchVector.RotateBy(StartAngle, Vector3d.ZAxis);
 
