@@ -65,6 +65,8 @@ public class GeometryInfo
 
                 straightLine.Vertices.Add(curveSegment.StartPoint);
                 straightLine.Vertices.Add(curveSegment.EndPoint);
+                straightLine.StartPoint = curveSegment.StartPoint;
+                straightLine.EndPoint = curveSegment.EndPoint;
 
                 okstraSegments.Add(straightLine);
             }
