@@ -51,6 +51,7 @@ namespace OKSTRA.Model.CivilHelper
                     }
                     // Loop vertices are 2D, so the hatch elevation supplies Z.
                     polygonBd_.Elevation = hatch.Elevation;
+                    polygonBd_.Closed = true;
 
                     var polyLineList = geometryInfo.GetPolylineSegments(polygonBd_ );
                     geometryInfo.HatchObject.Add(polyLineList);
