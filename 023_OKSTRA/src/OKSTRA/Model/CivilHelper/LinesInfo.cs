@@ -147,9 +147,13 @@ internal class Poly3dObject : LinesInfo
         {
             try
             {
-                foreach (PolylineVertex3d vertex in polyline)
+                // Enumerating the polyline yields ids, so the vertices are read by curve parameter.
+                straightLine = new StraightLine();
+                int firstIndex = (int)polyline.StartParam;
+                int lastIndex = (int)polyline.EndParam - (polyline.Closed ? 1 : 0);
+                for (int i = firstIndex; i <= lastIndex; i++)
                 {
-                    straightLine.Vertices.Add(vertex.Position);
+                    straightLine.Vertices.Add(polyline.GetPointAtParameter(i));
                 }
                 if (polyline.Closed)
                 {
