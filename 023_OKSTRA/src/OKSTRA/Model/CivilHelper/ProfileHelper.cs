@@ -72,9 +72,10 @@ namespace OKSTRA.Model.CivilHelper
                     else
                     {
                         // FirstOrDefault can return null here when neither a gradient nor a
-                        // horizontal line matches, and the next line then dereferences it.
+                        // horizontal line matches; such a child is skipped.
                         var HorizontalLine = OkAlingment.hat_Horizontlinie.FirstOrDefault(p => p.Bezeichnung == child.OkstraType);
-                        AddProfileEntities(ta, importModel, child, alignmnetId, ProfileSetings.LayerId, HorizontalLine.hat_Hor_Koor, HorizontalLine.Bezeichnung, ProfileType.EG);
+                        if (HorizontalLine != null)
+                            AddProfileEntities(ta, importModel, child, alignmnetId, ProfileSetings.LayerId, HorizontalLine.hat_Hor_Koor, HorizontalLine.Bezeichnung, ProfileType.EG);
                     }
                 }
             }
@@ -99,9 +100,10 @@ namespace OKSTRA.Model.CivilHelper
             {
                 foreach (var ProfileEntity in ProfileEntities)
                 {
-                    // A negative station moves the alignment's reference station to that value so
-                    // the point falls inside the alignment's station range.
-                    if (ProfileEntity.Station < 0)
+                    // A negative station below the current reference station moves the alignment's
+                    // reference station to that value so the point falls inside the alignment's
+                    // station range.
+                    if (ProfileEntity.Station < 0 && ProfileEntity.Station < alignmentSettings.ReferencePointStation)
                     {
                         alignmentSettings.ReferencePointStation = ProfileEntity.Station;
                     }
@@ -156,7 +158,7 @@ namespace OKSTRA.Model.CivilHelper
             {
                 foreach (var ProfileEntity in ProfileEntities)
                 {
-                    if (ProfileEntity.Station < 0)
+                    if (ProfileEntity.Station < 0 && ProfileEntity.Station < alignmentSettings.ReferencePointStation)
                     {
                         alignmentSettings.ReferencePointStation = ProfileEntity.Station;
                     }
