@@ -56,7 +56,7 @@ namespace OKSTRA.Model.CivilHelper
         }
 
         /// <summary>
-        /// Width is the distance between the first two bounding points, height between the third
+        /// Width is the distance between the first two bounding points, height between the second
         /// and fourth; each returns 0 when there are no bounding points.
         /// </summary>
         private static double GetWidth(MText text)
@@ -78,7 +78,7 @@ namespace OKSTRA.Model.CivilHelper
             Point3dCollection points = text.GetBoundingPoints();
             if (points.Count != 0)
             {
-                Point3d point1 = points[2];
+                Point3d point1 = points[1];
                 Point3d point2 = points[3];
                 length = point1.DistanceTo(point2);
             }
@@ -241,7 +241,8 @@ namespace OKSTRA.Model.CivilHelper
         /// <summary>
         /// Splits MText content at paragraph breaks (\P) and wraps each paragraph in
         /// &lt;br&gt;…&lt;/br&gt;. An inline {…;…} format block is reduced to its text after the
-        /// first ';', followed by whatever comes after the first '}'.
+        /// first ';', preceded by the text before the block and followed by whatever comes after
+        /// the first '}'.
         /// </summary>
         private static string GetText(MText text)
         {
@@ -261,7 +262,7 @@ namespace OKSTRA.Model.CivilHelper
                         var CharIndex1 = colorString.IndexOf(';');
                         var CharIndex2 = colorString.IndexOf('}');
                         var extractedColor = colorString.Substring(CharIndex1 + 1, CharIndex2 - CharIndex1 - 1).Replace(MText.UnderlineOn, "");
-                        colorString = extractedColor + LeftString;
+                        colorString = res.Substring(0, res.IndexOf(MText.BlockBegin)) + extractedColor + LeftString;
                     }
                     // The text is HTML-encoded twice, so '&' becomes "&amp;amp;". Downstream
                     // consumers must decode it twice.
