@@ -61,6 +61,7 @@ namespace OKSTRA.Model.Exporter
                 Model._progressMeter.Stop();
                 Model._progressMeter.Dispose();
             }catch { 
+                System.Windows.MessageBox.Show("Error While Creating Okstra File");
             }
 		    finally
 		    {
