@@ -141,8 +141,8 @@ namespace OKSTRA.Model.Exporter
                             //Wenn nein, wird ein Zusätzlicher Punkt erstellt
                             if (!PointList.TryGetValue(point, out allgemeines_Punktobjekt value))
                             {
-                                // PointNum is not increased here, so several extra points can get
-                                // the same Punktnummer.
+                                // PointNum is increased here, so each extra point gets its own
+                                // Punktnummer.
                                 allgemeines_Punktobjekt oPoint = new()
                                 {
                                     //Punktnummer:  DGM-Name-PunktID
@@ -155,6 +155,7 @@ namespace OKSTRA.Model.Exporter
                                     fachliche_Bedeutung = ExportObject.SelectedFachbedeutung1.Fachbedeutung,
                                 };
                                 db.Add(oPoint);
+                                PointNum += 1;
                                 oBreakLine.hat_Punkt.Add(oPoint);
                             }
                             else
