@@ -61,7 +61,7 @@ namespace OKSTRA.Model.Import
                         // Erasing the helper faces leaves only the surface in the drawing.
                         foreach (ObjectId faceid in faceids)
                         {
-                            Autodesk.AutoCAD.DatabaseServices.Entity entity = (Autodesk.AutoCAD.DatabaseServices.Entity)ta.GetObject(faceid, OpenMode.ForRead);
+                            Autodesk.AutoCAD.DatabaseServices.Entity entity = (Autodesk.AutoCAD.DatabaseServices.Entity)ta.GetObject(faceid, OpenMode.ForWrite);
                             entity.Erase();
                         }
                     }
