@@ -38,6 +38,7 @@ namespace OKSTRA.Model.Import
                             try
                             {
                                 MText mt = new MText();
+                                mt.SetDatabaseDefaults();
                                 mt.Contents = ConvertToC3DContent(mText);
                                 mt.Location = vmText.Punktgeometrie.ConvertPoint();
                                 mt.LayerId = exText.layerID;
@@ -47,19 +48,20 @@ namespace OKSTRA.Model.Import
                                     mt.Height = vmText.Textausgestaltung.Hoehe;
                                     mt.Width = vmText.Textausgestaltung.Breite;
                                     mt.ShowBorders = vmText.Textausgestaltung.Kasten;
-                                    Color c = new Color();
-                                    c = Color.FromRgb(Convert.ToByte(vmText.Textausgestaltung.Schriftfarbe.Farbwert_rot), Convert.ToByte(vmText.Textausgestaltung.Schriftfarbe.Farbwert_gruen), Convert.ToByte(vmText.Textausgestaltung.Schriftfarbe.Farbwert_blau));
-                                    mt.Color = c;
+                                    if (vmText.Textausgestaltung.Schriftfarbe != null)
+                                    {
+                                        Color c = new Color();
+                                        c = Color.FromRgb(Convert.ToByte(vmText.Textausgestaltung.Schriftfarbe.Farbwert_rot), Convert.ToByte(vmText.Textausgestaltung.Schriftfarbe.Farbwert_gruen), Convert.ToByte(vmText.Textausgestaltung.Schriftfarbe.Farbwert_blau));
+                                        mt.Color = c;
+                                    }
                                 }
                                 // Justification is set even when Textausgestaltung is null, in
                                 // which case it is bottom left.
                                 mt.Attachment = SetAttachment(vmText.Textausgestaltung);
                                 mt.TextStyleId = exText.Style1;
 
-                                // Called after the properties are set, and any errors while
-                                // building one text are swallowed so the remaining texts are still
-                                // imported.
-                                mt.SetDatabaseDefaults();
+                                // Any errors while building one text are swallowed so the
+                                // remaining texts are still imported.
                                 TableRecord.AppendEntity(mt);
                                 ta.AddNewlyCreatedDBObject(mt, true);
                             }
@@ -70,6 +72,7 @@ namespace OKSTRA.Model.Import
                             try
                             {
                                 DBText dbtext = new DBText();
+                                dbtext.SetDatabaseDefaults();
                                 dbtext.TextString = mText;
                                 Point3d pos = vmText.Punktgeometrie.ConvertPoint();
                                 dbtext.LayerId = exText.layerID;
@@ -124,7 +127,6 @@ namespace OKSTRA.Model.Import
                                 }
 
                                 
-                                dbtext.SetDatabaseDefaults();
                                 TableRecord.AppendEntity(dbtext);
                                 ta.AddNewlyCreatedDBObject(dbtext, true);
 
