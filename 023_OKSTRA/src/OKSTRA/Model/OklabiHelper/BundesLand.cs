@@ -208,15 +208,14 @@ namespace OKSTRA.Model.OklabiHelper
             return Fachbedeutung == ((CSVDATA)obj).Fachbedeutung;
         }
         /// <summary>
-        /// Equal objects may differ in Bezeichnung, so they can hash differently, which breaks
-        /// hash-based lookups. A null Fachbedeutung or Bezeichnung throws here.
+        /// The hash uses Fachbedeutung alone, matching Equals. A null Fachbedeutung hashes to
+        /// zero.
         /// </summary>
         public override int GetHashCode()
         {
             int hash = 0;
 
-            hash ^= Fachbedeutung.GetHashCode();
-            hash ^= Bezeichnung.GetHashCode();
+            hash ^= Fachbedeutung?.GetHashCode() ?? 0;
 
             return hash;
         }
