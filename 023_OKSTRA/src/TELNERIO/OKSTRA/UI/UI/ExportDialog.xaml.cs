@@ -791,9 +791,9 @@ namespace TELNERIO.OKSTRA.UI.UI
                     if (!cell.IsChecked)
                         continue;
 
-                    // This writes to SelectedOkstraType, which was filled from the AllAlignments
-                    // keys. The lane types were put in slot 1 (OkstraTypes1).
-                    cell.SelectedOkstraType = tableSettings.Item;
+                    // This writes to SelectedOkstraType1, since the lane types were put in slot 1
+                    // (OkstraTypes1).
+                    cell.SelectedOkstraType1 = tableSettings.Item;
                 }
             }
 
