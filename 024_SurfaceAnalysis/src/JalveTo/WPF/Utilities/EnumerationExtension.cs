@@ -37,9 +37,10 @@ namespace JalveTo.WPF.Utilities
 
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            // Enum.GetValues needs the plain enum type; as written, a nullable enum type reaches
-            // it unchanged.
-            return Enum.GetValues(EnumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, EnumType));
+            // Enum.GetValues needs the plain enum type, so a nullable enum type is unwrapped
+            // first.
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return Enum.GetValues(enumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, enumType));
         }
 
         public override object ProvideValue(IServiceProvider serviceProvider)
