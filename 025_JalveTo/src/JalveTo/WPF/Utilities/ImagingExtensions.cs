@@ -52,13 +52,24 @@ namespace JalveTo.WPF.Utilities
         }
 
         /// <summary>
-        /// Only the fill is copied; the stroke and the geometry are not.
+        /// The fill, the stroke and the geometry are copied.
         /// </summary>
         public static GeometryDrawing ToDrawing(this Shape shape)
         {
+            if (shape is Path path)
+                return path.ToDrawing();
+
+            if (!shape.IsArrangeValid)
+            {
+                shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                shape.Arrange(new Rect(shape.DesiredSize));
+            }
+
             return new GeometryDrawing()
             {
-                Brush = shape.Fill
+                Brush = shape.Fill,
+                Geometry = shape.RenderedGeometry,
+                Pen = new Pen(shape.Stroke, shape.StrokeThickness)
             };
         }
 
