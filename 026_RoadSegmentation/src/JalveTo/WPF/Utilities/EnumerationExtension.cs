@@ -55,8 +55,7 @@ namespace JalveTo.WPF.Utilities
                     return;
 
                 // Nullable enums are accepted by checking their underlying type, but the type is
-                // stored as given. Enum.GetValues would then be called on the nullable type
-                // itself.
+                // stored as given. GetEnumValues reads the values from the underlying type.
                 var enumType = Nullable.GetUnderlyingType(value) ?? value;
 
                 if (!enumType.IsEnum)
@@ -76,9 +75,10 @@ namespace JalveTo.WPF.Utilities
         {
             // Each value is wrapped with its enum type, so bindings can use Value and Description
             // as shown in the XAML example.
-            return Enum.GetValues(this.EnumType)
+            var enumType = Nullable.GetUnderlyingType(this.EnumType) ?? this.EnumType;
+            return Enum.GetValues(enumType)
                 .Cast<object>()
-                .Select(enumValue => new EnumerationMember(enumValue, this.EnumType));
+                .Select(enumValue => new EnumerationMember(enumValue, enumType));
         }
 
         /// <summary>
