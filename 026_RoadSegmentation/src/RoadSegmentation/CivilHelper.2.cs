@@ -22,11 +22,12 @@ namespace RoadSegmentation
         {
             using (var ta = DatabaseHelper.TransactionManager.StartReadTransaction())
             {
-                // The query is lazy and is enumerated after the transaction is disposed, so the
-                // corridor object is reached outside the transaction's scope.
+                // The query is enumerated into a list before the transaction is disposed, so the
+                // corridor object is reached only inside the transaction's scope.
                 return corridorId.GetObject(OpenMode.ForRead).Baselines
                     .SelectMany(bl => bl.BaselineRegions)
-                    .Select(blr => new RegionName { Name = blr.Name, IsSelected = false });
+                    .Select(blr => new RegionName { Name = blr.Name, IsSelected = false })
+                    .ToList();
             }
         }
 
