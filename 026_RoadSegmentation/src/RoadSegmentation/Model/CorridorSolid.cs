@@ -105,12 +105,12 @@ namespace RoadSegmentation.Model
         /// </summary>
         public void SetStationNames()
         {
-            if (CivilHelper.TryGetStation(AssemblyStartStation, out Station station))
+            if (AssemblyStartStation != null && CivilHelper.TryGetStation(AssemblyStartStation, out Station station))
             {
                 StartStation = station.Value;
             }
 
-            if (CivilHelper.TryGetStation(this.AssemblyEndStation, out Station station1))
+            if (this.AssemblyEndStation != null && CivilHelper.TryGetStation(this.AssemblyEndStation, out Station station1))
             {
                 this.EndStation = station1.Value;
             }
