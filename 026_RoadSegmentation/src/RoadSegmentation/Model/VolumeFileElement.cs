@@ -138,7 +138,7 @@ namespace RoadSegmentation.Model
                         // Parsing uses the current culture, so decimal separators depend on the
                         // machine. Text goes into string fields; a non-numeric token in a double
                         // field would make SetValue throw.
-                        if (double.TryParse(cols.ElementAt(fi.Value), out var doubleValue))
+                        if (fi.Key.FieldType == typeof(double) && double.TryParse(cols.ElementAt(fi.Value), out var doubleValue))
                         {
                             fi.Key.SetValue(element, doubleValue);
                         }
