@@ -218,39 +218,39 @@ namespace RoadSegmentation
         {
             if (AlignmentId.IsNull)
             {
-                MessageBox.Show(Resources.ErrorAlignment, Resources.SegmentationofRoadSolids, MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowError(Resources.ErrorAlignment);
                 throw new InvalidOperationException(Resources.ErrorAlignment);
             }
 
             if (CorridorId.IsNull)
             {
-                MessageBox.Show(Resources.ErrorCorridor, Resources.SegmentationofRoadSolids, MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowError(Resources.ErrorCorridor);
                 throw new InvalidOperationException(Resources.ErrorCorridor);
             }
 
-            // SelectedRegionsNamesList is null until regions have been set once, so this call
-            // throws instead of showing the message.
-            if (SelectedRegionsNamesList.Count() == 0)
+            // SelectedRegionsNamesList is null until regions have been set once, so a null list
+            // is treated as an empty selection.
+            if (SelectedRegionsNamesList == null || SelectedRegionsNamesList.Count() == 0)
             {
-                MessageBox.Show(string.Format(Resources.ErrorRegionList, SavedCorridorName), Resources.SegmentationofRoadSolids,
-                                MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowError(string.Format(Resources.ErrorRegionList, SavedCorridorName));
                 throw new InvalidOperationException(string.Format(Resources.ErrorRegionList, SavedCorridorName));
             }
 
             if(string.IsNullOrEmpty(SelectedSampleLinesGroupName))
             {
-                MessageBox.Show(string.Format(Resources.ErrorSampleLineGroup, SavedCorridorName), Resources.SegmentationofRoadSolids,
-                                MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowError(string.Format(Resources.ErrorSampleLineGroup, SavedCorridorName));
                 throw new InvalidOperationException(Resources.ErrorSampleLineGroup);
             }
 
             if (SampleLines.Count() == 0)
             {
-                MessageBox.Show(string.Format(Resources.ErrorSampleLines, SelectedSampleLinesGroupName, SavedCorridorName), Resources.SegmentationofRoadSolids,
-                                MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowError(string.Format(Resources.ErrorSampleLines, SelectedSampleLinesGroupName, SavedCorridorName));
                 throw new InvalidOperationException(Resources.ErrorSampleLines);
             }
         }
+
+        // The error box of ValidateSettings, apart so that the checks themselves name no WPF type.
+        private static void ShowError(string message) => MessageBox.Show(message, Resources.SegmentationofRoadSolids, MessageBoxButton.OK, MessageBoxImage.Error);
         #endregion
 
         #region Delegates
