@@ -21,8 +21,8 @@ namespace RoadSegmentation
         {
             _logger = logger;
             _setting = setting;
-            // A failed validation is only logged, so the instance is still built and later slicing
-            // runs on the unvalidated setting.
+            // A failed validation is logged and rethrown, so no instance is built on an invalid
+            // setting.
             try
             {
                 _setting.ValidateSettings();
@@ -30,6 +30,7 @@ namespace RoadSegmentation
             catch (System.Exception ex)
             {
                 _logger.Log(LogLevel.Fatal, ex);
+                throw;
             }
         }
 
