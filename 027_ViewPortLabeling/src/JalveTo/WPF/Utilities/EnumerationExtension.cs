@@ -72,7 +72,8 @@ public class EnumerationExtension : MarkupExtension
     {
         // The query is deferred, so every enumeration creates new EnumerationMember instances and
         // two enumerations never share member objects.
-        return from object enumValue in Enum.GetValues(EnumType) select new EnumerationMember(enumValue, EnumType);
+        var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+        return from object enumValue in Enum.GetValues(enumType) select new EnumerationMember(enumValue, enumType);
     }
 
     /// <summary>
