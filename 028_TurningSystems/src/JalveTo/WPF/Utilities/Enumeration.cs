@@ -56,8 +56,9 @@ namespace JalveTo.WPF.Utilities
         /// <returns>Перечисление значений перечислимого типа</returns>
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            return Enum.GetValues(EnumType).Cast<object>().Select(enumValue => new EnumerationMember(
-                enumValue, EnumType));
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return Enum.GetValues(enumType).Cast<object>().Select(enumValue => new EnumerationMember(
+                enumValue, enumType));
         }
 
         /// <summary>
