@@ -69,8 +69,8 @@ public static class Extensions
             const Int32 dpi = 10;
             // Pixel size scales with the DPI factor; a 300-wide window gives (300+1)*10-5 = 3005
             // px.
-            var target = new RenderTargetBitmap((Int32)(window.Width + border) * dpi - 5,
-                                                (Int32)(window.Height + border) * dpi - 5,
+            var target = new RenderTargetBitmap((Int32)(window.ActualWidth + border) * dpi - 5,
+                                                (Int32)(window.ActualHeight + border) * dpi - 5,
                                                 96d * dpi,
                                                 96d * dpi,
                                                 PixelFormats.Default);
