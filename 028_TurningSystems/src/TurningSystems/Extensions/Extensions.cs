@@ -232,7 +232,7 @@ public static partial class Extensions {
 
     public static double Interpolate(double low, double high, double required, double lowValue, double highValue) {
         if (high == low) return lowValue;
-        return lowValue + ((high - required) * (highValue - lowValue) / (high - low));
+        return lowValue + ((required - low) * (highValue - lowValue) / (high - low));
     }
 
     /// <summary>
@@ -319,7 +319,7 @@ public static partial class Extensions {
         int i = 0;
         foreach (var (first, second) in new (Line2d, Line2d)[] { (l1, l2), (l2, l3), (l3, l1) }) {
             var intersects = first.IntersectWith(second);
-            if (intersects.Count() != 1) return false;
+            if (intersects == null || intersects.Count() != 1) return false;
             triangle[i] = intersects[0];
             i++;
         }
@@ -358,6 +358,7 @@ public static partial class Extensions {
     public static double GetInternalRadius(Line2d l1, Line2d l2, Line2d l3) {
         var triangle = new Point2d[3];
         var intersects = GetTriangle(l1, l2, l3, out triangle);
+        if (!intersects) return double.NaN;
         return GetInternalRadius(triangle);
     }
 
@@ -394,13 +395,13 @@ public static partial class Extensions {
     /// after the entity is in the database, so that it has an Id.
     /// </summary>
     public static ObjectId AddEntityToModelSpace(this Entity entity, string layerName = "", string appName = "", string key = "", string name = "") {
-        var id = entity.Database.TransactionManager.InTransaction((ta) => {
+        var id = Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.InTransaction((ta) => {
             var ms = (BlockTableRecord)Application.DocumentManager.MdiActiveDocument.Database.CurrentSpaceId.GetObject(OpenMode.ForWrite);
+            // Database defaults are applied before Layer is set.
+            entity.SetDatabaseDefaults();
             if (!string.IsNullOrEmpty(layerName)) {
                 entity.Layer = layerName;
             }
-            // Database defaults are applied after Layer is set.
-            entity.SetDatabaseDefaults();
             ms.AppendEntity(entity);
             ta.AddNewlyCreatedDBObject(entity, true);
             if (!string.IsNullOrEmpty(appName) && !string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(name)) {
@@ -481,22 +482,23 @@ public static partial class Extensions {
     });
 
     /// <summary>
-    /// Adds one fixed entity per polyline segment, so n vertices give n-1 entities. The loop index
-    /// is passed as the first argument of each Add call.
+    /// Adds one fixed entity per polyline segment, so n vertices give n-1 entities. Each entity
+    /// after the first is attached to the entity added before it.
     /// </summary>
     public static void AddAlignmentEntities(ObjectId alignmentId, Polyline polyline) => alignmentId.Database.TransactionManager.InTransaction((ta) => {
         var alignment = alignmentId.GetObject<Alignment>(OpenMode.ForWrite);
+        int? previousId = null;
         for (int i = 0; i < polyline.NumberOfVertices - 1; i++) {
             var p1 = polyline.GetPoint3dAt(i);
             var segmentType = polyline.GetSegmentType(i);
             var p2 = polyline.GetPoint3dAt(i + 1);
-            if (segmentType == SegmentType.Line) alignment.Entities.AddFixedLine(i, p1, p2);
+            if (segmentType == SegmentType.Line) previousId = (previousId.HasValue ? alignment.Entities.AddFixedLine(previousId.Value, p1, p2) : alignment.Entities.AddFixedLine(p1, p2)).EntityId;
 
             if (segmentType == SegmentType.Arc) {
                 // Three sample points on the arc (start, middle, end) define the fixed curve
                 // through them.
                 var bugle = ((CircularArc3d)polyline.GetArcSegmentAt(i)).GetSamplePoints(3).Select(p => p.Point).ToArray();
-                alignment.Entities.AddFixedCurve(i, bugle[0], bugle[1], bugle[2]);
+                previousId = (previousId.HasValue ? alignment.Entities.AddFixedCurve(previousId.Value, bugle[0], bugle[1], bugle[2]) : alignment.Entities.AddFixedCurve(bugle[0], bugle[1], bugle[2])).EntityId;
             }
         }
     });
