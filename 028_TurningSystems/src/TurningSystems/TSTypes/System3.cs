@@ -51,8 +51,8 @@ namespace TurningSystems.TSTypes
             {
                 new Point2d(-l1 + d1, b1 / 2),
                 new Point2d(-l2, b2 - b1 / 2 -d2),
+                new Point2d(-l2, b2 - b1 / 2),
                 new Point2d(0, b2 - b1 / 2),
-                new Point2d(0, -b1 / 2),
                 new Point2d(0, -b1 / 2),
                 new Point2d(-l1, -b1 / 2)
             }.GetInternalRadius();
