@@ -76,7 +76,8 @@ namespace TurningSystems.TSTypes
             });
             AlignmentPoints.Add(TSAlignmentSide.AlignmentRightSide, new[]
             {
-                new Point2d(-LengthAlongAxis, 0)
+                new Point2d(-LengthAlongAxis, 0),
+                new Point2d( 0,               0)
             });
         }
 
