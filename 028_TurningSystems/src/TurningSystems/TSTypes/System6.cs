@@ -181,9 +181,9 @@ namespace TurningSystems.TSTypes
                 Line2d tangentSegment1 = leftSide.GetArcSegment2dAt(0).GetTangent(removePoint);
                 LineSegment2d lineSegment2 = leftSide.GetLineSegment2dAt(1);
                 // The remaining arc from the cut point has to end tangent to the following
-                // straight segment. Its sweep is the angle between those directions, measured from
-                // pi, and the bulge is tan(sweep/4) with the original sign kept.
-                double newBulge = Math.Tan((Math.PI - tangentSegment1.Direction.GetAngleTo(lineSegment2.Direction)) / 4);
+                // straight segment. Its sweep is the angle between those directions, and the
+                // bulge is tan(sweep/4) with the original sign kept.
+                double newBulge = Math.Tan(tangentSegment1.Direction.GetAngleTo(lineSegment2.Direction) / 4);
                 if (leftSide.GetBulgeAt(0) < 0)
                     newBulge *= -1;
 
