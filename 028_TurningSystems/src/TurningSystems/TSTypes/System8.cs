@@ -198,9 +198,9 @@ namespace TurningSystems.TSTypes
                 {
                     return false;
                 }
-                // L1 = (B2 - B1) * tan(W1 + W2); with the defaults this is 18.5 * tan(50 gon),
+                // L1 = (B2 - B1) / tan(W1 + W2); with the defaults this is 18.5 / tan(50 gon),
                 // which is about 18.5.
-                SetParameterValue("L1", (b2 - b1) * Math.Tan(w1.GetAngleRadian() + w2.GetAngleRadian()));
+                SetParameterValue("L1", (b2 - b1) / Math.Tan(w1.GetAngleRadian() + w2.GetAngleRadian()));
             }
 
             return true;
