@@ -281,6 +281,7 @@ namespace TurningSystems.UI
             // the returned image.
             var stream = new MemoryStream();
             image.Save(stream, ImageFormat.Png);
+            stream.Position = 0;
             BitmapImage Bi = new BitmapImage();
 
             Bi.BeginInit();
@@ -329,10 +330,14 @@ namespace TurningSystems.UI
         {
             Editor editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.Editor;
 
-            // SetCurrentView works in UCS coordinates here, so world extents are mapped through
-            // the inverse of the current UCS first. Z is then dropped and the view is fitted to
+            ViewTableRecord view = editor.GetCurrentView();
+
+            // SetCurrentView works in the display coordinates of the view, so world extents are
+            // mapped into the current view's display coordinates first. Z is then dropped and the view is fitted to
             // the X/Y box.
-            extents.TransformBy(editor.CurrentUserCoordinateSystem.Inverse());
+            extents.TransformBy((Matrix3d.Rotation(-view.ViewTwist, view.ViewDirection, view.Target) *
+                Matrix3d.Displacement(view.Target - Point3d.Origin) *
+                Matrix3d.PlaneToWorld(view.ViewDirection)).Inverse());
 
             Point3d min = extents.MinPoint;
             Point3d max = extents.MaxPoint;
@@ -340,7 +345,6 @@ namespace TurningSystems.UI
             Point2d realMin = new Point2d(min.X, min.Y);
             Point2d realMax = new Point2d(max.X, max.Y);
 
-            ViewTableRecord view = new ViewTableRecord();
             // E.g. min (0,0) and max (100,40) give center (50,20), width 100 and height 40.
             view.CenterPoint = realMin + ((realMax - realMin) / 2.0);
             view.Height = realMax.Y - realMin.Y;
