@@ -294,6 +294,7 @@ public partial class TurningSystemDialog : MultiPageAddinBaseDialog
     private void UnhighlightParameter(object sender, MouseEventArgs e)
     {
         DialogData.TurningSystem.ResetView();
+        _highlightedParameter = null;
     }
 
     private void CreatePreview(object sender, RoutedEventArgs e)
