@@ -45,9 +45,10 @@ namespace JalveTo.WPF.Utilities
         {
             // Values are read again on each call, so the list follows the declared members in
             // Enum.GetValues order.
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
             return
-                from object enumValue in Enum.GetValues(EnumType)
-                select new EnumerationMember(enumValue, EnumType);
+                from object enumValue in Enum.GetValues(enumType)
+                select new EnumerationMember(enumValue, enumType);
         }
 
         public override object ProvideValue(IServiceProvider serviceProvider)
