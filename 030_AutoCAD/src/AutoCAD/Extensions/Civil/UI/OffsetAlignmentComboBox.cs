@@ -95,8 +95,8 @@ namespace AutoCAD.Extensions.Civil.UI {
       // No default is given, so the type default applies and the filter starts as false.
       OnlyDynamicUpdateProperty = DependencyProperty.Register("OnlyDynamicUpdate", typeof(bool), typeof(OffsetAlignmentComboBox), 
         new PropertyMetadata(OnlyDynamicUpdateChanged));
-      // Metadata is registered under AlignmentComboBox, not OffsetAlignmentComboBox.
-      UpdateMetadata(typeof(AlignmentComboBox));
+      // Metadata is registered under OffsetAlignmentComboBox.
+      UpdateMetadata(typeof(OffsetAlignmentComboBox));
     }
 
   } //endOf Class
