@@ -83,9 +83,9 @@ namespace AutoCAD.Extensions.DatabaseServices
                     {
                         result = doc.Database.BlockTableId;
                         var blockTable = result.GetObject(OpenMode.ForWrite) as BlockTable;
+                        var importFromDb = new Database(false, true);
                         try
                         {
-                            var importFromDb = new Database(false, true);
                             importFromDb.ReadDwgFile(dwg.FullName, FileOpenMode.OpenForReadAndReadShare, true, string.Empty);
 
                             // A second transaction on the source database, nested inside the one
@@ -125,6 +125,7 @@ namespace AutoCAD.Extensions.DatabaseServices
                             {
                                 blockTable.Dispose();
                             }
+                            importFromDb.Dispose();
                         }
                     }
                     return result;
