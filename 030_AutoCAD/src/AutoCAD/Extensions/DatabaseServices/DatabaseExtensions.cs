@@ -16,8 +16,8 @@ namespace AutoCAD.Extensions.DatabaseServices
         /// </summary>
         public static IEnumerable<ObjectId> FilterByLayers(this Database db, IEnumerable<string> layerFilter)
         {
-            // The Where clause is deferred, so it runs when the caller enumerates the result, not
-            // inside this transaction.
+            // The Where clause runs and the result is materialised inside this transaction, before
+            // it ends.
             return
               TransactionHelper.Wrap
               (db,
@@ -28,7 +28,8 @@ namespace AutoCAD.Extensions.DatabaseServices
                     return ((BlockTableRecord)ta
                         .GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
                         .Cast<ObjectId>()
-                        .Where(id => layerFilter.Any(layerName => layerName == id.GetLayerName()));
+                        .Where(id => layerFilter.Any(layerName => layerName == id.GetLayerName()))
+                        .ToList();
                 }
               );
         }
@@ -46,7 +47,8 @@ namespace AutoCAD.Extensions.DatabaseServices
                     return ((BlockTableRecord)ta
                         .GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
                         .Cast<ObjectId>()
-                        .Where(id => id.ObjectClass.IsDerivedFrom(type));
+                        .Where(id => id.ObjectClass.IsDerivedFrom(type))
+                        .ToList();
                 }
               );
         }
