@@ -99,7 +99,7 @@ namespace Intersections.Model.Common
                     Distance = Lpoints.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
 
                 }
-                return Lpoints.Where(i => i.DistanceTo (new Point3d(PointToCompare.X, PointToCompare.Y,0))== Distance).FirstOrDefault();
+                return Lpoints.Where(i => i.DistanceTo (new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))== Distance).FirstOrDefault();
             }
             catch { return Point3d.Origin; }
 
@@ -126,7 +126,7 @@ namespace Intersections.Model.Common
                     Distance = Lpoints.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
 
                 }
-                return Lpoints.Where(i => i.DistanceTo (new Point3d(PointToCompare.X, PointToCompare.Y,0))== Distance).FirstOrDefault();
+                return Lpoints.Where(i => i.DistanceTo (new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))== Distance).FirstOrDefault();
             }
             catch { return Point3d.Origin; }
 
@@ -568,7 +568,7 @@ namespace Intersections.Model.Common
                     .Name
                     + "_left_" + -1),
                 AlignmentToOffset.Id, (-Offset), AlignmentToOffset.StyleId);
-            var baseAlignment = (Alignment)ta.GetObject(baseAlignmentId, OpenMode.ForRead);
+            var baseAlignment = (Alignment)ta.GetObject(baseAlignmentId, OpenMode.ForWrite);
 
             double sta1 = double.NaN;
             double off1 = double.NaN;
@@ -584,7 +584,7 @@ namespace Intersections.Model.Common
                     + "_left_" + -2),
                 AlignmentToOffset.Id, Offset, AlignmentToOffset.StyleId
                 , AlignmentToOffset.StartingStation, AlignmentToOffset.EndingStation);
-            var bAlignment = (Alignment)ta.GetObject(bAlignmentId, OpenMode.ForRead);
+            var bAlignment = (Alignment)ta.GetObject(bAlignmentId, OpenMode.ForWrite);
 
             double sta2 = double.NaN;
             double off2 = double.NaN;
@@ -753,7 +753,7 @@ namespace Intersections.Model.Common
 
             var distance1 = PointAtStationOffset.DistanceTo(PointToCompare);
             var distance2 = PointAtStationOffsettwo.DistanceTo(PointToCompare);
-            if (distance2 > distance1)
+            if (distance1 > distance2)
             {
                 Vector1 = BasePoint.GetVectorTo(PointAtStationOffsettwo);
                 Vector2 = BasePoint.GetVectorTo(PointAtStationOffset);
