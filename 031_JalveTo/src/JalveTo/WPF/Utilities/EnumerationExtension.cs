@@ -38,10 +38,11 @@ namespace JalveTo.WPF.Utilities
 
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            // Enum.GetValues on a Nullable type throws, so a nullable EnumType passes the setter
-            // but fails here.
-            return from object enumValue in Enum.GetValues(EnumType)
-                   select new EnumerationMember(enumValue, EnumType);
+            // Enum.GetValues on a Nullable type throws, so the underlying enum type of a nullable
+            // EnumType is used here.
+            var enumType = Nullable.GetUnderlyingType(EnumType) ?? EnumType;
+            return from object enumValue in Enum.GetValues(enumType)
+                   select new EnumerationMember(enumValue, enumType);
         }
 
         /// <summary>
