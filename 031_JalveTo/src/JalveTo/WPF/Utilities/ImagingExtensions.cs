@@ -79,15 +79,19 @@ namespace JalveTo.WPF.Utilities
                 var item = viewbox.Child;
 
                 if (item is Canvas canvasInViewBox) { drawing = canvasInViewBox.ToDrawingGroup(); }
+                else if (item is System.Windows.Shapes.Path pathInViewBox) { return new DrawingImage(pathInViewBox.ToDrawing()); }
+                else if (item is System.Windows.Shapes.Rectangle rect) { return new DrawingImage(new GeometryDrawing(rect.Fill, new System.Windows.Media.Pen(rect.Stroke, rect.StrokeThickness), new RectangleGeometry(new Rect(0, 0, rect.Width, rect.Height), rect.RadiusX, rect.RadiusY))); }
                 else if (item is System.Windows.Shapes.Shape rectangle) { return new DrawingImage(rectangle.ToDrawing()); }
                 else { throw new System.InvalidCastException("ViewBox expected to be of type Canvas or Rectangle."); }
             }
             else { throw new System.InvalidCastException("Xaml expected to be of type Canvas or Viewbox."); }
 
             // Scales from the element's Width and Height to the requested size; for example a 32 x
-            // 32 canvas with size 16 x 16 gives 0.5 on both axes. A NaN Width or Height gives a
-            // NaN scale.
-            if (size != null) { drawing.Transform = new ScaleTransform((double)size?.Width / xaml.Width, (double)size?.Height / xaml.Height); }
+            // 32 canvas with size 16 x 16 gives 0.5 on both axes. A NaN Width or Height falls back
+            // to the drawing's bounds.
+            double sourceWidth = double.IsNaN(xaml.Width) ? drawing.Bounds.Width : xaml.Width;
+            double sourceHeight = double.IsNaN(xaml.Height) ? drawing.Bounds.Height : xaml.Height;
+            if (size != null) { drawing.Transform = new ScaleTransform((double)size?.Width / sourceWidth, (double)size?.Height / sourceHeight); }
 
             return new DrawingImage(drawing);
         }
