@@ -521,21 +521,20 @@ public class DecimalSeperator
             }
         }
 
-        // This pattern has no closing delimiter, so it matches any "(AP", "(AC" or "(AL" prefix,
-        // whatever text follows it.
-        if (ActualValue.Contains("(AP") || ActualValue.Contains("(AC") || ActualValue.Contains("(AL"))
+        // This pattern matches a code that opens a list, followed by the "|" delimiter.
+        if (ActualValue.Contains("(AP|") || ActualValue.Contains("(AC|") || ActualValue.Contains("(AL|"))
         {
-            if (ActualValue.Contains("(AP"))
+            if (ActualValue.Contains("(AP|"))
             {
-                ActualValue = ActualValue.Replace("(AP", "(" + DecimalType);
+                ActualValue = ActualValue.Replace("(AP|", "(" + DecimalType + "|");
             }
-            else if (ActualValue.Contains("(AC"))
+            else if (ActualValue.Contains("(AC|"))
             {
-                ActualValue = ActualValue.Replace("(AC", "(" + DecimalType);
+                ActualValue = ActualValue.Replace("(AC|", "(" + DecimalType + "|");
             }
-            else if (ActualValue.Contains("(AL"))
+            else if (ActualValue.Contains("(AL|"))
             {
-                ActualValue = ActualValue.Replace("(AL", "(" + DecimalType);
+                ActualValue = ActualValue.Replace("(AL|", "(" + DecimalType + "|");
             }
         }
         // The decimal codes all start with "A" and the grouping codes all start with "G".
@@ -582,23 +581,23 @@ public class DecimalSeperator
 
 
 
-        if (ActualValue.Contains("(GS") || ActualValue.Contains("(GC") || ActualValue.Contains("(GP") || ActualValue.Contains("(GL"))
+        if (ActualValue.Contains("(GS|") || ActualValue.Contains("(GC|") || ActualValue.Contains("(GP|") || ActualValue.Contains("(GL|"))
         {
-            if (ActualValue.Contains("(GS"))
+            if (ActualValue.Contains("(GS|"))
             {
-                ActualValue = ActualValue.Replace("(GS", "(" + DigitalGroupingType);
+                ActualValue = ActualValue.Replace("(GS|", "(" + DigitalGroupingType + "|");
             }
-            else if (ActualValue.Contains("(GC"))
+            else if (ActualValue.Contains("(GC|"))
             {
-                ActualValue = ActualValue.Replace("(GC", "(" + DigitalGroupingType);
+                ActualValue = ActualValue.Replace("(GC|", "(" + DigitalGroupingType + "|");
             }
-            else if (ActualValue.Contains("(GP"))
+            else if (ActualValue.Contains("(GP|"))
             {
-                ActualValue = ActualValue.Replace("(GP", "(" + DigitalGroupingType);
+                ActualValue = ActualValue.Replace("(GP|", "(" + DigitalGroupingType + "|");
             }
-            else if (ActualValue.Contains("(GL"))
+            else if (ActualValue.Contains("(GL|"))
             {
-                ActualValue = ActualValue.Replace("(GL", "(" + DigitalGroupingType);
+                ActualValue = ActualValue.Replace("(GL|", "(" + DigitalGroupingType + "|");
             }
         }
         // Comparing against the untouched input means that running this a second time with the
