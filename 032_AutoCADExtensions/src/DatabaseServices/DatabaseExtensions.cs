@@ -26,7 +26,7 @@ namespace AutoCAD.Extensions.DatabaseServices
                         id =>
                             layerFilter.Any(
                                 layerName =>
-                                    layerName == id.GetLayerName()));
+                                    layerName == id.GetLayerName())).ToList();
             });
         }
 
@@ -37,7 +37,7 @@ namespace AutoCAD.Extensions.DatabaseServices
                 // ObjectClass is read from the id itself, so entities are filtered by class
                 // without being opened.
                 return ((BlockTableRecord) ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
-                    .Cast<ObjectId>().Where(id => id.ObjectClass.IsDerivedFrom(type));
+                    .Cast<ObjectId>().Where(id => id.ObjectClass.IsDerivedFrom(type)).ToList();
             });
         }
 
