@@ -38,19 +38,11 @@ namespace AutoCAD.Extensions.DatabaseServices
         /// </summary>
         public T Object
         {
-            // Opens and commits its own open-close transaction, so no outer transaction is needed.
-            // The object is returned after that transaction has ended.
+            // Opens the object for read in the caller's transaction, which keeps it open.
+            // Throws InvalidCastException if the object is not a T.
             get
             {
-                T obj;
-                using (var trans = OId.Database.TransactionManager.StartOpenCloseTransaction())
-                {
-	                // Throws InvalidCastException if the object is not a T.
-	                obj = (T) trans.GetObject(OId, OpenMode.ForRead);
-                    trans.Commit();
-                }
-
-                return obj;
+                return GetObject(OpenMode.ForRead);
             }
         }
 
