@@ -141,7 +141,10 @@ namespace AutoCAD.Extensions.DatabaseServices
 
         void Remove(RXTreeItem item)
         {
-            // Removal cascades upward: each parent left without Children is removed as well.
+            // Removal cascades upward: each parent left without Children is removed as well,
+            // except the root class node, which stays registered.
+            if (item.RXClass.Equals(RootClass))
+                return;
             RegisteredClasses.Remove(item.RXClass);
 
             RXTreeItem parent;
