@@ -35,11 +35,12 @@ namespace AutoCAD.Extensions.EditorInput
 					default:
 						return new PromptUIntResult(options.DefaultValue, pr.Status, pr.StringResult);
 				}
-				// Input counts as a keyword when any keyword's global name contains it as a
-				// substring, so a partial match is enough.
-				if (pno.Keywords.Cast<Keyword>().Any(kw => kw.GlobalName.Contains(pr.StringResult)))
+				// Input counts as a keyword when a keyword's global name starts with it, and the
+				// full global name is reported.
+				Keyword match = pno.Keywords.Cast<Keyword>().FirstOrDefault(kw => kw.GlobalName.StartsWith(pr.StringResult, StringComparison.OrdinalIgnoreCase));
+				if (match != null)
 				{
-					return new PromptUIntResult(options.DefaultValue, PromptStatus.Keyword, pr.StringResult);
+					return new PromptUIntResult(options.DefaultValue, PromptStatus.Keyword, match.GlobalName);
 				}
 				try
 				{
