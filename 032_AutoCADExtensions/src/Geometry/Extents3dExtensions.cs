@@ -26,6 +26,7 @@ namespace AutoCAD.Extensions.Geometry
                 trans =>
                 {
                     Extents3d ext = new Extents3d ();
+                    bool empty = true;
                     // Null ids and objects that are not entities add nothing to the result.
                     foreach (ObjectId id in objectIds)
                         if (!id.IsNull)
@@ -36,7 +37,12 @@ namespace AutoCAD.Extensions.Geometry
                                 // An entity whose extents cannot be computed throws an AutoCAD
                                 // exception; it is skipped so that one such entity does not abort
                                 // the whole calculation.
-                                try { ext.AddExtents (ent.GeometricExtents); }
+                                try
+                                {
+                                    Extents3d entExt = ent.GeometricExtents;
+                                    if (empty) { ext = entExt; empty = false; }
+                                    else ext.AddExtents (entExt);
+                                }
                                 catch (Autodesk.AutoCAD.Runtime.Exception) { }
                             }
                         }
