@@ -245,8 +245,11 @@ namespace SuperelevationBand.UI
                         SuperElevation.CreateCSV(ta, settings.MainAlignment, settings.AlignmentLeft, settings.AlignmentRight, settings.ProfileIDMain, settings.ProfileIDLeft, settings.ProfileIDRight, settings.IsWithInterval, settings.SampleLines);
 
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        ta.Abort();
+                        Application.ShowAlertDialog(ex.Message);
+                        return;
                     }
 
                     ta.Commit();
