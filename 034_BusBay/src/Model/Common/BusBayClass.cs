@@ -264,14 +264,18 @@ namespace BusBay.Model.Common
                 // Example: arc midpoint at station 112.4 and arc end at 108.9 gives 3.5. The entry
                 // vertex then goes 3.5 past StartStation.
                 var DiffInArcStation = midStation - sArc;
-                Point3d mid2 = MainAlignment.GetPointAtDist(midStation);
+                double xMid2 = double.NaN, yMid2 = double.NaN;
+                MainAlignment.PointLocation(midStation, 0, ref xMid2, ref yMid2);
+                Point3d mid2 = new Point3d(xMid2, yMid2, 0);
 
                 // Clears the caller's polyline so that preview updates and rebuilds reuse the same
                 // object without leftover vertices.
                 PLine.Reset(false, 0);
 
                 PLine.AddVertexAt(0, new Point2d(x1, y1), 0,0,0); //  start point
-                Point3d temp_P11 = MainAlignment.GetPointAtDist(StartStation + DiffInArcStation);
+                double xP11 = double.NaN, yP11 = double.NaN;
+                MainAlignment.PointLocation(StartStation + DiffInArcStation, 0, ref xP11, ref yP11);
+                Point3d temp_P11 = new Point3d(xP11, yP11, 0);
                 double tempP11_station = double.NaN, tempP11_offset = double.NaN;
                 MainAlignment.StationOffset(temp_P11.X, temp_P11.Y, ref tempP11_station, ref tempP11_offset);
 
