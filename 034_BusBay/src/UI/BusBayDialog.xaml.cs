@@ -111,6 +111,18 @@ namespace BusBay.UI
                 var result = _AddDialogSettings.Bay;
                 BusBay.Model.Common.CSV.EditEntity(oldname, result, _settings.FolderDirectory);
             }
+            else
+            {
+                selection.Name = name_Name;
+                selection.R1 = name_R1;
+                selection.R2 = name_R2;
+                selection.R3 = name_R3;
+                selection.R4 = name_R4;
+                selection.a = name_a;
+                selection.l = name_l;
+                selection.b = name_b;
+                selection.t = name_t;
+            }
         }
 
         private void ClickName(object sender, RoutedEventArgs e)
@@ -215,7 +227,7 @@ namespace BusBay.UI
                 var match = _settings.BusBayFromCSV.Where(b=>b.Equals(_settings.SelectedBusBay)).Any();
                 // The current selection must survive the change of folder, so it is appended to
                 // the new folder's CSV if no equal type exists there.
-                if(!match)
+                if(!match && _settings.SelectedBusBay != null)
                 {
                     _settings.BusBayFromCSV.Add(_settings.SelectedBusBay);
                     BusBay.Model.Common.CSV.AddEntity(_settings.SelectedBusBay, _settings.FolderDirectory);
