@@ -282,7 +282,7 @@ namespace VerificaNormativa
                         IconaNodo(newNode, "BLUE_WARNING");
                         ScriviPuntoInizialeFinale(osCs.SpiralIn.StartPoint, osCs.SpiralOut.EndPoint, newNode, writer);
                     }
-                    else if ((osCs.SpiralIn.RadiusOut <= 1000000.00 | osCs.SpiralOut.RadiusIn <= 1000000.00) & osCs.SpiralIn.SpiralDefinition == SpiralType.Clothoid & osCs.SpiralOut.SpiralDefinition == SpiralType.Clothoid)
+                    else if (osCs.SubEntityCount == 2 & (osCs.SpiralIn.RadiusOut <= 1000000.00 | osCs.SpiralOut.RadiusIn <= 1000000.00) & osCs.SpiralIn.SpiralDefinition == SpiralType.Clothoid & osCs.SpiralOut.SpiralDefinition == SpiralType.Clothoid)
                     {
                         writer.WriteLine("**NO** > Transizione senza cerchio");
                         var newNode = tree.Add(Convert.ToString(i + 1), i + 1 + "*" + " - Transizione senza cerchio");
