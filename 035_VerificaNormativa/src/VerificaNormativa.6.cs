@@ -8,6 +8,7 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -103,8 +104,8 @@ namespace VerificaNormativa
 							// A missing "speed" or "radius" attribute throws here, and the outer
 							// catch reports it as an XML reading error.
 							sw.WriteLine("   speed={0} min_radius={1}", roadList[i].ChildNodes[j].Attributes["speed"].InnerText, roadList[i].ChildNodes[j].Attributes["radius"].InnerText);
-							tableRadius[2 * j + 0, i] = Convert.ToDouble(roadList[i].ChildNodes[j].Attributes["speed"].InnerText);
-							tableRadius[2 * j + 1, i] = Convert.ToDouble(roadList[i].ChildNodes[j].Attributes["radius"].InnerText);
+							tableRadius[2 * j + 0, i] = Convert.ToDouble(roadList[i].ChildNodes[j].Attributes["speed"].InnerText, CultureInfo.InvariantCulture);
+							tableRadius[2 * j + 1, i] = Convert.ToDouble(roadList[i].ChildNodes[j].Attributes["radius"].InnerText, CultureInfo.InvariantCulture);
 							j += 1;
 						}
 						while (j <= 1);
