@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.DatabaseServices;
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace VerificaNormativa
@@ -62,7 +63,7 @@ namespace VerificaNormativa
                     {
                         if (maxRTableList[i].HasChildNodes)
                             speedProgettista =
-                                Convert.ToDouble(maxRTableList[i].ChildNodes[0].Attributes["radius"].InnerText);
+                                Convert.ToDouble(maxRTableList[i].ChildNodes[0].Attributes["radius"].InnerText, CultureInfo.InvariantCulture);
                         // Stops at the first matching table even when it has no children, leaving
                         // 0.
                         break;
