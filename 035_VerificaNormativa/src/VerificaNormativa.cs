@@ -238,12 +238,12 @@ namespace VerificaNormativa
                 pt_X = pt_Y;
                 pt_Y = temp;
             }
-            for (i = 0; i <= upperbound - 1; i++)
+            for (i = 0; i <= upperbound; i++)
             {
                 V1_x = myPoly[i, 0] - pt_X;
                 V1_y = myPoly[i, 1] - pt_Y;
-                V2_x = myPoly[(i + 1) % upperbound, 0] - pt_X;  //l'uso del modulo MOD dopo la prima volta dà 0. In questo modo sfrutto il resto il quale indica invece il vertice successivo
-                V2_y = myPoly[(i + 1) % upperbound, 1] - pt_Y;
+                V2_x = myPoly[(i + 1) % (upperbound + 1), 0] - pt_X;  //l'uso del modulo MOD dopo la prima volta dà 0. In questo modo sfrutto il resto il quale indica invece il vertice successivo
+                V2_y = myPoly[(i + 1) % (upperbound + 1), 1] - pt_Y;
 
                 // A vector that lies exactly on the Y axis gets ±π/2 added here as well as its
                 // Atan2 term below.
