@@ -46,44 +46,44 @@ namespace RoadSign
         public List<STLDefinition_Befestigung> GetTextDefinitionList()
         {
             // Entries come back in a fixed order. Each is new and shares this instance's
-            // PartsList_Data. DisplayName comes from PartsList_Data, while DescriptionName,
+            // PartsList_Data. DescriptionName comes from PartsList_Data, while DisplayName,
             // Drawing and DecimalPlace come from the user settings.
             List <STLDefinition_Befestigung> list = new List<STLDefinition_Befestigung>();
 
             STLDefinition_Befestigung stl = new STLDefinition_Befestigung(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Name;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Name;
             // InternalName is the key SetSettings switches on. It must match the case label
             // exactly, or this entry's choices are never written back.
             stl.InternalName = "Name";
             stl.Drawing = Properties.Settings.Default.Attribut_Name_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Name;
+            stl.DescriptionName = PartsList_Data.Attribut_Name;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Name_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_Befestigung(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Pfostenanzahl;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Pfostenanzahl;
             stl.InternalName = "Pfostenanzahl";
             stl.Drawing = Properties.Settings.Default.Attribut_Pfostenanzahl_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Pfostenanzahl;
+            stl.DescriptionName = PartsList_Data.Attribut_Pfostenanzahl;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Pfostenanzahl_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_Befestigung(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Querschnitt;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Querschnitt;
             stl.InternalName = "Querschnitt";
             stl.Drawing = Properties.Settings.Default.Attribut_Querschnitt_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Querschnitt;
+            stl.DescriptionName = PartsList_Data.Attribut_Querschnitt;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Querschnitt_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_Befestigung(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Laenge;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Laenge;
             stl.InternalName = "Laenge";
             stl.Drawing = Properties.Settings.Default.Attribut_Laenge_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Laenge;
+            stl.DescriptionName = PartsList_Data.Attribut_Laenge;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Laenge_Count;
             // IsDecimalPlace is fixed in code and not stored. In this set only the length entry
             // takes decimal places.
@@ -91,10 +91,10 @@ namespace RoadSign
             list.Add(stl);
 
             stl = new STLDefinition_Befestigung(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Material;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Material;
             stl.InternalName = "Material";
             stl.Drawing = Properties.Settings.Default.Attribut_Material_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Material;
+            stl.DescriptionName = PartsList_Data.Attribut_Material;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Material_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
@@ -103,7 +103,7 @@ namespace RoadSign
         }
         /// <summary>
         /// Fills each empty label setting with the default from PartsList_Data and leaves any saved
-        /// label as it is. Run this before GetTextDefinitionList, or DescriptionName comes back
+        /// label as it is. Run this before GetTextDefinitionList, or DisplayName comes back
         /// empty on first use. The _Draw and _Count settings are not touched.
         /// </summary>
         public void SetSettingsStart()
@@ -132,7 +132,7 @@ namespace RoadSign
         }
         /// <summary>
         /// Writes each entry back to the in-memory user settings; no Save is called here.
-        /// DisplayName goes into the label setting, which the next load reads into DescriptionName.
+        /// DisplayName goes into the label setting, which the next load reads back into DisplayName.
         /// Unknown InternalNames are skipped, and if a key appears twice the last entry wins.
         /// </summary>
         public void SetSettings(List<STLDefinition_Befestigung> list)
