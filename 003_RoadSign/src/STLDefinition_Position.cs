@@ -44,40 +44,40 @@ namespace RoadSign
         }
         /// <summary>
         /// Returns the six location entries in a fixed order, all sharing this instance's
-        /// PartsList_Data. DisplayName is the PartsList_Data default, and the remaining values come
-        /// from the user settings.
+        /// PartsList_Data. DescriptionName is the PartsList_Data default, and the remaining values
+        /// come from the user settings.
         /// </summary>
         public List<STLDefinition_Position> GetTextDefinitionList()
         {
             List<STLDefinition_Position> list = new List<STLDefinition_Position>();
 
             STLDefinition_Position stl = new STLDefinition_Position(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Position;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Position;
             // This key has to match the case label in SetSettings exactly. Otherwise the entry is
             // silently skipped when settings are written.
             stl.InternalName = "Position";
             stl.Drawing = Properties.Settings.Default.Attribut_Position_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Position;
+            stl.DescriptionName = PartsList_Data.Attribut_Position;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Position_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_Position(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_AlignmentName;
+            stl.DisplayName = Properties.Settings.Default.Attribut_AligmentName;
             // The key AlignmentName reads and writes the Attribut_AligmentName settings.
             // SetSettings uses the same pairing, so both places change together.
             stl.InternalName = "AlignmentName";
             stl.Drawing = Properties.Settings.Default.Attribut_AligmentName_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_AligmentName;
+            stl.DescriptionName = PartsList_Data.Attribut_AlignmentName;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_AligmentName_Count;
             stl.IsDecimalPlace = false;
             list.Add(stl);
 
             stl = new STLDefinition_Position(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Rechtswert;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Rechtswert;
             stl.InternalName = "Rechtswert";
             stl.Drawing = Properties.Settings.Default.Attribut_Rechtswert_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Rechtswert;
+            stl.DescriptionName = PartsList_Data.Attribut_Rechtswert;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Rechtswert_Count;
             // IsDecimalPlace is set in code and not stored. It is true for Rechtswert, Hochwert,
             // HoeheGelaende and Befestigungshoehe, and false for the two text entries above.
@@ -85,28 +85,28 @@ namespace RoadSign
             list.Add(stl);
 
             stl = new STLDefinition_Position(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Hochwert;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Hochwert;
             stl.InternalName = "Hochwert";
             stl.Drawing = Properties.Settings.Default.Attribut_Hochwert_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Hochwert;
+            stl.DescriptionName = PartsList_Data.Attribut_Hochwert;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Hochwert_Count;
             stl.IsDecimalPlace = true;
             list.Add(stl);
 
             stl = new STLDefinition_Position(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_HoeheGelaende;
+            stl.DisplayName = Properties.Settings.Default.Attribut_HoeheGelaende;
             stl.InternalName = "HoeheGelaende";
             stl.Drawing = Properties.Settings.Default.Attribut_HoeheGelaende_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_HoeheGelaende;
+            stl.DescriptionName = PartsList_Data.Attribut_HoeheGelaende;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_HoeheGelaende_Count;
             stl.IsDecimalPlace = true;
             list.Add(stl);
 
             stl = new STLDefinition_Position(RoadSignFile, PartsList_Data);
-            stl.DisplayName = PartsList_Data.Attribut_Befestigunghoehe;
+            stl.DisplayName = Properties.Settings.Default.Attribut_Befestigungshoehe;
             stl.InternalName = "Befestigungshoehe";
             stl.Drawing = Properties.Settings.Default.Attribut_Befestigungshoehe_Draw;
-            stl.DescriptionName = Properties.Settings.Default.Attribut_Befestigungshoehe;
+            stl.DescriptionName = PartsList_Data.Attribut_Befestigunghoehe;
             stl.DecimalPlace = Properties.Settings.Default.Attribut_Befestigungshoehe_Count;
             stl.IsDecimalPlace = true;
             list.Add(stl);
@@ -115,7 +115,7 @@ namespace RoadSign
         }
         /// <summary>
         /// Only an empty label setting takes the PartsList_Data default; a label the user saved
-        /// stays. Call this before GetTextDefinitionList so DescriptionName is filled on first use.
+        /// stays. Call this before GetTextDefinitionList so DisplayName is filled on first use.
         /// </summary>
         public void SetSettingsStart()
         {
