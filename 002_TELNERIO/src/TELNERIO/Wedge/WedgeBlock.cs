@@ -517,8 +517,8 @@ namespace TELNERIO.Wedge
                 Justify = justify,
                 AlignmentPoint = point
             };
-            acAtt.Layer = Properties.Settings.Default.Layer;
             acAtt.SetDatabaseDefaults();
+            acAtt.Layer = Properties.Settings.Default.Layer;
             _newBlockTableRecord.AppendEntity(acAtt);
             m_Act_Trans_Block.AddNewlyCreatedDBObject(acAtt, true);
         }
