@@ -52,6 +52,7 @@ namespace TELNERIO.Wedge
                           OpenMode.ForWrite) as BlockTableRecord;
 
                 var acArc = new Autodesk.AutoCAD.DatabaseServices.Arc(pCenter, dRadius, dStartAngle, dEndAngle);
+                acArc.SetDatabaseDefaults();
 
                 if (iColor > 0)
                 {
@@ -63,10 +64,6 @@ namespace TELNERIO.Wedge
                 {
                     acArc.Linetype = sLinetyp;
                 }
-
-                // Colour and linetype are set before SetDatabaseDefaults, so they may be replaced
-                // by the database defaults.
-                acArc.SetDatabaseDefaults();
 
                 acBlkTblRec.AppendEntity(acArc);
                 ta.AddNewlyCreatedDBObject(acArc, true);
@@ -102,6 +99,7 @@ namespace TELNERIO.Wedge
                 // Draw the line
                 var acLine
                   = new Line(p1, p2);
+                acLine.SetDatabaseDefaults();
 
                 acLine.Layer = sLayer;
                 if (iColor > 0)
@@ -131,7 +129,6 @@ namespace TELNERIO.Wedge
                     acLine.LineWeight = lineweight;
                 }
 
-                acLine.SetDatabaseDefaults();
                 // Add the new object to the block table record and the transaction
                 acBlkTblRec.AppendEntity(acLine);
                 ta.AddNewlyCreatedDBObject(acLine, true);
