@@ -16,7 +16,7 @@ namespace JalveTo.WPF.Utilities
 				DependencyObject dependencyObject = LogicalTreeHelper.GetParent(child);
 				if (dependencyObject == null)
 				{
-					if (child is FrameworkElement)
+					if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
 					{
 						dependencyObject = VisualTreeHelper.GetParent(child);
 					}
