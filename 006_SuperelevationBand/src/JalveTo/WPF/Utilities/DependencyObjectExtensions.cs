@@ -25,7 +25,7 @@ namespace JalveTo.WPF.Utilities
                 DependencyObject parent = LogicalTreeHelper.GetParent(child);
                 if (parent == null)
                 {
-                    if (child is FrameworkElement) parent = VisualTreeHelper.GetParent(child);
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D) parent = VisualTreeHelper.GetParent(child);
                     if (parent == null && child is ContentElement) parent = ContentOperations.GetParent((ContentElement)child);
                     if (parent == null) parent = InheritanceContextProp.GetValue(child, null) as DependencyObject;
                 }
