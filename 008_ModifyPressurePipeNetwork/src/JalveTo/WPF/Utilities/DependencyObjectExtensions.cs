@@ -25,9 +25,9 @@ namespace JalveTo.WPF.Utilities
             DependencyObject parent = LogicalTreeHelper.GetParent(child);
             if (parent == null)
             {
-                // The visual tree is only asked for FrameworkElement, and only when no logical
+                // The visual tree is only asked for a Visual or Visual3D, and only when no logical
                 // parent exists, so the logical tree wins wherever both are set.
-                if (child is FrameworkElement)
+                if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                     parent = VisualTreeHelper.GetParent(child);
 
                 if (parent == null && child is ContentElement)
