@@ -36,8 +36,8 @@ namespace JalveTo.WPF.Utilities
 
                 if (parent == null)
                 {
-                    // The visual parent is only tried for FrameworkElement, not for other visuals.
-                    if (child is FrameworkElement)
+                    // The visual parent is only tried for a Visual or Visual3D.
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                     {
                         parent = VisualTreeHelper.GetParent(child);
                     }
