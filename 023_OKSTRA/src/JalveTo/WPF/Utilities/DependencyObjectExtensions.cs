@@ -23,9 +23,9 @@ namespace JalveTo.WPF.Utilities
             while (child != null)
             {
                 // Logical parent is tried first; the visual parent is asked only for
-                // FrameworkElement, because VisualTreeHelper rejects non-visual objects.
+                // Visual and Visual3D, because VisualTreeHelper rejects non-visual objects.
                 DependencyObject parent = LogicalTreeHelper.GetParent(child)
-                                          ?? (child is FrameworkElement ? VisualTreeHelper.GetParent(child) : null)
+                                          ?? (child is Visual || child is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(child) : null)
                                           ?? (child is ContentElement ? ContentOperations.GetParent((ContentElement)child) : null)
                                           ?? InheritanceContextProp.GetValue(child, null) as DependencyObject;
 
