@@ -25,7 +25,7 @@ namespace JalveTo.WPF.Utilities
                 {
                     // In case it is not contained in the LogicalTreeHelper.Parent, check other
                     // things, like VisualParent, Parent, ...
-                    if (child is FrameworkElement)
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                     {
                         parent = VisualTreeHelper.GetParent(child);
                     }
