@@ -43,7 +43,7 @@ namespace JalveTo.WPF.Utilities
 
                 if (parent is null)
                 {
-                    if (child is FrameworkElement)
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                         parent = VisualTreeHelper.GetParent(child);
 
                     if (parent is null && child is ContentElement)
