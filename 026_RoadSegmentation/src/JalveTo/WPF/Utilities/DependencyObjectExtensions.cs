@@ -31,7 +31,7 @@ namespace JalveTo.WPF.Utilities
                 if (parent is null)
                 {
                     // DependencyObjects don't keep a reference to visual tree parent, so find visual tree parent using VisualTreeHelper
-                    if (child is FrameworkElement)
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                     {
                         parent = VisualTreeHelper.GetParent(child);
                     }
