@@ -29,13 +29,13 @@ public static class DependencyObjectExtensions
     /// <param name="child">The object to enumerate the ancestor.</param>
     public static IEnumerable<DependencyObject> GetParents(this DependencyObject child)
     {
-        // Parents are tried in order: logical parent, then visual parent (FrameworkElement only),
+        // Parents are tried in order: logical parent, then visual parent (Visual or Visual3D only),
         // then content parent, then inheritance context. This also reaches objects that sit
         // outside both trees.
         while (child != null)
         {
             var parent = LogicalTreeHelper.GetParent(child);
-            if (parent == null && child is FrameworkElement)
+            if (parent == null && (child is Visual || child is System.Windows.Media.Media3D.Visual3D))
                 parent = VisualTreeHelper.GetParent(child);
             if (parent == null && child is ContentElement element)
                 parent = ContentOperations.GetParent(element);
