@@ -25,7 +25,7 @@ namespace JalveTo.WPF.Utilities
 
                 if (parent == null)
                 {
-                    if (child is FrameworkElement)
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                         parent = VisualTreeHelper.GetParent(child);
 
                     if (parent == null && child is ContentElement)
