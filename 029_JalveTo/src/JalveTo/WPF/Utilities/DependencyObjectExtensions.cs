@@ -19,7 +19,7 @@ namespace JalveTo.WPF.Utilities
             while (child != null)
             {
                 var parent = LogicalTreeHelper.GetParent(child);
-                if (parent == null && child is FrameworkElement)
+                if (parent == null && (child is Visual || child is System.Windows.Media.Media3D.Visual3D))
                 {
                     parent = VisualTreeHelper.GetParent(child);
                 }
