@@ -26,7 +26,7 @@ namespace JalveTo.WPF.Utilities
         /// <returns>IEnumerable of each ancestor DependencyObject</returns>
         public static IEnumerable<DependencyObject> GetParents(this DependencyObject child)
         {
-            // Each step tries the logical tree first, then the visual tree for FrameworkElements,
+            // Each step tries the logical tree first, then the visual tree for a Visual or Visual3D,
             // then the content parent for ContentElements, and finally the inheritance context.
             while (child != null)
             {
@@ -34,8 +34,7 @@ namespace JalveTo.WPF.Utilities
 
                 if (parent == null)
                 {
-                    var childFE = child as FrameworkElement;
-                    if (childFE != null)
+                    if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
                     {
                         parent = VisualTreeHelper.GetParent(child);
                     }
