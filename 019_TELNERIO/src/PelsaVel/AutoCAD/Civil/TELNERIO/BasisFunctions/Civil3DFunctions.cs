@@ -520,7 +520,15 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                 {
                     foreach (ObjectId item in CivilApplication.ActiveDocument.CorridorCollection)
                     {
-                        Corridor oCorridorE = tm.GetObject(item, OpenMode.ForWrite) as Corridor;
+                        Corridor oCorridorE;
+                        try
+                        {
+                            oCorridorE = tm.GetObject(item, OpenMode.ForWrite) as Corridor;
+                        }
+                        catch
+                        {
+                            oCorridorE = tm.GetObject(item, OpenMode.ForRead) as Corridor;
+                        }
                         foreach (Baseline oBaseline in oCorridorE.Baselines)
                         {
                             Alignment oAlignmentE;
