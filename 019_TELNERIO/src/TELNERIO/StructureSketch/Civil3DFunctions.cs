@@ -514,7 +514,15 @@ namespace TELNERIO.StructureSketch
 				{
 					foreach (ObjectId c in CivilApp.ActiveDocument.CorridorCollection)
 					{
-						Corridor corridor = tmav.GetObject(c, OpenMode.ForWrite) as Corridor;
+						Corridor corridor;
+						try
+						{
+							corridor = tmav.GetObject(c, OpenMode.ForWrite) as Corridor;
+						}
+						catch
+						{
+							corridor = tmav.GetObject(c, OpenMode.ForRead) as Corridor;
+						}
 						foreach (Baseline baseline in corridor.Baselines)
 						{
 							Alignment alignmentBaseline = null;
