@@ -86,9 +86,16 @@ namespace CentralIsland
                 {
                     foreach (ObjectId objectId in CivilApplication.ActiveDocument.CorridorCollection)
                     {
-                        // Corridors are opened for write, so this call must run while the document
-                        // can be modified.
-                        Corridor corridor = transaction.GetObject(objectId, OpenMode.ForWrite) as Corridor;
+                        // Corridors are opened for write where they can be, else for read.
+                        Corridor corridor;
+                        try
+                        {
+                            corridor = transaction.GetObject(objectId, OpenMode.ForWrite) as Corridor;
+                        }
+                        catch
+                        {
+                            corridor = transaction.GetObject(objectId, OpenMode.ForRead) as Corridor;
+                        }
                         BaselineCollection baselines = corridor.Baselines;
                         foreach (Baseline baseline in baselines)
                         {
