@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
 using TELNERIO.Wedge;
@@ -206,6 +207,50 @@ namespace C3D.SuperelevationLabels.Tests
                 Assert.Equal(0.5, (double)Settings["CannoScale"]);
             }
             finally { Application.SetSystemVariable("CANNOSCALEVALUE", 1.0); }
+        }
+
+        [Fact]
+        public void SuperelevationLabels_AttributeDefinitionsOnTheLayerOfTheSettings()
+        {
+            var db = Open(new Host.PluginHost());
+            db.CreateLayer("Keile");
+            Settings["Layer"] = "Keile";
+            CreateAllLabels(db);
+            using (var ta = db.TransactionManager.StartTransaction())
+            {
+                var bt = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead);
+                var attdefs = ((BlockTableRecord)ta.GetObject(bt["Wedge_1"], OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<AttributeDefinition>().ToList();
+                Assert.NotEmpty(attdefs);
+                Assert.All(attdefs, a => Assert.Equal("Keile", a.Layer));
+            }
+        }
+
+        [Fact]
+        public void RemovePoints_TwoEntriesCoveringOneSegment_RemoveOnlyThatSegment()
+        {
+            var cw = (CreateWedge)FormatterServices.GetUninitializedObject(typeof(CreateWedge));
+            var other = new[] { new Point2d(5, 0), new Point2d(7, 0) };
+            var saved = new List<Point2d[]> { new[] { new Point2d(0, 0), new Point2d(2, 0) }, other };
+            var remove = new List<Point2d[]> { new[] { new Point2d(0, 0), new Point2d(2, 0) }, new[] { new Point2d(0, 1), new Point2d(2, 1) } };
+
+            typeof(CreateWedge).GetMethod("RemovePoints", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cw, new object[] { saved, remove });
+
+            Assert.Equal(new[] { other }, saved);
+        }
+
+        [Fact]
+        public void CalculatedAssemblyData_LeftSlopeOfAnOuterFirstSegment()
+        {
+            // no applied assembly: the segments are added as the links would give them (offset, elevation)
+            var data = new LocalAssemblyData(null, "", Point3d.Origin, 0, null);
+            data.Add(new[] { new Point2d(-3, 0.10), new Point2d(-1, 0.14), Point2d.Origin, Point2d.Origin });
+            data.Add(new[] { new Point2d(-1, 0.14), new Point2d(0, 0.16), Point2d.Origin, Point2d.Origin });
+            data.Add(new[] { new Point2d(0, 0.16), new Point2d(3, 0.10), Point2d.Origin, Point2d.Origin });
+
+            data.CalculatedAssemblyData(Point3d.Origin);
+
+            Assert.Equal(0.02, Math.Tan(data.m_dAngleL), 6);
         }
 
         [Fact]
