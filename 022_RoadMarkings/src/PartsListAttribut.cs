@@ -77,7 +77,7 @@ namespace RoadMarkings
 
         /// <summary>
         /// Builds the five rows in fixed order Name, Oberflaeche, Materialdicke, Flaeche, Menge.
-        /// DisplayName comes from data, everything else from user settings. A null data throws
+        /// DescriptionName comes from data, everything else from user settings. A null data throws
         /// before any row is added.
         /// </summary>
         public static List<STLDefinition_Laengsmarkierung> GetTextDefinitionList(PartsList_Data data)
@@ -86,20 +86,20 @@ namespace RoadMarkings
             List<STLDefinition_Laengsmarkierung> templist = new List<STLDefinition_Laengsmarkierung>();
 
             STLDefinition_Laengsmarkierung item = new STLDefinition_Laengsmarkierung();
-            item.DisplayName = data.Attribut_Name;
+            item.DisplayName = Properties.Settings.Default.Attribut_Name;
             item.InternalName = "Name";
             item.Drawing = Properties.Settings.Default.Attribut_Name_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Name;
+            item.DescriptionName = data.Attribut_Name;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Name_Count;
             item.IsDecimalPlace = false;
 
             templist.Add(item);
 
             item = new STLDefinition_Laengsmarkierung();
-            item.DisplayName = data.Attribut_Oberflaeche;
+            item.DisplayName = Properties.Settings.Default.Attribut_Oberflaeche;
             item.InternalName = "Oberflaeche";
             item.Drawing = Properties.Settings.Default.Attribut_Oberflaeche_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Oberflaeche;
+            item.DescriptionName = data.Attribut_Oberflaeche;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Oberflaeche_Count;
             item.IsDecimalPlace = false;
 
@@ -108,10 +108,10 @@ namespace RoadMarkings
             item = new STLDefinition_Laengsmarkierung();
             // The data member is Attribut_Dicke, but the internal name and settings keys use
             // Materialdicke.
-            item.DisplayName = data.Attribut_Dicke;
+            item.DisplayName = Properties.Settings.Default.Attribut_Materialdicke;
             item.InternalName = "Materialdicke";
             item.Drawing = Properties.Settings.Default.Attribut_Materialdicke_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Materialdicke;
+            item.DescriptionName = data.Attribut_Dicke;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Materialdicke_Count;
             // Only Name and Oberflaeche are flagged false; the three quantity rows are true.
             item.IsDecimalPlace = true;
@@ -119,20 +119,20 @@ namespace RoadMarkings
             templist.Add(item);
 
             item = new STLDefinition_Laengsmarkierung();
-            item.DisplayName = data.Attribut_Flaeche;
+            item.DisplayName = Properties.Settings.Default.Attribut_Flaeche;
             item.InternalName = "Flaeche";
             item.Drawing = Properties.Settings.Default.Attribut_Flaeche_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Flaeche;
+            item.DescriptionName = data.Attribut_Flaeche;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Flaeche_Count;
             item.IsDecimalPlace = true;
 
             templist.Add(item);
 
             item = new STLDefinition_Laengsmarkierung();
-            item.DisplayName = data.Attribut_Menge;
+            item.DisplayName = Properties.Settings.Default.Attribut_Menge;
             item.InternalName = "Menge";
             item.Drawing = Properties.Settings.Default.Attribut_Menge_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Menge;
+            item.DescriptionName = data.Attribut_Menge;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Menge_Count;
 
             item.IsDecimalPlace = true;
@@ -144,7 +144,7 @@ namespace RoadMarkings
         /// <summary>
         /// Writes each row back to the settings matching its InternalName. Unknown names are
         /// skipped, and with duplicates the last row wins. The Attribut_* setting receives
-        /// DisplayName, which GetTextDefinitionList reads back into DescriptionName.
+        /// DisplayName, which GetTextDefinitionList reads back into DisplayName.
         /// Settings.Default.Save is not called here, so values persist only if the caller saves. A
         /// null list throws.
         /// </summary>
@@ -265,20 +265,20 @@ namespace RoadMarkings
             List<STLDefinition_Pictogram> templist = new List<STLDefinition_Pictogram>();
 
             STLDefinition_Pictogram item = new STLDefinition_Pictogram();
-            item.DisplayName = data.Attribut_Name;
+            item.DisplayName = Properties.Settings.Default.Attribut_Name;
             item.InternalName = "Name";
             item.Drawing = Properties.Settings.Default.Attribut_Name_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Name;
+            item.DescriptionName = data.Attribut_Name;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Name_Count;
             item.IsDecimalPlace = false;
 
             templist.Add(item);
 
             item = new STLDefinition_Pictogram();
-            item.DisplayName = data.Attribut_Oberflaeche;
+            item.DisplayName = Properties.Settings.Default.Attribut_Oberflaeche;
             item.InternalName = "Oberflaeche";
             item.Drawing = Properties.Settings.Default.Attribut_Oberflaeche_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Oberflaeche;
+            item.DescriptionName = data.Attribut_Oberflaeche;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Oberflaeche_Count;
             item.IsDecimalPlace = false;
 
@@ -286,30 +286,30 @@ namespace RoadMarkings
 
             item = new STLDefinition_Pictogram();
             // Attribut_Dicke feeds the Materialdicke row.
-            item.DisplayName = data.Attribut_Dicke;
+            item.DisplayName = Properties.Settings.Default.Attribut_Materialdicke;
             item.InternalName = "Materialdicke";
             item.Drawing = Properties.Settings.Default.Attribut_Materialdicke_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Materialdicke;
+            item.DescriptionName = data.Attribut_Dicke;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Materialdicke_Count;
             item.IsDecimalPlace = true;
 
             templist.Add(item);
 
             item = new STLDefinition_Pictogram();
-            item.DisplayName = data.Attribut_Flaeche;
+            item.DisplayName = Properties.Settings.Default.Attribut_Flaeche;
             item.InternalName = "Flaeche";
             item.Drawing = Properties.Settings.Default.Attribut_Flaeche_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Flaeche;
+            item.DescriptionName = data.Attribut_Flaeche;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Flaeche_Count;
             item.IsDecimalPlace = true;
 
             templist.Add(item);
 
             item = new STLDefinition_Pictogram();
-            item.DisplayName = data.Attribut_Menge;
+            item.DisplayName = Properties.Settings.Default.Attribut_Menge;
             item.InternalName = "Menge";
             item.Drawing = Properties.Settings.Default.Attribut_Menge_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Menge;
+            item.DescriptionName = data.Attribut_Menge;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Menge_Count;
 
             item.IsDecimalPlace = true;
@@ -440,50 +440,50 @@ namespace RoadMarkings
             List<STLDefinition_Quermarkierung> templist = new List<STLDefinition_Quermarkierung>();
 
             STLDefinition_Quermarkierung item = new STLDefinition_Quermarkierung();
-            item.DisplayName = data.Attribut_Name;
+            item.DisplayName = Properties.Settings.Default.Attribut_Name;
             item.InternalName = "Name";
             item.Drawing = Properties.Settings.Default.Attribut_Name_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Name;
+            item.DescriptionName = data.Attribut_Name;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Name_Count;
             item.IsDecimalPlace = false;
 
             templist.Add(item);
 
             item = new STLDefinition_Quermarkierung();
-            item.DisplayName = data.Attribut_Oberflaeche;
+            item.DisplayName = Properties.Settings.Default.Attribut_Oberflaeche;
             item.InternalName = "Oberflaeche";
             item.Drawing = Properties.Settings.Default.Attribut_Oberflaeche_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Oberflaeche;
+            item.DescriptionName = data.Attribut_Oberflaeche;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Oberflaeche_Count;
             item.IsDecimalPlace = false;
 
             templist.Add(item);
 
             item = new STLDefinition_Quermarkierung();
-            item.DisplayName = data.Attribut_Dicke;
+            item.DisplayName = Properties.Settings.Default.Attribut_Materialdicke;
             item.InternalName = "Materialdicke";
             item.Drawing = Properties.Settings.Default.Attribut_Materialdicke_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Materialdicke;
+            item.DescriptionName = data.Attribut_Dicke;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Materialdicke_Count;
             item.IsDecimalPlace = true;
 
             templist.Add(item);
 
             item = new STLDefinition_Quermarkierung();
-            item.DisplayName = data.Attribut_Flaeche;
+            item.DisplayName = Properties.Settings.Default.Attribut_Flaeche;
             item.InternalName = "Flaeche";
             item.Drawing = Properties.Settings.Default.Attribut_Flaeche_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Flaeche;
+            item.DescriptionName = data.Attribut_Flaeche;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Flaeche_Count;
             item.IsDecimalPlace = true;
 
             templist.Add(item);
 
             item = new STLDefinition_Quermarkierung();
-            item.DisplayName = data.Attribut_Menge;
+            item.DisplayName = Properties.Settings.Default.Attribut_Menge;
             item.InternalName = "Menge";
             item.Drawing = Properties.Settings.Default.Attribut_Menge_Draw;
-            item.DescriptionName = Properties.Settings.Default.Attribut_Menge;
+            item.DescriptionName = data.Attribut_Menge;
             item.DecimalPlace = Properties.Settings.Default.Attribut_Menge_Count;
 
             item.IsDecimalPlace = true;
