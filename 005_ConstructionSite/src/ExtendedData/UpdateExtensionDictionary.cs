@@ -106,7 +106,8 @@ namespace ConstructionSite.ExtendedData
                     // third write new data if not already exist
                     if (!extensionDic.Contains(ExtensionNameConstructionSite))
                     {
-                        extensionDic.UpgradeOpen();
+                        if (!extensionDic.IsWriteEnabled)
+                            extensionDic.UpgradeOpen();
 
                         // Create the Xrecord
                         Xrecord xRec = new Xrecord();
@@ -121,7 +122,7 @@ namespace ConstructionSite.ExtendedData
                         rb.Add(new TypedValue((int)DxfCode.Real, _Model.RotationAngle));
                         rb.Add(new TypedValue((int)DxfCode.Int64, _Model.SelectedObjectid.Handle.Value));
                         rb.Add(new TypedValue((int)DxfCode.Real, _Model.YOffset));
-                        rb.Add(new TypedValue((int)DxfCode.Int64, uniqueID));
+                        rb.Add(new TypedValue((int)DxfCode.Int64, (long)uniqueID.GetValueOrDefault()));
                         rb.Add(new TypedValue((int)DxfCode.Int32, _Model.SkipInterval));
                         rb.Add(new TypedValue((int)DxfCode.Int32, _Model.SkipInStart));
                         rb.Add(new TypedValue((int)DxfCode.Int32, _Model.SkipInEnd));
@@ -357,7 +358,8 @@ namespace ConstructionSite.ExtendedData
                         if (!extensionDic.Contains(ExtensionNameCurve))
                         {
 
-                            extensionDic.UpgradeOpen();
+                            if (!extensionDic.IsWriteEnabled)
+                                extensionDic.UpgradeOpen();
 
                             // Create the Xrecord
                             Xrecord xRec = new Xrecord();
