@@ -153,13 +153,18 @@ namespace EmbankmentHatches.Core
             // Running length of the pieces already passed; distance minus this is the offset into
             // the current piece.
             var halfLength = 0.0;
+            var current = StartPoint;
             foreach (var piece in this)
             {
+                // A piece attached against the chain direction is measured from its own end, and
+                // its direction is turned round.
+                var reversed = piece.Object.StartPoint != current;
+                var along = reversed ? GetPartialLength(piece) - (distance - halfLength) : distance - halfLength;
                 // The first piece whose end reaches the distance wins, so a point exactly on a
                 // joint falls on the earlier piece.
                 if (GetPartialLength(piece) + halfLength >= distance)
                 {
-                    var point = piece.Object.GetPointAtDist(distance - halfLength);
+                    var point = piece.Object.GetPointAtDist(along);
                     Vector3d direction;
                     try
                     {
@@ -170,11 +175,14 @@ namespace EmbankmentHatches.Core
                     }
                     catch
                     { 
-                        direction = piece.Object.GetFirstDerivative(distance - halfLength);            
+                        direction = piece.Object.GetFirstDerivative(along);            
                     }
+                    if (reversed)
+                        direction = direction.Negate();
                     return (point, direction);
                 }
                 halfLength += GetPartialLength(piece);
+                current = reversed ? piece.Object.StartPoint : piece.Object.EndPoint;
             }
             // Reached when the distance is past the chain end or the chain is empty.
             throw new InvalidOperationException("Punkt liegt außerhalb der ausgewählten Kante!");
