@@ -104,6 +104,20 @@ namespace ModifyPressurePipeNetwork.Tests
         }
 
         [Fact]
+        public void Rename_RunAgainWithSkip_PartsKeepTheirTemplateNames()
+        {
+            var (_, db) = Open();
+            var model = RenameModel(NameConflictOption.Skip);
+            model.NameChanger.RenameParts(model);
+            var first = new long[] { 0x301, 0x303, 0x302, 0x304 }.Select(h => Name(db, h)).ToList();
+
+            model = RenameModel(NameConflictOption.Skip); // the same rename run again
+            model.NameChanger.RenameParts(model);
+
+            Assert.Equal(first, new long[] { 0x301, 0x303, 0x302, 0x304 }.Select(h => Name(db, h)));
+        }
+
+        [Fact]
         public void Rename_RenameExisting_GivesTheNameToTheRunPart_ExistingPartMovesOn()
         {
             var (_, db) = Open();
