@@ -154,6 +154,25 @@ namespace C3D.EmbankmentHatches.Tests
         }
 
         [Fact]
+        public void EdgeOfTwoLines_SecondDrawnBackwards_PointsFollowTheEdge()
+        {
+            var doc = Open();
+            ObjectId second;
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                // the upper edge continues from (100,10) to (150,10), drawn from its far end
+                second = new Line(new Point3d(150, 10, 0), new Point3d(100, 10, 0)).AddToDatabase();
+                ta.Commit();
+            }
+            var chain = new LineChain(new[] { new ObjectId<Curve>(Id(doc, "101")), new ObjectId<Curve>(second) });
+
+            var (point, direction) = chain.GetPointAndDirectionAtDistance(110);
+
+            Assert.Equal(110, point.X, 6);
+            Assert.True(direction.X > 0);
+        }
+
+        [Fact]
         public void ShowColorDlg_RunsInTheHostAndPrintsTheChosenColour()
         {
             var doc = Open();
