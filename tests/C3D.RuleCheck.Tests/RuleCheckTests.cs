@@ -11,6 +11,7 @@ using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 using GuideLineCheck;
 using RuleCheck;
 using RuleCheck.Model;
+using RuleCheck.Model.Checker;
 using RuleCheck.Reports;
 using Xunit;
 
@@ -146,6 +147,16 @@ namespace C3D.RuleCheck.Tests
                 var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                 Assert.False(blocks.Has("GuideLineCheckLabel_1") || blocks.Has("GuideLineCheckLabel_2"));
             }
+        }
+
+        [Fact]
+        public void InclinationLimitThatIsNoNumber_IsNotReportedAsNoDeviation()
+        {
+            var rule = new Rule { Name = "MaximumInclination", Value = "2.5 %", Unit = "%", Check = true };
+
+            var test = new CrossSectionChecker(Alignment, Corridor, Profile).CheckMaximumInclination(rule);
+
+            Assert.NotEqual("Green", test.Heading2Colour);
         }
 
         [Fact]
