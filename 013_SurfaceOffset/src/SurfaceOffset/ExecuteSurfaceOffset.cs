@@ -23,6 +23,9 @@ namespace SurfaceOffset
             // the offset step.
             ObjectId SurfaceID = CivilHelper.GetSurfaceBySelection();
             double Value = CivilHelper.GetOffsetValueFromUser();
+            // A cancelled offset prompt returns NaN and ends the command.
+            if (double.IsNaN(Value))
+                return;
             // The wait cursor is reset only if the offset step returns normally.
             Mouse.OverrideCursor = Cursors.Wait;
             GeometryModification.ExecuteAlgorithm(SurfaceID, Value);
