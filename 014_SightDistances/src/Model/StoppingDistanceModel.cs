@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -142,9 +143,9 @@ namespace SightDistances.Model
                     if (fields.Length == 4)
                     {
                         var category = fields[0];
-                        double.TryParse(fields[1], out double speed);
-                        double.TryParse(fields[2], out double gradient);
-                        double.TryParse(fields[3], out double ld);
+                        double.TryParse(fields[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double speed);
+                        double.TryParse(fields[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double gradient);
+                        double.TryParse(fields[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double ld);
                         var row = new StoppingDistanceRow(category, speed, gradient, ld);
                         newRows.Add(row);
                     }
