@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 namespace SightDistances.Model
@@ -39,7 +40,7 @@ namespace SightDistances.Model
 		/// </summary>
 		public override string ToString()
 		{
-			return $"{Category}, {IntersectionSD}";
+			return $"{Category}, {IntersectionSD.ToString(CultureInfo.InvariantCulture)}";
 		}
 		public event PropertyChangedEventHandler? PropertyChanged;
 		private void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
