@@ -54,13 +54,14 @@ namespace SightDistances.UI
             }
         }
         /// <summary>
-        /// The editor dialog builds its own new model, and this control adopts that model whether
-        /// the editor was confirmed or cancelled.
+        /// The editor dialog builds its own new model, and this control adopts that model only
+        /// when the editor was confirmed.
         /// </summary>
         private void EditData(object sender, RoutedEventArgs e)
         {
             var dlg = new IntersectionSDDialog();
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(dlg);
+            if (Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(dlg) != true)
+                return;
             DataContext = dlg.DialogData;
         }
     }
