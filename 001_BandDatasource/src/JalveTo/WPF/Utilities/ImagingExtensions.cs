@@ -66,6 +66,8 @@ namespace JalveTo.WPF.Utilities
             {
                 if (viewbox.Child is Canvas viewboxCanvas)
                     drawing = viewboxCanvas.ToDrawingGroup();
+                else if (viewbox.Child is WinShapes.Path viewboxPath)
+                    return new DrawingImage(viewboxPath.ToDrawing());
                 else if (viewbox.Child is WinShapes.Shape viewboxShape)
                     return new DrawingImage(viewboxShape.ToDrawing());
                 else throw new System.InvalidCastException("ViewBox expected to be of type Canvas or Rectangle.");
