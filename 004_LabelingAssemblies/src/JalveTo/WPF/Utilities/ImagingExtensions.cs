@@ -89,6 +89,10 @@ public static class ImagingExtensions
       {
         group = c2.ToDrawingGroup();
       }
+      else if (vb.Child is Path p)
+      {
+        return new DrawingImage(p.ToDrawing());
+      }
       else if (vb.Child is Shape s)
       {
         // The Shape path returns early and ignores size.
