@@ -51,6 +51,7 @@ namespace JalveTo.WPF.Utilities
             else if (xaml is Viewbox vb)
             {
                 if (vb.Child is Canvas cnvChild) drawing = cnvChild.ToDrawingGroup();
+                else if (vb.Child is Path pathChild) return new DrawingImage(pathChild.ToDrawing());
                 else if (vb.Child is Shape shpChild) return new DrawingImage(shpChild.ToDrawing());
                 else throw new InvalidCastException("ViewBox expected to be of type Canvas or Rectangle.");
             }
