@@ -78,6 +78,8 @@ namespace JalveTo.WPF.Utilities
             case Canvas canvas:
               drawingGroup = canvas.ToDrawingGroup();
               break;
+            case Path path:
+              return new DrawingImage(path.ToDrawing());
             case Shape shape:
               // A lone Shape inside a Viewbox returns at once, so the requested size is never
               // applied to it.
