@@ -94,6 +94,10 @@ namespace JalveTo.WPF.Utilities
                 {
                     group = viewboxCanvas.ToDrawingGroup();
                 }
+                else if(viewbox.Child is Path path)
+                {
+                    return new DrawingImage(path.ToDrawing());
+                }
                 else if(viewbox.Child is Shape shape)
                 {
                     // This path returns before scaling, so size is ignored for a Viewbox holding a
