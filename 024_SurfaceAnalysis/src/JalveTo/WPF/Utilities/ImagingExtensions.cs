@@ -84,6 +84,8 @@ namespace JalveTo.WPF.Utilities
                         case Canvas canvas:
                             drawingGroup = canvas.ToDrawingGroup();
                             break;
+                        case Path path:
+                            return new DrawingImage(path.ToDrawing());
                         case Shape shape:
                             // A shape inside a Viewbox returns at once and is never scaled by
                             // Size.
