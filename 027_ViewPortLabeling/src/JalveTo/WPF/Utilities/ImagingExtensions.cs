@@ -107,6 +107,8 @@ public static class ImagingExtensions
                     case Canvas canvas:
                         drawingGroup = canvas.ToDrawingGroup();
                         break;
+                    case Path path:
+                        return new DrawingImage(path.ToDrawing());
                     case Shape shape:
                         // Returns early, so the size scaling below never applies to a shape child.
                         return new DrawingImage(shape.ToDrawing());
