@@ -82,6 +82,8 @@ namespace JalveTo.WPF.Utilities
                             break;
                         // A shape inside a Viewbox returns at once, so the size scaling below is
                         // never applied to it.
+                        case Path path:
+                            return new DrawingImage(path.ToDrawing());
                         case Shape shape:
                             return new DrawingImage(shape.ToDrawing());
                         default:
