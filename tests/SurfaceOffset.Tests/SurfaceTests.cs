@@ -55,6 +55,16 @@ namespace SurfaceOffset.Tests
         }
 
         [Fact]
+        public void SurfaceOffset_EscapeAtTheOffset_GivesNoValueAndKeepsTheDefault()
+        {
+            Open(typeof(SurfaceOffsetAddin));
+            Editor.Input = new StringReader("Cancel\n\n");
+
+            Assert.True(double.IsNaN(Helpers.CivilHelper.GetOffsetValueFromUser()));
+            Assert.Equal(2, Helpers.CivilHelper.GetOffsetValueFromUser());
+        }
+
+        [Fact]
         public void SurfaceOffset_NothingSelected_NoSurfaceMade()
         {
             var (_, db, _) = Open(typeof(SurfaceOffsetAddin));
