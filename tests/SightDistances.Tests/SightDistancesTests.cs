@@ -125,6 +125,41 @@ public class SightDistancesTests
     }
 
     [Fact]
+    public void CreateBandsModel_RefreshWhenTheSavedAlignmentIsGone_LeavesNoStations()
+    {
+        var model = FilledModel(Open(out _));
+        model.AlignmentName = "Gone";
+
+        model.RefreshFieldsFromSavedData();
+
+        Assert.True(model.AlignmentId.IsNull);
+        Assert.Empty(model.Stations);
+    }
+
+    [Fact]
+    public void StoppingDistanceTable_SavedAndReadUnderACommaDecimalCulture_KeepsItsFractions()
+    {
+        Open(out var dir);
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var table = new StoppingDistanceModel();
+            table.Rows.Add(new StoppingDistanceRow("LS III", 70, 2.5, 62.5));
+            Assert.True(table.WriteFile(Path.Combine(dir, "saved.txt")));
+
+            Assert.True(table.ReadFromFile(Path.Combine(dir, "saved.txt")));
+            var row = table.Rows.Single(r => r.Category == "LS III");
+            Assert.Equal(new[] { 70, 2.5, 62.5 }, new[] { row.Speed, row.Gradient, row.StoppingDistance });
+            table.ReadFromFile(Path.Combine(dir, "DE_Sichtweiten.txt"));
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void StoppingDistance_IsTheNextTableRowForTheGradientAndNaNForAnUnknownSpeed()
     {
         Open(out _);
