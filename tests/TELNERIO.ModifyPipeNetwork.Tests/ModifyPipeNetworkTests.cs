@@ -201,6 +201,32 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             Assert.Equal("DN 500", Read<Pipe>(back, "52").PartSizeName);
         }
 
+        // Network R1: L2, L3 and L4 form a closed loop of pipes that L1 joins at L2; L5 is joined to none of them.
+        private const string LoopDrawing = @"{""Objects"": [
+            {""Type"": ""Network"", ""Handle"": ""90"", ""Name"": ""R1""},
+            {""Type"": ""Structure"", ""Handle"": ""91"", ""Name"": ""L1"", ""Network"": ""90"", ""Position"": ""0,0,100""},
+            {""Type"": ""Structure"", ""Handle"": ""92"", ""Name"": ""L2"", ""Network"": ""90"", ""Position"": ""50,0,99""},
+            {""Type"": ""Structure"", ""Handle"": ""93"", ""Name"": ""L3"", ""Network"": ""90"", ""Position"": ""100,0,98""},
+            {""Type"": ""Structure"", ""Handle"": ""94"", ""Name"": ""L4"", ""Network"": ""90"", ""Position"": ""75,40,98.5""},
+            {""Type"": ""Structure"", ""Handle"": ""95"", ""Name"": ""L5"", ""Network"": ""90"", ""Position"": ""0,100,97""},
+            {""Type"": ""Pipe"", ""Handle"": ""96"", ""Name"": ""Q1"", ""Network"": ""90"", ""StartStructure"": ""91"", ""EndStructure"": ""92"", ""StartPoint"": ""0,0,100"", ""EndPoint"": ""50,0,99""},
+            {""Type"": ""Pipe"", ""Handle"": ""97"", ""Name"": ""Q2"", ""Network"": ""90"", ""StartStructure"": ""92"", ""EndStructure"": ""93"", ""StartPoint"": ""50,0,99"", ""EndPoint"": ""100,0,98""},
+            {""Type"": ""Pipe"", ""Handle"": ""98"", ""Name"": ""Q3"", ""Network"": ""90"", ""StartStructure"": ""93"", ""EndStructure"": ""94"", ""StartPoint"": ""100,0,98"", ""EndPoint"": ""75,40,98.5""},
+            {""Type"": ""Pipe"", ""Handle"": ""99"", ""Name"": ""Q4"", ""Network"": ""90"", ""StartStructure"": ""94"", ""EndStructure"": ""92"", ""StartPoint"": ""75,40,98.5"", ""EndPoint"": ""50,0,99""}]}";
+
+        // Picking two structures that no pipe joins, in a network with a loop: the chain is refused, not searched forever.
+        [Fact]
+        public void ReadChain_NetworkWithALoop_UnjoinedEndIsRefused()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "ModifyPipeNetworkTests", Path.GetRandomFileName() + ".dwg");
+            File.WriteAllText(path, LoopDrawing);
+            host.Open(path);
+            var data = Model(ModifyDialogType.Gefaelle);
+
+            Assert.True(data.ReadAllStructuresBetweenStartAndEnd(Id("91"), Id("93")));
+            Assert.False(data.ReadAllStructuresBetweenStartAndEnd(Id("91"), Id("95")));
+        }
+
         // ChangeHeightDialog: pipe P1 picked near S1; OK writes the height entered for the pipe's far end.
         [Fact]
         public void Height_Ok_WritesTheEnteredPipeHeight()
