@@ -41,6 +41,7 @@ namespace TELNERIO.StructureSketch
 
             // The third argument keeps the source database intact after the insert.
             Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.Insert(xfrm, db, true);
+            db.Dispose();
         }
 
         /// <summary>
@@ -125,6 +126,10 @@ namespace TELNERIO.StructureSketch
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
                         Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nError during copy: " + ex.Message);
+                    }
+                    finally
+                    {
+                        sourceDB.Dispose();
                     }
                 }
                 blkTransaction.Commit();
@@ -238,6 +243,10 @@ namespace TELNERIO.StructureSketch
                         {
                             Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nError during copy: " + ex.Message);
                         }
+                        finally
+                        {
+                            sourceDB.Dispose();
+                        }
                     }
                     blkTransaction.Commit();
                 }
@@ -308,6 +317,7 @@ namespace TELNERIO.StructureSketch
                     BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace],
                                                     OpenMode.ForWrite) as BlockTableRecord;
                     acEnt = new MText();
+                    acEnt.SetDatabaseDefaults();
                     acEnt.Contents = sText;
                     if (dHeight < 0.01)
                     {
@@ -322,7 +332,6 @@ namespace TELNERIO.StructureSketch
                     acEnt.Rotation = dRotation;
                     acEnt.ShowBorders = showborder;
                     acEnt.Layer = sLayer;
-                    acEnt.SetDatabaseDefaults();
 
                     // Add the new object to Model space of the database
                     acBlkTblRec.AppendEntity(acEnt);
@@ -366,6 +375,7 @@ namespace TELNERIO.StructureSketch
 
                     // Create the DBText object
                     acEnt = new DBText();
+                    acEnt.SetDatabaseDefaults();
                     acEnt.TextString = sText;
                     if (dHeight < 0.01)
                     {
@@ -378,7 +388,6 @@ namespace TELNERIO.StructureSketch
                     acEnt.Rotation = dRotation;
 
                     acEnt.Layer = sLayer;
-                    acEnt.SetDatabaseDefaults();
 
                     // Add the new object to Model space of the database
                     acBlkTblRec.AppendEntity(acEnt);
@@ -562,6 +571,7 @@ namespace TELNERIO.StructureSketch
 
                         // Create the arc
                         acEnt = new Arc(pCenter, dRadius, dStartAngle, dEndAngle);
+                        acEnt.SetDatabaseDefaults();
                         acEnt.Layer = sLayer;
                         if (iColor > 0)
                         {
@@ -571,7 +581,6 @@ namespace TELNERIO.StructureSketch
                         {
                             acEnt.Linetype = sLinetyp;
                         }
-                        acEnt.SetDatabaseDefaults();
 
                         // Add the new object to Model space of the database
                         acBlkTblRec.AppendEntity(acEnt);
@@ -613,12 +622,12 @@ namespace TELNERIO.StructureSketch
 
                         // Create the circle
                         acEnt = new Circle(pCenter, new Vector3d(0, 0, 1), dRadius);
+                        acEnt.SetDatabaseDefaults();
                         acEnt.Layer = sLayer;
                         if (iColor > 0)
                         {
                             acEnt.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, iColor);
                         }
-                        acEnt.SetDatabaseDefaults();
 
                         // Add the new object to Model space of the database
                         acBlkTblRec.AppendEntity(acEnt);
@@ -659,6 +668,7 @@ namespace TELNERIO.StructureSketch
                             as BlockTableRecord;
                         // Create the line
                         acEnt = new Line(p1, p2);
+                        acEnt.SetDatabaseDefaults();
                         acEnt.Layer = sLayer;
                         if (iColor > 0)
                         {
@@ -682,7 +692,6 @@ namespace TELNERIO.StructureSketch
                             acEnt.LineWeight = lineweight;
                         }
 
-                        acEnt.SetDatabaseDefaults();
                         // Add the new object to Model space of the database
                         acBlkTblRec.AppendEntity(acEnt);
                         // Add the new object to the transaction
@@ -978,7 +987,13 @@ namespace TELNERIO.StructureSketch
             System.IntPtr iptr1 = System.IntPtr.Zero;
             // For two circles, ExtendBoth has no effect. The collection holds zero, one or two
             // points.
-            kreis1.IntersectWith(kreis2, Autodesk.AutoCAD.DatabaseServices.Intersect.ExtendBoth, points, iptr, iptr1);
+            using (Transaction tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                Circle okreis1 = (Circle)tr.GetObject(kreis1.ObjectId, OpenMode.ForRead);
+                Circle okreis2 = (Circle)tr.GetObject(kreis2.ObjectId, OpenMode.ForRead);
+                okreis1.IntersectWith(okreis2, Autodesk.AutoCAD.DatabaseServices.Intersect.ExtendBoth, points, iptr, iptr1);
+                tr.Commit();
+            }
             // Starting value larger than any real distance, so the first point always replaces it.
             // With no intersection, Point3d.Origin is returned unchanged, and callers cannot tell
             // this apart from a real hit at the origin.
@@ -1246,7 +1261,10 @@ namespace TELNERIO.StructureSketch
             {
                 promptOptions.UseDefaultValue = true;
                 promptOptions.DefaultValue = defaultValue;
-                promptOptions.Keywords.Add(keyword);
+                if (!string.IsNullOrEmpty(keyword))
+                {
+                    promptOptions.Keywords.Add(keyword);
+                }
             }
 
             return editor.GetDouble(promptOptions);
