@@ -2032,7 +2032,6 @@ namespace TELNERIO.StructureSketch
 
 							if ((entity11 == null) || (entity22 == null))
 							{
-								AutoCADFunctions.Delete_Entity(entity11);
 								AutoCADFunctions.Delete_Entity(entity22);
 								continue;
 							}
@@ -2041,10 +2040,8 @@ namespace TELNERIO.StructureSketch
 							IntPtr lpPointer = IntPtr.Zero;
 							IntPtr lpPointer1 = IntPtr.Zero;
 							entity11.IntersectWith(entity22, Intersect.ExtendBoth, lPoints, lpPointer, lpPointer1);
-							// The outer helper entity entity11 is deleted here, but it is then
-							// used again in the following inner iterations. The try/catch around
-							// the inner loop absorbs any failure that results.
-							AutoCADFunctions.Delete_Entity(entity11);
+							// The inner helper entity entity22 is deleted here; the outer one,
+							// entity11, is deleted once all pairs for it are tested.
 							AutoCADFunctions.Delete_Entity(entity22);
 							if (lPoints.Count <= 0)
 							{
@@ -2063,6 +2060,7 @@ namespace TELNERIO.StructureSketch
 								{
 									oAligmentEntity1 = oAligmentEntity13;
 									oAligmentEntity2 = oAligmentEntity24;
+									AutoCADFunctions.Delete_Entity(entity11);
 									return pIntercestpoint;
 								}
 							}
@@ -2071,6 +2069,7 @@ namespace TELNERIO.StructureSketch
 						{
 						}
 					}
+					AutoCADFunctions.Delete_Entity(entity11);
 				}
 				catch
 				{
