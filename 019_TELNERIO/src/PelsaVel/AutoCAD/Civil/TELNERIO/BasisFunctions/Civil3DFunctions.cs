@@ -2575,7 +2575,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
         }
 
         /// <summary>
-        /// Sucht den Korridor, dessen erste Baseline-Region der Achse den Punkt enthält
+        /// Sucht den Korridor, dessen Baseline-Region der Achse den Punkt enthält
         /// </summary>
         /// <param name="alignment"></param>
         /// <param name="point3D"></param>
@@ -2609,8 +2609,8 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                                     {
                                         sReturn = oCorridor.Name;
                                         corridor = oCorridor;
+                                        break;
                                     }
-                                    break;
                                 }
                             }
                         }
@@ -2664,7 +2664,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                                     }
                                     if (oBaselineRegion.StartStation > stationA || oBaselineRegion.EndStation < stationE)
                                     {
-                                        break;
+                                        continue;
                                     }
 
                                     double dEndStation = oBaselineRegion.EndStation;
@@ -2718,7 +2718,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                                     }
                                     if (oBaselineRegion.StartStation > stationA || oBaselineRegion.EndStation < stationE)
                                     {
-                                        break;
+                                        continue;
                                     }
 
                                     if ((b_1_4 && openangle < Math.PI) || (!b_1_4 && openangle > Math.PI))
