@@ -24,10 +24,10 @@ namespace JalveTo.WPF.Utilities
                 // A null value only gets past this check on the first set, when the field is still
                 // null; the constructor rejects null earlier.
                 if (_enumType == value) return;
-                // A nullable enum passes the check, but Enum.GetValues later needs the plain enum
-                // type.
+                // A nullable enum passes the check, and its plain enum type is stored, since
+                // Enum.GetValues needs it.
                 if (!(Nullable.GetUnderlyingType(value) ?? value).IsEnum) throw new ArgumentException("Type must be an Enum.");
-                _enumType = value;
+                _enumType = Nullable.GetUnderlyingType(value) ?? value;
             }
         }
 
