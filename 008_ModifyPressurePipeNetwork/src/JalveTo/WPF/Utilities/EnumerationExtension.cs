@@ -43,15 +43,15 @@ namespace JalveTo.WPF.Utilities
         // Assigning the same type again is a no-op and skips validation.
         if (_enumType == value) return;
 
-        // Nullable enum types are accepted by checking their underlying type, but the nullable
-        // type itself is what gets stored.
+        // Nullable enum types are accepted by checking their underlying type, and the underlying
+        // type is what gets stored.
         var enumType = Nullable.GetUnderlyingType(value) ?? value;
         if (enumType.IsEnum == false)
         {
           throw new ArgumentException(@"Type must be an Enum.");
         }
 
-        _enumType = value;
+        _enumType = enumType;
       }
     }
 
