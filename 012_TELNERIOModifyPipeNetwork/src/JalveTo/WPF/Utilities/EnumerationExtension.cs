@@ -44,7 +44,7 @@ namespace JalveTo.WPF.Utilities
                 if (!(enumType.IsEnum))
                     throw new ArgumentException("Type must be an Enum.");
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 
@@ -53,8 +53,8 @@ namespace JalveTo.WPF.Utilities
         /// </summary>
         public IEnumerable<EnumerationMember> GetEnumValues()
         {
-            // Enum.GetValues is given the stored EnumType, and EnumerationMember checks IsEnum
-            // itself, so a Nullable enum set here throws there.
+            // Enum.GetValues is given the stored EnumType, which for a Nullable enum is its
+            // underlying enum type.
             return Enum.GetValues(EnumType).Cast<object>().Select(enumValue => new EnumerationMember(enumValue, EnumType));
         }
 
