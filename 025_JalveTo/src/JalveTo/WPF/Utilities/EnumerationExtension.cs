@@ -81,13 +81,13 @@ namespace JalveTo.WPF.Utilities
                 if (_enumType == value)
                     return;
 
-                // A nullable enum type passes the check, but the type stored is the nullable type
-                // itself.
+                // A nullable enum type passes the check, and the type stored is its underlying enum
+                // type.
                 var enumType = Nullable.GetUnderlyingType(value) ?? value;
                 if (enumType.IsEnum is false)
                     throw new ArgumentException($"Type must be an {nameof(Enum)}.");
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 
