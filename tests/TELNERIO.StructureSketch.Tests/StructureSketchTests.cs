@@ -268,5 +268,29 @@ namespace TELNERIO.StructureSketch.Tests
             Assert.Equal("Deutschland", Settings["RessourcenDirectory"]);
             Assert.Equal(new[] { "S1", "S2", "S3" }, dialog.StructureList.Select(sd => sd.StructureDataName));
         }
+
+        [Fact]
+        public void Dialog_CountryFolderWithoutAttributeNames_KeepsTheDefaultSheetFormats()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
+            Directory.CreateDirectory(Path.Combine(AutoCAD.Extensions.UI.Runtime.Profile.Current.DataDir.FullName, "StructureDetails", "Leer"));
+            var cs = (CreateStructureSketch)FormatterServices.GetUninitializedObject(typeof(CreateStructureSketch));
+            cs.ListCountryNames = new List<string> { "Leer" };
+            cs.CountryName = "Leer";
+            cs.Attributname_A4h = "A4 hoch"; cs.Attributname_A3 = "A3"; cs.Attributname_A2 = "A2"; cs.Attributname_A1 = "A1"; cs.Attributname_A0 = "A0";
+            Call(cs, "SearchDialogData");
+            var dialog = new DialogData(cs);
+            Assert.Equal(new[] { "A4 hoch", "A3", "A2", "A1", "A0" }, dialog.ListDefiniertesFormat);
+            Assert.Equal("A4 hoch", dialog.DefiniertesFormat);
+        }
+
+        [Fact]
+        public void ConvertToDouble_CommaDecimalUnderACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal(12.5, CreateStructureSketch.ConvertToDouble("12,5")); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
     }
 }
