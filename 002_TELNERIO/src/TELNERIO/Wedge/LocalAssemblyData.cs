@@ -220,6 +220,10 @@ namespace TELNERIO.Wedge
                         // removal.
                         s--;
                     }
+                    else
+                    {
+                        dAngle = CivilHelper.AngleToX(dNewAngle);
+                    }
 
                     startSort2d = end2d;
                 }
@@ -249,6 +253,10 @@ namespace TELNERIO.Wedge
                         }
 
                         s--;
+                    }
+                    else
+                    {
+                        dAngle = CivilHelper.AngleToX(dNewAngle);
                     }
 
                     startSort2d = end2d;
