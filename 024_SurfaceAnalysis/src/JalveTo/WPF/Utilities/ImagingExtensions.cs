@@ -44,14 +44,20 @@ namespace JalveTo.WPF.Utilities
         }
 
         /// <summary>
-        /// Only the fill is kept; the stroke and the geometry are not, so the drawing has no shape
-        /// to render.
+        /// The fill and the rendered geometry are kept; a shape not yet laid out is measured and
+        /// arranged at its desired size first. The stroke is not kept.
         /// </summary>
         public static GeometryDrawing ToDrawing(this Shape shape)
         {
+            if (!shape.IsArrangeValid)
+            {
+                shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                shape.Arrange(new Rect(shape.DesiredSize));
+            }
             return new GeometryDrawing
                    {
                        Brush = shape.Fill,
+                       Geometry = shape.RenderedGeometry,
                    };
         }
 
