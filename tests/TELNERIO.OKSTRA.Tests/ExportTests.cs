@@ -151,6 +151,23 @@ namespace TELNERIO.OKSTRA.Tests
         }
 
         [Fact]
+        public void Export_MText_KeepsTextBeforeFormatBlock_AndWritesBoxHeight()
+        {
+            var doc = OpenDrawing();
+            using (var ta = doc.Database.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(doc.Database), OpenMode.ForRead);
+                ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForWrite)).OfType<MText>().Single().Contents = "Haupt{\\C1;strasse}";
+                ta.Commit();
+            }
+            var model = FillModel(Path.Combine(SettingsDataBaseTests.NewFolder(), "export_okstra.xml"));
+
+            var text = ExportAndRead(model, out _).OfType<Beschriftung>().Single();
+            Assert.Equal("<br>Hauptstrasse</br>", text.Text);
+            Assert.Equal(1.5, text.Textausgestaltung.Hoehe, 6);
+        }
+
+        [Fact]
         public void Export_WritesAlignmentWithElementsAndGradient()
         {
             OpenDrawing(@"{""Type"": ""Alignment"", ""Handle"": ""201"", ""Name"": ""Achse 1"", ""StartingStation"": 1000, ""Vertices"": [""0,0"", ""100,0"", ""200,100""], ""Bulges"": [0, 0.41421356]},
