@@ -168,6 +168,24 @@ namespace TELNERIO.OKSTRA.Tests
         }
 
         [Fact]
+        public void Export_DGM_GivesEachExtraBreakLinePointItsOwnNumber()
+        {
+            OpenDrawing();
+            var model = FillModel(Path.Combine(SettingsDataBaseTests.NewFolder(), "export_okstra.xml"));
+            model.OkstraDGMTypes = Schluesseltabelle.GetTable("Art_DGM", model.SelectedOkstraVersion);
+            Point3d a = new Point3d(0, 0, 1), b = new Point3d(10, 0, 1), c = new Point3d(0, 10, 1);
+            var breakLines = new GeometryInfo();
+            breakLines.vertices.Add(new Point3dCollection(new[] { a, new Point3d(2, 2, 1), new Point3d(3, 3, 1) }));
+            model.DGMToExport.Add(new ExportableDGM(default) { Name = "Gelaende", AllPoints = new List<Point3d> { a, b, c }, geometryInfo = new GeometryInfo { Triangles = { new Triangle(a, b, c) } }, BreakLines = breakLines });
+            var state = model.SelectedState;
+            model.DGMObjects.Add(new ExportableObject(state.PointData, state.PointData.First(), state.PointData, state.PointData.First()) { Name = "Gelaende", SelectedOkstraType = model.OkstraDGMTypes.Select(t => $"{t.Value};{t.Key}").First(), IsChecked = true });
+
+            var numbers = ExportAndRead(model, out _).OfType<allgemeines_Punktobjekt>().Select(p => p.Punktnummer).Where(n => n != null && n.StartsWith("Gelaende-")).ToList();
+            Assert.Equal(5, numbers.Count);
+            Assert.Equal(5, numbers.Distinct().Count());
+        }
+
+        [Fact]
         public void Export_WritesAlignmentWithElementsAndGradient()
         {
             OpenDrawing(@"{""Type"": ""Alignment"", ""Handle"": ""201"", ""Name"": ""Achse 1"", ""StartingStation"": 1000, ""Vertices"": [""0,0"", ""100,0"", ""200,100""], ""Bulges"": [0, 0.41421356]},
