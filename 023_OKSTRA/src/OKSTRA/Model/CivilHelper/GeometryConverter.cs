@@ -43,8 +43,8 @@ namespace OKSTRA.Model.CivilHelper
 
                 List<Point3d> line = GeometryConverter.ConvertLine(OkstraLine);
                 Polyline3d p3d = new Polyline3d();
-                p3d.LayerId = LayerID;
                 p3d.SetDatabaseDefaults();
+                p3d.LayerId = LayerID;
                 // A 3D polyline must be in the database before vertices can be appended, so it is
                 // added first.
                 TableRecord.AppendEntity(p3d);
@@ -113,8 +113,8 @@ namespace OKSTRA.Model.CivilHelper
                     poly.Closed = true;
                 }
                 poly.Elevation = StartPunkt.Z;
-                poly.LayerId = LayerID;
                 poly.SetDatabaseDefaults();
+                poly.LayerId = LayerID;
                 TableRecord.AppendEntity(poly);
                 ta.AddNewlyCreatedDBObject(poly, true);
                 return poly;
