@@ -40,5 +40,34 @@ namespace TELNERIO.OKSTRA.Tests
             Assert.Equal(10 + Math.PI * 5, polyline.Length, 6);
             Assert.Equal(2, polyline.Elevation);
         }
+
+        [Fact]
+        public void OkstraLine_IsDrawnOnItsMappedLayer()
+        {
+            var line = GeoLinie.Erzeuge();
+            line.FuegeHinzu(P(0, 0));
+            line.FuegeHinzu(P(10, 0));
+
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, @"{""Objects"": []}");
+            var db = new Database(false, true);
+            db.ReadDwgFile(path, FileShare.Read, true, "");
+            HostApplicationServices.WorkingDatabase = db;
+            try
+            {
+                using var ta = db.TransactionManager.StartTransaction();
+                var layers = (LayerTable)ta.GetObject(db.LayerTableId, OpenMode.ForWrite);
+                var layer = new LayerTableRecord { Name = "Bordstein" };
+                var layerId = layers.Add(layer);
+                ta.AddNewlyCreatedDBObject(layer, true);
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+
+                Assert.Equal(layerId, GeometryConverter.GetPolyline(line, layerId, ta, ms).LayerId);
+            }
+            finally
+            {
+                HostApplicationServices.WorkingDatabase = null;
+            }
+        }
     }
 }
