@@ -79,7 +79,8 @@ namespace TurningSystems.TSTypes
             });
             AlignmentPoints.Add(TSAlignmentSide.AlignmentRightSide, new[]
             {
-                new Point2d(-LengthAlongAxis, 0)
+                new Point2d(-LengthAlongAxis, 0),
+                new Point2d( 0,               0)
             });
             // This is the centreline of the far lane, half of B3 above the island's top edge.
             AlignmentPoints.Add(TSAlignmentSide.AlignmentLeftSide, new[]
