@@ -123,6 +123,34 @@ namespace RoadSegmentation.Tests
         }
 
         [Fact]
+        public void Slicer_StopsOnASettingWithoutRegions()
+        {
+            var db = Open(new Host.PluginHost());
+            var setting = Chosen(db);
+            setting.SelectedRegionsNamesList = new string[0];
+            // the region check's message box names WPF, so under Mono it ends here before its own exception
+            Assert.ThrowsAny<Exception>(() => new Slicer(Logger, setting));
+        }
+
+        [Fact]
+        public void CorridorSolid_WithoutAssemblyStations_KeepsItsStations()
+        {
+            Open(new Host.PluginHost());
+            var solid = new CorridorSolid { AssemblyEndStation = "90.00m" };
+            solid.SetStationNames();
+            Assert.Equal(new[] { 0.0, 90.0 }, new[] { solid.StartStation, solid.EndStation });
+        }
+
+        [Fact]
+        public void VolumeFile_WithNumberedPositions_IsRead()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".VOL");
+            File.WriteAllLines(file, new[] { "Position Station Flaeche Masse Radius Ys K-FAKTOR K-MASSE GesamtMasse", "1 10 2 0 0 0 1 0 0" });
+            var element = VolumeFileElement.ReadFromFile(file).Single();
+            Assert.Equal(new object[] { "1", 10.0, 2.0 }, new object[] { element.Position, element.Station, element.Flaeche });
+        }
+
+        [Fact]
         public void Solids_WithoutCorridorNameOrAlreadySegmented_AreNotCorridorSolids()
         {
             var db = Open(new Host.PluginHost());
