@@ -101,7 +101,7 @@ namespace StyleModification.Tests
         [Theory]
         [InlineData("(Um|P2|RN|AP|GC|UN|SN)", "AC", "GP", "(Um|P2|RN|AC|GP|UN|SN)")]
         [InlineData("x|AP)", "AL", "GS", "x|AL)")]
-        [InlineData("(AP|(GC", "AC", "GS", "(AC|(GS")]
+        [InlineData("(AP|(GC|", "AC", "GS", "(AC|(GS|")]
         [InlineData("|AP|AC|", "AL", "GS", "|AL|AC|")] // only the first code of a group is rewritten
         [InlineData("(Um|P2|RN|AC|GS|UN|SN)", "AC", "GS", "")] // nothing to change
         [InlineData("no codes", "AC", "GS", "")]
