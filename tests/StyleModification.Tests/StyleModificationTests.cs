@@ -102,6 +102,7 @@ namespace StyleModification.Tests
         [InlineData("(Um|P2|RN|AP|GC|UN|SN)", "AC", "GP", "(Um|P2|RN|AC|GP|UN|SN)")]
         [InlineData("x|AP)", "AL", "GS", "x|AL)")]
         [InlineData("(AP|(GC|", "AC", "GS", "(AC|(GS|")]
+        [InlineData("Ramp (APPROACH) <[Station Value(Um|P2|RN|AP|GC|UN|SN)]>", "AC", "GS", "Ramp (APPROACH) <[Station Value(Um|P2|RN|AC|GS|UN|SN)]>")] // literal text is kept
         [InlineData("|AP|AC|", "AL", "GS", "|AL|AC|")] // only the first code of a group is rewritten
         [InlineData("(Um|P2|RN|AC|GS|UN|SN)", "AC", "GS", "")] // nothing to change
         [InlineData("no codes", "AC", "GS", "")]
