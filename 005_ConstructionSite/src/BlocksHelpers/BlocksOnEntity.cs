@@ -106,9 +106,8 @@ namespace ConstructionSite.BlocksHelpers
             }
             if (IsZoom)
             {
-                var extents = new Extents3d();
+                var extents = curve.GeometricExtents;
                 // The zoom window covers both the road line and the grouped signs.
-                extents.AddExtents(curve.GeometricExtents);
                 extents.AddExtents(blockToAddSign.GeometricExtents);
                 CivilHelper.ZoomWin(ed, extents.MinPoint, extents.MaxPoint);
             }
