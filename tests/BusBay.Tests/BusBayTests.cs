@@ -88,6 +88,19 @@ namespace BusBay.Tests
         }
 
         [Fact]
+        public void CreateBusBay_RoadStartingAtStation1000_SameBayAtTheSamePlace()
+        {
+            Open();
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "road.dwg")).Replace("\"Name\": \"Road\",", "\"Name\": \"Road\", \"StartingStation\": 1000,"));
+            var doc = host.Open(path);
+            var points = Points(new BusBayMain(Standard, Side.Right, 1050, Direction.In, Road(doc), YesNO.No).CreateBusBay("BusBay", doc.Database.LayerZero, "", ""));
+            Assert.Equal(0, points.First().DistanceTo(new Point3d(50, 0, 0)), 6);
+            Assert.Equal(-3, points.Min(p => p.Y), 6);
+            Assert.InRange(points.Last().X, 100, 104);
+        }
+
+        [Fact]
         public void CreatePolyline_LeftSide_BayOnTheLeftAndTheTypeLeftUnflipped()
         {
             var doc = Open();
