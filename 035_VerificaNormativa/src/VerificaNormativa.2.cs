@@ -210,8 +210,8 @@ namespace VerificaNormativa
                                         for (int g = 0; g <= loopTo1; g++)
                                         {
                                             fileSw.WriteLine("   speed={0} min_radius={1}", elemList[i].ChildNodes[g].Attributes["speed"].InnerText, elemList[i].ChildNodes[g].Attributes["radius"].InnerText);
-                                            ridi[2 * g + 0, i] = Convert.ToDouble(elemList[i].ChildNodes[g].Attributes["speed"].InnerText);
-                                            ridi[2 * g + 1, i] = Convert.ToDouble(elemList[i].ChildNodes[g].Attributes["radius"].InnerText);
+                                            ridi[2 * g + 0, i] = Convert.ToDouble(elemList[i].ChildNodes[g].Attributes["speed"].InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                                            ridi[2 * g + 1, i] = Convert.ToDouble(elemList[i].ChildNodes[g].Attributes["radius"].InnerText, System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                         // Sorting values
                                         if (ridi[ridar, i] > ridi[ridmax, i])
