@@ -200,6 +200,15 @@ namespace Intersections.Tests
             s.ResetSmallDropValues();
             Assert.Equal(12, s.R1Small);
         }
+
+        [Fact]
+        public void GetIntersectionPoint_ComparePointWithElevation_TheNearestCrossing()
+        {
+            var line = new Line(new Point3d(0, 5, 0), new Point3d(20, 5, 0));
+            var circle = new Circle(new Point3d(10, 5, 0), Vector3d.ZAxis, 4);
+            Assert.Equal(new Point3d(6, 5, 0), DropHelper.GetIntersectionPoint(line, circle, new Point3d(0, 5, 10)));
+            Assert.Equal(new Point3d(14, 5, 0), DropHelper.GetIntersectionPointExtended(line, circle, new Point3d(0, 5, 10), false));
+        }
     }
 
     internal static class Fluent
