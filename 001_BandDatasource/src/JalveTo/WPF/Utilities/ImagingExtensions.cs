@@ -43,11 +43,17 @@ namespace JalveTo.WPF.Utilities
         }
 
         /// <summary>
-        /// Keeps only the fill; the shape's geometry and stroke are not carried over.
+        /// Keeps the fill and the rendered geometry; a shape not yet laid out is measured and
+        /// arranged at its desired size first. The stroke is not carried over.
         /// </summary>
         public static GeometryDrawing ToDrawing(this WinShapes.Shape shape)
         {
-            return new GeometryDrawing() { Brush = shape.Fill };
+            if (!shape.IsArrangeValid)
+            {
+                shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                shape.Arrange(new Rect(shape.DesiredSize));
+            }
+            return new GeometryDrawing() { Brush = shape.Fill, Geometry = shape.RenderedGeometry };
         }
 
         public static ImageSource ToImageSource(this System.Drawing.Icon icon)
