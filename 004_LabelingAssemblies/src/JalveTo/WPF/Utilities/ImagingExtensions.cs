@@ -49,13 +49,20 @@ public static class ImagingExtensions
   }
 
   /// <summary>
-  /// Only the fill is copied; no geometry is set, so the drawing has nothing to render.
+  /// The fill and the rendered geometry are copied; a shape not yet laid out is measured and
+  /// arranged at its desired size first.
   /// </summary>
   public static GeometryDrawing ToDrawing(this Shape shape)
   {
+    if (!shape.IsArrangeValid)
+    {
+      shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+      shape.Arrange(new Rect(shape.DesiredSize));
+    }
     return new GeometryDrawing
     {
-      Brush = shape.Fill
+      Brush = shape.Fill,
+      Geometry = shape.RenderedGeometry
     };
   }
 
