@@ -30,12 +30,22 @@ namespace JalveTo.WPF.Utilities
             Pen = new Pen(path.Stroke, path.StrokeThickness)
         };
         /// <summary>
-        /// Only the fill is copied, so the geometry and stroke are left empty.
+        /// The fill and the rendered geometry are copied, the stroke is left empty; a shape not yet
+        /// laid out is measured and arranged at its desired size first.
         /// </summary>
-        public static GeometryDrawing ToDrawing(this Shape shape) => new GeometryDrawing()
+        public static GeometryDrawing ToDrawing(this Shape shape)
         {
-            Brush = shape.Fill,
-        };
+            if (!shape.IsArrangeValid)
+            {
+                shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                shape.Arrange(new Rect(shape.DesiredSize));
+            }
+            return new GeometryDrawing()
+            {
+                Brush = shape.Fill,
+                Geometry = shape.RenderedGeometry,
+            };
+        }
 
         /// <summary>
         /// Int32Rect.Empty uses the whole icon.
