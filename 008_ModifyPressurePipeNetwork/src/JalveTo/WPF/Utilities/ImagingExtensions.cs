@@ -50,13 +50,20 @@ namespace JalveTo.WPF.Utilities
     }
 
     /// <summary>
-    /// Only Fill is carried over; a Shape has no Data here, so the drawing has no geometry or pen.
+    /// Fill and the rendered geometry are carried over, no pen; a shape not yet laid out is
+    /// measured and arranged at its desired size first.
     /// </summary>
     public static GeometryDrawing ToDrawing(this Shape shape)
     {
+      if (!shape.IsArrangeValid)
+      {
+        shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+        shape.Arrange(new Rect(shape.DesiredSize));
+      }
       return new GeometryDrawing()
       {
         Brush = shape.Fill,
+        Geometry = shape.RenderedGeometry,
       };
     }
 
