@@ -224,14 +224,20 @@ namespace JalveTo.WPF.Utilities
         }
 
         /// <summary>
-        /// Only the fill is taken. A shape's outline and geometry are not carried over, so the
-        /// drawing has no geometry.
+        /// The fill and the rendered geometry are taken, not the outline; a shape not yet laid out
+        /// is measured and arranged at its desired size first.
         /// </summary>
         public static GeometryDrawing ToDrawing(this Shape shape)
         {
+            if (!shape.IsArrangeValid)
+            {
+                shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                shape.Arrange(new Rect(shape.DesiredSize));
+            }
             return new GeometryDrawing
             {
-                Brush = shape.Fill
+                Brush = shape.Fill,
+                Geometry = shape.RenderedGeometry
             };
         }
 
