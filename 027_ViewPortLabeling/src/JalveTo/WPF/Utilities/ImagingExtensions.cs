@@ -68,9 +68,16 @@ public static class ImagingExtensions
     /// <returns>The converted <see cref="System.Windows.Media.GeometryDrawing" />.</returns>
     public static GeometryDrawing ToDrawing(this Shape shape)
     {
+        // A shape not yet laid out is measured and arranged at its desired size first.
+        if (!shape.IsArrangeValid)
+        {
+            shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            shape.Arrange(new Rect(shape.DesiredSize));
+        }
         return new GeometryDrawing
         {
-            Brush = shape.Fill
+            Brush = shape.Fill,
+            Geometry = shape.RenderedGeometry
         };
     }
 
