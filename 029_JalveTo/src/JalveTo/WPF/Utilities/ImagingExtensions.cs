@@ -49,14 +49,20 @@ namespace JalveTo.WPF.Utilities
         }
 
         /// <summary>
-        /// Only the fill is carried over; geometry and pen are not set, so the drawing has nothing
-        /// to render from the shape.
+        /// The fill and the rendered geometry are carried over, the pen is not; a shape not yet laid
+        /// out is measured and arranged at its desired size first.
         /// </summary>
         public static GeometryDrawing ToDrawing(this Shape shape)
         {
+            if (!shape.IsArrangeValid)
+            {
+                shape.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                shape.Arrange(new Rect(shape.DesiredSize));
+            }
             return new GeometryDrawing
             {
                 Brush = shape.Fill,
+                Geometry = shape.RenderedGeometry,
             };
         }
 
