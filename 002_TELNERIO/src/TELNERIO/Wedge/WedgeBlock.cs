@@ -475,6 +475,8 @@ namespace TELNERIO.Wedge
                 Rotation = dAngle
             };
             mtext.SetDatabaseDefaults();
+            mtext.TextStyleId = idtext;
+            mtext.Height = dTextH;
             mtext.Visible = true;
             try
             {
@@ -518,6 +520,8 @@ namespace TELNERIO.Wedge
                 AlignmentPoint = point
             };
             acAtt.SetDatabaseDefaults();
+            acAtt.TextStyleId = txtid;
+            acAtt.Height = height;
             acAtt.Layer = Properties.Settings.Default.Layer;
             _newBlockTableRecord.AppendEntity(acAtt);
             m_Act_Trans_Block.AddNewlyCreatedDBObject(acAtt, true);
