@@ -689,6 +689,8 @@ namespace RoadSign
                                     Layer = Properties.Settings.Default.Layer
                                 };
                                 attdef.SetDatabaseDefaults();
+                                attdef.TextStyleId = Att.TextStyleId;
+                                attdef.Height = Att.Height;
                                 attdef.Layer = Properties.Settings.Default.Layer;
                                 hatchlist_motiv.Add(attdef);
                             }
