@@ -29,8 +29,8 @@ namespace RoadSign
             BlockReference blockRef = new BlockReference(position, _blocktable[blkname]);
             blockRef.Rotation = angle;
             blockRef.ScaleFactors = new Scale3d(roadsign.Zeichenskalierung);
-            blockRef.Layer = roadsign.Layer;
             blockRef.SetDatabaseDefaults();
+            blockRef.Layer = roadsign.Layer;
             _modelTableRecord.AppendEntity(blockRef);
             ta.AddNewlyCreatedDBObject(blockRef, true);
 
