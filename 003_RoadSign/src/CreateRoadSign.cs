@@ -905,13 +905,13 @@ namespace RoadSign
 
             using (BlockReference blockRef = new BlockReference(position, newBlockTableRecord.ObjectId))
             {
+                blockRef.SetDatabaseDefaults();
                 blockRef.Visible = true;
 
                 blockRef.Position = position;
 
                 blockRef.Layer = roadsign.Layer;
 
-                blockRef.SetDatabaseDefaults();
                 _modelTableRecord.AppendEntity(blockRef);
                 ta.AddNewlyCreatedDBObject(blockRef, true);
                 ObjectId txtid = Autocad_Functions.GetTextStyle(ta, "");
@@ -1301,6 +1301,7 @@ namespace RoadSign
 
             using (BlockReference blockRef = new BlockReference(position, newBlockTableRecord.ObjectId))
             {
+                blockRef.SetDatabaseDefaults();
                 blockRef.Visible = true;
 
                 blockRef.Position = position;
@@ -1320,8 +1321,6 @@ namespace RoadSign
                         Autodesk.AutoCAD.Internal.ObjectContexts.AddContext(blockRef, oc);
                     }
                 }
-
-                blockRef.SetDatabaseDefaults();
 
                 acBlkTblRec.AppendEntity(blockRef);
                 ta.AddNewlyCreatedDBObject(blockRef, true);
@@ -1612,6 +1611,7 @@ namespace RoadSign
 
             using (BlockReference blockRef = new BlockReference(position, btrTable.ObjectId))
             {
+                blockRef.SetDatabaseDefaults();
                 blockRef.Visible = true;
 
                 blockRef.Position = position;
@@ -1627,7 +1627,6 @@ namespace RoadSign
                         Autodesk.AutoCAD.Internal.ObjectContexts.AddContext(blockRef, oc);
                     }
                 }
-                blockRef.SetDatabaseDefaults();
 
                 acBlkTblRec.AppendEntity(blockRef);
                 ta.AddNewlyCreatedDBObject(blockRef, true);
@@ -1669,6 +1668,7 @@ namespace RoadSign
             
 
             DBText _Datenverzeichnis = new DBText();
+            _Datenverzeichnis.SetDatabaseDefaults();
             _Datenverzeichnis.TextString = text;
             _Datenverzeichnis.Height = hoehe;
             _Datenverzeichnis.Position = pos;
@@ -1677,7 +1677,6 @@ namespace RoadSign
             _Datenverzeichnis.Rotation = 0;
             _Datenverzeichnis.Layer = layer;
             _Datenverzeichnis.Justify = attach;
-            _Datenverzeichnis.SetDatabaseDefaults();
 
 
             
@@ -1695,8 +1694,8 @@ namespace RoadSign
             string layer)
         {
             Line line = new Line(pos1,pos2);
-            line.Layer = layer;
             line.SetDatabaseDefaults();
+            line.Layer = layer;
 
             newBlockTableRecord.AppendEntity(line);
             ta.AddNewlyCreatedDBObject(line, true);
