@@ -162,6 +162,7 @@ namespace RuleCheck
         public static Autodesk.AutoCAD.DatabaseServices.DBText GetTemporaryText(string text, Point3d Position, string color, double height)
         {
             Autodesk.AutoCAD.DatabaseServices.DBText newText = new Autodesk.AutoCAD.DatabaseServices.DBText();
+            newText.SetDatabaseDefaults();
             newText.Height = height;
             try
             {
@@ -186,9 +187,6 @@ namespace RuleCheck
                 {
                     newText.Color = Color.FromRgb(0, 0, 0);
                 }
-                // This runs after the colour assignment, so the database defaults may override the
-                // colour set above.
-                newText.SetDatabaseDefaults();
 
             }
             catch
