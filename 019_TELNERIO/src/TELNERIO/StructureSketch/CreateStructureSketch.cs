@@ -887,6 +887,7 @@ namespace TELNERIO.StructureSketch
         {
             AttributeDefinition acAtt = new AttributeDefinition(Point3d.Origin, sValue, sName, sValue,
                                                                 HostApplicationServices.WorkingDatabase.Textstyle);
+            acAtt.SetDatabaseDefaults();
             try
             {
                 // A missing or unknown TextStyle setting is reset to Standard and kept in the
@@ -900,7 +901,6 @@ namespace TELNERIO.StructureSketch
             acAtt.Position   = new Point3d(0, 0, 0);
             acAtt.TextString = sValue;
             acAtt.Height     = 0.0001;
-            acAtt.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(acAtt);
             _acttransaction.AddNewlyCreatedDBObject(acAtt, true);
         }
@@ -915,11 +915,11 @@ namespace TELNERIO.StructureSketch
             Point3d Line1StartPoint = new Point3d(oLineStart.X + (Math.Cos(dAngle + Math.PI / 2) * dV), oLineStart.Y + (Math.Sin(dAngle + Math.PI / 2) * dV), 0);
             Line1StartPoint = IntersectWithStructure(Line1StartPoint, Line1EndPoint, m_lOuterEntityList);
             Line line1       = new Line(Line1StartPoint, Line1EndPoint);
+            line1.SetDatabaseDefaults();
             line1.Layer      = oStyle.Layer;
             line1.Color      = oStyle.Color;
             line1.Linetype   = oStyle.Linetype;
             line1.LineWeight = oStyle.Lineweight;
-            line1.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(line1);
             _acttransaction.AddNewlyCreatedDBObject(line1, true);
 
@@ -927,11 +927,11 @@ namespace TELNERIO.StructureSketch
             Point3d Line2StartPoint = new Point3d(oLineStart.X - (Math.Cos(dAngle + Math.PI / 2) * dV), oLineStart.Y - (Math.Sin(dAngle + Math.PI / 2) * dV), 0);
             Line2StartPoint = IntersectWithStructure(Line2StartPoint, Line2EndPoint, m_lOuterEntityList);
             Line line2       = new Line(Line2StartPoint, Line2EndPoint);
+            line2.SetDatabaseDefaults();
             line2.Layer      = oStyle.Layer;
             line2.Color      = oStyle.Color;
             line2.Linetype   = oStyle.Linetype;
             line2.LineWeight = oStyle.Lineweight;
-            line2.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(line2);
             _acttransaction.AddNewlyCreatedDBObject(line2, true);
         }
@@ -1010,6 +1010,7 @@ namespace TELNERIO.StructureSketch
             }
 
             Point3AngularDimension dim = new Point3AngularDimension();
+            dim.SetDatabaseDefaults();
             dim.DimensionStyle         = m_oDialogData.SketchDimensionStyle.ObjectId;
             dim.Dimtxt                 = (Settings.Default.TextHeight / 2) / m_oDialogData.m_Unitfactor;
             // Text height is half of TextHeight in drawing units, and Dimscale 2 doubles the shown
@@ -1042,7 +1043,6 @@ namespace TELNERIO.StructureSketch
             // Dimaunit 2 shows angles in grads for Zickzack, and 0 shows decimal degrees
             // otherwise.
             if (Settings.Default.AngleTyp == AngleType.Gon) dim.Dimaunit = 2;
-            dim.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(dim);
             _acttransaction.AddNewlyCreatedDBObject(dim, true);
         }
@@ -1500,13 +1500,13 @@ namespace TELNERIO.StructureSketch
         private void MakeLine(bool bOut, Point3d p1, Point3d p2, DisplayStyle oDisplayStyle)
         {
             Line line = new Line(p1, p2);
+            line.SetDatabaseDefaults();
             try
             {
                 if (oDisplayStyle != null) CopyStyleToLayer(line, oDisplayStyle);
                 else                       line.Layer = Settings.Default.Layer;
             }
             catch { }
-            line.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(line);
             _acttransaction.AddNewlyCreatedDBObject(line, true);
             if (bOut) m_lOuterEntityList.Add(line);
@@ -1532,9 +1532,9 @@ namespace TELNERIO.StructureSketch
         private void MakeLineOrigin(Point3d p1, Point3d p2, List<Entity> lEntityList)
         {
             Line line = new Line(p1, p2);
+            line.SetDatabaseDefaults();
             try { line.Layer = Settings.Default.Layer; }
             catch { }
-            line.SetDatabaseDefaults();
             _blocktablerecord.AppendEntity(line);
             _acttransaction.AddNewlyCreatedDBObject(line, true);
             lEntityList.Add(line);
@@ -1637,11 +1637,11 @@ namespace TELNERIO.StructureSketch
                 BlockReference refBlock = new BlockReference(m_oPositionDWG, acBlkTblRec.ObjectId);
                 try
                 {
+                    refBlock.SetDatabaseDefaults();
                     refBlock.TransformBy(Matrix3d.Rotation(0, new Vector3d(0.0, 0.0, 1.0), m_oPositionDWG));
                     try { refBlock.Layer = Settings.Default.Layer; }
                     catch { }
                     refBlock.ScaleFactors = new Scale3d(_drawingScale, _drawingScale, _drawingScale);
-                    refBlock.SetDatabaseDefaults();
                     acBlkTblModelRec.AppendEntity(refBlock);
                     _acttransaction.AddNewlyCreatedDBObject(refBlock, true);
                     foreach (ObjectId id in acBlkTblRec) {
