@@ -792,6 +792,7 @@ namespace TELNERIO.StructureSketch
                             {
                             }
                             AttributeDefinition attributeDefinition = new AttributeDefinition(insertionPoint, sOut, sTag, sAttValue, textStyleId);
+                            attributeDefinition.SetDatabaseDefaults();
                             try
                             {
                                 attributeDefinition.TextStyleId = m_oDialogData.SketchTextStyle.OId;
@@ -811,7 +812,6 @@ namespace TELNERIO.StructureSketch
                             // Example: third row, RowDistance 5, unit factor 1, stacking upward
                             // puts the alignment 10 above the insertion point.
                             attributeDefinition.AlignmentPoint = new Point3d(insertionPoint.X + (iRowNumber - 1) * Math.Cos(dPhi) * Settings.Default.RowDistance / m_oDialogData.m_Unitfactor, insertionPoint.Y + (iRowNumber - 1) * Math.Sin(dPhi) * Settings.Default.RowDistance / m_oDialogData.m_Unitfactor, insertionPoint.Z);
-                            attributeDefinition.SetDatabaseDefaults();
                             // Only the first column is measured, with a throwaway text entity
                             // deleted right after; its widest extent sets the sideways shift of
                             // the second column.
@@ -1110,6 +1110,7 @@ namespace TELNERIO.StructureSketch
                             {
                             }
                             AttributeDefinition attributeDefinition = new AttributeDefinition(insertionPoint, sOut, sTag, sAttValue, textStyleId);
+                            attributeDefinition.SetDatabaseDefaults();
                             try
                             {
                                 attributeDefinition.TextStyleId = m_oDialogData.SketchTextStyle.OId;
@@ -1126,7 +1127,6 @@ namespace TELNERIO.StructureSketch
                             attributeDefinition.TextString = sOut;
                             attributeDefinition.Justify = attachmentPoint;
                             attributeDefinition.AlignmentPoint = new Point3d(insertionPoint.X + (iRowNumber - 1) * Math.Cos(dPhi) * Settings.Default.RowDistance / m_oDialogData.m_Unitfactor, insertionPoint.Y + (iRowNumber - 1) * Math.Sin(dPhi) * Settings.Default.RowDistance / m_oDialogData.m_Unitfactor, insertionPoint.Z);
-                            attributeDefinition.SetDatabaseDefaults();
                             if (j == 0)
                             {
                                 try
