@@ -300,6 +300,7 @@ namespace TELNERIO.StructureSketch
                 string sTag = "Structure_&&S_" + oStructure.Name + "_&&N_" + oDefinition.InternalName;
                 Point3d position = new Point3d(dX / m_oDialogData.m_Unitfactor, (rPosStart.Y - Settings.Default.RowDistance * iRowNumber) / m_oDialogData.m_Unitfactor, 0);
                 AttributeDefinition attributeDefinition = new AttributeDefinition(position, sOut, sTag, sOut, textStyleId);
+                attributeDefinition.SetDatabaseDefaults();
                 try { attributeDefinition.TextStyleId = m_oDialogData.SketchTextStyle.OId; }
                 catch { }
                 attributeDefinition.Height = Settings.Default.TextHeight / m_oDialogData.m_Unitfactor;
@@ -307,7 +308,6 @@ namespace TELNERIO.StructureSketch
                 catch { }
                 attributeDefinition.Justify = attachmentPoint;
                 attributeDefinition.AlignmentPoint = position;
-                attributeDefinition.SetDatabaseDefaults();
                 m_btr.AppendEntity(attributeDefinition);
                 m_Act_Trans.AddNewlyCreatedDBObject(attributeDefinition, true);
             }
