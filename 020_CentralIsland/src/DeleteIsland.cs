@@ -883,6 +883,7 @@ namespace CentralIsland
             {
                 // First definition, com Namen übereinstimmend
 
+                acBlkRef.SetDatabaseDefaults();
                 acBlkRef.Visible = true;
                 acBlkRef.Position = position;
                 acBlkRef.Layer = data.SettingsData.Layer_Kenner;
@@ -898,8 +899,6 @@ namespace CentralIsland
                         ObjectContexts.AddContext(acBlkRef, acObjectContext);
                     }
                 }
-
-                acBlkRef.SetDatabaseDefaults();
 
                 // The reference must be in model space and in the transaction before property sets
                 // can be attached to its ObjectId.
