@@ -142,6 +142,7 @@ namespace RoadMarkings
                     // then set explicitly to 0.
                     acBlkRef.TransformBy(Matrix3d.Rotation(0, new Vector3d(0, 0, 1), dialogdata.OriginDrawPoint));
                     acBlkRef.Rotation = 0;
+                    acBlkRef.SetDatabaseDefaults();
 
                     try
                     {
@@ -162,7 +163,6 @@ namespace RoadMarkings
 
                     }
 
-                    acBlkRef.SetDatabaseDefaults();
                     _modelTableRecord.AppendEntity(acBlkRef);
                     m_Act_Trans.AddNewlyCreatedDBObject(acBlkRef, true);
                     // The reference is appended to model space and registered with the transaction
@@ -245,6 +245,7 @@ namespace RoadMarkings
                 {
                     acBlkRef.TransformBy(Matrix3d.Rotation(0, new Vector3d(0, 0, 1), dialogdata.OriginDrawPoint));
                     acBlkRef.Rotation = 0;
+                    acBlkRef.SetDatabaseDefaults();
 
                     try
                     {
@@ -263,7 +264,6 @@ namespace RoadMarkings
 
                     }
 
-                    acBlkRef.SetDatabaseDefaults();
                     _modelTableRecord.AppendEntity(acBlkRef);
                     m_Act_Trans.AddNewlyCreatedDBObject(acBlkRef, true);
                     _modelTableRecord.UpdateAnonymousBlocks();
