@@ -278,11 +278,11 @@ namespace RoadMarkings
                     // placed at the real position by the second transaction.
                     using (BlockReference br = new BlockReference(origin, btr.ObjectId))
                     {
+                        br.SetDatabaseDefaults();
                         br.Visible = true;
                         br.Layer = dialog_data.Layer3D;
                         double m_scale = Scale;
                         br.ScaleFactors = new Scale3d(m_scale);
-                        br.SetDatabaseDefaults();
                         _newBlockTableRecord.AppendEntity(br);
                         m_Act_Trans_Block.AddNewlyCreatedDBObject(br, true);
                         ObjectId idtext = CreateRoadMarkings.GetTextStyle(m_Act_Trans_Block);
@@ -310,10 +310,10 @@ namespace RoadMarkings
                 // transform leaves position, rotation and scale as constructed.
                 using (BlockReference br = new BlockReference(data.OriginDrawPoint, btr.ObjectId))
                 {
+                    br.SetDatabaseDefaults();
                     br.Layer = dialog_data.Layer3D;
                     matrix = Matrix3d.Identity;
                     br.TransformBy(matrix);
-                    br.SetDatabaseDefaults();
                     ms.AppendEntity(br);
                     m_Act_Trans_Block.AddNewlyCreatedDBObject(br, true);
                     ObjectId idtext = CreateRoadMarkings.GetTextStyle(m_Act_Trans_Block);
