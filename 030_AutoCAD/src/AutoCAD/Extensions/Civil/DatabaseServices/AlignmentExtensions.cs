@@ -387,8 +387,9 @@ public static class AlignmentExtensions
 			_alignment = alignment;
 			// Color index 1 is red in the AutoCAD color index, so the preview stands out from the
 			// drawing.
-			Perpendicular = new Line { ColorIndex = 1 };
+			Perpendicular = new Line();
 			Perpendicular.SetDatabaseDefaults();
+			Perpendicular.ColorIndex = 1;
 		}
 
 		public AlignmentPerpendicular(Alignment alignment, Station referenceStation) : this(alignment)
