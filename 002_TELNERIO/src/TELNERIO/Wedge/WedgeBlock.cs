@@ -71,7 +71,6 @@ namespace TELNERIO.Wedge
                     string newName = CivilHelper.GetNextName(blockName);
                     _newBlockTableRecord = new BlockTableRecord();
                     _newBlockTableRecord.Name = newName;
-                    _modelTableRecord.UpgradeOpen();
                     _blocktable.Add(_newBlockTableRecord);
                     m_Act_Trans_Block.AddNewlyCreatedDBObject(_newBlockTableRecord, true);
 
