@@ -835,7 +835,6 @@ namespace RoadSign
 
                         newblockTableRecord.Name = blockname;
 
-                        if (blockTableRecord != null) blockTableRecord.UpgradeOpen();
 
                         blockTable.Add(newblockTableRecord);
                         blockTransaction.AddNewlyCreatedDBObject(newblockTableRecord, true);
