@@ -803,7 +803,6 @@ namespace RoadSign
             {
                 newBlockTableRecord = new BlockTableRecord();
                 newBlockTableRecord.Name = blkname;
-                _modelTableRecord.UpgradeOpen();
                 _blocktable.Add(newBlockTableRecord);
                 ta.AddNewlyCreatedDBObject(newBlockTableRecord, added: true);
                 // The beam outline runs from half a cross-section in front of the first support to
@@ -1030,7 +1029,6 @@ namespace RoadSign
                             {
                                 BlockTableRecord newBlockTableRecord=new BlockTableRecord();
                                 newBlockTableRecord.Name = blkname2;
-                                _blocktable.UpgradeOpen();
                                 _blocktable.Add(newBlockTableRecord);
                                 ta.AddNewlyCreatedDBObject(newBlockTableRecord, added: true);
                                 foreach (ObjectId idEnt in btr)
@@ -1085,7 +1083,6 @@ namespace RoadSign
 
             destinationBlockTableRecord = new BlockTableRecord();
             destinationBlockTableRecord.Name = blkname;
-            acBlkTblRec.UpgradeOpen();
             try
             {
                 acBlkTbl.Add(destinationBlockTableRecord);
@@ -1370,7 +1367,6 @@ namespace RoadSign
 
             destinationBlockTableRecord = new BlockTableRecord();
             destinationBlockTableRecord.Name = blkname;
-            acBlkTblRec.UpgradeOpen();
             try
             {
                 acBlkTbl.Add(destinationBlockTableRecord);
