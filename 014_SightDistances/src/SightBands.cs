@@ -269,7 +269,6 @@ public class SightBands
         {
             Name = _dialogData.NameBand
         };
-        modelSpace.UpgradeOpen();
         bt.Add(btr);
         tr.AddNewlyCreatedDBObject(btr, true);
 
