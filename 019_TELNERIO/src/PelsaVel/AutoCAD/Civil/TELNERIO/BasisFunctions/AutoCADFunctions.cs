@@ -1252,7 +1252,6 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                 foreach (ObjectId br in listreference)
                 {
                     BlockReference bwr = (BlockReference)tr.GetObject(br, OpenMode.ForWrite);
-                    bwr.UpgradeOpen();
                     DBObjectCollection dbobjColl = new DBObjectCollection();
                     // Explode creates new entities that are never added to the database, so the
                     // layer and color changes below do not reach the drawing.
