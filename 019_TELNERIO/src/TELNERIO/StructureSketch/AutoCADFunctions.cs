@@ -1346,7 +1346,6 @@ namespace TELNERIO.StructureSketch
                 foreach (ObjectId oid in listreference)
                 {
                     BlockReference br = (BlockReference)tr.GetObject(oid, OpenMode.ForWrite);
-                    br.UpgradeOpen();
 
                     DBObjectCollection objs = new DBObjectCollection();
                     br.Explode(objs);
