@@ -1311,7 +1311,6 @@ namespace TELNERIO.StructureSketch
             _blocktable = (BlockTable)_acttransaction.GetObject(_db.BlockTableId, OpenMode.ForWrite);
             _blocktablerecord           = new BlockTableRecord();
             _blocktablerecord.Name      = blkName;
-            _blocktable.UpgradeOpen();
             _blocktable.Add(_blocktablerecord);
             _acttransaction.AddNewlyCreatedDBObject(_blocktablerecord, true);
             _listreference.Add(blkName);
