@@ -834,7 +834,6 @@ namespace CentralIsland
             {
                 BlockTableRecord acBlkTblRec = new BlockTableRecord();
                 acBlkTblRec.Name = sBlockName;
-                lttr.UpgradeOpen();
                 // Add the new block to the block table
                 acBlkTbl.Add(acBlkTblRec);
                 ts.AddNewlyCreatedDBObject(acBlkTblRec, true);
