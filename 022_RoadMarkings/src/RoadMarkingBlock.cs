@@ -59,7 +59,6 @@ namespace RoadMarkings
 
             _newBlockTableRecord = new BlockTableRecord();
             _newBlockTableRecord.Name = _blockName;
-            _modelTableRecord.UpgradeOpen();
             _blocktable.Add(_newBlockTableRecord);
             m_Act_Trans_Block.AddNewlyCreatedDBObject(_newBlockTableRecord, true);
         }
@@ -103,7 +102,6 @@ namespace RoadMarkings
 
             _newBlockTableRecord = new BlockTableRecord();
             _newBlockTableRecord.Name = _blockName;
-            _modelTableRecord.UpgradeOpen();
             _blocktable.Add(_newBlockTableRecord);
             m_Act_Trans_Block.AddNewlyCreatedDBObject(_newBlockTableRecord, true);
         }
