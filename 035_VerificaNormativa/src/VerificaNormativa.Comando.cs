@@ -65,10 +65,9 @@ namespace VerificaNormativa
                             // Each alignment is opened read-only so its name can go into the
                             // combo. m_Alignment temporarily holds each one and is reassigned
                             // after the dialog closes.
-                            foreach (var aaa in Alignmentids2)
+                            foreach (var alignmentId in Alignmentids2)
                             {
-                                var oids = aaa;
-                                m_Alignment = (Autodesk.Civil.DatabaseServices.Alignment)tr.GetObject((Autodesk.AutoCAD.DatabaseServices.ObjectId)oids, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
+                                m_Alignment = (Autodesk.Civil.DatabaseServices.Alignment)tr.GetObject((Autodesk.AutoCAD.DatabaseServices.ObjectId)alignmentId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                                 ucc.FormPopulateCombo(m_Alignment);
                             }
                             // Preselecting index 0 gives the dialog a valid default. This assumes
@@ -94,11 +93,10 @@ namespace VerificaNormativa
                             // The alignment is found again by matching its name against the combo
                             // text. If no name matches, the loop ends with m_Alignment still
                             // holding the last alignment in the collection.
-                            foreach (var aaa1 in Alignmentids2)
+                            foreach (var alignmentId in Alignmentids2)
                             {
                                 //Deve prendere il tracciato!
-                                var oids = aaa1;
-                                m_Alignment = (Autodesk.Civil.DatabaseServices.Alignment)tr.GetObject((Autodesk.AutoCAD.DatabaseServices.ObjectId)oids, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
+                                m_Alignment = (Autodesk.Civil.DatabaseServices.Alignment)tr.GetObject((Autodesk.AutoCAD.DatabaseServices.ObjectId)alignmentId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                                 // The comparison is case-sensitive because the last argument is
                                 // false, so names that differ only in case do not match.
                                 if (Operators.CompareString(m_Alignment.Name, ucc.ComboTracciato.Text, false) == 0)
