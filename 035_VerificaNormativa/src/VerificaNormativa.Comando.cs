@@ -23,7 +23,7 @@ namespace VerificaNormativa
     public partial class VerificaNormativa : IExtensionApplication
     {
         [CommandMethod("VerificaNormativa")]
-        public void f()
+        public void AvviaVerifica()
         {
             // The lane width is reset at the start of every run so a value from an earlier run
             // cannot leak into this one.
