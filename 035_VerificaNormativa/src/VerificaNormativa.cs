@@ -390,7 +390,7 @@ namespace VerificaNormativa
 
 
         // Used to determine image resource names.
-        private static string d = null;
+        private static string resourceNamePrefix = null;
         private static Editor m_Editor = null;
         private static Alignment m_Alignment = null;
         private const int N_Rettilineo_No_Curva_Prec = 1;
@@ -510,8 +510,8 @@ namespace VerificaNormativa
         {
             // Embedded resource names are the assembly name, a dot and the file name. The prefix
             // is built once and cached.
-            if (d == null) d = Assembly.GetExecutingAssembly().GetName().Name + ".";
-            return d;
+            if (resourceNamePrefix == null) resourceNamePrefix = Assembly.GetExecutingAssembly().GetName().Name + ".";
+            return resourceNamePrefix;
         }
 
         // Load an embedded icon, given its filename
