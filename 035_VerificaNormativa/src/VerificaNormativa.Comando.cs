@@ -497,13 +497,13 @@ namespace VerificaNormativa
                                                                 // Failing to find the previous radius leaves prevR
                                                                 // at infinity, so only the next curve can drive the
                                                                 // relation check.
-                                                                AggiungiNodoErrore(1, tN);
+                                                                AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, tN);
                                                             }
                                                         }
                                                         else
                                                         {
                                                             fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva precedente (Codice 002)");
-                                                            AggiungiNodoErrore(1, tN);
+                                                            AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, tN);
                                                         }
                                                     }
                                                     else
@@ -537,13 +537,13 @@ namespace VerificaNormativa
                                                             else
                                                             {
                                                                 fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva successiva (Codice 003)");
-                                                                AggiungiNodoErrore(2, tN);
+                                                                AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, tN);
                                                             }
                                                         }
                                                         else
                                                         {
                                                             fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva successiva (Codice 004)");
-                                                            AggiungiNodoErrore(2, tN);
+                                                            AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, tN);
                                                         }
                                                     }
                                                     else
@@ -1556,13 +1556,13 @@ namespace VerificaNormativa
                                                                 else
                                                                 {
                                                                     fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva precedente (Codice 001)");
-                                                                    AggiungiNodoErrore(1, tN);
+                                                                    AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, tN);
                                                                 }
                                                             }
                                                             else
                                                             {
                                                                 fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva precedente (Codice 002)");
-                                                                AggiungiNodoErrore(1, tN);
+                                                                AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, tN);
                                                             }
                                                         }
                                                         else
@@ -1594,13 +1594,13 @@ namespace VerificaNormativa
                                                                 else
                                                                 {
                                                                     fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva successiva (Codice 003)");
-                                                                    AggiungiNodoErrore(2, tN);
+                                                                    AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, tN);
                                                                 }
                                                             }
                                                             else
                                                             {
                                                                 fileSw.WriteLine("**NO** > Non riesco a ricavare il raggio della curva successiva (Codice 004)");
-                                                                AggiungiNodoErrore(2, tN);
+                                                                AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, tN);
                                                             }
                                                         }
                                                         else

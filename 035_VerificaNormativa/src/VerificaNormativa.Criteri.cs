@@ -137,13 +137,13 @@ namespace VerificaNormativa
             System.Windows.Forms.TreeNode newNode;
             switch (tiponodo)
             {
-                case 5:
+                case N_Rettilineo_Connesso_direttamente_a_Curva:
                     newNode = NodoCorrente.Nodes.Add("Rettilineo connesso direttamente ad una curva circolare senza raccordo a raggio variabile"); break;
 
-                case 1:
+                case N_Rettilineo_No_Curva_Prec:
                     newNode = NodoCorrente.Nodes.Add("Non riesco a ricavare il raggio della curva precedente"); break;
 
-                case 2:
+                case N_Rettilineo_No_Curva_Succ:
                     newNode = NodoCorrente.Nodes.Add("Non riesco a ricavare il raggio della curva successiva"); break;
 
                 default:

@@ -398,13 +398,13 @@ namespace VerificaNormativa
 													else
 													{
 														sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva precedente" + " (Codice 001)");
-														AggiungiNodoErrore(1, nodo);
+														AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, nodo);
 													}
 												}
 												else
 												{
 													sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva precedente" + " (Codice 002)");
-													AggiungiNodoErrore(1, nodo);
+													AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, nodo);
 												}
 											}
 											else
@@ -438,13 +438,13 @@ namespace VerificaNormativa
 													else
 													{
 														sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva successiva" + " (Codice 003)");
-														AggiungiNodoErrore(2, nodo);
+														AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, nodo);
 													}
 												}
 												else
 												{
 													sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva successiva" + " (Codice 004)");
-													AggiungiNodoErrore(2, nodo);
+													AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, nodo);
 												}
 											}
 											else
@@ -1247,13 +1247,13 @@ namespace VerificaNormativa
 													else
 													{
 														sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva precedente" + " (Codice 001)");
-														AggiungiNodoErrore(1, nodo);
+														AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, nodo);
 													}
 												}
 												else
 												{
 													sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva precedente" + " (Codice 002)");
-													AggiungiNodoErrore(1, nodo);
+													AggiungiNodoErrore(N_Rettilineo_No_Curva_Prec, nodo);
 												}
 											}
 											else
@@ -1285,13 +1285,13 @@ namespace VerificaNormativa
 													else
 													{
 														sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva successiva" + " (Codice 003)");
-														AggiungiNodoErrore(2, nodo);
+														AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, nodo);
 													}
 												}
 												else
 												{
 													sw.WriteLine("**NO** > " + "Non riesco a ricavare il raggio della curva successiva" + " (Codice 004)");
-													AggiungiNodoErrore(2, nodo);
+													AggiungiNodoErrore(N_Rettilineo_No_Curva_Succ, nodo);
 												}
 											}
 											else
