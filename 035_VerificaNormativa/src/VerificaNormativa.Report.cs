@@ -301,7 +301,7 @@ namespace VerificaNormativa
 										nodo = nodo.Parent;
 										nodo = nodo.Nodes.Add("Verifica Normativa");
 										IconaNodo(nodo, "OK");
-										var prevArc = Check_Adjacent_Entity(Conversions.ToInteger(i), m_Alignment.Entities, 1, nodo, sw);
+										var prevArc = Check_Adjacent_Entity(Conversions.ToInteger(i), m_Alignment.Entities, Entita_Succ, nodo, sw);
 										nodo = nodo.Nodes.Add("Lunghezza minima rettifilo");
 										// The minimum length table only covers 40 to 140 km/h.
 										// Outside that range the check is reported as a warning,
@@ -585,7 +585,7 @@ namespace VerificaNormativa
 										// under "Verifica Normativa".
 										Verifica_Allargamento(i, "", alsegTemp.Radius, nodo, sw);
 
-										Check_Adjacent_Entity(Conversions.ToInteger(i), m_Alignment.Entities, 1, nodo, sw);
+										Check_Adjacent_Entity(Conversions.ToInteger(i), m_Alignment.Entities, Entita_Succ, nodo, sw);
 										nodo = nodo.Nodes.Add("Sviluppo minimo curva");
 										// Minimum arc length is the distance covered in 2.5 s: V /
 										// 3.6 gives m/s. Example: 90 km/h gives 90 * 2.5 / 3.6 =
@@ -1163,7 +1163,7 @@ namespace VerificaNormativa
 										nodo = nodo.Parent;
 										nodo = nodo.Nodes.Add("Verifica Normativa");
 										IconaNodo(nodo, "OK");
-										var prevArc = Check_Adjacent_Entity(Conversions.ToInteger(i), m_Alignment.Entities, 1, nodo, sw);
+										var prevArc = Check_Adjacent_Entity(Conversions.ToInteger(i), m_Alignment.Entities, Entita_Succ, nodo, sw);
 										nodo = nodo.Nodes.Add("Lunghezza minima rettifilo");
 										if (Velprec >= 40.0d & Velprec <= 140.0d)
 										{
