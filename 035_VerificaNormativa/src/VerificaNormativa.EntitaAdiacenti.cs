@@ -249,7 +249,7 @@ namespace VerificaNormativa
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralSpiral:
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralSpiralCurve:
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralSpiralCurveSpiralSpiral:
-						result = 1;
+						result = TrovataSpirale;
 						break;
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralLineSpiral:
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralLine:
@@ -260,14 +260,14 @@ namespace VerificaNormativa
 						{
 							var advancedAlignmentEntity = (Autodesk.Civil.DatabaseServices.AlignmentSTS)Entity;
 							Autodesk.Civil.DatabaseServices.AlignmentSubEntitySpiral spiralIn = advancedAlignmentEntity.SpiralIn;
-							result = 1;
+							result = TrovataSpirale;
 						}
 						catch (Exception ex)
 						{
 							ProjectData.SetProjectError(ex);
 							Exception ex2 = ex;
 							ScriviMsgRigaComando("Entità ID=" + Conversions.ToString(Entity.EntityId) + " di tipo non supportato");
-							result = -1;
+							result = NonSoCosaHoTrovato;
 							ProjectData.ClearProjectError();
 						}
 						break;
@@ -277,14 +277,14 @@ namespace VerificaNormativa
 						{
 							var advancedAlignmentEntity = (Autodesk.Civil.DatabaseServices.AlignmentSCS)Entity;
 							Autodesk.Civil.DatabaseServices.AlignmentSubEntitySpiral spiralIn2 = advancedAlignmentEntity.SpiralIn;
-							result = 1;
+							result = TrovataSpirale;
 						}
 						catch (Exception ex3)
 						{
 							ProjectData.SetProjectError(ex3);
 							Exception ex4 = ex3;
 							ScriviMsgRigaComando("Entità ID=" + Conversions.ToString(Entity.EntityId) + " di tipo non supportato");
-							result = -1;
+							result = NonSoCosaHoTrovato;
 							ProjectData.ClearProjectError();
 						}
 						break;
@@ -293,10 +293,10 @@ namespace VerificaNormativa
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralCurveSpiralSpiralCurveSpiral:
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralCurveSpiralCurveSpiral:
 						ScriviMsgRigaComando("Entità ID=" + Conversions.ToString(Entity.EntityId) + " di tipo non supportato");
-						result = -1;
+						result = NonSoCosaHoTrovato;
 						break;
 					default:
-						result = 0;
+						result = NonTrovataSpirale;
 						break;
 				}
 				return result;
