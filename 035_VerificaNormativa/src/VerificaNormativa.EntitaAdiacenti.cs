@@ -100,7 +100,6 @@ namespace VerificaNormativa
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception ex2 = ex;
 					result = false;
 					ProjectData.ClearProjectError();
 					return result;
@@ -173,7 +172,6 @@ namespace VerificaNormativa
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception ex2 = ex;
 					result = false;
 					ProjectData.ClearProjectError();
 					return result;
@@ -265,7 +263,6 @@ namespace VerificaNormativa
 						catch (Exception ex)
 						{
 							ProjectData.SetProjectError(ex);
-							Exception ex2 = ex;
 							ScriviMsgRigaComando("Entità ID=" + Conversions.ToString(Entity.EntityId) + " di tipo non supportato");
 							result = NonSoCosaHoTrovato;
 							ProjectData.ClearProjectError();
@@ -282,7 +279,6 @@ namespace VerificaNormativa
 						catch (Exception ex3)
 						{
 							ProjectData.SetProjectError(ex3);
-							Exception ex4 = ex3;
 							ScriviMsgRigaComando("Entità ID=" + Conversions.ToString(Entity.EntityId) + " di tipo non supportato");
 							result = NonSoCosaHoTrovato;
 							ProjectData.ClearProjectError();
