@@ -399,7 +399,7 @@ namespace VerificaNormativa
                                                 // Check_Adjacent_Entity adds its results under the
                                                 // "Verifica Normativa" node before the length checks
                                                 // are appended to the same node.
-                                                object ctef = Check_Adjacent_Entity(ord, m_Alignment.Entities, Entita_Succ, tN, fileSw);
+                                                Check_Adjacent_Entity(ord, m_Alignment.Entities, Entita_Succ, tN, fileSw);
                                                 tN = tN.Nodes.Add("Lunghezza minima rettifilo");
                                                 // The minimum-length table is only used for speeds
                                                 // from 40 to 140 km/h inclusive. Outside that range
@@ -1469,7 +1469,7 @@ namespace VerificaNormativa
                                                     tN = tN.Parent;
                                                     tN = tN.Nodes.Add("Verifica Normativa");
                                                     IconaNodo(tN, "OK");
-                                                    object ctef = Check_Adjacent_Entity(ord, m_Alignment.Entities, Entita_Succ, tN, fileSw);
+                                                    Check_Adjacent_Entity(ord, m_Alignment.Entities, Entita_Succ, tN, fileSw);
                                                     tN = tN.Nodes.Add("Lunghezza minima rettifilo");
                                                     // The minimum-length check again only applies from
                                                     // 40 to 140 km/h. Outside that range it is flagged
