@@ -186,10 +186,10 @@ namespace Intersections.Model.Common
             // midpoint is farther from ClosetPoint is kept.
             Arc _arc = new Arc(intersection, FilletRadius, startingangleT2, startingangleT1);
             Arc _arc2 = new Arc(intersection, FilletRadius, startingangleT1, startingangleT2);
-            var lengthasdfsadf = _arc.GetPointAtDist(_arc.Length / 2).DistanceTo(ClosetPoint);
-            var arc2Lengthfadsf = _arc2.GetPointAtDist(_arc2.Length / 2).DistanceTo(ClosetPoint);
+            var arc1MidDistance = _arc.GetPointAtDist(_arc.Length / 2).DistanceTo(ClosetPoint);
+            var arc2MidDistance = _arc2.GetPointAtDist(_arc2.Length / 2).DistanceTo(ClosetPoint);
             Arc _ArcToReturn = new Arc();
-            if (lengthasdfsadf > arc2Lengthfadsf)
+            if (arc1MidDistance > arc2MidDistance)
                 _ArcToReturn = _arc;
             else _ArcToReturn = _arc2;
             Brecord.AppendEntity(_ArcToReturn);
@@ -247,10 +247,10 @@ namespace Intersections.Model.Common
             double startingangleT2 = ACenterPoint1T2.GetVectorTo(new Point2d(L2.EndPoint.X, L2.EndPoint.Y)).Angle;
             Arc _arc = new Arc(intersection, FilletRadius, startingangleT2, startingangleT1);
             Arc _arc2 = new Arc(intersection, FilletRadius, startingangleT1, startingangleT2);
-            var lengthasdfsadf = _arc.GetPointAtDist(_arc.Length / 2).DistanceTo(ClosetPoint);
-            var arc2Lengthfadsf = _arc2.GetPointAtDist(_arc2.Length / 2).DistanceTo(ClosetPoint);
+            var arc1MidDistance = _arc.GetPointAtDist(_arc.Length / 2).DistanceTo(ClosetPoint);
+            var arc2MidDistance = _arc2.GetPointAtDist(_arc2.Length / 2).DistanceTo(ClosetPoint);
             Arc _ArcToReturn = new Arc();
-            if (lengthasdfsadf > arc2Lengthfadsf)
+            if (arc1MidDistance > arc2MidDistance)
                 _ArcToReturn = _arc;
             else _ArcToReturn = _arc2;
             Brecord.AppendEntity(_ArcToReturn);
@@ -804,10 +804,10 @@ namespace Intersections.Model.Common
             A.PointLocation(Station2, -1, ref PointAtOffsetMinusOnex, ref PointAtOffsetMinusOney);
             Point3d PointAtStationoffsetCenterMinus = new Point3d(PointAtOffsetMinusOnex, PointAtOffsetMinusOney, 0);
 
-            var dfsdf = PointAtStationoffsetCenterPlus.DistanceTo(PointToCompare);
-            var dfsdfsd = PointAtStationoffsetCenterMinus.DistanceTo(PointToCompare);
+            var distanceFromPlus = PointAtStationoffsetCenterPlus.DistanceTo(PointToCompare);
+            var distanceFromMinus = PointAtStationoffsetCenterMinus.DistanceTo(PointToCompare);
 
-            if (dfsdf > dfsdfsd)
+            if (distanceFromPlus > distanceFromMinus)
             {
                 Vector2 = PointAtStationoffsetCenter.GetVectorTo(PointAtStationoffsetCenterMinus);
             }
@@ -862,10 +862,10 @@ namespace Intersections.Model.Common
                 vector = vector.MultiplyBy(InversionCircle.Radius);
                 var gah = LineFromCenter.EndPoint.TransformBy(Matrix3d.Displacement(vector));
                 var a = GetIntersectionPointsExtended(new Line(LineFromCenter.EndPoint, gah), InversionCircle);
-                Vector3d ssdf = InversionCircle.Center.GetVectorTo(a[0]);
-                ssdf = ssdf.RotateBy(Math.PI / 2, LineFromCenter.Normal);
+                Vector3d perpendicular = InversionCircle.Center.GetVectorTo(a[0]);
+                perpendicular = perpendicular.RotateBy(Math.PI / 2, LineFromCenter.Normal);
                 tPoint =
-                    GetIntersectionPointExtended(new Line(a[0].TransformBy(Matrix3d.Displacement(ssdf)), a[0])
+                    GetIntersectionPointExtended(new Line(a[0].TransformBy(Matrix3d.Displacement(perpendicular)), a[0])
                         , LineFromCenter);
             }
 
@@ -947,24 +947,24 @@ namespace Intersections.Model.Common
                 Circle AcircleOnTempLINE = new Circle(IBD_C, C.Normal, Radius31);
 
 
-                Point3d trtsdf = new Point3d();
+                Point3d thirdCircleCenter = new Point3d();
 
                 // IsBiger picks the crossing nearer the mid point; otherwise the one nearer FPB2
                 // is used, which selects the other of the two solution circles.
                 if (IsBiger == true)
                 {
-                    trtsdf = GetIntersectionPoint(AcircleOnTempLINE, TempSecondLine, TempSecondLineHMidPoint);
+                    thirdCircleCenter = GetIntersectionPoint(AcircleOnTempLINE, TempSecondLine, TempSecondLineHMidPoint);
                 }
                 else
                 {
-                    trtsdf = GetIntersectionPoint(AcircleOnTempLINE, TempSecondLine, FPB2);
+                    thirdCircleCenter = GetIntersectionPoint(AcircleOnTempLINE, TempSecondLine, FPB2);
                 }
 
                 Circle thirdCircleCC;
-                thirdCircleCC = new Circle(trtsdf, C.Normal, distanceFromFirstCircle);
+                thirdCircleCC = new Circle(thirdCircleCenter, C.Normal, distanceFromFirstCircle);
 
 
-                Line segment = new Line(CenterMidPoint, trtsdf);
+                Line segment = new Line(CenterMidPoint, thirdCircleCenter);
 
                 segment.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, 160);
                 Point3d int1 = GetIntersectionPointExtended(segment, thirdCircleCC, CenterMidPoint, false);
