@@ -48,7 +48,7 @@ namespace RoadSign
 			dialogdata_roadsign = dataContext1;
 			CreateRoadSign = dataContext2;
 			InitializeComponent();
-			Loaded += new RoutedEventHandler(ha);
+			Loaded += new RoutedEventHandler(BindWindowMinimumSize);
 			CommandBindings.Add(CancelBinding);
 		}
 
@@ -761,7 +761,7 @@ namespace RoadSign
 		/// Binds the host window's minimum size to the dialog's, so the window can't shrink below
 		/// the layout.
 		/// </summary>
-		private void ha(object a, RoutedEventArgs b)
+		private void BindWindowMinimumSize(object sender, RoutedEventArgs e)
 		{
 			window = Window.GetWindow(this);
 			window.SetBinding(FrameworkElement.MinHeightProperty, new Binding
