@@ -70,7 +70,7 @@ namespace OkstraExport
             {
                 case LaPart.TemporarilyCharged: return parcel.TemporarilyChargedID;
                 case LaPart.PermanentlyCharged: return parcel.PermanentlyChargedID;
-                default: return parcel.ToBeAcuriqedID;
+                default: return parcel.ToBeAcquiredID;
             }
         }
 

@@ -228,7 +228,7 @@ namespace OkstraGrunderwerb
             if (parcel.HasPermanentlyCharged && parcel.HasTemporarilyCharged && hasresidual)
             {
                 Attributes["GEW_E_NR"] += ".1";
-                parcel.ToBeAcuriqedID = Attributes["GEW_E_NR"];
+                parcel.ToBeAcquiredID = Attributes["GEW_E_NR"];
                 Attributes["GEW_V_NR"] += ".2";
                 parcel.TemporarilyChargedID = Attributes["GEW_V_NR"];
                 Attributes["GEW_B_NR"] += ".3";
@@ -238,7 +238,7 @@ namespace OkstraGrunderwerb
             {
 
                 Attributes["GEW_E_NR"] += ".1";
-                parcel.ToBeAcuriqedID = Attributes["GEW_E_NR"];
+                parcel.ToBeAcquiredID = Attributes["GEW_E_NR"];
                 Attributes["GEW_V_NR"] += ".2";
                 parcel.TemporarilyChargedID = Attributes["GEW_V_NR"];
             }
@@ -246,14 +246,14 @@ namespace OkstraGrunderwerb
             {
 
                 Attributes["GEW_E_NR"] += ".1";
-                parcel.ToBeAcuriqedID = Attributes["GEW_E_NR"];
+                parcel.ToBeAcquiredID = Attributes["GEW_E_NR"];
                 Attributes["GEW_B_NR"] += ".2";
                 parcel.PermanentlyChargedID = Attributes["GEW_B_NR"];
             }
             else if (hasresidual && !parcel.HasTemporarilyCharged && !parcel.HasPermanentlyCharged)
             {
                 Attributes["GEW_E_NR"] += ".1";
-                parcel.ToBeAcuriqedID = Attributes["GEW_E_NR"];
+                parcel.ToBeAcquiredID = Attributes["GEW_E_NR"];
             }
             else if (!hasresidual && parcel.HasTemporarilyCharged && !parcel.HasPermanentlyCharged)
             {
@@ -346,7 +346,7 @@ namespace OkstraGrunderwerb
                         if (attref.Tag == "GEW_E_NR")
                         {
                             attref.TextString = "1." + labelid + ".1";
-                            parcel.ToBeAcuriqedID = attref.TextString;
+                            parcel.ToBeAcquiredID = attref.TextString;
                         }
                         else if (attref.Tag == "GEW_V_NR")
                         {
@@ -365,7 +365,7 @@ namespace OkstraGrunderwerb
                         if (attref.Tag == "GEW_E_NR")
                         {
                             attref.TextString = ("1." + labelid + ".1");
-                            parcel.ToBeAcuriqedID = attref.TextString;
+                            parcel.ToBeAcquiredID = attref.TextString;
                         }
                         else if (attref.Tag == "GEW_V_NR")
                         {
@@ -378,7 +378,7 @@ namespace OkstraGrunderwerb
                         if (attref.Tag == "GEW_E_NR")
                         {
                             attref.TextString = ("1." + labelid + ".1");
-                            parcel.ToBeAcuriqedID = attref.TextString;
+                            parcel.ToBeAcquiredID = attref.TextString;
                         }
                         else if (attref.Tag == "GEW_B_NR")
                         {
@@ -391,7 +391,7 @@ namespace OkstraGrunderwerb
                         if (attref.Tag == "GEW_E_NR")
                         {
                             attref.TextString = ("1." + labelid + ".1");
-                            parcel.ToBeAcuriqedID = attref.TextString;
+                            parcel.ToBeAcquiredID = attref.TextString;
 
                         }
                     }

@@ -42,7 +42,7 @@ public class GrunderwerbReport
                 + Cell(parcel.FLURSTUECKSKENNZEICHEN) + Cell(parcel.GEMARKUNG) + Cell(parcel.FLURNUMMER) + Cell(flurstueck)
                 + Cell(string.Join("<br />", parcel.Owners.Select(o => Encode(o.ToString()))), false) + Cell(uses)
                 + Number(parcel.AMTLICHEFLAECHE)
-                + Cell(acquired ? parcel.ToBeAcuriqedID : "") + Number(acquired ? Area(parcel.GetToBeAcquiredAreaWithResidualandBackwar()) : "")
+                + Cell(acquired ? parcel.ToBeAcquiredID : "") + Number(acquired ? Area(parcel.GetToBeAcquiredAreaWithResidualandBackwar()) : "")
                 + Cell(parcel.HasTemporarilyCharged ? parcel.TemporarilyChargedID : "") + Number(parcel.HasTemporarilyCharged ? Area(parcel.GetTemporarilyChargedArea()) : "")
                 + Cell(parcel.HasPermanentlyCharged ? parcel.PermanentlyChargedID : "") + Number(parcel.HasPermanentlyCharged ? Area(parcel.GetpermanentlyChargedArea()) : "")
                 + Number(parcel.HasBauKm ? Station(parcel.BauKmVon) : "") + Number(parcel.HasBauKm ? Station(parcel.BauKmBis) : "")

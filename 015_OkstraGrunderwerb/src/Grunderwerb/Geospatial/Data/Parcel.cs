@@ -41,7 +41,7 @@ namespace Grunderwerb.Geospatial.Data
 
         /// <summary>The number of the parcel's label, and the numbers of its areas on it ("1.&lt;label&gt;.&lt;n&gt;").</summary>
         public string LabelID { get; set; }
-        public string ToBeAcuriqedID { get; set; }
+        public string ToBeAcquiredID { get; set; }
         public string TemporarilyChargedID { get; set; }
         public string PermanentlyChargedID { get; set; }
 
