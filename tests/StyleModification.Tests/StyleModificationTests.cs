@@ -106,9 +106,9 @@ namespace StyleModification.Tests
         [InlineData("|AP|AC|", "AL", "GS", "|AL|AC|")] // only the first code of a group is rewritten
         [InlineData("(Um|P2|RN|AC|GS|UN|SN)", "AC", "GS", "")] // nothing to change
         [InlineData("no codes", "AC", "GS", "")]
-        public void GetNewVlaue_RewritesTheCodes_EmptyWhenNothingChanges(string format, string dec, string grouping, string expected)
+        public void GetNewValue_RewritesTheCodes_EmptyWhenNothingChanges(string format, string dec, string grouping, string expected)
         {
-            Assert.Equal(expected, DecimalSeperator.GetNewVlaue(format, dec, grouping));
+            Assert.Equal(expected, DecimalSeperator.GetNewValue(format, dec, grouping));
         }
 
         [Fact]

@@ -26,7 +26,7 @@ public class DecimalSeperator
                 // Each enum value is turned back into its typed form through its name before it is
                 // used as the abbreviation key.
                 var ttype = (AbbreviationAlignmentEnhancedType)Enum.Parse(typeof(AbbreviationAlignmentEnhancedType), n.ToString());
-                var newValue = GetNewVlaue(alignmentGeoPointEntityData.GetAlignmentEnhancedAbbreviation(ttype), DecimalSeperatorType, DigitalGroupingType);
+                var newValue = GetNewValue(alignmentGeoPointEntityData.GetAlignmentEnhancedAbbreviation(ttype), DecimalSeperatorType, DigitalGroupingType);
                 if (!string.IsNullOrEmpty(newValue))
                 {
                     alignmentGeoPointEntityData.SetAlignmentEnhancedAbbreviation(ttype, newValue);
@@ -171,8 +171,8 @@ public class DecimalSeperator
                     var text = textComponent.Text;
                     try
                     {
-                        var newstring = GetNewVlaue(text.Contents.Value, ReplaceToDecimal, ReplaceToDG);
-                        // "" means GetNewVlaue found nothing to change, so the content is not
+                        var newstring = GetNewValue(text.Contents.Value, ReplaceToDecimal, ReplaceToDG);
+                        // "" means GetNewValue found nothing to change, so the content is not
                         // written back.
                         if (newstring != "")
                         {
@@ -195,7 +195,7 @@ public class DecimalSeperator
                     var text = textComponent.Text;
                     try
                     {
-                        var newstring = GetNewVlaue(text.Contents.Value, ReplaceToDecimal, ReplaceToDG);
+                        var newstring = GetNewValue(text.Contents.Value, ReplaceToDecimal, ReplaceToDG);
                         if (newstring != "")
                         {
                             text.Contents.Value = newstring;
@@ -217,7 +217,7 @@ public class DecimalSeperator
                     var text = textComponent.Text;
                     try
                     {
-                        var newstring = GetNewVlaue(text.Contents.Value, ReplaceToDecimal, ReplaceToDG);
+                        var newstring = GetNewValue(text.Contents.Value, ReplaceToDecimal, ReplaceToDG);
                         if (newstring != "")
                         {
                             text.Contents.Value = newstring;
@@ -267,7 +267,7 @@ public class DecimalSeperator
                                     try
                                     {
                                         var comp = Comps[index];
-                                        var updatedval = GetNewVlaue(comp.Content, ReplaceToDecimal, ReplaceToDG);
+                                        var updatedval = GetNewValue(comp.Content, ReplaceToDecimal, ReplaceToDG);
                                         if (updatedval != "")
                                         {
                                             comp.Content = updatedval;
@@ -285,17 +285,17 @@ public class DecimalSeperator
                                 var sagmentColumnSTyle = (SegmentColumnStyle)Col;
                                 // A segment column keeps a separate formatted string for each of
                                 // these three data types, and each one is rewritten on its own.
-                                var updatedval = GetNewVlaue(sagmentColumnSTyle.GetContentStringFormatted(TableSegmentDataType.UpDownInclinationDirectionBasedOnStylesFormat), ReplaceToDecimal, ReplaceToDG);
+                                var updatedval = GetNewValue(sagmentColumnSTyle.GetContentStringFormatted(TableSegmentDataType.UpDownInclinationDirectionBasedOnStylesFormat), ReplaceToDecimal, ReplaceToDG);
                                 if (updatedval != "")
                                 {
                                     sagmentColumnSTyle.SetContentStringFormatted(TableSegmentDataType.UpDownInclinationDirectionBasedOnStylesFormat, updatedval);
                                 }
-                                updatedval = GetNewVlaue(sagmentColumnSTyle.GetContentStringFormatted(TableSegmentDataType.InclinationPercentBasedOnStylesFormat), ReplaceToDecimal, ReplaceToDG);
+                                updatedval = GetNewValue(sagmentColumnSTyle.GetContentStringFormatted(TableSegmentDataType.InclinationPercentBasedOnStylesFormat), ReplaceToDecimal, ReplaceToDG);
                                 if (updatedval != "")
                                 {
                                     sagmentColumnSTyle.SetContentStringFormatted(TableSegmentDataType.InclinationPercentBasedOnStylesFormat, updatedval);
                                 }
-                                updatedval = GetNewVlaue(sagmentColumnSTyle.GetContentStringFormatted(TableSegmentDataType.FlowDirectionSymbol), ReplaceToDecimal, ReplaceToDG);
+                                updatedval = GetNewValue(sagmentColumnSTyle.GetContentStringFormatted(TableSegmentDataType.FlowDirectionSymbol), ReplaceToDecimal, ReplaceToDG);
                                 if (updatedval != "")
                                 {
                                     sagmentColumnSTyle.SetContentStringFormatted(TableSegmentDataType.FlowDirectionSymbol, updatedval);
@@ -303,7 +303,7 @@ public class DecimalSeperator
                             }
                             else
                             {
-                                var updatedval = GetNewVlaue(Col.ContentStringFormatted, ReplaceToDecimal, ReplaceToDG);
+                                var updatedval = GetNewValue(Col.ContentStringFormatted, ReplaceToDecimal, ReplaceToDG);
                                 if (updatedval != "")
                                 {
                                     Col.ContentStringFormatted = updatedval;
@@ -484,7 +484,7 @@ public class DecimalSeperator
     /// Example: with DecimalType "AP", "x|AC|y" becomes "x|AP|y", but "x|AP|y" comes back as ""
     /// because the text already holds the target code.
     /// </summary>
-    public static string GetNewVlaue(string ActualValue, string DecimalType, string DigitalGroupingType)
+    public static string GetNewValue(string ActualValue, string DecimalType, string DigitalGroupingType)
     {
         string RetunValue = ActualValue;
         // Within each of the six pattern groups, the else-if chain replaces only the first code
@@ -732,7 +732,7 @@ public class DecimalSeperator
                 }
                 // The pressure network styles and the abbreviations each get their own try, so a
                 // failure in one still lets the other run. Pressure styles that the reflection
-                // pass already rewrote come back unchanged here, because GetNewVlaue returns "" on
+                // pass already rewrote come back unchanged here, because GetNewValue returns "" on
                 // a second pass.
                 try
                 {
