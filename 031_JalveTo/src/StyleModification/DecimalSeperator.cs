@@ -486,7 +486,7 @@ public class DecimalSeperator
     /// </summary>
     public static string GetNewValue(string ActualValue, string DecimalType, string DigitalGroupingType)
     {
-        string RetunValue = ActualValue;
+        string returnValue = ActualValue;
         // Within each of the six pattern groups, the else-if chain replaces only the first code
         // that is present. If one string holds both "|AP|" and "|AC|", only every "|AP|" is
         // rewritten in that group.
@@ -602,12 +602,12 @@ public class DecimalSeperator
         }
         // Comparing against the untouched input means that running this a second time with the
         // same targets returns "". That makes a repeated pass over the same style a no-op.
-        if (RetunValue == ActualValue)
-            RetunValue = "";
+        if (returnValue == ActualValue)
+            returnValue = "";
         else
-            RetunValue = ActualValue;
+            returnValue = ActualValue;
 
-        return RetunValue;
+        return returnValue;
     }
     /// <summary>
     /// Reads a property by name, where a dotted name walks nested properties. For example, "A.B"
