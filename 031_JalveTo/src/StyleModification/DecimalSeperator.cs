@@ -53,7 +53,7 @@ public class DecimalSeperator
                 var pressureAppurtenanceLabelStyles = doc.Styles.LabelStyles?.GetPressureAppurtenanceLabelStyles() ?? null;
                 if (pressureAppurtenanceLabelStyles != null)
                 {
-                    ChnageDecimalSeperator(pressureAppurtenanceLabelStyles.LabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressureAppurtenanceLabelStyles.LabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -64,7 +64,7 @@ public class DecimalSeperator
                 var pressureFittingLabelStyles = doc.Styles.LabelStyles?.GetPressureFittingLabelStyles() ?? null;
                 if (pressureFittingLabelStyles != null)
                 {
-                    ChnageDecimalSeperator(pressureFittingLabelStyles.LabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressureFittingLabelStyles.LabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -77,9 +77,9 @@ public class DecimalSeperator
                 {
                     // Pressure pipe label styles keep three separate collections, and each one is
                     // rewritten.
-                    ChnageDecimalSeperator(pressurePipeLabelStyles.CrossingProfileLabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
-                    ChnageDecimalSeperator(pressurePipeLabelStyles.CrossingSectionLabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
-                    ChnageDecimalSeperator(pressurePipeLabelStyles.PlanProfileLabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressurePipeLabelStyles.CrossingProfileLabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressurePipeLabelStyles.CrossingSectionLabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressurePipeLabelStyles.PlanProfileLabelStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -90,7 +90,7 @@ public class DecimalSeperator
                 var pressureAppurtenanceTableStyles = doc.Styles.TableStyles?.GetPressureAppurtenanceTableStyles() ?? null;
                 if (pressureAppurtenanceTableStyles != null)
                 {
-                    ChnageDecimalSeperator(pressureAppurtenanceTableStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressureAppurtenanceTableStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -101,7 +101,7 @@ public class DecimalSeperator
                 var pressureFittingTableStyles = doc.Styles.TableStyles?.GetPressureFittingTableStyles() ?? null;
                 if (pressureFittingTableStyles != null)
                 {
-                    ChnageDecimalSeperator(pressureFittingTableStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressureFittingTableStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -112,7 +112,7 @@ public class DecimalSeperator
                 var pressurePipeTableStyles = doc.Styles.TableStyles?.GetPressurePipeTableStyles() ?? null;
                 if (pressurePipeTableStyles != null)
                 {
-                    ChnageDecimalSeperator(pressurePipeTableStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(pressurePipeTableStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -123,7 +123,7 @@ public class DecimalSeperator
                 var profileViewPressureNetworkBandStyles = doc.Styles.BandStyles?.GetProfileViewPressureNetworkBandStyles() ?? null;
                 if (profileViewPressureNetworkBandStyles != null)
                 {
-                    ChnageDecimalSeperator(profileViewPressureNetworkBandStyles, DecimalSeperatorType, DigitalGroupingType, ta);
+                    ChangeDecimalSeperator(profileViewPressureNetworkBandStyles, DecimalSeperatorType, DigitalGroupingType, ta);
                 }
             }
             catch
@@ -138,13 +138,13 @@ public class DecimalSeperator
     /// Applies the label rewrite to every style in the collection. Each style catches its own
     /// errors, so one failing style does not stop the loop.
     /// </summary>
-    public static void ChnageDecimalSeperator(LabelStyleCollection LabelIds, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
+    public static void ChangeDecimalSeperator(LabelStyleCollection LabelIds, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
     {
         try
         {
             foreach (ObjectId LabelID in LabelIds)
             {
-                ChnageLabelDecimalSeperator(LabelID, ReplaceToDecimal, ReplaceToDG, ta);
+                ChangeLabelDecimalSeperator(LabelID, ReplaceToDecimal, ReplaceToDG, ta);
             }
         }
         catch
@@ -156,7 +156,7 @@ public class DecimalSeperator
     /// components. Each component kind is in its own try, so an error in one kind still lets the
     /// others be processed.
     /// </summary>
-    public static void ChnageLabelDecimalSeperator(ObjectId LabelID, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
+    public static void ChangeLabelDecimalSeperator(ObjectId LabelID, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
     {
         try
         {
@@ -241,7 +241,7 @@ public class DecimalSeperator
     /// other columns each store their content in a different way, so each column type is handled
     /// separately.
     /// </summary>
-    public static void ChnageDecimalSeperator(TableStyleCollection TabelIds, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
+    public static void ChangeDecimalSeperator(TableStyleCollection TabelIds, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
     {
         try
         {
@@ -328,7 +328,7 @@ public class DecimalSeperator
     /// Rewrites the title label style of each band, plus the label styles that belong to its band
     /// type. The concrete style class is chosen from BandType.
     /// </summary>
-    public static void ChnageDecimalSeperator(BandStyleCollection Bandstyleids, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
+    public static void ChangeDecimalSeperator(BandStyleCollection Bandstyleids, String ReplaceToDecimal, String ReplaceToDG, Autodesk.AutoCAD.DatabaseServices.Transaction ta)
     {
         try
         {
@@ -341,7 +341,7 @@ public class DecimalSeperator
                     // type-specific labels below.
                     try
                     {
-                        ChnageLabelDecimalSeperator(baseBandStyle.TitleTextLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(baseBandStyle.TitleTextLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     catch
                     {
@@ -351,72 +351,72 @@ public class DecimalSeperator
                         // The cast relies on BandType matching the concrete style class. If it
                         // does not match, the exception skips only this band.
                         var profileDataBand = (ProfileDataBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(profileDataBand.IncrementalDistanceLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileDataBand.StationEquationLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileDataBand.VGPLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileDataBand.HGPLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileDataBand.MinorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileDataBand.MajorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileDataBand.IncrementalDistanceLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileDataBand.StationEquationLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileDataBand.VGPLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileDataBand.HGPLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileDataBand.MinorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileDataBand.MajorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.ProfileVerticalGeometry)
                     {
                         var verticalGeometryBand = (VerticalGeometryBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(verticalGeometryBand.SagCurveLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(verticalGeometryBand.CrestCurveLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(verticalGeometryBand.DownhillTangentLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(verticalGeometryBand.UphillTangentLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(verticalGeometryBand.SagCurveLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(verticalGeometryBand.CrestCurveLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(verticalGeometryBand.DownhillTangentLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(verticalGeometryBand.UphillTangentLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.AlignmentGeometry)
                     {
                         var horizontalGeometryBand = (HorizontalGeometryBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(horizontalGeometryBand.PointOfIntersectionLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(horizontalGeometryBand.SpiralLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(horizontalGeometryBand.CurveLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(horizontalGeometryBand.TangentLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(horizontalGeometryBand.PointOfIntersectionLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(horizontalGeometryBand.SpiralLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(horizontalGeometryBand.CurveLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(horizontalGeometryBand.TangentLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.Superelevation)
                     {
                         var superElevationBand = (SuperelevationDataBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(superElevationBand.SlopeTransitionRegionLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(superElevationBand.ShoulderCriticalPointsLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(superElevationBand.FullSuperLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(superElevationBand.ReverseCrownLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(superElevationBand.LevelCrownLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(superElevationBand.NormalCrownLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(superElevationBand.SlopeTransitionRegionLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(superElevationBand.ShoulderCriticalPointsLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(superElevationBand.FullSuperLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(superElevationBand.ReverseCrownLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(superElevationBand.LevelCrownLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(superElevationBand.NormalCrownLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.SectionData)
                     {
                         var sectionDataBand = (SectionDataBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(sectionDataBand.IncrementalDistanceLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(sectionDataBand.GradeBreaksLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(sectionDataBand.SampleLineVerticesLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(sectionDataBand.CenterlineLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(sectionDataBand.MinorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(sectionDataBand.MajorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionDataBand.IncrementalDistanceLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionDataBand.GradeBreaksLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionDataBand.SampleLineVerticesLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionDataBand.CenterlineLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionDataBand.MinorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionDataBand.MajorIncrementLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.SectionSegment)
                     {
                         var sectionSegmentBand = (SectionSegmentBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(sectionSegmentBand.SegmentsLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionSegmentBand.SegmentsLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.ProfileViewPipeNetwork)
                     {
                         var profileviewpipe = (PipeNetworkBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(profileviewpipe.PipeLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileviewpipe.StructureLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileviewpipe.PipeLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileviewpipe.StructureLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.SectionView)
                     {
                         var sectionViewpipe = (SectionalDataBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(sectionViewpipe.IncrementalSectionDataLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(sectionViewpipe.SampleLineStationLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionViewpipe.IncrementalSectionDataLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(sectionViewpipe.SampleLineStationLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                     else if (baseBandStyle.BandType == BandType.ProfileViewPressureNetwork)
                     {
                         var profileViewPressureNetwork = (PressureNetworkBandStyle)baseBandStyle;
-                        ChnageLabelDecimalSeperator(profileViewPressureNetwork.AppurtenanceLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileViewPressureNetwork.FittingLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
-                        ChnageLabelDecimalSeperator(profileViewPressureNetwork.PressurePipeLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileViewPressureNetwork.AppurtenanceLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileViewPressureNetwork.FittingLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
+                        ChangeLabelDecimalSeperator(profileViewPressureNetwork.PressurePipeLabelStyleId, ReplaceToDecimal, ReplaceToDG, ta);
                     }
                 }
                 catch
@@ -680,7 +680,7 @@ public class DecimalSeperator
                 {
                     if (prop.PropertyType.Name.EndsWith("Collection"))
                     {
-                        ChnageDecimalSeperator((LabelStyleCollection)GetPropertyValue(labelStyles, prop.Name), decimalType, digitalGroupingType, ta);
+                        ChangeDecimalSeperator((LabelStyleCollection)GetPropertyValue(labelStyles, prop.Name), decimalType, digitalGroupingType, ta);
                     }
                     else if (prop.PropertyType.Name.EndsWith("Root"))
                     {
@@ -690,7 +690,7 @@ public class DecimalSeperator
                             {
                                 // Builds a dotted path such as "Root.Collection", which
                                 // GetPropertyValue resolves one segment at a time.
-                                ChnageDecimalSeperator((LabelStyleCollection)GetPropertyValue(labelStyles, prop.Name + "." + subProp.Name), decimalType, digitalGroupingType, ta);
+                                ChangeDecimalSeperator((LabelStyleCollection)GetPropertyValue(labelStyles, prop.Name + "." + subProp.Name), decimalType, digitalGroupingType, ta);
                             }
                         }
                     }
@@ -709,7 +709,7 @@ public class DecimalSeperator
                         {
                             if (prop.PropertyType.Name.EndsWith("Collection"))
                             {
-                                ChnageDecimalSeperator((LabelStyleCollection)GetPropertyValue(root, prop.Name), decimalType, digitalGroupingType, ta);
+                                ChangeDecimalSeperator((LabelStyleCollection)GetPropertyValue(root, prop.Name), decimalType, digitalGroupingType, ta);
                             }
                         }
                     }
@@ -719,7 +719,7 @@ public class DecimalSeperator
                 {
                     if (prop.PropertyType.Name.EndsWith("Collection"))
                     {
-                        ChnageDecimalSeperator((TableStyleCollection)GetPropertyValue(tableStyles, prop.Name), decimalType, digitalGroupingType, ta);
+                        ChangeDecimalSeperator((TableStyleCollection)GetPropertyValue(tableStyles, prop.Name), decimalType, digitalGroupingType, ta);
                     }
                 }
                 var bandStyles = doc.Styles.BandStyles;
@@ -727,7 +727,7 @@ public class DecimalSeperator
                 {
                     if (prop.PropertyType.Name.EndsWith("Collection"))
                     {
-                        ChnageDecimalSeperator((BandStyleCollection)GetPropertyValue(bandStyles, prop.Name), decimalType, digitalGroupingType, ta);
+                        ChangeDecimalSeperator((BandStyleCollection)GetPropertyValue(bandStyles, prop.Name), decimalType, digitalGroupingType, ta);
                     }
                 }
                 // The pressure network styles and the abbreviations each get their own try, so a
