@@ -450,7 +450,7 @@ namespace TELNERIO.Wedge
                 List<ObjectId> list = new List<ObjectId>();
                 foreach (StationData oStationData in StationDataList.GetStationDataList())
                 {
-                    BaselineRegion oBaselineRegiontmp2 = GetApppliedAssembly(oStationData, out oAppliedAssemblytemp);
+                    BaselineRegion oBaselineRegiontmp2 = GetAppliedAssembly(oStationData, out oAppliedAssemblytemp);
                     if (oAppliedAssemblytemp == null && oBaselineRegiontmp2 != null)
                     {
                         if (!list.Contains(oBaselineRegiontmp2.CorridorId))
@@ -563,7 +563,7 @@ namespace TELNERIO.Wedge
                 AppliedAssembly oAppliedAssembly = null;
                 foreach (StationData oStationData in StationDataList.GetStationDataList())
                 {
-                    BaselineRegion oBaselineRegion = GetApppliedAssembly(oStationData, out oAppliedAssembly);
+                    BaselineRegion oBaselineRegion = GetAppliedAssembly(oStationData, out oAppliedAssembly);
                     if (oAppliedAssembly == null && oBaselineRegion != null)
                     {
                         try
@@ -744,7 +744,7 @@ namespace TELNERIO.Wedge
                 AppliedAssembly oAppliedAssemblytemp = null;
                 foreach (StationData oStationData in StationDataList.GetStationDataList())
                 {
-                    BaselineRegion oBaselineRegion = GetApppliedAssembly(oStationData, out oAppliedAssemblytemp);
+                    BaselineRegion oBaselineRegion = GetAppliedAssembly(oStationData, out oAppliedAssemblytemp);
                     if (oAppliedAssemblytemp == null && oBaselineRegion != null)
                     {
                         try
@@ -772,7 +772,7 @@ namespace TELNERIO.Wedge
             double dStationAngle = ((Vector3d)new Point3d(0, 0, 0).GetVectorTo(new Point3d(direction.X, direction.Y, 0))).GetAngle2d();
 
             AppliedAssembly oAppliedAssembly = null;
-            GetApppliedAssembly(oStationData, out oAppliedAssembly);
+            GetAppliedAssembly(oStationData, out oAppliedAssembly);
             if (oAppliedAssembly == null)
                 return;
 
@@ -926,7 +926,7 @@ namespace TELNERIO.Wedge
 
                 try
                 {
-                    // The same two-step lookup as in GetApppliedAssembly, here on the parallel
+                    // The same two-step lookup as in GetAppliedAssembly, here on the parallel
                     // baseline.
                     oAppliedAssemblyL = sd.m_oBaseline.GetAppliedAssemblyAtStation(dStation);
                 }
@@ -1574,7 +1574,7 @@ namespace TELNERIO.Wedge
         /// <param name="oStationData">Stationsinformation</param>
         /// <param name="oAppliedAssembly">Querprofilinformation</param>
         /// <returns></returns>
-        private BaselineRegion GetApppliedAssembly(StationData oStationData, out AppliedAssembly oAppliedAssembly)
+        private BaselineRegion GetAppliedAssembly(StationData oStationData, out AppliedAssembly oAppliedAssembly)
         {
             oAppliedAssembly = null;
             double dStationLabel = oStationData.m_dStation;
