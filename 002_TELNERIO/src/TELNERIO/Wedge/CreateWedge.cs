@@ -440,7 +440,7 @@ namespace TELNERIO.Wedge
                         Baselinetmp = StationList.GetBaseline(_civildata.ListBaseline, stationdata.m_dStation);
                         if (Baselinetmp != null)
                         {
-                            CreateParalleleStatiions(ta, Baselinetmp, stationdata);
+                            CreateParallelStations(ta, Baselinetmp, stationdata);
                         }
                     }
                 }
@@ -556,7 +556,7 @@ namespace TELNERIO.Wedge
                 {
                     foreach (StationData oStationData in StationDataList.GetStationDataList())
                     {
-                        CreateParalleleStatiions(m_Act_Trans, _civildata.Baseline, oStationData);
+                        CreateParallelStations(m_Act_Trans, _civildata.Baseline, oStationData);
                     }
                 }
 
@@ -731,7 +731,7 @@ namespace TELNERIO.Wedge
                             Baseline Baselinetmp = StationList.GetBaseline(_civildata.ListBaseline, stationdata.m_dStation);
                             if (Baselinetmp != null)
                             {
-                                CreateParalleleStatiions(m_Act_Trans, Baselinetmp, stationdata);
+                                CreateParallelStations(m_Act_Trans, Baselinetmp, stationdata);
                             }
                         }
                     }
@@ -1221,7 +1221,7 @@ namespace TELNERIO.Wedge
         }
 
 
-        private void CreateParalleleStatiions(Transaction ta, Baseline oBaseline, StationData ostationdata)
+        private void CreateParallelStations(Transaction ta, Baseline oBaseline, StationData ostationdata)
         {
             double dPickStation = 0;
             Alignment al = null;
