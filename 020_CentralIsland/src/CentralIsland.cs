@@ -622,7 +622,7 @@ public partial class CentralIsland
         if (OriginRegion is not null)
             foreach (double n in OriginRegion.AppliedAssemblies.Stations())
             {
-                GetSloopeData(n, alignorigin);
+                GetSlopeData(n, alignorigin);
             }
         foreach (Station station in alignorigin.GetStationSet(StationTypes.All))
         {
@@ -661,7 +661,7 @@ public partial class CentralIsland
                             {
                                 break;
                             }
-                            GetSloopeData(ar[ar.Length - 1], alignorigin);
+                            GetSlopeData(ar[ar.Length - 1], alignorigin);
                         }
                         break;
                     }
@@ -683,7 +683,7 @@ public partial class CentralIsland
                             {
                                 break;
                             }
-                            GetSloopeData(ar[0], alignorigin);
+                            GetSlopeData(ar[0], alignorigin);
                         }
                         break;
                     }
@@ -697,7 +697,7 @@ public partial class CentralIsland
     /// this station. For example, a width of 3.5 with a drop of 0.07 gives -2 %. Superelevation on
     /// the alignment, when available, overrides the assembly slopes.
     /// </summary>
-    public void GetSloopeData(Double st, Alignment alignorigin)
+    public void GetSlopeData(Double st, Alignment alignorigin)
     {
         Double sr = 0;
         Double sl = 0;
