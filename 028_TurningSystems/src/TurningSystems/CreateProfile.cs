@@ -63,7 +63,7 @@ public partial class CreateProfile
 
             var newAlignment = newAlignmentId.GetObject(OpenMode.ForRead);
             var profileId = model.IdProfile;
-            var porofile = profileId.GetObject(OpenMode.ForRead);
+            var profile = profileId.GetObject(OpenMode.ForRead);
 
             var x = 0.0;
             var y = 0.0;
@@ -82,7 +82,7 @@ public partial class CreateProfile
                 double elevation = 0.0;
                 try
                 {
-                    elevation = porofile.ElevationAt(sta);
+                    elevation = profile.ElevationAt(sta);
                 }
                 catch
                 {
