@@ -9,11 +9,11 @@ namespace ConstructionSite.Helpers
         /// <summary>
         /// Returns ObjectId.Null for any handle that cannot be resolved instead of throwing.
         /// </summary>
-        public static ObjectId GetObjectIDFromHandle(Database db, long hanldeValue)
+        public static ObjectId GetObjectIDFromHandle(Database db, long handleValue)
         {
             try
             {
-                Handle handleid = new Handle(hanldeValue);
+                Handle handleid = new Handle(handleValue);
                 return db.GetObjectId(false, handleid, 0);
             }
             catch { return ObjectId.Null; }

@@ -279,11 +279,11 @@ namespace Intersections.Model.Common
         /// <summary>
         /// Returns a null ObjectId when the handle is not found in the database.
         /// </summary>
-        public static ObjectId GetObjectIDFromHandle(Database db, long hanldeValue)
+        public static ObjectId GetObjectIDFromHandle(Database db, long handleValue)
         {
             try
             {
-                Handle h = new Handle(hanldeValue);
+                Handle h = new Handle(handleValue);
                 return db.GetObjectId(false, h, 0);
             }
             catch
