@@ -288,9 +288,9 @@ namespace GaebImport.Tests
             var db = Assigned();
             long[] Handles(IEnumerable<ObjectId> ids) => ids.Select(id => id.Handle.Value).OrderBy(h => h).ToArray();
 
-            Assert.Equal(new long[] { 0x101, 0x102, 0x104, 0x111 }, Handles(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("Phase2")));
-            Assert.Empty(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("Phase1"));
-            Assert.Equal(new long[] { 0x101, 0x102, 0x104, 0x111 }, Handles(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems("")));
+            Assert.Equal(new long[] { 0x101, 0x102, 0x104, 0x111 }, Handles(GaebExtendedDataProperties.GetAllEntitiesWithGaebItems("Phase2")));
+            Assert.Empty(GaebExtendedDataProperties.GetAllEntitiesWithGaebItems("Phase1"));
+            Assert.Equal(new long[] { 0x101, 0x102, 0x104, 0x111 }, Handles(GaebExtendedDataProperties.GetAllEntitiesWithGaebItems("")));
 
             HasGaebProperties.AddOverrule(true, "Phase2");
             try { Assert.Equal(new long[] { 0x103, 0x105 }, Handles(HasGaebProperties.Instance.IdFilter)); }

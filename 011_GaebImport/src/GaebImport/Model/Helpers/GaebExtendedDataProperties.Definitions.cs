@@ -74,7 +74,7 @@ namespace GaebImport.Model.Helpers
         /// <summary>
         /// The objects holding a GAEB property set (of the phase, unless the phase is empty).
         /// </summary>
-        public static List<ObjectId> GetAllEnttiesWithGaebItems(string Phase)
+        public static List<ObjectId> GetAllEntitiesWithGaebItems(string Phase)
         {
             return GetAllTaggableIds().Where(id => HasGaebItems(id, Phase)).ToList();
         }
@@ -82,7 +82,7 @@ namespace GaebImport.Model.Helpers
         /// <summary>
         /// The objects holding no GAEB property set (of the phase, unless the phase is empty).
         /// </summary>
-        public static List<ObjectId> GetAllEnttiesWithOutGaebItems(string Phase)
+        public static List<ObjectId> GetAllEntitiesWithOutGaebItems(string Phase)
         {
             return GetAllTaggableIds().Where(id => !HasGaebItems(id, Phase)).ToList();
         }

@@ -26,11 +26,11 @@ namespace GaebImport.Model.Helpers
             // them. The else-if always holds when reached.
             if (IsShowGaebItems) //True => Will show only non GaebObjects
             {
-                SetIdFilter(GaebExtendedDataProperties.GetAllEnttiesWithOutGaebItems(Phase).ToArray());
+                SetIdFilter(GaebExtendedDataProperties.GetAllEntitiesWithOutGaebItems(Phase).ToArray());
             }
             else if (!IsShowGaebItems) //False => Will show only GaebObjects
             {
-                SetIdFilter(GaebExtendedDataProperties.GetAllEnttiesWithGaebItems(Phase).ToArray());
+                SetIdFilter(GaebExtendedDataProperties.GetAllEntitiesWithGaebItems(Phase).ToArray());
             }
         }
 
