@@ -282,8 +282,7 @@ namespace TELNERIO.StructureSketch
         public static string ChangeKommaPunkt(string komma)
         {
             // Only the decimal separator is swapped. Grouping characters are left as they are.
-            var hlpstr = komma.Replace(',','.');            
-            return hlpstr;
+            return komma.Replace(',','.');
         }
 
 

@@ -18,8 +18,7 @@ internal class HatchObject : ObjectInformation
         // Located at the centre of the bounding box.
         var ext = (Object as Entity).GeometricExtents;
         var vector = ext.MinPoint.GetVectorTo(ext.MaxPoint);
-        var w = ext.MinPoint + vector * 0.5;
-        return w;
+        return ext.MinPoint + vector * 0.5;
     }
 
     public override string GetGaebType()
