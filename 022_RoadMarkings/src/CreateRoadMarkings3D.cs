@@ -254,7 +254,7 @@ namespace RoadMarkings
             // For example, a symbol 24 units long becomes 2 units long.
             if (HostApplicationServices.WorkingDatabase.Insunits.Equals(UnitsValue.Feet))
             {
-                Scale = (double)(1.0 / 12.0);
+                Scale = 1.0 / 12.0;
             }
             // m_Act_Trans_Block and _newBlockTableRecord are fields. CreateSolidFromBlock and
             // CreateSolid append to _newBlockTableRecord, so it must be set before they are
