@@ -264,7 +264,7 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
         [Fact]
         public void Profiles_Ok_BuildsEachPipesAlignmentAndProfileWithTheChosenLayerAndStyles()
         {
-            // the target names to match are settings; Mono may have saved them empty (see DESIGN.md)
+            // the target names to match are settings; Mono may have saved them empty
             ((System.Configuration.ApplicationSettingsBase)typeof(NetWorkData).Assembly.GetType("TELNERIO.ModifyPipeNetwork.Properties.Settings").GetProperty("Default").GetValue(null)).Reset();
             using (var ta = Db.TransactionManager.StartTransaction())
             {
