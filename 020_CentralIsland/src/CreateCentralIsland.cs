@@ -77,6 +77,7 @@ namespace CentralIsland
                     }
                 }
 
+                // A straight island longer than the straight road section is not built.
                 if (SettingsData.Gerade && SettingsData.LaengeGeradestrasse < SettingsData.InsellaengeGerade)
                 {
                     MessageBox.Show(Properties.Resources.keineErzeugung);
@@ -95,12 +96,6 @@ namespace CentralIsland
 
                 if (SettingsData.Gerade)
                 {
-                    // A straight island longer than the straight road section is not built.
-                    if (SettingsData.LaengeGeradestrasse < SettingsData.InsellaengeGerade)
-                    {
-                        MessageBox.Show(Properties.Resources.keineErzeugung);
-                        return;
-                    }
                     _createcentralislandstraight = new CentralIslandStraight(this);
                     _createcentralislandstraight.GoWork();
                 }
