@@ -1133,6 +1133,7 @@ namespace TELNERIO.ModifyPipeNetwork
                                     string ww = pF2.Name;
                                     if (pF.ObjectId.Equals(childpartFamilyid))
                                     {
+                                        bool hasExactSize = HasExactSize(tr, pF, prevPipe.PartSizeName);
                                         for (int f = 0; f < pF.PartSizeCount; f++)
                                         {
                                             PartSize pS = tr.GetObject(pF[f], OpenMode.ForRead) as PartSize;
@@ -1143,7 +1144,7 @@ namespace TELNERIO.ModifyPipeNetwork
                                                 // substring in either direction, so the first size
                                                 // whose name contains the pipe's size name, or is
                                                 // contained in it, wins.
-                                                if (pS.Name.Equals(prevPipe.PartSizeName) || (!HasExactSize(tr, pF, prevPipe.PartSizeName) && (pS.Name.Contains(prevPipe.PartSizeName) || prevPipe.PartSizeName.Contains(pS.Name))))
+                                                if (pS.Name.Equals(prevPipe.PartSizeName) || (!hasExactSize && (pS.Name.Contains(prevPipe.PartSizeName) || prevPipe.PartSizeName.Contains(pS.Name))))
                                                 {
                                                     Dimension = pS.Name;
                                                     Katalog = pList.Name;
