@@ -156,7 +156,7 @@ namespace SurfaceLabels
                 {
                     foreach (ObjectId id in CivilDocument.GetCivilDocument(db).GetSurfaceIds())
                     {
-                        TinSurface surface = (TinSurface)tr.GetObject(id, OpenMode.ForRead);
+                        TinSurface surface = tr.GetObject(id, OpenMode.ForRead) as TinSurface;
                         try
                         {
                             // Labels are erased before the handler is detached, and each surface
