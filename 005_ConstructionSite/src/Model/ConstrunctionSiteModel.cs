@@ -212,7 +212,7 @@ namespace ConstructionSite.Model
         }
         /// <summary>
         /// Places the blocks, tags the source curve, then stores this model's settings with the
-        /// placed set. Any failure is swallowed, so a partial placement can remain without notice.
+        /// placed set. A failure is written to the command line.
         /// </summary>
         public void InsterBlocks(string Name, ObjectId PreviousLayerId, bool IsZoom = true)
         {
@@ -225,7 +225,10 @@ namespace ConstructionSite.Model
                 var uniqueid = AddDataToCurve(SelectedObjectid);
                 AddData(pid, this, uniqueid);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nError: " + ex.Message + "\n");
+            }
 
 
         }
