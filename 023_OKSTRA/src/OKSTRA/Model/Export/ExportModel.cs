@@ -340,8 +340,8 @@ namespace OKSTRA.Model.Export
         #endregion
 
         /// <summary>
-        /// Any exception during loading is swallowed, so a failed step leaves this and every later
-        /// property unset (null) rather than stopping construction; the cursor is always reset.
+        /// An exception during loading reaches the caller (the command reports it); the cursor is
+        /// always reset.
         /// </summary>
         public ExportModel(Civ.CivilDocument civilDoc)
         {
@@ -416,7 +416,7 @@ namespace OKSTRA.Model.Export
                 _progressMeter.Stop();
                 _progressMeter.Dispose();
             }
-            catch { }
+            catch { throw; }
             finally { Mouse.OverrideCursor = Cursors.Arrow; }
         }
 
