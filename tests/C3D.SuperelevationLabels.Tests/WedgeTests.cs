@@ -210,6 +210,31 @@ namespace C3D.SuperelevationLabels.Tests
         }
 
         [Fact]
+        public void AllAttributeChange_ALabelOnALockedLayer_IsReportedAndNothingChanges()
+        {
+            var host = new Host.PluginHost();
+            var db = Open(host);
+            CreateAllLabels(db);
+            db.CreateLayer("Gesperrt");
+            using (var ta = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
+                ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForWrite)).OfType<BlockReference>().First(br => br.Name == "WedgeR_1").Layer = "Gesperrt";
+                ((LayerTableRecord)ta.GetObject(((LayerTable)ta.GetObject(db.LayerTableId, OpenMode.ForRead))["Gesperrt"], OpenMode.ForWrite)).IsLocked = true;
+                ta.Commit();
+            }
+            Application.SetSystemVariable("CANNOSCALEVALUE", 0.5);
+            try
+            {
+                host.Run("ALLATTRIBUTECHANGE");
+                // the Wedge_1 labels come first: their new heights are not committed without the WedgeR_1 ones
+                Assert.Contains("Fehler: eOnLockedLayer", Editor.Output.ToString());
+                Assert.Equal(new[] { 1.5 }, Heights(db, "BREITE"));
+            }
+            finally { Application.SetSystemVariable("CANNOSCALEVALUE", 1.0); }
+        }
+
+        [Fact]
         public void SuperelevationLabels_AttributeDefinitionsOnTheLayerOfTheSettings()
         {
             var db = Open(new Host.PluginHost());

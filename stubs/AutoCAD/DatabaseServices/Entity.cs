@@ -53,6 +53,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         private Database Db => _database ?? HostApplicationServices.WorkingDatabase;
 
+        internal bool IsOnLockedLayer => _database?.Find(_database.LayerTableId.OldId) is LayerTable layers && layers.Has(_layer) && ((LayerTableRecord)_database.Find(layers[_layer].OldId)).IsLocked;
+
         public Color Color { get => _color; set => _color = value; }
         public int ColorIndex { get => _color.ColorIndex; set => _color = Color.FromColorIndex(value == 256 ? ColorMethod.ByLayer : value == 0 ? ColorMethod.ByBlock : ColorMethod.ByAci, (short)value); }
         public string Linetype { get => _linetype; set => _linetype = value; }

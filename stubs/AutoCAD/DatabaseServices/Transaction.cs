@@ -1,6 +1,7 @@
 // Stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.DatabaseServices): transactions. An object opened for write keeps
 // a copy of its state; Abort (or Dispose without Commit) puts that state back and drops the objects the transaction
-// created; Commit raises the Modified events of what was changed.
+// created; Commit raises the Modified events of what was changed. An entity on a locked layer is opened for write only
+// when forced (else eOnLockedLayer).
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Runtime;
@@ -64,6 +65,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (_ended) throw new Exception(ErrorStatus.NotApplicable, "eNoActiveTransactions");
             if (id.IsNull) throw new Exception(ErrorStatus.NullObjectId);
             var obj = id.Database.Open(id, OpenMode.ForRead, openErased);
+            if (mode == OpenMode.ForWrite && !forceOpenOnLockedLayer && obj is Entity entity && entity.IsOnLockedLayer) throw new Exception(ErrorStatus.OnLockedLayer);
             if (mode == OpenMode.ForWrite) Track(obj);
             return obj;
         }

@@ -49,7 +49,7 @@ namespace Autodesk.AutoCAD.Runtime
         void Terminate();
     }
 
-    public enum ErrorStatus { OK = 0, NotApplicable = 3, InvalidInput = 5, InvalidIndex = 8, KeyNotFound = 12, NullObjectId = 48, WasErased = 83, NotOpenForWrite = 84, DuplicateKey = 86, NotInDatabase = 59, NullHandle = 58, InvalidKey = 89, GeneralModelingFailure = 139, NotImplementedYet = 11, WrongObjectType = 20, UserBreak = 114, FileNotFound = 209, DwgNeedsRecovery = 210, BadDxfSequence = 230, OutOfRange = 300, DuplicateRecordName = 307, InvalidLayer = 309, BlockNotFound = 330, FileAccessErr = 199, WrongDatabase = 137, UndefinedLinetype = 167, Coincide = 161, Unknown = 999 }
+    public enum ErrorStatus { OK = 0, NotApplicable = 3, InvalidInput = 5, InvalidIndex = 8, KeyNotFound = 12, NullObjectId = 48, WasErased = 83, NotOpenForWrite = 84, OnLockedLayer = 74, DuplicateKey = 86, NotInDatabase = 59, NullHandle = 58, InvalidKey = 89, GeneralModelingFailure = 139, NotImplementedYet = 11, WrongObjectType = 20, UserBreak = 114, FileNotFound = 209, DwgNeedsRecovery = 210, BadDxfSequence = 230, OutOfRange = 300, DuplicateRecordName = 307, InvalidLayer = 309, BlockNotFound = 330, FileAccessErr = 199, WrongDatabase = 137, UndefinedLinetype = 167, Coincide = 161, Unknown = 999 }
 
     public class Exception : System.Exception
     {

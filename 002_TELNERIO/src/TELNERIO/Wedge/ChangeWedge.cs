@@ -50,8 +50,8 @@ namespace TELNERIO.Wedge
 
         public static void ChangeHeight_BlockReference(string sBlockName, string sAlignmentName, string sAttributName, Transaction tm, double dHeight)
         {
-            // Any failure inside this method is swallowed, so the caller still commits whatever
-            // changes were made before the exception.
+            // A failure inside this method reaches the caller, whose transaction then ends without
+            // commit.
             try
             {
                 bool bLayoutPaper = false;
@@ -187,6 +187,7 @@ namespace TELNERIO.Wedge
             }
             catch
             {
+                throw;
             }
         }
     }

@@ -84,13 +84,13 @@ namespace TELNERIO.Wedge
         #endregion
 
         /// <summary>
-        /// This command has no ribbon button and, unlike the other commands, is not wrapped in
-        /// HandleException, so its exceptions reach the host directly.
+        /// This command has no ribbon button.
         /// </summary>
         [CommandMethod("ALLATTRIBUTECHANGE")]
         public void AllAttributeChange()
         {
-            ChangeWedge.ChangeWedgeHeight();
+            AcApp.DocumentManager.CurrentDocument.HandleException(() =>
+                ChangeWedge.ChangeWedgeHeight());
         }
     }
 }

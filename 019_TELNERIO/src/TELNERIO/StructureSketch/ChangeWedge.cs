@@ -44,7 +44,7 @@ namespace TELNERIO.StructureSketch
         /// <summary>
         /// Sets dHeight on every attribute of each reference of block sBlockName that carries the
         /// attribute sAttributName with exactly the alignment name. The comparison is
-        /// case-sensitive. Exceptions are swallowed, and the caller's transaction still commits.
+        /// case-sensitive. An exception reaches the caller, whose transaction then ends without commit.
         /// </summary>
         public static void ChangeHeight_BlockReference(string sBlockName, string sAlignmentName, string sAttributName, Transaction tm, double dHeight)
         {
@@ -120,7 +120,7 @@ namespace TELNERIO.StructureSketch
                     }
                 }
             }
-            catch { }
+            catch { throw; }
         }
     }
 }
