@@ -218,6 +218,14 @@ namespace RoadSign
 							streamWriter2.WriteLine(DateTime.Today.ToString("D") + ":" + listStringDatum.Name);
 						}
 					}
+					else if (Typ == 6)
+					{
+						streamWriter.WriteLine(listStringDatum.Name + "," + listStringDatum.Wert1 + "," + listStringDatum.Wert2 + "," + listStringDatum.Wert3 + "," + listStringDatum.Wert4 + "," + listStringDatum.Wert5);
+					}
+					else if (Typ == 8)
+					{
+						streamWriter.WriteLine(listStringDatum.Name + "," + listStringDatum.Wert1 + "," + listStringDatum.Wert2 + "," + listStringDatum.Wert3 + "," + listStringDatum.Wert4 + "," + listStringDatum.Wert5 + "," + listStringDatum.Wert6 + "," + listStringDatum.Wert7);
+					}
 					else
 					{
 						streamWriter.WriteLine(listStringDatum.Name);
