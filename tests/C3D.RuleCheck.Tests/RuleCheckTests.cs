@@ -87,6 +87,17 @@ namespace C3D.RuleCheck.Tests
         }
 
         [Fact]
+        public void ReportPath_InAFolderNamedAsTheDrawing_SuffixesTheFileNameOnly()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "road");
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(Dir, "road.dwg"), Path.Combine(dir, "road.dwg"));
+            host.Open(Path.Combine(dir, "road.dwg"));
+
+            Assert.Equal(Path.Combine(dir, "road_report.dwg"), CivilExplorer.GetFilePath("_report"));
+        }
+
+        [Fact]
         public void Rules_GroupedByGuidelineCategoryAndSpeed_UnknownOrSwitchedOffRulesDoNotRun()
         {
             var rulesets = ReadRules.GetData(new FileInfo(Path.Combine(Dir, "rules.csv"))).ToList();

@@ -153,10 +153,9 @@ namespace RuleCheck
 
 
             var namewithoutextension = System.IO.Path.GetFileNameWithoutExtension(path);
-            // Replace acts on every occurrence of the bare name inside the whole path, so a folder
-            // containing the same text is also suffixed. For example, "C:\\a\\Road.dwg" with
-            // "_check" becomes "C:\\a\\Road_check.dwg".
-            return path.Replace(namewithoutextension, namewithoutextension + input);
+            // Only the file name is suffixed, so a folder containing the same text is kept. For
+            // example, "C:\\Road\\Road.dwg" with "_check" becomes "C:\\Road\\Road_check.dwg".
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path), namewithoutextension + input + System.IO.Path.GetExtension(path));
         }
 
         public static Autodesk.AutoCAD.DatabaseServices.DBText GetTemporaryText(string text, Point3d Position, string color, double height)
