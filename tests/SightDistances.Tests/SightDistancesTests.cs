@@ -96,6 +96,19 @@ public class SightDistancesTests
     }
 
     [Fact]
+    public void SightDistanceFiles_WithARepeatedStation_KeepTheFirstRowAndTheFolderLookupGoesOn()
+    {
+        var db = Open(out var dir);
+        // A text and a CSV export of another road, each listing station 0+100 twice.
+        File.WriteAllText("repeat.txt", SdFile("right", "0+000.000m 90.0m", "0+100.000m 80.0m", "0+100.000m 70.0m").Replace("Road", "Other"));
+        File.WriteAllText("repeat-csv.txt", "Alignment,Other,Profile,Design,EyePath right\n-\n-\n-\n0+000.000m,90.0m\n0+100.000m,80.0m\n0+100.000m,70.0m\n\n");
+
+        Assert.Equal(new[] { 0d, 100, 200, 300 }, FilledModel(db).SightDistancesForward.Rows.Select(r => r.Station));
+        foreach (var file in new[] { "repeat.txt", "repeat-csv.txt" })
+            Assert.Equal(new[] { 90d, 80 }, SightDistances.Model.AvailableSDFile.SDFile.GetSDData(Path.Combine(dir, file), "m").StationSDs.Values);
+    }
+
+    [Fact]
     public void RemoveSightTriangles_ErasesTheTriangleBlocksAndTheirReferences()
     {
         var db = Open(out _);

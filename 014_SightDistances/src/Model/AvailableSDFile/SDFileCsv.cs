@@ -56,7 +56,12 @@ namespace SightDistances.Model.AvailableSDFile
                         {
                             var fields = csvLine.Split(Comma);
                             var station = GetStation(fields[0]);
-                            // A repeated station throws here, since Add rejects duplicate keys.
+                            // A repeated station keeps its first row, as the model keeps the first
+                            // value read for a station.
+                            if (dic.ContainsKey(station))
+                            {
+                                continue;
+                            }
                             dic.Add(
                                     station,
                                     Double.NaN);

@@ -64,12 +64,17 @@ namespace SightDistances.Model.AvailableSDFile
                         }
 
                         // Reads data rows until the first blank or whitespace-only line or end of
-                        // file. A repeated station makes Dictionary.Add throw, and the exception
-                        // is not caught here.
+                        // file. A repeated station keeps its first row, as the model keeps the
+                        // first value read for a station.
                         while (!string.IsNullOrWhiteSpace(myStr = sw.ReadLine()))
                         {
                             var dataArray = myStr.Split(WhiteSpace, System.StringSplitOptions.RemoveEmptyEntries);
                             var stationValue = GetStation(dataArray[0]);
+                            if (data.ContainsKey(stationValue))
+                            {
+                                continue;
+                            }
+
                             // A station is stored with NaN first, so a row holding only a station
                             // keeps NaN as its sight distance.
                             data.Add(stationValue, double.NaN);
