@@ -132,8 +132,8 @@ public partial class StoppingDistanceDialog
     {
         var fileName = ((TextBox)sender).Text;
 
-        // Compared with the stored user setting, not the model's file name.
-        if (fileName == User.Default.FileNameStoppingDistance)
+        // An unchanged text means there is nothing to read, so edited rows are kept.
+        if (fileName == DialogData.FileName)
             return;
 
         if (!DialogData.ReadFromFile(fileName))
