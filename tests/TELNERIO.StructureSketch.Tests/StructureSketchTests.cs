@@ -200,6 +200,22 @@ namespace TELNERIO.StructureSketch.Tests
             }
         }
 
+        [Fact]
+        public void CreateBlockReference_PlacesTheReferenceInModelSpace()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var pfeil = new BlockTableRecord { Name = "Pfeil" };
+                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
+                ta.AddNewlyCreatedDBObject(pfeil, true);
+                AutoCADFunctions.CreateBlockReference("Pfeil", new Point3d(5, 5, 0), ta, 0, 1);
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForRead);
+                Assert.Single(ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>(), b => b.Name == "Pfeil");
+                Assert.Empty(pfeil.Cast<ObjectId>());
+                ta.Commit();
+            }
+        }
+
         /// <summary>The model-space positions of the sheet's attributes, by tag and text.</summary>
         private static Dictionary<string, Point3d> Positions()
         {

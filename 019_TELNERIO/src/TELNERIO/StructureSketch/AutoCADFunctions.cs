@@ -270,7 +270,7 @@ namespace TELNERIO.StructureSketch
                     BlockReference br = _br = new BlockReference(rPosition, btr.ObjectId);
                     try
                     {
-                        btr.AppendEntity(br);
+                        ((BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
                         tr.AddNewlyCreatedDBObject(br, true);
 
                         br.ScaleFactors = new Scale3d(dScale);

@@ -278,7 +278,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                     // used for further access. Null is returned when no definition has the name.
                     using (br = new BlockReference(rPosition, btr.ObjectId))
                     {
-                        btr.AppendEntity(br);
+                        ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite)).AppendEntity(br);
                         tr.AddNewlyCreatedDBObject(br, true);
                         // Scale and rotation are set after the reference is appended; the caller's
                         // transaction must still be committed for them to persist.
