@@ -786,13 +786,11 @@ namespace CentralIsland
                                             origin5 = ((Arc)entity2).EndPoint;
                                         }
                                     }
-                                    // When either entity is not a line or an arc, its temporary is
-                                    // deleted, and because entity is shared, the outer entity is
-                                    // deleted as well. This happens each time through the inner
-                                    // loop.
+                                    // When either entity is not a line or an arc, the inner
+                                    // temporary is deleted; the outer one is kept for the next
+                                    // inner entity.
                                     if (entity == null || entity2 == null)
                                     {
-                                        AutoCADFunctions.Delete_Entity(entity);
                                         AutoCADFunctions.Delete_Entity(entity2);
                                     }
                                     else
@@ -800,11 +798,11 @@ namespace CentralIsland
                                         Point3dCollection point3dCollection = new Point3dCollection();
                                         IntPtr zero = IntPtr.Zero;
                                         IntPtr zero2 = IntPtr.Zero;
-                                        // The temporaries are deleted straight after intersecting.
-                                        // The cached start and end points in origin2 to origin5
-                                        // are what survive for the tests below.
+                                        // The inner temporary is deleted straight after intersecting,
+                                        // the outer one once all inner entities are tested. The cached
+                                        // start and end points in origin2 to origin5 are what the
+                                        // tests below read.
                                         entity.IntersectWith(entity2, Intersect.ExtendBoth, point3dCollection, zero, zero2);
-                                        AutoCADFunctions.Delete_Entity(entity);
                                         AutoCADFunctions.Delete_Entity(entity2);
                                         if (point3dCollection.Count > 0)
                                         {
@@ -820,6 +818,7 @@ namespace CentralIsland
                                                 {
                                                     oAligmentEntity1 = alignmentEntity3;
                                                     oAligmentEntity2 = alignmentEntity4;
+                                                    AutoCADFunctions.Delete_Entity(entity);
                                                     return point2d;
                                                 }
                                             }
@@ -831,6 +830,7 @@ namespace CentralIsland
                                 }
                             }
                         }
+                        AutoCADFunctions.Delete_Entity(entity);
                     }
                 }
                 catch
