@@ -143,7 +143,7 @@ namespace TurningSystems.TSTypes
         }
 
         /// <summary>
-        /// Returns true when there are mismatches, which is the opposite of what System3 returns.
+        /// Returns false when there are mismatches and true when there are none, as the other systems do.
         /// L1 and L2 are flagged together when L2 &lt;= L1.
         /// </summary>
         public override bool ValidateParameters(out List<ParameterValue> mismatchedParameters)
@@ -160,7 +160,7 @@ namespace TurningSystems.TSTypes
                 mismatchedParameters.Add(Parameters.FirstOrDefault(p => p.Parameter == "L1"));
                 mismatchedParameters.Add(Parameters.FirstOrDefault(p => p.Parameter == "L2"));
             }
-            return mismatchedParameters.Count > 0;
+            return mismatchedParameters.Count == 0;
         }
         public override void SetImage()
         {
