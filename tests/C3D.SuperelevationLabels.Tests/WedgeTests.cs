@@ -145,7 +145,7 @@ namespace C3D.SuperelevationLabels.Tests
             {
                 var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
                 return ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>()
-                    .SelectMany(br => br.AttributeCollection.Cast<ObjectId>().Select(a => (AttributeReference)ta.GetObject(a, OpenMode.ForRead)))
+                    .SelectMany(br => br.AttributeCollection.Cast<ObjectId>().Where(a => !a.IsErased).Select(a => (AttributeReference)ta.GetObject(a, OpenMode.ForRead)))
                     .Where(a => a.Tag == tag).Select(a => a.Height).Distinct().ToArray();
             }
         }
@@ -232,6 +232,29 @@ namespace C3D.SuperelevationLabels.Tests
                 Assert.Equal(new[] { 1.5 }, Heights(db, "BREITE"));
             }
             finally { Application.SetSystemVariable("CANNOSCALEVALUE", 1.0); }
+        }
+
+        [Fact]
+        public void AllAttributeChange_RunTwiceInAPaperLayout_RebuildsTheAttributesEachTime()
+        {
+            var host = new Host.PluginHost();
+            var db = Open(host);
+            CreateAllLabels(db);
+            LayoutManager.Current.CurrentLayout = "Layout1";
+            try
+            {
+                Application.SetSystemVariable("CANNOSCALEVALUE", 0.5);
+                host.Run("ALLATTRIBUTECHANGE");
+                Application.SetSystemVariable("CANNOSCALEVALUE", 0.25);
+                host.Run("ALLATTRIBUTECHANGE");
+                Assert.DoesNotContain("Fehler", Editor.Output.ToString());
+                Assert.Equal(new[] { 6.0 }, Heights(db, "BREITE"));
+            }
+            finally
+            {
+                LayoutManager.Current.CurrentLayout = "Model";
+                Application.SetSystemVariable("CANNOSCALEVALUE", 1.0);
+            }
         }
 
         [Fact]

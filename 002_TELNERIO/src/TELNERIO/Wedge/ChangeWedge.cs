@@ -88,6 +88,8 @@ namespace TELNERIO.Wedge
                         // alignment's name; the comparison is case-sensitive.
                         foreach (ObjectId objectIdAttribut in blockReference.AttributeCollection)
                         {
+                            // Attributes erased by an earlier rebuild in a paper layout stay listed.
+                            if (objectIdAttribut.IsErased) continue;
                             var attRef = (AttributeReference)tm.GetObject(objectIdAttribut, OpenMode.ForRead);
 
                             //bist Du Achse LAYER ?
@@ -105,6 +107,7 @@ namespace TELNERIO.Wedge
 
                         foreach (ObjectId objectIdAttribut in blockReference.AttributeCollection)
                         {
+                            if (objectIdAttribut.IsErased) continue;
                             var attRefsub = (AttributeReference)tm.GetObject(objectIdAttribut, OpenMode.ForRead);
 
                             attRefsub.UpgradeOpen();
