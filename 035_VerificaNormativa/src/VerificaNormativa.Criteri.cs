@@ -593,9 +593,10 @@ namespace VerificaNormativa
                         AlignmentEntity testEntityBack = m_Alignment.Entities.GetEntityByOrder(i - 1);
                         AlignmentEntity testEntityForward = m_Alignment.Entities.GetEntityByOrder(i + 1);
                         // A neighbour counts as a spiral when it is a spiral entity, or a compound
-                        // entity whose last sub-entity is a spiral.
+                        // entity whose sub-entity next to the tangent (the last of the one behind,
+                        // the first of the one ahead) is a spiral.
                         if ((testEntityBack.EntityType == AlignmentEntityType.Spiral | (testEntityBack.SubEntityCount > 1 & testEntityBack[testEntityBack.SubEntityCount - 1].SubEntityType == AlignmentSubEntityType.Spiral)) &
-                        (testEntityForward.EntityType == AlignmentEntityType.Spiral | (testEntityForward.SubEntityCount > 1 & testEntityForward[testEntityForward.SubEntityCount - 1].SubEntityType == AlignmentSubEntityType.Spiral)))
+                        (testEntityForward.EntityType == AlignmentEntityType.Spiral | (testEntityForward.SubEntityCount > 1 & testEntityForward[0].SubEntityType == AlignmentSubEntityType.Spiral)))
                         {
                             double testEntityBackParam_A;
                             double testEntityForwardParam_A;
@@ -617,7 +618,7 @@ namespace VerificaNormativa
                             }
                             else
                             {
-                                AlignmentSubEntitySpiral oSpiral = (AlignmentSubEntitySpiral)testEntityForward[testEntityForward.SubEntityCount - 1]; testEntityForwardParam_A = oSpiral.A; testEntityForwardParam_sSx = oSpiral.Direction;
+                                AlignmentSubEntitySpiral oSpiral = (AlignmentSubEntitySpiral)testEntityForward[0]; testEntityForwardParam_A = oSpiral.A; testEntityForwardParam_sSx = oSpiral.Direction;
                             }
 
                             // Opposite spiral directions mean a reverse curve. Here a short

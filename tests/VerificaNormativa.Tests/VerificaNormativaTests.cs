@@ -171,6 +171,31 @@ namespace VerificaNormativa.Tests
         }
 
         [Fact]
+        public void ShortTangentBetweenReverseSpirals_IsJudgedByTheReverseCurveLimit()
+        {
+            // Spiral-curve-spiral to the left, a 14 m tangent, spiral-curve to the right (A = 141 for each spiral).
+            var file = Path.Combine(Path.GetTempPath(), "flesso.dwg");
+            File.WriteAllText(file, @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"",
+                ""Vertices"": [""0,0"", ""100,0"", ""200,50"", ""280,120"", ""290,130"", ""370,200"", ""450,230""], ""Bulges"": [0, 0.2, 0, 0, 0, -0.2, 0],
+                ""Spirals"": [{""Segment"": 0, ""Length"": 100, ""RadiusOut"": 200, ""Direction"": ""DirectionLeft""},
+                              {""Segment"": 2, ""Length"": 100, ""RadiusIn"": 200, ""Direction"": ""DirectionLeft""},
+                              {""Segment"": 4, ""Length"": 100, ""RadiusOut"": 200, ""Direction"": ""DirectionRight""}]}]}");
+            var db = AcadApplication.DocumentManager.Open(file).Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var al = (Alignment)tr.GetObject(CivilApplication.ActiveDocument.GetAlignmentIds()[0], OpenMode.ForWrite);
+                al.CriteriaFileName = Criteri;
+                al.DesignSpeeds.Add(0, 80);
+                tr.Commit();
+            }
+
+            var report = Run(CatC, "80");
+
+            Assert.Contains("ID=2 Rettifilo", report);
+            Assert.Contains("       > rettilineo di flesso massimo consentito ((A1+A2)/12,5)", report);
+        }
+
+        [Fact]
         public void TangentLongerThan22TimesTheSpeed_IsReported()
         {
             Drawing(2000, 500, 80);
