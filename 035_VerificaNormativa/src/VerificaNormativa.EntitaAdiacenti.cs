@@ -251,13 +251,14 @@ namespace VerificaNormativa
 						break;
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralLineSpiral:
 					case Autodesk.Civil.DatabaseServices.AlignmentEntityType.SpiralLine:
-						// The SpiralIn read checks that the entity really is an AlignmentSTS; if
-						// the cast or the read throws, the entity is reported as unsupported
-						// rather than stopping the check.
+						// The SpiralIn read checks that the entity starts with a spiral, read as an
+						// AlignmentSTS or, when it is not one (as a spiral-tangent may not be), as an
+						// AlignmentSCS, as the command reads it; if the read throws, the entity is
+						// reported as unsupported rather than stopping the check.
 						try
 						{
-							var advancedAlignmentEntity = (Autodesk.Civil.DatabaseServices.AlignmentSTS)Entity;
-							Autodesk.Civil.DatabaseServices.AlignmentSubEntitySpiral spiralIn = advancedAlignmentEntity.SpiralIn;
+							var advancedAlignmentEntity = Entity as Autodesk.Civil.DatabaseServices.AlignmentSTS;
+							Autodesk.Civil.DatabaseServices.AlignmentSubEntitySpiral spiralIn = advancedAlignmentEntity != null ? advancedAlignmentEntity.SpiralIn : ((Autodesk.Civil.DatabaseServices.AlignmentSCS)Entity).SpiralIn;
 							result = TrovataSpirale;
 						}
 						catch (Exception ex)
