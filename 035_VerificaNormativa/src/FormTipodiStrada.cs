@@ -167,7 +167,10 @@ namespace VerificaNormativa
             {
                 selVel = new VerificaNormativa().selDiagramma("Selezionare il diagramma delle velocità");
             }
-            LabelDiagramma.Text = selVel == null ? "Velocità di progetto del tracciato" : selVel.Name;
+            using (var tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+            {
+                LabelDiagramma.Text = selVel == null ? "Velocità di progetto del tracciato" : ((Profile)tr.GetObject(selVel.Id, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead)).Name;
+            }
         }
 
         private void FormTipodiStrada_Load(object sender, EventArgs e)

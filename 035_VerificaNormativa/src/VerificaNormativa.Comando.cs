@@ -306,7 +306,7 @@ namespace VerificaNormativa
                             // from the XML.
                             Input_tipo_strada = FTDS.ComboTipoStrada.Text;
                             Input_max_speed = Math.Round(Convert.ToDouble((FTDS.TB_speed.Text)), 3);
-                            m_ProfiloVel = FTDS.selVel;
+                            m_ProfiloVel = FTDS.selVel == null ? null : (Profile)tr.GetObject(FTDS.selVel.Id, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                             m_DistAsseCiglio = Conversions.ToDouble(FTDS.txtDistAsseCiglio.Text);
                             // m_RMax is read for the chosen road type before the entity loop, so
                             // all entities are checked against the same value.

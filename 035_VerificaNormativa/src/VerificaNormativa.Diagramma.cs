@@ -27,7 +27,7 @@ namespace VerificaNormativa
                 if (!per.ObjectId.IsNull)
                 {
                     // The profile is opened inside a transaction that is disposed on exit, so the
-                    // returned object is used after its transaction has ended.
+                    // callers open the returned profile again by its id in their own transaction.
                     using (Transaction tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
                     {
                         ObjectId AlignmentID = per.ObjectId;

@@ -224,10 +224,11 @@ namespace VerificaNormativa
 				var db = HostApplicationServices.WorkingDatabase;
 				using (var tr = db.TransactionManager.StartTransaction())
 				{
-					// Reopens the alignment inside this transaction so its entities and design
-					// speeds can be read. The transaction is aborted at the end, because nothing
-					// is modified.
+					// Reopens the alignment, so its entities and design speeds can be read, and the
+					// speed diagram inside this transaction. The transaction is aborted at the end,
+					// because nothing is modified.
 					m_Alignment = (Alignment)tr.GetObject(m_Alignment.Id, OpenMode.ForRead);
+					m_ProfiloVel = m_ProfiloVel == null ? null : (Profile)tr.GetObject(m_ProfiloVel.Id, OpenMode.ForRead);
 					sw.WriteLine();
 					sw.WriteLine("=============================================");
 					sw.WriteLine("Analisi del tracciato secondo il DM 5.11.2001");
