@@ -100,6 +100,19 @@ namespace SurfaceOffset.Tests
             Assert.Equal(new[] { new Point3d(5, 5, 0) }, elevation);
         }
 
+        [Fact]
+        public void SurfaceLabels_DocumentDeactivated_DrawingLeftUnlocked()
+        {
+            var (host, _, _) = Open(typeof(SurfaceLabels.SurfaceLabelsAddin));
+            var doc = Application.DocumentManager.MdiActiveDocument;
+            new SurfaceLabels.SurfaceLables().AddEventHandler(null, ObjectId.Null);
+            var other = Path.GetTempFileName();
+            File.WriteAllText(other, Drawing);
+            host.Open(other);
+
+            Assert.Equal(DocumentLockMode.NotLocked, doc.LockMode());
+        }
+
         private static Point3d Parse(string p)
         {
             var c = p.Split(',').Select(double.Parse).ToArray();

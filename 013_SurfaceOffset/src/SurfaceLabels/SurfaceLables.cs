@@ -149,7 +149,7 @@ namespace SurfaceLabels
                 var doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 // The document is locked because this can run from a document event rather than
                 // from a command, and writing to the database needs the lock.
-                doc.LockDocument();
+                using var docLock = doc.LockDocument();
                 var db = doc.Database;
                 var tr = db.TransactionManager.StartOpenCloseTransaction();
                 try

@@ -148,9 +148,12 @@ namespace Autodesk.AutoCAD.ApplicationServices
         internal static List<T> ToList<T>(this List<T> list) => new List<T>(list);
     }
 
+    /// <summary>Holds its document locked until disposed.</summary>
     public sealed class DocumentLock : IDisposable
     {
-        public void Dispose() { }
+        private Document _document;
+        internal DocumentLock(Document document) { _document = document; document.Locks++; }
+        public void Dispose() { if (_document != null) _document.Locks--; _document = null; }
     }
 
     public enum DocumentLockMode { NotLocked = 0, Read = 1, ProtectedAutoWrite = 2, AutoWrite = 4, ExclusiveWrite = 8, Write = 4, ForceWrite = 16 }
@@ -182,8 +185,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public event EventHandler BeginDocumentClose;
         public event EventHandler ImpliedSelectionChanged;
 
-        public DocumentLock LockDocument() => new DocumentLock();
-        public DocumentLock LockDocument(DocumentLockMode lockMode, string globalCommandName, string localCommandName, bool promptIfFails) => new DocumentLock();
+        public DocumentLock LockDocument() => new DocumentLock(this);
+        public DocumentLock LockDocument(DocumentLockMode lockMode, string globalCommandName, string localCommandName, bool promptIfFails) => new DocumentLock(this);
+        internal int Locks { get; set; }
+        public DocumentLockMode LockMode() => Locks > 0 ? DocumentLockMode.Write : DocumentLockMode.NotLocked;
 
         /// <summary>Queues a command line for the host example, which runs it after the current command.</summary>
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
