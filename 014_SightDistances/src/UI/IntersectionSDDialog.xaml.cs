@@ -55,7 +55,8 @@ namespace SightDistances.UI
             switch (result)
             {
                 case MessageBoxResult.Yes:
-                    DialogData.WriteFile(DialogData.FileName);
+                    if (!DialogData.WriteFile(DialogData.FileName))
+                        MessageBox.Show(string.Format(SightDistances.Properties.Resources.ErrorCannotWriteFile, DialogData.FileName), SightDistances.Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
                 case MessageBoxResult.No:
                     SaveAsFile(sender, e);
@@ -73,7 +74,8 @@ namespace SightDistances.UI
 
             string file = Extensions.SaveDialog(DialogData.FileName);
             if (!string.IsNullOrEmpty(file))
-                DialogData.WriteFile(file);
+                if (!DialogData.WriteFile(file))
+                    MessageBox.Show(string.Format(SightDistances.Properties.Resources.ErrorCannotWriteFile, file), SightDistances.Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         private void Reset(object sender, RoutedEventArgs e)

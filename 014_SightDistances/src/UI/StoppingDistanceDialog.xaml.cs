@@ -104,7 +104,8 @@ public partial class StoppingDistanceDialog
         {
             // Yes overwrites the current file, No opens Save As, and Cancel writes nothing.
             case MessageBoxResult.Yes:
-                DialogData.WriteFile(DialogData.FileName);
+                if (!DialogData.WriteFile(DialogData.FileName))
+                    MessageBox.Show(string.Format(Properties.Resources.ErrorCannotWriteFile, DialogData.FileName), Properties.Resources.TitleSD, MessageBoxButton.OK, MessageBoxImage.Error);
                 break;
             case MessageBoxResult.No:
                 SaveAsFile(sender, e);
