@@ -144,13 +144,13 @@ namespace OKSTRA.Model.Import
                         
                         try
                         {
-                            // Any failure while importing is swallowed, and the temp file is still
+                            // A failure while importing is logged, and the temp file is still
                             // deleted.
                             SuperelevationCurveCollection.ImportSuperelevationDataFromFile(sPath, Align.ObjectId, true);
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            Event.Log(Event.Type.Error, "OKSTRA IMPORT", $"Error during Import SE {alignmentName}: {ex.Message}\n");
                         }
 
                         File.Delete(sPath);
