@@ -3634,7 +3634,7 @@ namespace RoadSign
 
         /// <summary>
         /// Fills aListImages with the distinct picture paths of the category, stores each loaded
-        /// image on its catalogue entry, and returns the path whose image equals compare, else the
+        /// image on its catalogue entry, and returns the path that equals compare, else the
         /// first path. An empty result throws at aListImages[0].
         /// </summary>
         public string GetImages(string sKategorie, ObservableCollection<string> aListImages, string compare)
@@ -3667,7 +3667,7 @@ namespace RoadSign
                             }
                             if (compare != null)
                             {
-                                if (compare.Equals(image))
+                                if (compare.Equals(imgFile))
                                 {
                                     ImageFile = imgFile;
                                 }

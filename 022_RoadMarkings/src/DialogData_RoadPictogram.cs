@@ -1812,7 +1812,7 @@ namespace RoadMarkings
                                 }
 
 
-                                if (compare != null && compare.Equals(imageSource))
+                                if (compare != null && compare.Equals(strPath))
                                 {
                                     sActImage = strPath;
                                 }
