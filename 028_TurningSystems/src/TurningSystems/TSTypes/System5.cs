@@ -185,7 +185,7 @@ namespace TurningSystems.TSTypes
             // twice the width, and the search is tried again with both curves extended.
             if (removeArea.Count == 0)
             {
-                leftSide.AddDummyLineInTangentDirection(2 * width);
+                leftSide.AddDummyLineInTangentDirection(2 * model.RestrictedAreaWidth);
                 innerArea.IntersectWith(leftSide, Intersect.ExtendBoth, removeArea, IntPtr.Zero, IntPtr.Zero);
             }
 

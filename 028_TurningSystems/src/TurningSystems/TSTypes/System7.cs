@@ -281,11 +281,11 @@ public class System7 : TurningSystem
 
 		var pointIntersect = new Point3dCollection();
 		plineOffsetLeft.IntersectWith(curveLeftTmp, Intersect.ExtendThis, pointIntersect, 0, 0);
-		// If the offset does not reach the left curve even when extended, a tangent dummy line of
-		// length 2*offset is added and both are extended. This gives an intersection to trim to.
+		// If the offset does not reach the left curve even when extended, a tangent dummy line twice
+		// the width long is added and both are extended. This gives an intersection to trim to.
 		if (pointIntersect.Count == 0)
 		{
-			curveLeftTmp.AddDummyLineInTangentDirection(2 * offset);
+			curveLeftTmp.AddDummyLineInTangentDirection(2 * model.RestrictedAreaWidth);
 			plineOffsetLeft.IntersectWith(curveLeftTmp, Intersect.ExtendBoth, pointIntersect, 0, 0);
 		}
 

@@ -369,7 +369,7 @@ namespace TurningSystems.TSTypes
             // is added and both curves are extended.
             if (intersections.Count == 0)
             {
-                leftTS.AddDummyLineInTangentDirection(2 * restrictedAreaWidth);
+                leftTS.AddDummyLineInTangentDirection(2 * model.RestrictedAreaWidth);
                 leftRA.IntersectWith(leftTS, Intersect.ExtendBoth, intersections, 0, 0);
             }
 
