@@ -148,6 +148,8 @@ namespace CentralIsland
                         else
                         {
                             m_lPointList_L.RemoveAt(i + 1);
+                            // The kept segment still ends at p1, so the next joint is tested there.
+                            p2 = p1;
                         }
                         // Stepping back re-checks the same index against the segment that has
                         // moved into it.
@@ -180,6 +182,8 @@ namespace CentralIsland
                         else
                         {
                             m_lPointList_R.RemoveAt(i + 1);
+                            // The kept segment still ends at p1, so the next joint is tested there.
+                            p2 = p1;
                         }
                         i--;
                     }

@@ -214,6 +214,9 @@ namespace TELNERIO.Wedge
                         else
                         {
                             m_lPointList_L.RemoveAt(s + 1);
+                            // The kept segment still ends at startSort2d, so the next joint is
+                            // tested there.
+                            end2d = startSort2d;
                         }
 
                         // Steps back so the segment now at this index is checked again after the
@@ -250,6 +253,9 @@ namespace TELNERIO.Wedge
                         else
                         {
                             m_lPointList_R.RemoveAt(s + 1);
+                            // The kept segment still ends at startSort2d, so the next joint is
+                            // tested there.
+                            end2d = startSort2d;
                         }
 
                         s--;
