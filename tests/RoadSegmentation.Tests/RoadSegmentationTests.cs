@@ -142,6 +142,15 @@ namespace RoadSegmentation.Tests
         }
 
         [Fact]
+        public void CorridorDepth_WhereNoAssemblyIsApplied_IsNotANumber()
+        {
+            Open(new Host.PluginHost());
+            var solid = CivilHelper.GetAllExtractedCorridorSolids(SegmentedSolidProperties.SegmentSolidStr).Single();
+            Assert.Equal(0.5, CivilHelper.GetCorridorDepth(solid, 90));
+            Assert.True(double.IsNaN(CivilHelper.GetCorridorDepth(solid, 95)));
+        }
+
+        [Fact]
         public void VolumeFile_WithNumberedPositions_IsRead()
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".VOL");

@@ -76,8 +76,8 @@ namespace RoadSegmentation
                 BlockTable acBlkTbl = ta.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
                 ta.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
 
-                // Any failure, such as a missing baseline, subassembly or shape, leaves the depth
-                // at 0.0 instead of throwing.
+                // Any failure, such as a missing baseline, applied assembly or shape, gives NaN,
+                // as a missing profile does for an elevation, instead of throwing.
                 try
                 {
                     Corridor corridor = ta.GetObject(Solid.CorridorId, OpenMode.ForRead) as Corridor;
@@ -103,7 +103,7 @@ namespace RoadSegmentation
                 }
                 catch
                 {
-
+                    depth = double.NaN;
                 }
             }
 
