@@ -216,6 +216,22 @@ namespace TELNERIO.StructureSketch.Tests
             }
         }
 
+        [Fact]
+        public void ExistBlock_HandsBackTheFoundRecordUndisposed()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var pfeil = new BlockTableRecord { Name = "Pfeil" };
+                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
+                ta.AddNewlyCreatedDBObject(pfeil, true);
+                ta.Commit();
+            }
+            BlockTableRecord found = null;
+            ObjectId id = AutoCADFunctions.ExistBlock("Pfeil", ref found);
+            Assert.False(found.IsDisposed);
+            Assert.Equal(id, found.ObjectId);
+        }
+
         /// <summary>The model-space positions of the sheet's attributes, by tag and text.</summary>
         private static Dictionary<string, Point3d> Positions()
         {

@@ -166,7 +166,7 @@ namespace TELNERIO.StructureSketch
                                     objectId = btr.ObjectId;
                                 }
                             }
-                            btr.Dispose();
+                            if (btr != btrreturn) btr.Dispose();
                         }
                     }
                     acTrans.Commit();

@@ -172,7 +172,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                                 }
                             }
 
-                            btr.Dispose();
+                            if (btr != btrreturn) btr.Dispose();
                         }
                     }
                     oTrActive.Commit();
