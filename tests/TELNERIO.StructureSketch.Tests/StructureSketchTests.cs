@@ -217,6 +217,21 @@ namespace TELNERIO.StructureSketch.Tests
         }
 
         [Fact]
+        public void CreateBlockReference_ReturnsTheReferenceUndisposed()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var pfeil = new BlockTableRecord { Name = "Pfeil" };
+                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
+                ta.AddNewlyCreatedDBObject(pfeil, true);
+                BlockReference br = AutoCADFunctions.CreateBlockReference("Pfeil", new Point3d(5, 5, 0), ta, 0, 2);
+                Assert.False(br.IsDisposed);
+                Assert.Equal(2, br.ScaleFactors.X);
+                ta.Commit();
+            }
+        }
+
+        [Fact]
         public void ExistBlock_HandsBackTheFoundRecordUndisposed()
         {
             using (var ta = Db.TransactionManager.StartTransaction())

@@ -276,9 +276,10 @@ namespace TELNERIO.StructureSketch
                         br.ScaleFactors = new Scale3d(dScale);
                         br.Rotation = dAngle;
                     }
-                    finally
+                    catch
                     {
                         br.Dispose();
+                        throw;
                     }
                 }
             }

@@ -273,18 +273,15 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                 BlockTableRecord btr = (BlockTableRecord)tr.GetObject(o, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
                 if (btr != null && btr.Name.Equals(blkName))
                 {
-                    // The using block disposes the managed wrapper after it is added to the
-                    // database; the returned reference is that disposed wrapper and must not be
-                    // used for further access. Null is returned when no definition has the name.
-                    using (br = new BlockReference(rPosition, btr.ObjectId))
-                    {
-                        ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite)).AppendEntity(br);
-                        tr.AddNewlyCreatedDBObject(br, true);
-                        // Scale and rotation are set after the reference is appended; the caller's
-                        // transaction must still be committed for them to persist.
-                        br.ScaleFactors = new Scale3d(dScale);
-                        br.Rotation = dAngle;
-                    }
+                    // The returned reference stays open in the caller's transaction. Null is
+                    // returned when no definition has the name.
+                    br = new BlockReference(rPosition, btr.ObjectId);
+                    ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite)).AppendEntity(br);
+                    tr.AddNewlyCreatedDBObject(br, true);
+                    // Scale and rotation are set after the reference is appended; the caller's
+                    // transaction must still be committed for them to persist.
+                    br.ScaleFactors = new Scale3d(dScale);
+                    br.Rotation = dAngle;
                 }
             }
             return br;
