@@ -247,6 +247,23 @@ namespace TELNERIO.StructureSketch.Tests
             Assert.Equal(id, found.ObjectId);
         }
 
+        [Fact]
+        public void IsLeftPoint_PointLeftOfTheBaselineIsLeft()
+        {
+            File.WriteAllText(Path.Combine(dir, "road.dwg"), @"{""Objects"": [
+                {""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Road"", ""Vertices"": [""10,0"", ""110,0""], ""Bulges"": [0]},
+                {""Type"": ""Corridor"", ""Handle"": ""400"", ""Name"": ""Road"", ""Baselines"": [{""Name"": ""BL 1"", ""AlignmentId"": ""100""}]}]}");
+            host.Open(Path.Combine(dir, "road.dwg"));
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var alignment = (Alignment)ta.GetObject(Db.GetObjectId(false, new Handle(0x100), 0), OpenMode.ForRead);
+                var baseline = ((Corridor)ta.GetObject(Db.GetObjectId(false, new Handle(0x400), 0), OpenMode.ForRead)).Baselines[0];
+                Assert.True(Civil3DFunctions.IsLeftPoint(alignment, baseline, new Point3d(50, 5, 0)));    // left of the run along +X
+                Assert.False(Civil3DFunctions.IsLeftPoint(alignment, baseline, new Point3d(50, -5, 0)));
+                ta.Commit();
+            }
+        }
+
         /// <summary>The model-space positions of the sheet's attributes, by tag and text.</summary>
         private static Dictionary<string, Point3d> Positions()
         {

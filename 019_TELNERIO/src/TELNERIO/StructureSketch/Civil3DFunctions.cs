@@ -3546,12 +3546,11 @@ namespace TELNERIO.StructureSketch
 
 			Vector3d dir = baseline.GetDirectionAtStation(station);
 			// The normal to the baseline direction points left, at +90°. If the point is closer to
-			// the probe point 100 units to the left, isleft becomes false. The result is therefore
-			// true when the point is nearer the right-hand probe.
+			// the probe point 100 units to the right, isleft becomes false.
 			double angle = MathFunctions.NormAngle(MathFunctions.GetAngle(new Point3d(0, 0, 0), new Point3d(dir.X, dir.Y, 0)) + 0.5 * Math.PI);
 			Point3d p1 = new Point3d(rPoint.X + Math.Cos(angle) * 100, rPoint.Y + Math.Sin(angle) * 100, 0);
 			Point3d p2 = new Point3d(rPoint.X + Math.Cos(angle + Math.PI) * 100, rPoint.Y + Math.Sin(angle + Math.PI) * 100, 0);
-			if (MathFunctions.Distance2D(oPoint, p1) < MathFunctions.Distance2D(oPoint, p2))
+			if (MathFunctions.Distance2D(oPoint, p1) > MathFunctions.Distance2D(oPoint, p2))
 			{
 				isleft = false;
 			}

@@ -3469,7 +3469,7 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
             Point3d rA = new Point3d(rPoint.X + Math.Cos(dRichtung) * 100, rPoint.Y + Math.Sin(dRichtung) * 100, 0);
             Point3d rE = new Point3d(rPoint.X + Math.Cos(dRichtung + Math.PI) * 100, rPoint.Y + Math.Sin(dRichtung + Math.PI) * 100, 0);
 
-            if (MathFunctions.Distance2D(oPoint, rA) < MathFunctions.Distance2D(oPoint, rE))
+            if (MathFunctions.Distance2D(oPoint, rA) > MathFunctions.Distance2D(oPoint, rE))
             {
                 bok = false;
             }
