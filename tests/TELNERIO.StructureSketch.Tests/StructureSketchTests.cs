@@ -264,6 +264,25 @@ namespace TELNERIO.StructureSketch.Tests
             }
         }
 
+        [Fact]
+        public void GetMaxPoint_LeavesOutTexts()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite);
+                foreach (Autodesk.AutoCAD.DatabaseServices.Entity e in new Autodesk.AutoCAD.DatabaseServices.Entity[] { new Line(Point3d.Origin, new Point3d(300, 200, 0)), new DBText { Position = new Point3d(500, 400, 0), TextString = "S2", Height = 2 } })
+                {
+                    ms.AppendEntity(e);
+                    ta.AddNewlyCreatedDBObject(e, true);
+                }
+                ta.Commit();
+            }
+            double xmax = 0, ymax = 0;
+            AutoCADFunctions.GetMaxPoint(ref xmax, ref ymax);
+            Assert.Equal(300, xmax);
+            Assert.Equal(200, ymax);
+        }
+
         /// <summary>The model-space positions of the sheet's attributes, by tag and text.</summary>
         private static Dictionary<string, Point3d> Positions()
         {

@@ -1225,7 +1225,7 @@ namespace TELNERIO.StructureSketch
                             {
                                 continue;
                             }
-                            if (enty.GetType().Name.Contains("DbText"))
+                            if (enty.GetType().Name.Contains("DBText"))
                             {
                                 continue;
                             }
