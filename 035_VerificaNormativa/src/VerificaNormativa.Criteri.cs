@@ -382,11 +382,10 @@ namespace VerificaNormativa
                         double R2App = 0;
                         if (!double.IsInfinity(Rin) & !double.IsInfinity(Rout))
                         {
-                            // With both radii finite, the limit is sqrt(d·(qs+qe)/((1/Rin −
-                            // 1/Rout)·Jlim/100)). When Rin > Rout the term under the root is
-                            // negative, the result is NaN, and the comparison below is false, so
-                            // the check is reported as failed.
-                            R2App = System.Math.Sqrt(distRif * (pendenzaTistart + pendenzaTiend) / ((1 / Rin - 1 / Rout) * Jlim / 100));
+                            // With both radii finite, the limit is sqrt(d·(qs+qe)/(|1/Rin −
+                            // 1/Rout|·Jlim/100)), the same whether the spiral runs to the smaller
+                            // or to the larger radius.
+                            R2App = System.Math.Sqrt(distRif * (pendenzaTistart + pendenzaTiend) / (System.Math.Abs(1 / Rin - 1 / Rout) * Jlim / 100));
                         }
                         else
                         {

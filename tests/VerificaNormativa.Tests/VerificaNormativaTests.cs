@@ -196,6 +196,29 @@ namespace VerificaNormativa.Tests
         }
 
         [Fact]
+        public void SpiralFromALargerToASmallerRadius_PassesTheRollCheck()
+        {
+            // Arc R 300, spiral from R 300 to R 150 (A = 134.164), arc R 150; cross slope 5 % throughout.
+            var file = Path.Combine(Path.GetTempPath(), "rollio.dwg");
+            File.WriteAllText(file, @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"",
+                ""Vertices"": [""0,0"", ""100,0"", ""188.66,13.40"", ""242.68,39.50"", ""284.21,82.25"", ""338.24,166.40""], ""Bulges"": [0, 0.0751, 0, 0.1003, 0],
+                ""Spirals"": [{""Segment"": 2, ""Length"": 60, ""RadiusIn"": 300, ""RadiusOut"": 150, ""Direction"": ""DirectionLeft""}],
+                ""Superelevation"": [{""Station"": 0, ""Left"": 0.05, ""Right"": -0.05}]}]}");
+            var db = AcadApplication.DocumentManager.Open(file).Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var al = (Alignment)tr.GetObject(CivilApplication.ActiveDocument.GetAlignmentIds()[0], OpenMode.ForWrite);
+                al.CriteriaFileName = Criteri;
+                al.DesignSpeeds.Add(0, 80);
+                tr.Commit();
+            }
+
+            var report = Run(CatC, "80");
+
+            Assert.Contains("       > Limitazione rollio verificata: A = 134.164 >= ", report);
+        }
+
+        [Fact]
         public void TangentLongerThan22TimesTheSpeed_IsReported()
         {
             Drawing(2000, 500, 80);

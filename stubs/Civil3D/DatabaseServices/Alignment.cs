@@ -138,9 +138,19 @@ namespace Autodesk.Civil.DatabaseServices
         public IList<SuperelevationCurve> SuperelevationCurves => _superelevation.Count == 0 ? new List<SuperelevationCurve>()
             : new List<SuperelevationCurve> { new SuperelevationCurve { StartStation = _superelevation.Min(s => s.Station), EndStation = _superelevation.Max(s => s.Station) } };
 
-        /// <summary>The stand-in's alignments carry no superelevation, as one whose superelevation was never calculated.</summary>
+        /// <summary>The slope of that side as stored (isPositiveSlopeOnRight is not applied), straight-line between the
+        /// critical stations around the station (the nearest one's beyond them); an alignment without critical stations
+        /// throws, as one whose superelevation was never calculated.</summary>
         public double GetCrossSlopeAtStation(double station, SuperelevationCrossSegmentType crossSegmentType, bool isPositiveSlopeOnRight)
-            => throw new InvalidOperationException("The alignment has no superelevation data.");
+        {
+            var s = _superelevation.OrderBy(c => c.Station).ToList();
+            if (s.Count == 0) throw new InvalidOperationException("The alignment has no superelevation data.");
+            int i = Math.Max(0, Math.Min(s.Count - 2, s.FindLastIndex(c => c.Station <= station)));
+            if (s.Count == 1 || station <= s[0].Station || station >= s[s.Count - 1].Station)
+                return (station <= s[0].Station ? s[0] : s[s.Count - 1]).GetSlope(crossSegmentType);
+            double t = (station - s[i].Station) / (s[i + 1].Station - s[i].Station);
+            return s[i].GetSlope(crossSegmentType) + t * (s[i + 1].GetSlope(crossSegmentType) - s[i].GetSlope(crossSegmentType));
+        }
 
         /// <summary>The pieces of the path in order, with their stations.</summary>
         private List<AlignmentSubEntity> SubEntities()
