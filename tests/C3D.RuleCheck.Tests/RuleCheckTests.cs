@@ -171,6 +171,22 @@ namespace C3D.RuleCheck.Tests
         }
 
         [Fact]
+        public void SpiralSpiralBetweenLines_DirectionChangeInGon()
+        {
+            // line along x, two spirals, line along y: a quarter turn, 100 gon
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dwg");
+            File.WriteAllText(file, @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Achse 1"",
+                ""Vertices"": [""0,0"", ""100,0"", ""150,20"", ""180,60"", ""180,160""], ""Bulges"": [0, 0, 0, 0],
+                ""Spirals"": [{""Segment"": 1, ""Length"": 55, ""RadiusOut"": 60}, {""Segment"": 2, ""Length"": 55, ""RadiusIn"": 60}]}]}");
+            var doc = host.Open(file);
+            var rule = new Rule { Name = "ScheitelklothoideDirectionalAngle", Value = "95", Unit = "gon", Check = true };
+
+            var test = new AlignmentChecker(doc.Database.GetObjectId(false, new Handle(0x100), 0)).CheckScheitelklothoidDeirectionalAngle(rule);
+
+            Assert.Equal("γ= 100 gon", test.Results.Single().Value);
+        }
+
+        [Fact]
         public void HelpAlignmentCheckingTool_WithoutHelpFile_SaysSo()
         {
             host.Run("HelpAlignmentCheckingTool");

@@ -498,6 +498,7 @@ namespace Autodesk.Civil.DatabaseServices
                 case AlignmentEntityType.Line: e = new AlignmentLine(); break;
                 case AlignmentEntityType.Arc: e = new AlignmentArc(); break;
                 case AlignmentEntityType.Spiral: e = new AlignmentSpiral(); break;
+                case AlignmentEntityType.SpiralSpiral: e = new AlignmentSTS(); break;
                 case AlignmentEntityType.SpiralCurveSpiralCurveSpiral: e = new AlignmentSCSCS(); break;
                 case AlignmentEntityType.SpiralCurveSpiralSpiralCurveSpiral: e = new AlignmentSCSSCS(); break;
                 case AlignmentEntityType.SpiralSpiralCurveSpiralSpiral: e = new AlignmentSSCSS(); break;
@@ -568,11 +569,11 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     // Groups of several pieces; the stand-in's alignments form the spiral groups (see Alignment.Entities), never the
-    // compound curves (CCRC, CRC, CTC) nor STS.
+    // compound curves (CCRC, CRC, CTC) nor STS with its tangent (a spiral-spiral is an STS without one).
     public class AlignmentCCRC : AlignmentCurve { internal AlignmentCCRC() { } public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); public AlignmentSubEntityArc Arc3 => Part<AlignmentSubEntityArc>(2); }
     public class AlignmentCRC : AlignmentCurve { internal AlignmentCRC() { } public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); }
     public class AlignmentCTC : AlignmentCurve { internal AlignmentCTC() { } public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntityLine Tangent => Part<AlignmentSubEntityLine>(0); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); }
-    /// <summary>Spiral-curve-spiral, also SC, CS, SS, SSC and CSS, whose missing parts throw.</summary>
+    /// <summary>Spiral-curve-spiral, also SC, CS, SSC and CSS, whose missing parts throw.</summary>
     public class AlignmentSCS : AlignmentCurve { internal AlignmentSCS() { } public AlignmentSubEntitySpiral SpiralIn => End<AlignmentSubEntitySpiral>(false); public AlignmentSubEntityArc Arc => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral SpiralOut => End<AlignmentSubEntitySpiral>(true); }
     public class AlignmentSCSCS : AlignmentCurve { internal AlignmentSCSCS() { } public AlignmentSubEntitySpiral Spiral1 => Part<AlignmentSubEntitySpiral>(0); public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral Spiral2 => Part<AlignmentSubEntitySpiral>(1); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); public AlignmentSubEntitySpiral Spiral3 => Part<AlignmentSubEntitySpiral>(2); }
     public class AlignmentSCSSCS : AlignmentCurve { internal AlignmentSCSSCS() { } public AlignmentSubEntitySpiral Spiral1 => Part<AlignmentSubEntitySpiral>(0); public AlignmentSubEntityArc Arc1 => Part<AlignmentSubEntityArc>(0); public AlignmentSubEntitySpiral Spiral2 => Part<AlignmentSubEntitySpiral>(1); public AlignmentSubEntitySpiral Spiral3 => Part<AlignmentSubEntitySpiral>(2); public AlignmentSubEntityArc Arc2 => Part<AlignmentSubEntityArc>(1); public AlignmentSubEntitySpiral Spiral4 => Part<AlignmentSubEntitySpiral>(3); }

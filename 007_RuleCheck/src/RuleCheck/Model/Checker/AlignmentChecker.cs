@@ -2065,7 +2065,7 @@ namespace RuleCheck.Model.Checker
                     Autodesk.AutoCAD.Geometry.Vector2d p2 = Line2.StartPoint.GetVectorTo(Line2.EndPoint);
                     // This is the angle between the two line directions, not the sum of the spiral
                     // angles.
-                    double angle = (180.0 / System.Math.PI) * p1.GetAngleTo(p2);
+                    double angle = (200.0 / System.Math.PI) * p1.GetAngleTo(p2);
 
                     if (angle > amin)
                     {
@@ -2483,7 +2483,7 @@ namespace RuleCheck.Model.Checker
 
                     Autodesk.AutoCAD.Geometry.Vector2d p1 = Line1.StartPoint.GetVectorTo(Line1.EndPoint);
                     Autodesk.AutoCAD.Geometry.Vector2d p2 = Line2.StartPoint.GetVectorTo(Line2.EndPoint);
-                    double angle = (180.0 / System.Math.PI) * p1.GetAngleTo(p2);
+                    double angle = (200.0 / System.Math.PI) * p1.GetAngleTo(p2);
 
                     if (spiral1.Direction == spiral2.Direction && angle < amin)
                     {
