@@ -214,6 +214,24 @@ namespace TELNERIO.ModifyPipeNetwork.Tests
             {""Type"": ""Pipe"", ""Handle"": ""98"", ""Name"": ""Q3"", ""Network"": ""90"", ""StartStructure"": ""93"", ""EndStructure"": ""94"", ""StartPoint"": ""100,0,98"", ""EndPoint"": ""75,40,98.5""},
             {""Type"": ""Pipe"", ""Handle"": ""99"", ""Name"": ""Q4"", ""Network"": ""90"", ""StartStructure"": ""94"", ""EndStructure"": ""92"", ""StartPoint"": ""75,40,98.5"", ""EndPoint"": ""50,0,99""}]}";
 
+        // The copied trench assembly is placed right of the drawing's extents, which leave texts out.
+        [Fact]
+        public void AssemblyCopyPlacement_LeavesOutSingleLineTexts()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite);
+                var text = new DBText { Position = new Point3d(500, 400, 0), TextString = "S2", Height = 2 };
+                ms.AppendEntity(text);
+                ta.AddNewlyCreatedDBObject(text, true);
+                ta.Commit();
+            }
+            var modifier = (AssemblyModifer)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AssemblyModifer));
+            double xmax = 0, ymax = 0;
+            modifier.GetMaxPoint(ref xmax, ref ymax);
+            Assert.True(xmax < 500 && ymax < 400, $"{xmax},{ymax}");
+        }
+
         // Picking two structures that no pipe joins, in a network with a loop: the chain is refused, not searched forever.
         [Fact]
         public void ReadChain_NetworkWithALoop_UnjoinedEndIsRefused()

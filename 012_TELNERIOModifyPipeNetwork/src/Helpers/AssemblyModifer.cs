@@ -159,7 +159,7 @@ namespace TELNERIO.ModifyPipeNetwork.Helpers
                             continue;
                         if (ent.GetType().Name.Contains("MText"))
                             continue;
-                        if (ent.GetType().Name.Contains("DbText"))
+                        if (ent.GetType().Name.Contains("DBText"))
                             continue;
 
                         recentmax = ex.MaxPoint;
