@@ -208,25 +208,12 @@ namespace TELNERIO.StructureSketch.Tests
                 var pfeil = new BlockTableRecord { Name = "Pfeil" };
                 ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
                 ta.AddNewlyCreatedDBObject(pfeil, true);
-                AutoCADFunctions.CreateBlockReference("Pfeil", new Point3d(5, 5, 0), ta, 0, 1);
-                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForRead);
-                Assert.Single(ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>(), b => b.Name == "Pfeil");
-                Assert.Empty(pfeil.Cast<ObjectId>());
-                ta.Commit();
-            }
-        }
-
-        [Fact]
-        public void CreateBlockReference_ReturnsTheReferenceUndisposed()
-        {
-            using (var ta = Db.TransactionManager.StartTransaction())
-            {
-                var pfeil = new BlockTableRecord { Name = "Pfeil" };
-                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
-                ta.AddNewlyCreatedDBObject(pfeil, true);
                 BlockReference br = AutoCADFunctions.CreateBlockReference("Pfeil", new Point3d(5, 5, 0), ta, 0, 2);
                 Assert.False(br.IsDisposed);
                 Assert.Equal(2, br.ScaleFactors.X);
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForRead);
+                Assert.Single(ms.Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>(), b => b.Name == "Pfeil");
+                Assert.Empty(pfeil.Cast<ObjectId>());
                 ta.Commit();
             }
         }

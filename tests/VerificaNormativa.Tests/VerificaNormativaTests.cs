@@ -56,6 +56,21 @@ namespace VerificaNormativa.Tests
             return Alignment(tangent, radius, speed, criteria: criteria, speedAtStartOnly: speedAtStartOnly);
         }
 
+        /// <summary>Opens a drawing of one alignment, written as given, with the criteria file and 80 km/h from its start.</summary>
+        private static void Open(string name, string drawing)
+        {
+            var file = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllText(file, drawing);
+            var db = AcadApplication.DocumentManager.Open(file).Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var al = (Alignment)tr.GetObject(CivilApplication.ActiveDocument.GetAlignmentIds()[0], OpenMode.ForWrite);
+                al.CriteriaFileName = Criteri;
+                al.DesignSpeeds.Add(0, 80);
+                tr.Commit();
+            }
+        }
+
         /// <summary>Loads the plug-in as the host does and runs the command. The road-type form gets these answers (none:
         /// OK on what it shows), or is cancelled; the alignment form, when shown, gets the alignment's name.</summary>
         private string Run(string tipo, string velocita, string tracciato = null, bool ok = true)
@@ -174,20 +189,11 @@ namespace VerificaNormativa.Tests
         public void ShortTangentBetweenReverseSpirals_IsJudgedByTheReverseCurveLimit()
         {
             // Spiral-curve-spiral to the left, a 14 m tangent, spiral-curve to the right (A = 141 for each spiral).
-            var file = Path.Combine(Path.GetTempPath(), "flesso.dwg");
-            File.WriteAllText(file, @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"",
+            Open("flesso.dwg", @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"",
                 ""Vertices"": [""0,0"", ""100,0"", ""200,50"", ""280,120"", ""290,130"", ""370,200"", ""450,230""], ""Bulges"": [0, 0.2, 0, 0, 0, -0.2, 0],
                 ""Spirals"": [{""Segment"": 0, ""Length"": 100, ""RadiusOut"": 200, ""Direction"": ""DirectionLeft""},
                               {""Segment"": 2, ""Length"": 100, ""RadiusIn"": 200, ""Direction"": ""DirectionLeft""},
                               {""Segment"": 4, ""Length"": 100, ""RadiusOut"": 200, ""Direction"": ""DirectionRight""}]}]}");
-            var db = AcadApplication.DocumentManager.Open(file).Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var al = (Alignment)tr.GetObject(CivilApplication.ActiveDocument.GetAlignmentIds()[0], OpenMode.ForWrite);
-                al.CriteriaFileName = Criteri;
-                al.DesignSpeeds.Add(0, 80);
-                tr.Commit();
-            }
 
             var report = Run(CatC, "80");
 
@@ -199,19 +205,10 @@ namespace VerificaNormativa.Tests
         public void SpiralFromALargerToASmallerRadius_PassesTheRollCheck()
         {
             // Arc R 300, spiral from R 300 to R 150 (A = 134.164), arc R 150; cross slope 5 % throughout.
-            var file = Path.Combine(Path.GetTempPath(), "rollio.dwg");
-            File.WriteAllText(file, @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"",
+            Open("rollio.dwg", @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"",
                 ""Vertices"": [""0,0"", ""100,0"", ""188.66,13.40"", ""242.68,39.50"", ""284.21,82.25"", ""338.24,166.40""], ""Bulges"": [0, 0.0751, 0, 0.1003, 0],
                 ""Spirals"": [{""Segment"": 2, ""Length"": 60, ""RadiusIn"": 300, ""RadiusOut"": 150, ""Direction"": ""DirectionLeft""}],
                 ""Superelevation"": [{""Station"": 0, ""Left"": 0.05, ""Right"": -0.05}]}]}");
-            var db = AcadApplication.DocumentManager.Open(file).Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var al = (Alignment)tr.GetObject(CivilApplication.ActiveDocument.GetAlignmentIds()[0], OpenMode.ForWrite);
-                al.CriteriaFileName = Criteri;
-                al.DesignSpeeds.Add(0, 80);
-                tr.Commit();
-            }
 
             var report = Run(CatC, "80");
 
