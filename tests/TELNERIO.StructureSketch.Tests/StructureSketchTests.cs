@@ -270,6 +270,55 @@ namespace TELNERIO.StructureSketch.Tests
             Assert.Equal(200, ymax);
         }
 
+        [Fact]
+        public void ImportBlocks_ImportsOnlyTheMissingNames()
+        {
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var a4h = new BlockTableRecord { Name = "A4h" };
+                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(a4h);
+                ta.AddNewlyCreatedDBObject(a4h, true);
+                ta.Commit();
+            }
+            AutoCADFunctions.ImportBlocks(new List<string> { "A4h", "Nordpfeil" }, BlockDrawing);
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                Assert.Empty(InBlock<DBObject>(ta, "A4h"));           // the drawing's own definition stays
+                Assert.NotEmpty(InBlock<DBObject>(ta, "Nordpfeil"));
+                ta.Commit();
+            }
+        }
+
+        [Fact]
+        public void EeditBlockDefinition_ExplodesTheReferenceOntoLayer0ByBlock()
+        {
+            ObjectId id;
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                var block = new BlockTableRecord { Name = "B" };
+                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(block);
+                ta.AddNewlyCreatedDBObject(block, true);
+                var line = new Line(Point3d.Origin, new Point3d(10, 0, 0)) { ColorIndex = 1 };
+                block.AppendEntity(line);
+                ta.AddNewlyCreatedDBObject(line, true);
+                var ms = (BlockTableRecord)ta.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite);
+                var br = new BlockReference(new Point3d(5, 5, 0), block.ObjectId);
+                id = ms.AppendEntity(br);
+                ta.AddNewlyCreatedDBObject(br, true);
+                ta.Commit();
+            }
+            AutoCADFunctions.EeditBlockDefinition(new List<ObjectId> { id });
+            using (var ta = Db.TransactionManager.StartTransaction())
+            {
+                Assert.Empty(InBlock<BlockReference>(ta, BlockTableRecord.ModelSpace));
+                var piece = Assert.Single(InBlock<Line>(ta, BlockTableRecord.ModelSpace));
+                Assert.Equal(new Point3d(15, 5, 0), piece.EndPoint);
+                Assert.Equal("0", piece.Layer);
+                Assert.True(piece.Color.IsByBlock);
+                ta.Commit();
+            }
+        }
+
         /// <summary>The model-space positions of the sheet's attributes, by tag and text.</summary>
         private static Dictionary<string, Point3d> Positions()
         {

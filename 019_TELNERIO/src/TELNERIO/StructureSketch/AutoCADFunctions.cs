@@ -101,7 +101,7 @@ namespace TELNERIO.StructureSketch
                             blkTable = (BlockTable)tm.GetObject(sourceDB.BlockTableId, OpenMode.ForRead, false);
                             // Requested names not present in the source file are skipped without
                             // any message.
-                            foreach (string sBlkName in listblknames)
+                            foreach (string sBlkName in listoutblknames)
                             {
                                 foreach (ObjectId btrId in blkTable)
                                 {
@@ -1347,6 +1347,7 @@ namespace TELNERIO.StructureSketch
                 foreach (ObjectId oid in listreference)
                 {
                     BlockReference br = (BlockReference)tr.GetObject(oid, OpenMode.ForWrite);
+                    BlockTableRecord space = (BlockTableRecord)tr.GetObject(br.OwnerId, OpenMode.ForWrite);
 
                     DBObjectCollection objs = new DBObjectCollection();
                     br.Explode(objs);
@@ -1365,10 +1366,13 @@ namespace TELNERIO.StructureSketch
                             {
 
                             }
+                            space.AppendEntity(ent);
+                            tr.AddNewlyCreatedDBObject(ent, true);
                         }
                     }
                     BlockTableRecord btr = (BlockTableRecord)tr.GetObject(br.BlockId, OpenMode.ForWrite);
                     String sName = btr.Name;
+                    br.Erase();
                 }
                 tr.Commit();
             }

@@ -1249,9 +1249,10 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                 foreach (ObjectId br in listreference)
                 {
                     BlockReference bwr = (BlockReference)tr.GetObject(br, OpenMode.ForWrite);
+                    BlockTableRecord space = (BlockTableRecord)tr.GetObject(bwr.OwnerId, OpenMode.ForWrite);
                     DBObjectCollection dbobjColl = new DBObjectCollection();
-                    // Explode creates new entities that are never added to the database, so the
-                    // layer and color changes below do not reach the drawing.
+                    // The exploded entities take the reference's place in its space, on layer 0
+                    // and coloured by block.
                     bwr.Explode(dbobjColl);
                     if (dbobjColl.Count > 0)
                     {
@@ -1268,11 +1269,14 @@ namespace PelsaVel.AutoCAD.Civil.TELNERIO.BasisFunctions
                             catch
                             {
                             }
+                            space.AppendEntity(ent);
+                            tr.AddNewlyCreatedDBObject(ent, true);
                         }
                     }
 
                     BlockTableRecord btr1 = (BlockTableRecord)tr.GetObject(bwr.BlockId, OpenMode.ForWrite);
                     string s1 = btr1.Name;
+                    bwr.Erase();
                 }
 
                 tr.Commit();
