@@ -65,9 +65,10 @@ namespace VerificaNormativa
             else    //nuova versione che usa il profilo delle velocità
             {
                 // The speed profile is sampled at every whole station from the rounded start to
-                // the rounded end. The profile's elevation is read as the speed.
+                // the rounded end, but not past the profile's end. The profile's elevation is read
+                // as the speed.
                 int startStationInt = (int)Math.Round(startStation);
-                int endStationInt = (int)Math.Round(endStation);
+                int endStationInt = (int)Math.Min(Math.Round(endStation), Math.Floor(m_ProfiloVel.EndingStation));
                 for (int i = startStationInt; i <= endStationInt; i++) { if (m_ProfiloVel.ElevationAt(i) > calcolaVelMax) calcolaVelMax = m_ProfiloVel.ElevationAt(i); }
             }
             return calcolaVelMax;

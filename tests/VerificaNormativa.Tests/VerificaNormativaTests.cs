@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
@@ -72,15 +73,16 @@ namespace VerificaNormativa.Tests
         }
 
         /// <summary>Loads the plug-in as the host does and runs the command. The road-type form gets these answers (none:
-        /// OK on what it shows), or is cancelled; the alignment form, when shown, gets the alignment's name.</summary>
-        private string Run(string tipo, string velocita, string tracciato = null, bool ok = true)
+        /// OK on what it shows), or is cancelled, and picks the speed diagram of that handle, when given; the alignment
+        /// form, when shown, gets the alignment's name.</summary>
+        private string Run(string tipo, string velocita, string tracciato = null, bool ok = true, string diagramma = null)
         {
             var host = new Host.PluginHost();
             host.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VerificaNormativa.dll"));
-            return Answer(() => host.Run("VerificaNormativa"), tipo, velocita, tracciato, ok);
+            return Answer(() => host.Run("VerificaNormativa"), tipo, velocita, tracciato, ok, diagramma);
         }
 
-        private string Answer(Action action, string tipo, string velocita, string tracciato = null, bool ok = true)
+        private string Answer(Action action, string tipo, string velocita, string tracciato = null, bool ok = true, string diagramma = null)
         {
             File.Delete(Report);
             messages.Clear();
@@ -98,6 +100,11 @@ namespace VerificaNormativa.Tests
                                 f.ComboTipoStrada.Text = tipo;
                                 f.TB_speed.Text = velocita;
                                 f.txtDistAsseCiglio.Text = "3.75";
+                            }
+                            if (diagramma != null)
+                            {
+                                Editor.Input = new StringReader(diagramma + "\n");
+                                f.Controls.OfType<Button>().Single(b => b.Text == "Diagramma delle velocità...").PerformClick();
                             }
                             ((Button)(ok ? f.AcceptButton : f.CancelButton)).PerformClick();
                         }
@@ -213,6 +220,19 @@ namespace VerificaNormativa.Tests
             var report = Run(CatC, "80");
 
             Assert.Contains("       > Limitazione rollio verificata: A = 134.164 >= ", report);
+        }
+
+        [Fact]
+        public void SpeedDiagramEndingAtHalfAMetreOrMore_GivesTheSpeedOfTheLastElement()
+        {
+            // One 400.6 m tangent; the speed diagram, 100 km/h, runs along all of it.
+            Open("diagramma.dwg", @"{""Objects"": [{""Type"": ""Alignment"", ""Handle"": ""100"", ""Name"": ""Asse principale"", ""Vertices"": [""0,0"", ""400.6,0""], ""Bulges"": [0, 0]},
+                {""Type"": ""Profile"", ""Handle"": ""101"", ""Name"": ""Velocità"", ""Alignment"": ""100"", ""PVIs"": [{""Station"": 0, ""Elevation"": 100}, {""Station"": 400.6, ""Elevation"": 100}]}]}");
+
+            var report = Run(CatC, "80", diagramma: "101");
+
+            Assert.True(messages.Count == 0, string.Join("\n", messages));
+            Assert.Contains("Lunghezza MIN del rettifilo OK (maggiore di 150m a 100Km/h)", report);
         }
 
         [Fact]
