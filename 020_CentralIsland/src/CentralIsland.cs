@@ -1884,7 +1884,6 @@ public partial class CentralIsland
         {
             m_oProfileOffsetR = ProfilData(OriginTransaction, m_oAlignmentOffsetR, SettingsData.InselName + Properties.Resources._Gradiente_Rand_rechts, 0);
             DeleteIsland.Create_Extenteddata(m_oProfileOffsetR.ObjectId, Name_Extenteddata_Projekt, this, true); // Hatchebenen erstellen
-            m_oProfileOffsetR.Entities.AddFixedTangent(new Point2d(0, elevationstart), new Point2d(m_oAlignmentOffsetR.Length, elevationend));
             Baseline o = OriginCorridor.Baselines.Add(SettingsData.InselName + Properties.Resources._Basislinie_Rand_rechts, m_oAlignmentOffsetR.Name, m_oProfileOffsetR.Name);
             st = Math.Max(0, o.StartStation);
             e = Math.Min(m_oAlignmentOffsetR.Length, o.EndStation);
