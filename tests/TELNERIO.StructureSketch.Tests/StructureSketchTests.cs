@@ -94,9 +94,7 @@ namespace TELNERIO.StructureSketch.Tests
             using (var ta = Db.TransactionManager.StartTransaction())
             {
                 // the drawing's own arrow block and line type
-                var pfeil = new BlockTableRecord { Name = "Pfeil" };
-                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
-                ta.AddNewlyCreatedDBObject(pfeil, true);
+                var pfeil = AddBlock(ta, "Pfeil");
                 var stroke = new Line(Point3d.Origin, new Point3d(1, 0, 0));
                 pfeil.AppendEntity(stroke);
                 ta.AddNewlyCreatedDBObject(stroke, true);
@@ -158,6 +156,15 @@ namespace TELNERIO.StructureSketch.Tests
             }
         }
 
+        /// <summary>A new, empty block definition of that name in the drawing.</summary>
+        private static BlockTableRecord AddBlock(Transaction ta, string name)
+        {
+            var btr = new BlockTableRecord { Name = name };
+            ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(btr);
+            ta.AddNewlyCreatedDBObject(btr, true);
+            return btr;
+        }
+
         private static List<T> InBlock<T>(Transaction ta, string block) where T : DBObject
             => ((BlockTableRecord)ta.GetObject(((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForRead))[block], OpenMode.ForRead))
                 .Cast<ObjectId>().Select(id => ta.GetObject(id, OpenMode.ForRead)).OfType<T>().ToList();
@@ -205,9 +212,7 @@ namespace TELNERIO.StructureSketch.Tests
         {
             using (var ta = Db.TransactionManager.StartTransaction())
             {
-                var pfeil = new BlockTableRecord { Name = "Pfeil" };
-                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
-                ta.AddNewlyCreatedDBObject(pfeil, true);
+                var pfeil = AddBlock(ta, "Pfeil");
                 BlockReference br = AutoCADFunctions.CreateBlockReference("Pfeil", new Point3d(5, 5, 0), ta, 0, 2);
                 Assert.False(br.IsDisposed);
                 Assert.Equal(2, br.ScaleFactors.X);
@@ -223,9 +228,7 @@ namespace TELNERIO.StructureSketch.Tests
         {
             using (var ta = Db.TransactionManager.StartTransaction())
             {
-                var pfeil = new BlockTableRecord { Name = "Pfeil" };
-                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(pfeil);
-                ta.AddNewlyCreatedDBObject(pfeil, true);
+                AddBlock(ta, "Pfeil");
                 ta.Commit();
             }
             BlockTableRecord found = null;
@@ -275,9 +278,7 @@ namespace TELNERIO.StructureSketch.Tests
         {
             using (var ta = Db.TransactionManager.StartTransaction())
             {
-                var a4h = new BlockTableRecord { Name = "A4h" };
-                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(a4h);
-                ta.AddNewlyCreatedDBObject(a4h, true);
+                AddBlock(ta, "A4h");
                 ta.Commit();
             }
             AutoCADFunctions.ImportBlocks(new List<string> { "A4h", "Nordpfeil" }, BlockDrawing);
@@ -295,9 +296,7 @@ namespace TELNERIO.StructureSketch.Tests
             ObjectId id;
             using (var ta = Db.TransactionManager.StartTransaction())
             {
-                var block = new BlockTableRecord { Name = "B" };
-                ((BlockTable)ta.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(block);
-                ta.AddNewlyCreatedDBObject(block, true);
+                var block = AddBlock(ta, "B");
                 var line = new Line(Point3d.Origin, new Point3d(10, 0, 0)) { ColorIndex = 1 };
                 block.AppendEntity(line);
                 ta.AddNewlyCreatedDBObject(line, true);
